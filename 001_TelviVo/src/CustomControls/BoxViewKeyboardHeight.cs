@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace TelviVo.CustomControls
+{
+    /// <summary>
+    /// Distinct type that adds no members or behavior in this class.
+    /// </summary>
+    public class BoxViewKeyboardHeight : BoxView
+    {
+        public BoxViewKeyboardHeight()
+        {
+        }
+    }
+}

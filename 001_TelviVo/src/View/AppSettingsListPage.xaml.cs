@@ -1,0 +1,19 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using TelviVo.Resources;
+using Xamarin.Essentials;
+using TelviVo.CustomControls;
+
+namespace TelviVo.View
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AppSettingsListPage : ContentPage
+    {
+        public AppSettingsListPage()
+        {
+            InitializeComponent();
+            // Pages pushed from this one show their back button without any title text.
+            NavigationPage.SetBackButtonTitle(this, string.Empty);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using TelviVo.ViewModel.Assessments;
+using Xamarin.Forms;
+using System.Runtime.CompilerServices;
+using TelviVo.ViewModel.Media;
+
+namespace TelviVo.View
+{
+	public partial class AssessmentInstanceLandingPage : ContentPage
+	{
+		public AssessmentInstanceLandingPage ()
+		{
+			InitializeComponent ();
+            // This titles the back button on pages pushed above this one.
+            NavigationPage.SetBackButtonTitle(this, "");
+        }
+	}
+}

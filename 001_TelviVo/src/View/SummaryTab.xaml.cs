@@ -1,0 +1,16 @@
+using TelviVo.ViewModel;
+using TelviVo.ViewModel.ModuleAttribute;
+
+using Xamarin.Forms;
+
+namespace TelviVo.View
+{
+    public partial class SummaryTab : ContentPage
+    {
+        public SummaryTab ()
+        {
+            // Builds the XAML tree; bindings stay empty until BindingContext exposes Panels.
+            InitializeComponent ();
+        }
+    }
+}

@@ -1,0 +1,213 @@
+using System.Collections.Generic;
+using System.Linq;
+using TelviVo.DataModel.Enum;
+using TelviVo.DataModel.TransferObjects;
+
+namespace TelviVo.DataAccess.Utilities
+{
+    public class BusinessRuleUtility
+    {
+        /// <summary>
+        /// Static snapshots shared by every module and call; they keep growing across calls and are
+        /// only read by RestoreAttributeValues.
+        /// </summary>
+        static List<ModuleAttributeDTO> _originalValues = new List<ModuleAttributeDTO>();
+        static List<PanelDTO> _originalPanelValues = new List<PanelDTO>();
+
+        /// <summary>
+        /// Every value of every condition is tested on its own, so one rule can fire its actions
+        /// several times; later rules overwrite earlier ones on the same attribute.
+        /// </summary>
+        public static void ApplyBusinessRules(ModuleHydratedDTO module, ModuleContentHydratedDTO moduleContent)
+        {
+            foreach (var businessRule in module.BusinessRules)
+            {
+                foreach (var condition in businessRule.Filter.Conditions)
+                {
+                    foreach (var conditionValue in condition.ConditionValues)
+                    {
+                        ApplyCondition(condition, conditionValue, moduleContent, businessRule.Actions, module.Module.ModuleAttributes);
+                    }
+                }
+            }
+
+            // Runs after all rules so panel visibility reflects the final attribute visibility.
+            SetPanelVisibility(module.Module);
+        }
+
+        /// <summary>
+        /// Puts back the settings captured before the first rule touched each attribute; attributes
+        /// never touched are left as they are.
+        /// </summary>
+        public static void RestoreAttributeValues(ModuleHydratedDTO module)
+        {
+            foreach (var moduleAttribute in module.Module.ModuleAttributes)
+            {
+                if (_originalValues.Any(x => x.ModuleAttributeId == moduleAttribute.ModuleAttributeId))
+                {
+                    var attribute = _originalValues.First(x => x.ModuleAttributeId == moduleAttribute.ModuleAttributeId);
+                    moduleAttribute.IsActive = attribute.IsActive;
+                    moduleAttribute.IsEditable = attribute.IsEditable;
+                    // IsVisible is not captured in the snapshot, so it is not restored here.
+                    moduleAttribute.IsRequired = attribute.IsRequired;
+                }
+            }
+
+            foreach (var moduleLayout in module.Module.ModuleLayouts)
+            {
+                foreach (var panel in moduleLayout.Tabs.SelectMany(x => x.Panels))
+                {
+                    // A panel may appear in the snapshot more than once; the first match wins.
+                    var originalPanel = _originalPanelValues.FirstOrDefault(x => x.PanelId == panel.PanelId);
+                    if (originalPanel != null)
+                    {
+                        // The snapshot entry is the panel object itself, so this may copy the
+                        // panel's own current value back onto it.
+                        panel.IsVisible = originalPanel.IsVisible;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// A condition fires when any content value of its type, in any attribute of the content,
+        /// equals the condition value; it is not limited to one attribute.
+        /// </summary>
+        static void ApplyCondition(ConditionDTO condition, ConditionValueDTO conditionValue, ModuleContentHydratedDTO moduleContent, List<ActionDTO> actions, List<ModuleAttributeDTO> attributes)
+        {
+            // Unknown type ids fall through the switch and apply nothing.
+            switch ((ConditionValueType)condition.ConditionValueTypeId)
+            {
+                case ConditionValueType.Bit:
+                    if (moduleContent.ModuleAttributeContents.SelectMany(x => x.ModuleAttributeContentBits)
+                        .FirstOrDefault(x => x.Value == conditionValue.Bit) != null)
+                    {
+                        ApplyAction(actions, condition.ModuleAttributeConditions.ToList(), attributes);
+                    }
+                    break;
+                case ConditionValueType.DateTime:
+                    if (moduleContent.ModuleAttributeContents.SelectMany(x => x.ModuleAttributeContentDateTimeOffsets)
+                        .FirstOrDefault(x => x.Value == conditionValue.DateTimeOffset) != null)
+                    {
+                        ApplyAction(actions, condition.ModuleAttributeConditions.ToList(), attributes);
+                    }
+                    break;
+                case ConditionValueType.Decimal:
+                    // Compares the decimal's default ToString text, so formatting such as trailing
+                    // zeros or culture decides a match.
+                    if (moduleContent.ModuleAttributeContents.SelectMany(x => x.ModuleAttributeContentDecimals)
+                        .FirstOrDefault(x => x.Value.ToString() == conditionValue.Decimal) != null)
+                    {
+                        ApplyAction(actions, condition.ModuleAttributeConditions.ToList(), attributes);
+                    }
+                    break;
+                case ConditionValueType.Int:
+                    if (moduleContent.ModuleAttributeContents.SelectMany(x => x.ModuleAttributeContentInts)
+                        .FirstOrDefault(x => x.Value == conditionValue.Int) != null)
+                    {
+                        ApplyAction(actions, condition.ModuleAttributeConditions.ToList(), attributes);
+                    }
+                    break;
+                case ConditionValueType.String:
+                    if (moduleContent.ModuleAttributeContents.SelectMany(x => x.ModuleAttributeContentVarchars)
+                        .FirstOrDefault(x => x.Value == conditionValue.String) != null)
+                    {
+                        ApplyAction(actions, condition.ModuleAttributeConditions.ToList(), attributes);
+                    }
+                    break;
+                case ConditionValueType.UserGroup:
+                    if (moduleContent.ModuleAttributeContents.SelectMany(x => x.ModuleAttributeContentUserGroups)
+                        .FirstOrDefault(x => x.Value == conditionValue.UserGroup) != null)
+                    {
+                        ApplyAction(actions, condition.ModuleAttributeConditions.ToList(), attributes);
+                    }
+                    break;
+                case ConditionValueType.Value:
+                    if (moduleContent.ModuleAttributeContents.SelectMany(x => x.ModuleAttributeContentValues)
+                        .FirstOrDefault(x => x.Value == conditionValue.Value) != null)
+                    {
+                        ApplyAction(actions, condition.ModuleAttributeConditions.ToList(), attributes);
+                    }
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// The moduleAttributeConditions argument is not read; every action targets its own listed
+        /// attributes.
+        /// </summary>
+        static void ApplyAction(List<ActionDTO> actions, List<ModuleAttributeConditionDTO> moduleAttributeConditions, List<ModuleAttributeDTO> attributes)
+        {
+            foreach (var action in actions)
+            {
+                foreach (var actionModuleAttribute in action.ActionModuleAttributes)
+                {
+                    var attribute = attributes
+                        .FirstOrDefault(x => x.ModuleAttributeId == actionModuleAttribute.ModuleAttributeId);
+                    if (attribute != null)
+                    {
+                        // Only the first snapshot per attribute is kept, so a restore returns to
+                        // the state before any rule ran.
+                        if (!_originalValues.Any(x => x.ModuleAttributeId == attribute.ModuleAttributeId))
+                        {
+                            _originalValues.Add(new ModuleAttributeDTO()
+                            {
+                                ModuleAttributeId = attribute.ModuleAttributeId,
+                                IsActive = attribute.IsActive,
+                                IsEditable = attribute.IsEditable,
+                                IsRequired = attribute.IsRequired
+                            });
+                        }
+
+                        if (attribute != null)
+                        {
+                            switch ((ActionType)action.ActionTypeId)
+                            {
+                                case ActionType.Hide:
+                                    attribute.IsVisible = false;
+                                    break;
+                                case ActionType.MakeOptional:
+                                    attribute.IsRequired = false;
+                                    break;
+                                case ActionType.MakeRequired:
+                                    attribute.IsRequired = true;
+                                    break;
+                                case ActionType.Show:
+                                    attribute.IsVisible = true;
+                                    break;
+                                case ActionType.Edit:
+                                    attribute.IsEditable = true;
+                                    break;
+                                case ActionType.NoEdit:
+                                    attribute.IsEditable = false;
+                                    break;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        static void SetPanelVisibility(ModuleDTO module)
+        {
+            foreach (var moduleLayout in module.ModuleLayouts)
+            {
+                // Only attribute-group tabs are considered; panels on other tab types keep their
+                // visibility.
+                foreach (var panel in moduleLayout.Tabs.Where(x => x.TabTypeId == (int)TabType.AttributeGroup).SelectMany(x => x.Panels))
+                {
+                    // Reset to visible first so a panel hidden by an earlier run can reappear.
+                    panel.IsVisible = true;
+                    var panelAttributeIds = panel.PanelModuleAttributes.Select(x => x.ModuleAttributeId).ToList();
+                    // A panel is hidden only when none of its attributes is visible; a panel with
+                    // no attributes is always hidden.
+                    if (!module.ModuleAttributes.Any(x => panelAttributeIds.Contains(x.ModuleAttributeId) && x.IsVisible))
+                    {
+                        _originalPanelValues.Add(panel);
+                        panel.IsVisible = false;
+                    }
+                }
+            }
+        }
+    }
+}

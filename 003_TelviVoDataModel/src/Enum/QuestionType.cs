@@ -1,0 +1,26 @@
+namespace TelviVo.DataModel.Enum
+{
+    /// <summary>
+    /// Question input kinds. SubSurvey nests another survey, so keep the numbers stable.
+    /// </summary>
+    public enum QuestionType
+    {
+        Text = 1,
+        TextArea = 2,
+        Numeric = 3,
+        DateTime = 4,
+        Select = 5,
+        Image = 6,
+        GeoLocation = 7,
+        Date = 8,
+        Time = 9,
+        Email = 10,
+        Phone = 11,
+        Signature = 12,
+        SubSurvey = 13,
+        ExternalLink = 14,
+        UserGroup = 15,
+        WorkOrder = 16,
+        File = 17
+    }
+}

@@ -1,0 +1,13 @@
+namespace TelviVo.DataModel.Enum
+{
+    /// <summary>
+    /// Distance units, numbered from 1.
+    /// </summary>
+    public enum UnitDistance
+    {
+        Miles = 1,
+        Kilometers = 2,
+        Meters = 3,
+        Feet = 4,
+    }   
+}

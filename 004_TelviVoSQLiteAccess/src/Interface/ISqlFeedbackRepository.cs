@@ -1,0 +1,9 @@
+namespace TelviVo.SQLiteAccess.Interface
+{
+    /// <summary>
+    /// Uses only the generic base operations.
+    /// </summary>
+    public interface ISqlFeedbackRepository : ISQLiteDatabaseBase
+    {
+    }
+}

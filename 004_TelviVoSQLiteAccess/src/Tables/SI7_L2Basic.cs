@@ -1,0 +1,11 @@
+namespace TelviVo.SQLiteAccess.Tables
+{
+    /// <summary>
+    /// Lookup pair of number and name with no Id column.
+    /// </summary>
+    public class SI7_L2Basic
+    {
+        public int Number { get; set; }
+        public string Name { get; set; }
+    }
+}
