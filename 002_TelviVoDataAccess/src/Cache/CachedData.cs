@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Microsoft.Practices.Unity;
+using Unity;
 using TelviVo.DataAccess.Model;
 using TelviVo.DataModel.Entities;
 using TelviVo.DataModel.TransferObjects;

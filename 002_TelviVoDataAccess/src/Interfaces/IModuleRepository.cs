@@ -23,7 +23,7 @@ namespace TelviVo.DataAccess.Interfaces
 
         List<ModuleHydratedDTO> GetModulesForUser();
 
-        List<ModulePermission> GetUserModulePermissions();
+        List<SQLiteAccess.Tables.ModulePermission> GetUserModulePermissions();
         /// <summary>
         /// A null list is the default value for the module ids.
         /// </summary>

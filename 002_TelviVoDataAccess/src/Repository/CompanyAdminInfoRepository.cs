@@ -1,15 +1,11 @@
-using TelviVo.DataAccess.Constants;
 using TelviVo.DataAccess.Interfaces;
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
-using Microsoft.Practices.Unity;
 using TelviVo.DataAccess.Properties;
-using TelviVo.DataModel.ProcedureDTOs;
 using TelviVo.DataModel.TransferObjects;
 using SQLiteData = TelviVo.SQLiteAccess.Tables;
-using TelviVo.DataModel.Parameters;
 using SQLiteRepository = TelviVo.SQLiteAccess.Repository;
 
 namespace TelviVo.DataAccess.Repository

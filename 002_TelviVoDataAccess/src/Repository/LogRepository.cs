@@ -11,6 +11,7 @@ using TelviVo.DataAccess.Properties;
 using TelviVo.DataAccess.Interfaces;
 using TelviVo.DataModel.Entities;
 using TelviVo.DataModel.TransferObjects;
+using OperatingSystem = TelviVo.DataModel.Enum.OperatingSystem;
 
 namespace TelviVo.DataAccess.Repository
 {

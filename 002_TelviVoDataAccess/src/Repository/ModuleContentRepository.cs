@@ -1,8 +1,6 @@
-using Microsoft.Practices.Unity;
 using Newtonsoft.Json;
 using TelviVo.DataAccess.Interfaces;
 using TelviVo.DataAccess.Properties;
-using TelviVo.DataAccess.Services;
 using TelviVo.DataModel.Entities;
 using TelviVo.DataModel.Search.TransferObjects;
 using TelviVo.DataModel.TransferObjects;

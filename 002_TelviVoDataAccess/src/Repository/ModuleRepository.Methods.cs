@@ -47,7 +47,7 @@ namespace TelviVo.DataAccess.Repository
         public void UploadHydratedModules()
 
         {
-            var modules = SqlUoW.Modules.GetForUpload<Module>();
+            var modules = SqlUoW.Modules.GetForUpload<SQLiteAccess.Tables.Module>();
             foreach (var module in modules)
             {
                 var hModule = JsonConvert.DeserializeObject<ModuleHydratedDTO>(module.Data);
@@ -206,10 +206,10 @@ namespace TelviVo.DataAccess.Repository
 
         }
 
-        public List<ModulePermission> GetUserModulePermissions()
+        public List<SQLiteAccess.Tables.ModulePermission> GetUserModulePermissions()
         {
             LoadUserModulePermissions();
-            return SqlUoW.ModulePermissions.GetAll<ModulePermission>();
+            return SqlUoW.ModulePermissions.GetAll<SQLiteAccess.Tables.ModulePermission>();
         }
 
         #endregion

@@ -1,7 +1,6 @@
 using TelviVo.DataAccess.Interfaces;
 using TelviVo.DataModel.Search.TransferObjects;
 using TelviVo.DataModel.TransferObjects;
-using TelviVo.ExtensionMethods;
 using TelviVo.SQLiteAccess.Tables;
 using System;
 using System.Collections.Generic;

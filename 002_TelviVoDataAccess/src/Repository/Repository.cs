@@ -1,9 +1,7 @@
-using TelviVo.DataAccess.Constants;
 using TelviVo.DataAccess.Enums;
 using TelviVo.DataAccess.Interfaces;
 using TelviVo.DataAccess.Properties;
 using TelviVo.DataAccess.UoW;
-using TelviVo.DataModel.Enums;
 using TelviVo.DataModel.TransferObjects;
 using System;
 using System.Collections.Generic;

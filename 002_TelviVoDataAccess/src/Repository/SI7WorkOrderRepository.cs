@@ -1,14 +1,12 @@
 using Newtonsoft.Json;
 using TelviVo.DataModel.MobileEntities;
 using TelviVo.DataModel.TransferObjects;
-using TelviVo.DataAccess.Constants;
 using TelviVo.DataAccess.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
-using Microsoft.Practices.Unity;
 using TelviVo.DataAccess.Properties;
 using SQLiteData = TelviVo.SQLiteAccess.Tables;
 using SQLiteRepository = TelviVo.SQLiteAccess.Repository;

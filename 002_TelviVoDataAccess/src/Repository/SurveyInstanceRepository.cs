@@ -1,4 +1,3 @@
-using Microsoft.Practices.Unity;
 using Newtonsoft.Json;
 using TelviVo.DataAccess.Interfaces;
 using TelviVo.DataAccess.Properties;

@@ -16,7 +16,7 @@ namespace TelviVo.DataAccess.Repository
         {
             ValueListDTO valueList = new ValueListDTO() ;
 
-            ValueList storedValueList = SqlUoW.ValueLists.GetByValueListId(valueListId);
+            SQLiteAccess.Tables.ValueList storedValueList = SqlUoW.ValueLists.GetByValueListId(valueListId);
 
             if (storedValueList != null)
             {

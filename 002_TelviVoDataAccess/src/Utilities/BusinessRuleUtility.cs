@@ -166,19 +166,19 @@ namespace TelviVo.DataAccess.Utilities
                                 case ActionType.Hide:
                                     attribute.IsVisible = false;
                                     break;
-                                case ActionType.MakeOptional:
+                                case ActionType.DoNotRequire:
                                     attribute.IsRequired = false;
                                     break;
-                                case ActionType.MakeRequired:
+                                case ActionType.Require:
                                     attribute.IsRequired = true;
                                     break;
                                 case ActionType.Show:
                                     attribute.IsVisible = true;
                                     break;
-                                case ActionType.Edit:
+                                case ActionType.Editable:
                                     attribute.IsEditable = true;
                                     break;
-                                case ActionType.NoEdit:
+                                case ActionType.NotEditable:
                                     attribute.IsEditable = false;
                                     break;
                             }
@@ -194,7 +194,7 @@ namespace TelviVo.DataAccess.Utilities
             {
                 // Only attribute-group tabs are considered; panels on other tab types keep their
                 // visibility.
-                foreach (var panel in moduleLayout.Tabs.Where(x => x.TabTypeId == (int)TabType.AttributeGroup).SelectMany(x => x.Panels))
+                foreach (var panel in moduleLayout.Tabs.Where(x => x.TabTypeId == (int)TabType.Summary).SelectMany(x => x.Panels))
                 {
                     // Reset to visible first so a panel hidden by an earlier run can reappear.
                     panel.IsVisible = true;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TelviVo.DataModel.Helper;
 
 namespace TelviVo.DataModel.Entities
 {

@@ -23,5 +23,8 @@ namespace TelviVo.DataModel.Enum
         SystemCreated = 16,
         SystemModified = 17,
         Geography = 18,
+        Color = 19,
+        Bool = 20,
+        ModuleListFieldType = 21,
     }
 }

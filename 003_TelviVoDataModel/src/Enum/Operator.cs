@@ -15,6 +15,7 @@ namespace TelviVo.DataModel.Enum
         LessThanEqual = 8,
         Contains = 9,
         NotLike = 10,
-        Like = 11
+        Like = 11,
+        IsNullOrEmpty = 12
     }
 }

@@ -21,6 +21,13 @@ namespace TelviVo.DataModel.Enum
         ExternalLink = 14,
         UserGroup = 15,
         WorkOrder = 16,
-        File = 17
+        File = 17,
+        Barcode = 18,
+        Calculation = 19,
+        Header = 20,
+        Line = 21,
+        Switch = 22,
+        Image360 = 23,
+        Participants = 24
     }
 }

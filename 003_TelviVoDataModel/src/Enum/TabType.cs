@@ -14,6 +14,7 @@ namespace TelviVo.DataModel.Enum
         WorkOrders = 7,
         Custom = 8,
         Subtab = 9,
-        SI7WorkOrders = 10
+        SI7WorkOrders = 10,
+        Summary = 11
     }
 }

@@ -9,5 +9,7 @@ namespace TelviVo.DataModel.Enum
         Kilometers = 2,
         Meters = 3,
         Feet = 4,
+        NauticalMiles = 5,
+        Yards = 6,
     }   
 }

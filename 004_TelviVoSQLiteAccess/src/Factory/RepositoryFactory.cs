@@ -33,8 +33,6 @@ namespace TelviVo.SQLiteAccess.Factory
             repos.Add(typeof(Interface.ISqlCompanyRepository), new TelviVo.SQLiteAccess.Repository.SqlCompanyRepository());
             repos.Add(typeof(Interface.ISqlConfigurationRepository), new TelviVo.SQLiteAccess.Repository.SqlConfigurationRepository());
             repos.Add(typeof(Interface.ISqlGalralinSiteRepository), new TelviVo.SQLiteAccess.Repository.SqlGalralinSiteRepository());
-            // The SI7 repository is registered here though SI7 types are not in the base table
-            // list.
             repos.Add(typeof(Interface.ISqlSI7Repository), new TelviVo.SQLiteAccess.Repository.SqlSI7Repository());
             repos.Add(typeof(Interface.ISqlFeedbackRepository), new TelviVo.SQLiteAccess.Repository.SqlFeedbackRepository());
             repos.Add(typeof(Interface.ISqlGlobalSettingRepository), new TelviVo.SQLiteAccess.Repository.SqlGlobalSettingRepository());

@@ -36,7 +36,7 @@ namespace TelviVo.SQLiteAccess.Repository
             typeof(GlobalSetting),
             typeof(Image),
             typeof(Log),
-            typeof(Module),
+            typeof(Tables.Module),
             typeof(ModuleAssessment),
             typeof(ModuleContent),
             typeof(ModuleContentModuleContent),           
@@ -50,7 +50,14 @@ namespace TelviVo.SQLiteAccess.Repository
             typeof(SurveyPermission),
             typeof(User),
             typeof(ValueList),
-            typeof(CompanyAdminInfo)
+            typeof(CompanyAdminInfo),
+            typeof(SI7_EquipmentGroup),
+            typeof(SI7_EquipmentStyle),
+            typeof(SI7_L1Basic),
+            typeof(SI7_L2Basic),
+            typeof(SI7_L3Basic),
+            typeof(SI7_L4Basic),
+            typeof(SI7_ProblemCode)
         };
         private static SQLiteConnection _database;
         

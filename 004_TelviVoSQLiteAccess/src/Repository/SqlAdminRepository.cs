@@ -59,8 +59,8 @@ namespace TelviVo.SQLiteAccess.Repository
                     // content, so the switch picks which one to read.
                     switch((FieldType) primaryAttribute.FieldTypeId)
                     {
-                        case FieldType.TextBoxDropDown:
-                        case FieldType.CheckBoxList:
+                        case FieldType.Select:
+                        case FieldType.MultiSelect:
                             var retVal = "";
                             // Values are stored as value-list item ids; they are matched against
                             // the cached list and joined with ", ", e.g. selected ids 3 and 7 give
@@ -76,9 +76,9 @@ namespace TelviVo.SQLiteAccess.Repository
                                 }
                             }
                             return retVal;
-                        case FieldType.PlainText:
-                        case FieldType.MultiLineText:
-                        case FieldType.Url:
+                        case FieldType.Text:
+                        case FieldType.LongText:
+                        case FieldType.Hyperlink:
                         case FieldType.Color:
                             // Only the first stored value is shown; an empty list throws here,
                             // because the null-conditional guards only null items, not a missing
@@ -86,8 +86,8 @@ namespace TelviVo.SQLiteAccess.Repository
                             return primaryContent?.ModuleAttributeContentVarchars[0]?.Value ?? "";
                         case FieldType.Date:
                             return primaryContent?.ModuleAttributeContentDateTimeOffsets[0]?.Value.Date.ToString() ?? "";
-                        case FieldType.DateTime:
-                            // Date shows the stored date part only, while DateTime converts to
+                        case FieldType.Time:
+                            // Date shows the stored date part only, while Time converts to
                             // device local time before formatting with the current culture.
                             return primaryContent?.ModuleAttributeContentDateTimeOffsets[0]?.Value.ToLocalTime().ToString() ?? "";
                         case FieldType.UserGroup:
@@ -99,13 +99,13 @@ namespace TelviVo.SQLiteAccess.Repository
                                     userGroupsString = SqlUoW.Users.GetNamesForUserGroupIds(userGroups);
                             }
                             return userGroupsString;
-                        case FieldType.Number:
+                        case FieldType.WholeNumber:
                             return primaryContent?.ModuleAttributeContentInts[0]?.Value.ToString() ?? "";
                         case FieldType.Decimal:
                             // "G8" keeps at most eight significant digits, e.g. 12.3456789 shows
                             // as "12.345679".
                             return primaryContent?.ModuleAttributeContentDecimals[0]?.Value.ToString("G8") ?? "";
-                        case FieldType.CheckBox:
+                        case FieldType.YesNo:
                             // Unlike the other single-value cases this checks the count first, so
                             // no stored bit gives an empty string.
                             if (primaryContent.ModuleAttributeContentBits.Count == 0)

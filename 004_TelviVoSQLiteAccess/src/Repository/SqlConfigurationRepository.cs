@@ -80,13 +80,13 @@ namespace TelviVo.SQLiteAccess.Repository
                   SearchIsVisible = true,
                   RecentLocationIsVisible = true,
                   PlacesNearMeDistance = 15,
-                  PlacesNearMeUnitOfDistance = (int)UnitOfDistance.Miles
+                  PlacesNearMeUnitOfDistance = (int)TelviVo.DataModel.Enum.UnitDistance.Miles
                 });
               }
               else if (config.PlacesNearMeDistance == 0)
               {
                 config.PlacesNearMeDistance = 15;
-                config.PlacesNearMeUnitOfDistance = (int)UnitOfDistance.Miles;
+                config.PlacesNearMeUnitOfDistance = (int)TelviVo.DataModel.Enum.UnitDistance.Miles;
                 Update(config);
               }
             }

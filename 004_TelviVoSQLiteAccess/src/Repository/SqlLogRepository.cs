@@ -30,9 +30,9 @@ namespace TelviVo.SQLiteAccess.Repository
                            "Company - " + company.Name + " : " +
                            "Operating System - " +
                            (Device.RuntimePlatform ==
-                            OperatingSystem.Android
-                                ? OperatingSystem.Android
-                                : OperatingSystem.iOS) + " : " + "Error - ";
+                            TelviVo.DataModel.Enum.OperatingSystem.Android
+                                ? TelviVo.DataModel.Enum.OperatingSystem.Android
+                                : TelviVo.DataModel.Enum.OperatingSystem.iOS) + " : " + "Error - ";
 
                 var log = new LogDTO()
                 {

@@ -1,12 +1,10 @@
 using Newtonsoft.Json;
-using TelviVo.DataModel.DomainModels;
 using TelviVo.DataModel.TransferObjects;
 using TelviVo.SQLiteAccess.Interface;
 using TelviVo.SQLiteAccess.Tables;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SQLite.Net;
 
 namespace TelviVo.SQLiteAccess.Repository
 {

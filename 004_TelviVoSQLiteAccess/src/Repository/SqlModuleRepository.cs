@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
-using TelviVo.DataModel.Constants;
+using TelviVo.DataModel.Enum;
 using TelviVo.DataModel.TransferObjects;
 using TelviVo.SQLiteAccess.Interface;
 using TelviVo.SQLiteAccess.Tables;
@@ -163,9 +163,9 @@ namespace TelviVo.SQLiteAccess.Repository
                 try
                 {
                     var modulePermission = SqlUoW.ModulePermissions.GetByModuleId(module.Module.ModuleId);
-                    modulePermission.RelatedTab = module.Module.ModuleLayouts.SelectMany(x => x.Tabs).Any(x => x.TabTypeId == (int)TabTypes.Relationships);
-                    modulePermission.SurveyTab = module.Module.ModuleLayouts.SelectMany(x => x.Tabs).Any(x => x.TabTypeId == (int)TabTypes.Surveys);
-                    modulePermission.SummaryTab = module.Module.ModuleLayouts.SelectMany(x => x.Tabs).Any(x => x.TabTypeId == (int)TabTypes.Summary);
+                    modulePermission.RelatedTab = module.Module.ModuleLayouts.SelectMany(x => x.Tabs).Any(x => x.TabTypeId == (int)TabType.Related);
+                    modulePermission.SurveyTab = module.Module.ModuleLayouts.SelectMany(x => x.Tabs).Any(x => x.TabTypeId == (int)TabType.Surveys);
+                    modulePermission.SummaryTab = module.Module.ModuleLayouts.SelectMany(x => x.Tabs).Any(x => x.TabTypeId == (int)TabType.Summary);
                     return modulePermission;
                 }
                 catch (System.Exception ex)

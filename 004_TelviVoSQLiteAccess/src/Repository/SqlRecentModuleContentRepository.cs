@@ -65,7 +65,7 @@ namespace TelviVo.SQLiteAccess.Repository
                         $"select mc.* from moduleContent mc join RecentModuleContent rmc on mc.ModuleContentId = rmc.ModuleContentId and mc.UserGroupId = rmc.UserGroupId and mc.CompanyId = rmc.CompanyId where mc.UserGroupId = {SqlUoW.Sessions.UserGroupId.Value} and mc.CompanyId = {SqlUoW.Sessions.CompanyId} order by rmc.Created desc";
                     // Distinct runs before Take so repeated joined rows do not use up the maxList
                     // slots.
-                    var tempRecents = Database.Query<ModuleContent>(SqlStatement).Distinct().Take(maxList).ToList();
+                    var tempRecents = Database.Query<Tables.ModuleContent>(SqlStatement).Distinct().Take(maxList).ToList();
                     if (tempRecents.Any())
                     {
                         return tempRecents.Select(x => JsonConvert.DeserializeObject<ModuleContentHydratedDTO>(x.Data))

@@ -259,9 +259,9 @@ namespace TelviVo.SQLiteAccess.Repository
                         // display primary attribute
                         var primaryAttribute = attributes == null ? null : (from x in attributes where x.IsPrimaryAttribute select new DisplayFieldDTO() {ModuleAttributeId = x.ModuleAttributeId}).FirstOrDefault();
                         // display location attribute with coordinates
-                        var locationAttribute = attributes == null ? null : (from x in attributes where x.FieldTypeId == (int)FieldType.Location select new DisplayFieldDTO() { ModuleAttributeId = x.ModuleAttributeId }).FirstOrDefault();
+                        var locationAttribute = attributes == null ? null : (from x in attributes where x.FieldTypeId == (int)FieldType.Geography select new DisplayFieldDTO() { ModuleAttributeId = x.ModuleAttributeId }).FirstOrDefault();
                         // sort location attribute with coordinates
-                        var sortAttribute = attributes == null ? null : (from x in attributes where x.FieldTypeId == (int)FieldType.Location select new SortAttributeDTO() {ModuleAttributeId = x.ModuleAttributeId}).FirstOrDefault();
+                        var sortAttribute = attributes == null ? null : (from x in attributes where x.FieldTypeId == (int)FieldType.Geography select new SortAttributeDTO() {ModuleAttributeId = x.ModuleAttributeId}).FirstOrDefault();
                         
                         // filter for pulling all report
                         if (locationAttribute != null && sortAttribute != null)
@@ -276,7 +276,7 @@ namespace TelviVo.SQLiteAccess.Repository
                                 SortAttributes = new List<SortAttributeDTO>() { sortAttribute },
                                 SortDescending = false,
                                 Filter = GetFilter(report),
-                                SortFieldType = FieldType.Location
+                                SortFieldType = FieldType.Geography
                             };
                         }
                     }

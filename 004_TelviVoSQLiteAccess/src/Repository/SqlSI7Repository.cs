@@ -18,7 +18,7 @@ namespace TelviVo.SQLiteAccess.Repository
         {
             lock (locker)
             {
-                return Database.Query<SI7_L1Basic>("select * from SI7_L1Basics").ToList();
+                return Database.Query<SI7_L1Basic>("select * from SI7_L1Basic").ToList();
             }
         }
 

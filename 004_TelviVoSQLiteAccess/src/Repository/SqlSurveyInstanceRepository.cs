@@ -4,9 +4,8 @@ using Newtonsoft.Json;
 using System.Linq;
 using TelviVo.DataModel.MobileEntities;
 using TelviVo.DataModel.TransferObjects;
-using TelviVo.SQLiteAccess.SqlUnitOfWork;
 using TelviVo.SQLiteAccess.Tables;
-using Microsoft.Practices.Unity;
+using Unity;
 using TelviVo.SQLiteAccess.Interface;
 
 namespace TelviVo.SQLiteAccess.Repository

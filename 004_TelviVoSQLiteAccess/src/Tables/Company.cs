@@ -1,4 +1,4 @@
-using SQLite.Net.Attributes;
+using SQLite;
 using Newtonsoft.Json.Linq;
 
 namespace TelviVo.SQLiteAccess.Tables

@@ -1,4 +1,3 @@
-using TelviVo.SQLiteAccess.Configuration;
 
 namespace TelviVo.SQLiteAccess.Tables
 {

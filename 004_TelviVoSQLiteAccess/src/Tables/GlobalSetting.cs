@@ -1,6 +1,6 @@
 using System;
 using TelviVo.DataModel.TransferObjects;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace TelviVo.SQLiteAccess.Tables
 {

@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 using TelviVo.DataModel.TransferObjects;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace TelviVo.SQLiteAccess.Tables
 {

@@ -1,7 +1,7 @@
 using System;
 using Newtonsoft.Json;
 using TelviVo.DataModel.TransferObjects;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace TelviVo.SQLiteAccess.Tables
 {
@@ -70,7 +70,7 @@ namespace TelviVo.SQLiteAccess.Tables
 
         public int LastModifiedByUserId { set; get; }
 
-        [NotNull, Default(true, false)]
+        [NotNull]
         public bool HasBeenTouchedByDevice { set; get; }
 
         public int CreatedByUserId { get; set; }

@@ -1,5 +1,5 @@
 using TelviVo.DataModel.TransferObjects;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace TelviVo.SQLiteAccess.Tables
 {

@@ -1,5 +1,5 @@
 using System;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace TelviVo.SQLiteAccess.Tables
 {
@@ -18,11 +18,11 @@ namespace TelviVo.SQLiteAccess.Tables
         /// NOCASE collation makes Email comparisons case-insensitive, so lookups match whatever
         /// case the address was typed in.
         /// </summary>
-        [Indexed(Name = "EmailPasswordIndex", Order = 1), SQLite.Net.Attributes.Collation("NOCASE")]
+        [Indexed(Name = "EmailPasswordIndex", Order = 1), Collation("NOCASE")]
         public string Email { get; set; }
-        [SQLite.Net.Attributes.Collation("NOCASE")]
+        [Collation("NOCASE")]
         public string Name { get; set; }
-        [SQLite.Net.Attributes.Collation("NOCASE")]
+        [Collation("NOCASE")]
         public string UserName { get; set; }
         [Indexed(Name = "EmailPasswordIndex", Order = 2)]
         public string Password { get; set; }

@@ -1,6 +1,6 @@
 namespace TelviVo.SQLiteAccess.UnityAccess
 {
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     public class UnityConfig
     {

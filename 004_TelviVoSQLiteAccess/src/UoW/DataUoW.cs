@@ -1,12 +1,9 @@
 using TelviVo.SQLiteAccess.Interface;
 using System;
-using TelviVo.SQLiteAccess.Configuration;
 using TelviVo.SQLiteAccess.Factory;
 using TelviVo.SQLiteAccess.Tables;
 using TelviVo.DataAccess.Model;
-using Microsoft.Practices.Unity;
-using TelviVo.SQLiteAccess.Common;
-using SQLite.Net.Async;
+using Unity;
 
 
 namespace TelviVo.SQLiteAccess.UoW

@@ -1,12 +1,8 @@
 using TelviVo.SQLiteAccess.Interface;
-using TelviVo.SQLiteAccess.Configuration;
 using TelviVo.SQLiteAccess.Factory;
 using TelviVo.SQLiteAccess.Tables;
 using TelviVo.DataAccess.Model;
-using Microsoft.Practices.Unity;
-using TelviVo.SQLiteAccess.Common;
-using SQLite.Net.Async;
-using TelviVo.SQLiteAccess.Model;
+using Unity;
 using TelviVo.SQLiteAccess.UnityAccess;
 
 namespace TelviVo.SQLiteAccess.UoW
