@@ -194,7 +194,7 @@ namespace TelviVo.DataAccess.Utilities
             {
                 // Only attribute-group tabs are considered; panels on other tab types keep their
                 // visibility.
-                foreach (var panel in moduleLayout.Tabs.Where(x => x.TabTypeId == (int)TabType.Summary).SelectMany(x => x.Panels))
+                foreach (var panel in moduleLayout.Tabs.Where(x => x.TabTypeId == (int)TabType.Module).SelectMany(x => x.Panels))
                 {
                     // Reset to visible first so a panel hidden by an earlier run can reappear.
                     panel.IsVisible = true;

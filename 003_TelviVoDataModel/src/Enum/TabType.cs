@@ -14,7 +14,6 @@ namespace TelviVo.DataModel.Enum
         WorkOrders = 7,
         Custom = 8,
         Subtab = 9,
-        SI7WorkOrders = 10,
-        Summary = 11
+        SI7WorkOrders = 10
     }
 }

@@ -165,7 +165,7 @@ namespace TelviVo.SQLiteAccess.Repository
                     var modulePermission = SqlUoW.ModulePermissions.GetByModuleId(module.Module.ModuleId);
                     modulePermission.RelatedTab = module.Module.ModuleLayouts.SelectMany(x => x.Tabs).Any(x => x.TabTypeId == (int)TabType.Related);
                     modulePermission.SurveyTab = module.Module.ModuleLayouts.SelectMany(x => x.Tabs).Any(x => x.TabTypeId == (int)TabType.Surveys);
-                    modulePermission.SummaryTab = module.Module.ModuleLayouts.SelectMany(x => x.Tabs).Any(x => x.TabTypeId == (int)TabType.Summary);
+                    modulePermission.SummaryTab = module.Module.ModuleLayouts.SelectMany(x => x.Tabs).Any(x => x.TabTypeId == (int)TabType.Module);
                     return modulePermission;
                 }
                 catch (System.Exception ex)

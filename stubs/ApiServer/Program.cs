@@ -1,0 +1,154 @@
+// Stand-in for the company servers (the company-lookup server and the company web API), which can't be had.
+// Start: dotnet run --project stubs/ApiServer [--urls http://localhost:5080] [--seed path/to/seed.json]
+// The route table below holds every call it answers; Store.cs holds the data and the work behind them.
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using TelviVo.DataModel.Search.TransferObjects;
+using static ApiServer.Store;
+
+namespace ApiServer
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            Build(args).Run();
+        }
+
+        /// <summary>
+        /// The server, ready to start (tests start it in-process).
+        /// </summary>
+        public static WebApplication Build(string[] args)
+        {
+            var builder = WebApplication.CreateBuilder(args);
+            if (string.IsNullOrEmpty(builder.Configuration["urls"]))
+            {
+                builder.WebHost.UseUrls("http://localhost:5080");
+            }
+            builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
+            var app = builder.Build();
+            var store = Store.Load(builder.Configuration["seed"] ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
+            var data = store.Data;
+
+            // Every call but the anonymous ones needs "Authorization: bearer <token>"; calls run one at a time on the data.
+            void Map(string verb, string pattern, Func<Call, object> handler, bool anonymous = false)
+            {
+                app.MapMethods(pattern, new[] { verb }, async (HttpContext http) =>
+                {
+                    var call = new Call { Http = http, Text = await new StreamReader(http.Request.Body).ReadToEndAsync() };
+                    lock (store)
+                    {
+                        call.User = store.UserFor(http.Request.Headers.Authorization);
+                        if (call.User == null && !anonymous)
+                        {
+                            return Results.Unauthorized();
+                        }
+                        var answer = handler(call);
+                        return answer == null ? Results.NotFound() : answer as IResult ?? Json(answer);
+                    }
+                });
+            }
+
+            // the company lookup (the app's TasServerURL): the companies an email belongs to, whatever the password
+            Map("GET", "/api/Instances/{email}/{password?}", c => store.Companies(c.Route("email"), c.BaseUrl), true);
+
+            // signing in and passwords
+            Map("POST", "/token", c => store.Token(c.Text), true);
+            Map("POST", "/api/Account/ForgotPassword", c => data.Accounts.Any(a => a.Email.Equals(c.Str("Email"), StringComparison.OrdinalIgnoreCase))
+                ? "Email Sent" : Json("No account has that email.", 400), true);
+            Map("POST", "/api/Account/SetPasswordWithToken", c => store.SetPassword(c.Str("Token"), c.Str("NewPassword"), c.Int("GroupId")), true);
+            Map("POST", "/api/User/ValidatePasswordComplexity/{id}", c => c.Id() == c.User.UserGroupId
+                ? store.ChangePassword(c.User, c.Str("CurrentPassword"), c.Str("Password"), c.Str("ConfirmPassword")) : Json("Failed: not your account.", 403));
+            Map("GET", "/api/permission/Update", c => true);
+
+            // user groups and settings
+            Map("GET", "/api/odata/UserGroups", c => V(store.CompanyOf(c.User).UserGroupIds.Select(store.UserGroup).Where(g => g != null)));
+            Map("GET", "/api/odata/UserGroups({id})", c => store.CompanyOf(c.User).UserGroupIds.Contains(c.Id()) ? store.UserGroup(c.Id()) : null);
+            Map("GET", "/api/GlobalSetting/List", c => V(data.GlobalSettings));
+            Map("GET", "/api/admin/GetCompanyAdminInfo", c => store.CompanyOf(c.User).AdminInfo);
+
+            // modules
+            Map("GET", "/api/Module/GetPrimaryModuleForUser", c => V(store.Modules(c.User).Select(m => m["Module"]).Where(m => B(m, "IsPrimary"))));
+            Map("POST", "/api/permission/getmoduleperms", c => V(store.ModulePermissions(c.User).Where(p => c.Ints("moduleIds").Contains(I(p, "ModuleId")))));
+            Map("POST", "/api/Module/GetHydratedModules", c => store.HydratedModules(c.User, c.Ints("moduleIds")));
+            Map("GET", "/api/Module/GetHydratedModules", c => store.HydratedModules(c.User,
+                int.TryParse(c.Http.Request.Query["moduleId"], out var id) ? new[] { id } : new int[0]));
+
+            // module contents, search, recent locations
+            Map("POST", "/api/ModuleContent/Search", c => store.Search(c.User, c.Body.ToObject<ModuleContentSearchRequest>()));
+            Map("POST", "/api/ModuleContent/GetByIds", c => V(store.Contents(c.User).Where(m => c.Ints("moduleContentIds").Contains(I(m, "ModuleContentId")))));
+            Map("GET", "/api/ModuleContent/GetRecent", c => V(data.RecentModuleContents.Where(r => I(r, "UserGroupId") == c.User.UserGroupId)));
+            Map("GET", "/api/ModuleContent/{ids}", c => V(store.Contents(c.User).Where(m => c.Route("ids").Split(',').Contains(I(m, "ModuleContentId").ToString()))));
+            Map("GET", "/api/PartialHydration/GetHydratedModuleContentRecentAndBook", c => V(data.RecentModuleContents
+                .Where(r => I(r, "UserGroupId") == c.User.UserGroupId).OrderByDescending(r => When(r, "Modified"))
+                .Join(store.Contents(c.User).Where(m => I(m, "ModuleId") == store.LocationModuleId), r => I(r, "ModuleContentId"), m => I(m, "ModuleContentId"), (r, m) => m)));
+            Map("GET", "/api/RecentLocation/{id}", c => store.Visit(c.User, c.Id()));
+
+            // bookmarks
+            Map("GET", "/api/Bookmark/GetByUserId/{moduleId?}", c => V(data.Bookmarks.Where(b => I(b, "UserGroupId") == c.User.UserGroupId
+                && (c.Route("moduleId") == null || data.ModuleContents.Any(m => I(m, "ModuleContentId") == I(b, "ModuleContentId") && I(m, "ModuleId") == c.Id("moduleId"))))));
+            Map("GET", "/api/Bookmark/GetByModuleContentId/{id}", c => V(data.Bookmarks
+                .Where(b => I(b, "UserGroupId") == c.User.UserGroupId && I(b, "ModuleContentId") == c.Id()).Select(b => new { BookmarkId = I(b, "BookmarkId"), ModuleContentId = c.Id() })));
+            Map("POST", "/api/odata/Bookmarks", c =>
+            {
+                c.Body["UserGroupId"] = c.User.UserGroupId;
+                return Json(Stamp((JObject)c.Body, "BookmarkId", data.Bookmarks, c.User), 201);
+            });
+            Map("DELETE", "/api/odata/Bookmarks({id})", c =>
+                data.Bookmarks.RemoveAll(b => I(b, "BookmarkId") == c.Id() && I(b, "UserGroupId") == c.User.UserGroupId) > 0 ? Results.NoContent() : null);
+
+            // assessments, surveys, reports
+            Map("GET", "/api/Assessment/GetUserAssessments", c => V(data.Assessments.Select(store.HydratedAssessment)));
+            Map("POST", "/api/AssessmentInstance/Tablet/GetLastCompletedAndActive", c => V(LastCompletedAndActive(data.AssessmentInstances,
+                i => store.MasterOfAssessment(I(i, "AssessmentId")), c.Ints("masterAssessmentIds"), c.Ints("moduleContentIds"))));
+            Map("POST", "/api/permission/GetLoggedIn", c => V(data.SurveyPermissions.Where(p => store.GroupsOf(c.User).Contains(I(p, "UserGroupId"))
+                && (c.Ints("surveyIds").Count == 0 || c.Ints("surveyIds").Contains(I(p, "SurveyId"))) && (!B(c.Body, "activeOnly") || store.SurveyIsActive(I(p, "SurveyId"))))));
+            Map("POST", "/api/Survey/tablet/GetActive", c => V(c.Ints("masterSurveyIds").Where(store.SurveyIsActive)));
+            Map("POST", "/api/Survey/Tablet/Ids", c => V(store.SurveyIdsToLoad(c.Ints("masterSurveyIds"), c.Ints("moduleContentIds"))));
+            Map("POST", "/api/Survey/GetHydratedSurveys", c => store.HydratedSurveys(c.Ints("surveyIds")));
+            Map("POST", "/api/SurveyInstance/GetLastCompletedAndActive", c => V(LastCompletedAndActive(data.SurveyInstances,
+                i => store.MasterOfSurvey(I(i, "SurveyId")), c.Ints("masterSurveyIds"), c.Ints("moduleContentIds"))));
+            Map("GET", "/api/Report/GetHydratedReport/{id}", c => data.Reports.FirstOrDefault(r => I(r, "ReportId") == c.Id()));
+
+            // what the app sends in: feedback and its error log
+            Map("POST", "/api/Feedback/FeedbackEmailFromTablet", c => Stamp((JObject)c.Body, "FeedbackId", data.Feedback, c.User) != null);
+            Map("POST", "/api/error/LogOnTelviVo/{**rest}", c =>
+            {
+                Console.WriteLine($"app log ({c.User.Username}): {c.Str("Message")}");
+                return Stamp((JObject)c.Body, "LogId", data.Logs, c.User) != null;
+            });
+            return app;
+        }
+
+        public static IResult Json(object answer, int status = 200) =>
+            Results.Content(JsonConvert.SerializeObject(answer), "application/json", Encoding.UTF8, status);
+    }
+
+    /// <summary>
+    /// One call: who makes it, its route values and its body.
+    /// </summary>
+    public class Call
+    {
+        public HttpContext Http;
+        public Account User;
+        public string Text;
+        JToken body;
+
+        public JToken Body => body ??= string.IsNullOrWhiteSpace(Text) ? new JObject() : JsonConvert.DeserializeObject<JToken>(Text, Settings);
+
+        public string BaseUrl => $"{Http.Request.Scheme}://{Http.Request.Host}";
+
+        public string Route(string name) => (string)Http.GetRouteValue(name);
+
+        public int Id(string name = "id") => int.Parse(Route(name));
+
+        public string Str(string name) => (string)Field(name);
+
+        public int Int(string name) => (int?)Field(name) ?? 0;
+
+        public List<int> Ints(string name) => Field(name)?.Values<int>().ToList() ?? new List<int>();
+
+        JToken Field(string name) => (Body as JObject)?.GetValue(name, StringComparison.OrdinalIgnoreCase);
+    }
+}

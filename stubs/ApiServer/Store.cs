@@ -1,0 +1,468 @@
+// Stand-in for the company servers (the company-lookup server and the company web API), which can't be had.
+// The data behind it: seed.json, loaded at start and then kept in memory; the accounts and their bearer tokens;
+// and the work the calls ask for (permissions, hydration, searches, last completed instances).
+using System.Globalization;
+using System.Security.Cryptography;
+using Microsoft.AspNetCore.WebUtilities;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using TelviVo.DataModel.Entities;
+using TelviVo.DataModel.Search.TransferObjects;
+using TelviVo.DataModel.TransferObjects;
+
+namespace ApiServer
+{
+    public class Company
+    {
+        public int CompanyId;
+        public string CompanyName;
+        public string InstanceId;
+        public List<int> UserGroupIds = new List<int>();
+        public JObject AdminInfo = new JObject();
+    }
+
+    /// <summary>
+    /// A user's sign-in to one company (an email may have one per company).
+    /// </summary>
+    public class Account
+    {
+        public string Email;
+        public string Password;
+        public int CompanyId;
+        public int UserGroupId;
+        public string Username;
+        public bool IsAdmin;
+        public bool PasswordExpired;
+        public string ResetToken;
+    }
+
+    /// <summary>
+    /// Two module contents joined through a ModuleModule (the related tab, related searches).
+    /// </summary>
+    public class Relation
+    {
+        public int ModuleModuleId;
+        public int LeftModuleContentId;
+        public int RightModuleContentId;
+    }
+
+    public class Seed
+    {
+        public List<Company> Companies = new List<Company>();
+        public List<Account> Accounts = new List<Account>();
+        public List<Relation> Relations = new List<Relation>();
+        public List<JObject> UserGroups = new List<JObject>(), GlobalSettings = new List<JObject>(), ModulePermissions = new List<JObject>(),
+            SurveyPermissions = new List<JObject>(), Modules = new List<JObject>(), ValueLists = new List<JObject>(), ModuleContents = new List<JObject>(),
+            Surveys = new List<JObject>(), SubSurveys = new List<JObject>(), Assessments = new List<JObject>(), Reports = new List<JObject>(),
+            Bookmarks = new List<JObject>(), RecentModuleContents = new List<JObject>(), SurveyInstances = new List<JObject>(),
+            AssessmentInstances = new List<JObject>(), Logs = new List<JObject>(), Feedback = new List<JObject>();
+    }
+
+    public class Store
+    {
+        /// <summary>
+        /// The app's DTO each seed item (by JSON path) is read as, so a name the app does not know stops the load.
+        /// </summary>
+        static readonly Dictionary<string, Type> Shapes = new Dictionary<string, Type>
+        {
+            ["UserGroups[*]"] = typeof(UserGroup), ["GlobalSettings[*]"] = typeof(GlobalSettingDTO), ["ModulePermissions[*]"] = typeof(ModulePermissionDTO),
+            ["SurveyPermissions[*]"] = typeof(SurveyPermissionDTO), ["Modules[*]"] = typeof(ModuleHydratedDTO), ["ValueLists[*]"] = typeof(ValueListDTO),
+            ["ModuleContents[*]"] = typeof(ModuleContentHydratedDTO), ["Surveys[*]"] = typeof(SurveyDTO), ["SubSurveys[*]"] = typeof(SubSurveyDTO),
+            ["Assessments[*]"] = typeof(AssessmentFullDTO), ["Reports[*]"] = typeof(ReportDTO), ["Bookmarks[*]"] = typeof(Bookmark),
+            ["RecentModuleContents[*]"] = typeof(MobileRecentModuleContent), ["SurveyInstances[*]"] = typeof(SurveyInstanceHydrateDTO),
+            ["AssessmentInstances[*]"] = typeof(AssessmentInstanceContentDTO), ["Companies[*].AdminInfo"] = typeof(CompanyAdminInfoDTO),
+        };
+
+        static readonly TimeSpan TokenLife = TimeSpan.FromMinutes(30);
+
+        /// <summary>
+        /// Dates stay the text they came as (the app may run in the same process, so the global defaults are left alone).
+        /// </summary>
+        public static readonly JsonSerializerSettings Settings = new JsonSerializerSettings { DateParseHandling = DateParseHandling.None };
+
+        public Seed Data;
+        readonly Dictionary<string, (Account User, DateTimeOffset Expires)> tokens = new Dictionary<string, (Account, DateTimeOffset)>();
+        readonly Dictionary<string, Account> refreshTokens = new Dictionary<string, Account>();
+
+        public static Store Load(string path)
+        {
+            var seed = JsonConvert.DeserializeObject<JObject>(File.ReadAllText(path), Settings);
+            var strict = JsonSerializer.Create(new JsonSerializerSettings { MissingMemberHandling = MissingMemberHandling.Error, DateParseHandling = DateParseHandling.None });
+            foreach (var shape in Shapes)
+            {
+                foreach (var item in seed.SelectTokens(shape.Key))
+                {
+                    try
+                    {
+                        item.ToObject(shape.Value, strict);
+                    }
+                    catch (JsonException e)
+                    {
+                        throw new InvalidDataException($"{path} {item.Path}: {e.Message}");
+                    }
+                }
+            }
+            return new Store { Data = seed.ToObject<Seed>(JsonSerializer.Create(Settings)) };
+        }
+
+        #region helpers
+
+        public static int I(JToken t, string name) => (int?)t?[name] ?? 0;
+
+        public static bool B(JToken t, string name) => (bool?)t?[name] ?? false;
+
+        public static object V(object list) => new { value = list };
+
+        public static string Now => DateTimeOffset.Now.ToString("o");
+
+        public static DateTimeOffset When(JToken t, string name) =>
+            DateTimeOffset.TryParse((string)t?[name], CultureInfo.InvariantCulture, DateTimeStyles.None, out var when) ? when : DateTimeOffset.MinValue;
+
+        static string NewToken() => Convert.ToHexString(RandomNumberGenerator.GetBytes(24));
+
+        /// <summary>
+        /// The integer values of every property with that name anywhere below the roots (ids a survey or module refers to).
+        /// </summary>
+        static HashSet<int> Refs(IEnumerable<JToken> roots, string name) =>
+            roots.OfType<JContainer>().SelectMany(r => r.Descendants()).OfType<JProperty>()
+                .Where(p => p.Name == name && p.Value.Type == JTokenType.Integer).Select(p => (int)p.Value).ToHashSet();
+
+        /// <summary>
+        /// Gives a new row its id, owner and times.
+        /// </summary>
+        public static JObject Stamp(JObject row, string idName, List<JObject> list, Account user)
+        {
+            row[idName] = list.Select(x => I(x, idName)).DefaultIfEmpty(0).Max() + 1;
+            row["Created"] = row["Modified"] = Now;
+            row["CreatedByUserId"] = row["LastModifiedByUserId"] = user.UserGroupId;
+            list.Add(row);
+            return row;
+        }
+
+        #endregion
+
+        #region sign in
+
+        public Company CompanyOf(Account user) => Data.Companies.First(c => c.CompanyId == user.CompanyId);
+
+        /// <summary>
+        /// The company lookup: every company the email has a sign-in for, all served from this server's address.
+        /// </summary>
+        public object Companies(string email, string apiUrl) =>
+            Data.Accounts.Where(a => a.Email.Equals(email, StringComparison.OrdinalIgnoreCase)).Select(a => new
+            {
+                CompanyOf(a).CompanyId, CompanyOf(a).CompanyName, ApiUrl = apiUrl, a.Username, a.UserGroupId, IsLoaded = false, CompanyOf(a).InstanceId,
+            }).ToList();
+
+        /// <summary>
+        /// POST /token: the password and refresh_token grants; the body is a form whatever its content type.
+        /// </summary>
+        public object Token(string body)
+        {
+            var form = QueryHelpers.ParseQuery(body);
+            string Field(string key) => form.TryGetValue(key, out var v) ? v.ToString() : null;
+            Account user;
+            if (Field("grant_type") == "refresh_token")
+            {
+                if (!refreshTokens.TryGetValue(Field("refresh_token") ?? "", out user))
+                {
+                    return Program.Json(new { error = "invalid_grant", error_description = "The refresh token is invalid." }, 400);
+                }
+            }
+            else
+            {
+                user = Data.Accounts.FirstOrDefault(a => a.Username.Equals(Field("username"), StringComparison.OrdinalIgnoreCase));
+                if (user == null || user.Password != Field("password"))
+                {
+                    return Program.Json(new { error = "invalid_grant", error_description = "The username or password is incorrect." }, 400);
+                }
+                if (user.PasswordExpired)
+                {
+                    user.ResetToken = NewToken();
+                    return Program.Json(new { error = "Password Reset", error_description = user.ResetToken + "/" + user.UserGroupId }, 400);
+                }
+            }
+            var issued = DateTimeOffset.UtcNow;
+            var access = NewToken();
+            var refresh = NewToken();
+            tokens[access] = (user, issued + TokenLife);
+            refreshTokens[refresh] = user;
+            return new JObject
+            {
+                ["access_token"] = access, ["token_type"] = "bearer", ["expires_in"] = (long)TokenLife.TotalSeconds - 1, ["refresh_token"] = refresh,
+                ["UserGroupId"] = user.UserGroupId, ["IsAdmin"] = user.IsAdmin, ["IsSuperAdmin"] = false,
+                [".issued"] = issued.ToString("r"), [".expires"] = (issued + TokenLife).ToString("r"),
+            };
+        }
+
+        /// <summary>
+        /// The account an "Authorization: bearer token" header stands for, or null.
+        /// </summary>
+        public Account UserFor(string authorization)
+        {
+            var parts = (authorization ?? "").Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            return parts.Length == 2 && parts[0].Equals("bearer", StringComparison.OrdinalIgnoreCase)
+                && tokens.TryGetValue(parts[1].Trim(), out var token) && token.Expires > DateTimeOffset.UtcNow ? token.User : null;
+        }
+
+        public object SetPassword(string resetToken, string newPassword, int userGroupId)
+        {
+            var user = Data.Accounts.FirstOrDefault(a => a.UserGroupId == userGroupId && a.ResetToken != null && a.ResetToken == resetToken);
+            if (user == null || string.IsNullOrEmpty(newPassword))
+            {
+                return Program.Json("The reset token is not valid.", 400);
+            }
+            user.Password = newPassword;
+            user.PasswordExpired = false;
+            user.ResetToken = null;
+            return "Password Set";
+        }
+
+        /// <summary>
+        /// Change password; the app treats an answer holding "Not" or "Fail" as a failure.
+        /// </summary>
+        public object ChangePassword(Account user, string current, string password, string confirm)
+        {
+            var problem = current != user.Password ? "Failed: the current password is not correct."
+                : password != confirm ? "Failed: the new passwords do not match."
+                : !System.Text.RegularExpressions.Regex.IsMatch(password ?? "", "^(?=.*[A-Z])(?=.*[0-9])(?=.*[a-z]).{8,}$") ? "Failed: the new password does not meet the complexity rule."
+                : null;
+            if (problem != null)
+            {
+                return Program.Json(problem, 400);
+            }
+            user.Password = password;
+            return "Password Changed";
+        }
+
+        #endregion
+
+        #region permissions and modules
+
+        public JObject UserGroup(int id) => Data.UserGroups.FirstOrDefault(g => I(g, "UserGroupId") == id);
+
+        /// <summary>
+        /// The user and the groups the user is bound to: the holders of the user's permissions.
+        /// </summary>
+        public List<int> GroupsOf(Account user) =>
+            (UserGroup(user.UserGroupId)?["Groups"] ?? new JArray()).Select(g => I(g, "GroupUserGroupId")).Append(user.UserGroupId).ToList();
+
+        public IEnumerable<JObject> ModulePermissions(Account user) => Data.ModulePermissions.Where(p => GroupsOf(user).Contains(I(p, "UserGroupId")));
+
+        public IEnumerable<JObject> Modules(Account user)
+        {
+            var readable = ModulePermissions(user).Where(p => B(p, "Read")).Select(p => I(p, "ModuleId")).ToHashSet();
+            return Data.Modules.Where(m => readable.Contains(I(m["Module"], "ModuleId")));
+        }
+
+        public IEnumerable<JObject> Contents(Account user)
+        {
+            var modules = Modules(user).Select(m => I(m["Module"], "ModuleId")).ToHashSet();
+            return Data.ModuleContents.Where(c => modules.Contains(I(c, "ModuleId")) && !B(c, "IsDeleted"));
+        }
+
+        public List<JObject> ValueListsFor(IEnumerable<JToken> roots)
+        {
+            var ids = Refs(roots, "ValueListId");
+            return Data.ValueLists.Where(v => ids.Contains(I(v, "ValueListId"))).ToList();
+        }
+
+        /// <summary>
+        /// HydratedModuleDTO: the readable modules asked for (all when none are named) and the value lists they use.
+        /// </summary>
+        public object HydratedModules(Account user, ICollection<int> ids)
+        {
+            var modules = Modules(user).Where(m => ids.Count == 0 || ids.Contains(I(m["Module"], "ModuleId"))).ToList();
+            return new { HydratedModules = modules, HydratedValueLists = ValueListsFor(modules) };
+        }
+
+        /// <summary>
+        /// Records the user's visit to a module content (recent locations).
+        /// </summary>
+        public JObject Visit(Account user, int moduleContentId)
+        {
+            var row = Data.RecentModuleContents.FirstOrDefault(r => I(r, "UserGroupId") == user.UserGroupId && I(r, "ModuleContentId") == moduleContentId)
+                ?? Stamp(new JObject { ["ModuleContentId"] = moduleContentId, ["UserGroupId"] = user.UserGroupId }, "MobileRecentModuleContentId", Data.RecentModuleContents, user);
+            row["Modified"] = Now;
+            return row;
+        }
+
+        public int LocationModuleId => int.TryParse((string)Data.GlobalSettings.FirstOrDefault(g => (string)g["Name"] == "Location ModuleId")?["Value"], out var id) ? id : 1;
+
+        #endregion
+
+        #region surveys and assessments
+
+        public int MasterOfSurvey(int surveyId) => (int?)Data.Surveys.FirstOrDefault(s => I(s, "SurveyId") == surveyId)?["MasterSurveyId"] ?? surveyId;
+
+        public bool SurveyIsActive(int masterSurveyId) =>
+            Data.Surveys.Any(s => (int?)s["MasterSurveyId"] == masterSurveyId && I(s, "SurveyStatusTypeId") == (int)TelviVo.DataModel.Enum.SurveyStatusType.Active);
+
+        /// <summary>
+        /// The newest active version of each master survey, and the versions the instances on those contents were taken with.
+        /// </summary>
+        public List<int> SurveyIdsToLoad(List<int> masterSurveyIds, List<int> moduleContentIds) =>
+            masterSurveyIds.Select(m => Data.Surveys.Where(s => (int?)s["MasterSurveyId"] == m && I(s, "SurveyStatusTypeId") == 1).Select(s => I(s, "SurveyId")).DefaultIfEmpty(0).Max())
+                .Where(id => id > 0)
+                .Concat(Data.SurveyInstances.Where(i => moduleContentIds.Contains(I(i, "ModuleContentId")) && masterSurveyIds.Contains(MasterOfSurvey(I(i, "SurveyId")))).Select(i => I(i, "SurveyId")))
+                .Distinct().ToList();
+
+        /// <summary>
+        /// SurveysHydratedDTO: the surveys, the sub surveys their questions open and the value lists both use.
+        /// </summary>
+        public object HydratedSurveys(List<int> surveyIds)
+        {
+            var surveys = Data.Surveys.Where(s => surveyIds.Contains(I(s, "SurveyId"))).ToList();
+            var subIds = Refs(surveys, "SubSurveyId");
+            var subSurveys = Data.SubSurveys.Where(s => subIds.Contains(I(s, "SurveyId"))).ToList();
+            return new { Surveys = surveys, SubSurveys = subSurveys, ValueLists = ValueListsFor(surveys.Concat(subSurveys)) };
+        }
+
+        /// <summary>
+        /// AssessmentFullDTO with the modules and surveys it names by id filled in.
+        /// </summary>
+        public JObject HydratedAssessment(JObject assessment)
+        {
+            var copy = (JObject)assessment.DeepClone();
+            var moduleIds = Refs(assessment["Modules"] ?? new JArray(), "ModuleId");
+            var surveyIds = Refs(assessment["Surveys"] ?? new JArray(), "SurveyId");
+            copy["Modules"] = new JArray(Data.Modules.Select(m => m["Module"]).Where(m => moduleIds.Contains(I(m, "ModuleId"))));
+            copy["Surveys"] = new JArray(Data.Surveys.Where(s => surveyIds.Contains(I(s, "SurveyId"))));
+            return copy;
+        }
+
+        public int MasterOfAssessment(int assessmentId) =>
+            Data.Assessments.Select(a => a["Assessment"]).Where(a => I(a, "AssessmentId") == assessmentId).Select(a => (int?)a["MasterAssessmentId"]).FirstOrDefault() ?? assessmentId;
+
+        /// <summary>
+        /// Per master and module content: the instances still open and the last completed one.
+        /// </summary>
+        public static List<JObject> LastCompletedAndActive(IEnumerable<JObject> instances, Func<JObject, int> master, List<int> masterIds, List<int> moduleContentIds) =>
+            instances.Where(i => !B(i, "IsDeleted") && masterIds.Contains(master(i)) && moduleContentIds.Contains(I(i, "ModuleContentId")))
+                .GroupBy(i => (master(i), I(i, "ModuleContentId")))
+                .SelectMany(g => g.Where(i => (string)i["Completed"] == null)
+                    .Concat(g.Where(i => (string)i["Completed"] != null).OrderByDescending(i => When(i, "Completed")).Take(1)))
+                .ToList();
+
+        #endregion
+
+        #region search
+
+        /// <summary>
+        /// ModuleContentSearchResult: the readable contents the filter keeps, sorted and paged.
+        /// </summary>
+        public object Search(Account user, ModuleContentSearchRequest request)
+        {
+            var hits = Contents(user).Where(c => Matches(c, request.Filter, true)).ToList();
+            var sortId = request.SortAttributes?.FirstOrDefault()?.ModuleAttributeId ?? 0;
+            var sorted = hits.OrderBy(c => sortId == 0 ? I(c, "ModuleContentId").ToString("D10") : Texts(c, new[] { sortId }).FirstOrDefault() ?? "", StringComparer.OrdinalIgnoreCase).ToList();
+            if (request.SortDescending == true)
+            {
+                sorted.Reverse();
+            }
+            int page = Math.Max(request.Page ?? 1, 1), size = request.PageSize ?? 25;
+            var rows = sorted.Skip((page - 1) * size).Take(size).ToList();
+            var valueIds = Refs(rows.SelectMany(r => r.SelectTokens("ModuleAttributeContents[*].ModuleAttributeContentValues[*]")), "Value");
+            return new
+            {
+                CurrentPage = page, MaxResults = hits.Count, SearchResultsCollection = rows,
+                ValueListHash = Data.ValueLists.SelectMany(v => v["ValueListValues"]).Where(v => valueIds.Contains(I(v, "ValueListValueId"))).ToList(),
+            };
+        }
+
+        bool Matches(JObject content, IFilter filter, bool top)
+        {
+            if (filter == null)
+            {
+                return true;
+            }
+            if (top && filter.ModuleId.HasValue && I(content, "ModuleId") != filter.ModuleId)
+            {
+                return false;
+            }
+            IEnumerable<IFilter> inner = filter is FilterDTO f ? f.Filters : (filter as FilterAltDTO)?.Filters;
+            var results = (filter.Conditions ?? new List<ConditionDTO>()).Select(c => Matches(content, c))
+                .Concat((inner ?? new List<IFilter>()).Select(x => Matches(content, x, false))).ToList();
+            return filter.LogicalOperatorId == (int)TelviVo.DataModel.Enum.LogicalOperator.Or ? results.Count == 0 || results.Contains(true) : !results.Contains(false);
+        }
+
+        bool Matches(JObject content, ConditionDTO condition)
+        {
+            var values = condition.ConditionValues ?? new List<ConditionValueDTO>();
+            var attributes = (condition.ModuleAttributeConditions ?? new List<ModuleAttributeConditionDTO>()).Select(a => a.ModuleAttributeId).ToList();
+            if (condition.ConditionTypeId == (int)TelviVo.DataModel.Enum.ConditionType.RelatedModuleContentCondition)
+            {
+                var links = (condition.RelatedModuleContentConditions ?? new List<RelatedModuleContentConditionDTO>()).Select(r => r.ModuleModuleId).ToList();
+                var id = I(content, "ModuleContentId");
+                return values.Any(v => Data.Relations.Any(r => (links.Count == 0 || links.Contains(r.ModuleModuleId))
+                    && ((r.LeftModuleContentId == id && r.RightModuleContentId == (v.Int ?? v.Value)) || (r.RightModuleContentId == id && r.LeftModuleContentId == (v.Int ?? v.Value)))));
+            }
+            if (condition.ConditionValueTypeId == (int)TelviVo.DataModel.Enum.ConditionValueType.Geo)
+            {
+                var places = AttributeContents(content, attributes).SelectMany(a => a["ModuleAttributeContentGeographies"] ?? new JArray()).Select(g => g["Value"]);
+                return values.Any(v => v.ConditionValueGeo != null && places.Any(p => Metres(p, v.ConditionValueGeo) <= v.ConditionValueGeo.Distance * Unit(v.ConditionValueGeo.UnitOfDistance)));
+            }
+            var have = Texts(content, attributes).Where(t => t != "").ToList();
+            var want = values.Select(v => v.Value?.ToString() ?? v.Int?.ToString() ?? v.String ?? v.Decimal ?? v.Bit?.ToString() ?? v.DateTimeOffset?.ToString("o") ?? v.UserGroup?.ToString()).ToList();
+            switch (condition.OperatorId)
+            {
+                case (int)TelviVo.DataModel.Enum.Operator.IsNullOrEmpty:
+                    // Bit true asks for contents without a value, otherwise for contents with one.
+                    return (have.Count == 0) == (values.FirstOrDefault()?.Bit == true);
+                case (int)TelviVo.DataModel.Enum.Operator.NotEquals:
+                case (int)TelviVo.DataModel.Enum.Operator.NotAny:
+                    return !have.Any(h => want.Any(w => Test(1, h, w)));
+                case (int)TelviVo.DataModel.Enum.Operator.NotLike:
+                    return !have.Any(h => want.Any(w => Test(11, h, w)));
+                default:
+                    return have.Any(h => want.Any(w => w != null && Test(condition.OperatorId, h, w)));
+            }
+        }
+
+        static bool Test(int op, string have, string want)
+        {
+            var numbers = decimal.TryParse(have, NumberStyles.Any, CultureInfo.InvariantCulture, out var h) & decimal.TryParse(want, NumberStyles.Any, CultureInfo.InvariantCulture, out var w);
+            var compared = numbers ? h.CompareTo(w) : string.Compare(have, want, StringComparison.OrdinalIgnoreCase);
+            switch (op)
+            {
+                case 5: return compared > 0;
+                case 6: return compared < 0;
+                case 7: return compared >= 0;
+                case 8: return compared <= 0;
+                case 9:
+                case 11: return have.IndexOf(want, StringComparison.OrdinalIgnoreCase) >= 0;
+                default: return compared == 0;
+            }
+        }
+
+        static IEnumerable<JToken> AttributeContents(JObject content, ICollection<int> attributes) =>
+            (content["ModuleAttributeContents"] ?? new JArray()).Where(a => attributes.Count == 0 || attributes.Contains(I(a, "ModuleAttributeId")));
+
+        /// <summary>
+        /// The values of the content's attributes as text; a value list value gives its id and its text.
+        /// </summary>
+        IEnumerable<string> Texts(JObject content, ICollection<int> attributes) =>
+            AttributeContents(content, attributes).SelectMany(a => a.Children<JProperty>()).Where(p => p.Value is JArray)
+                .SelectMany(p => p.Value.Select(v => v["Value"]).OfType<JValue>().SelectMany(v => p.Name == "ModuleAttributeContentValues"
+                    ? new[] { v.ToString(CultureInfo.InvariantCulture), (string)Data.ValueLists.SelectMany(l => l["ValueListValues"]).FirstOrDefault(x => I(x, "ValueListValueId") == (int)v)?["Value"] ?? "" }
+                    : new[] { v.ToString(CultureInfo.InvariantCulture) }));
+
+        static double Metres(JToken place, ConditionValueGeoDTO from)
+        {
+            // WellKnownText "POINT (lon lat)"
+            var point = ((string)place?.SelectToken("Geography.WellKnownText") ?? "").Replace("POINT", "").Trim(' ', '(', ')').Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (point.Length < 2 || string.IsNullOrEmpty(from.Lat) || string.IsNullOrEmpty(from.Lon))
+            {
+                return double.MaxValue;
+            }
+            double Number(string s) => double.Parse(s.Replace(',', '.'), CultureInfo.InvariantCulture) * Math.PI / 180;
+            double lat1 = Number(point[1]), lat2 = Number(from.Lat), dLat = lat2 - lat1, dLon = Number(from.Lon) - Number(point[0]);
+            var a = Math.Sin(dLat / 2) * Math.Sin(dLat / 2) + Math.Cos(lat1) * Math.Cos(lat2) * Math.Sin(dLon / 2) * Math.Sin(dLon / 2);
+            return 6371000 * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
+        }
+
+        static double Unit(int unitOfDistance) => unitOfDistance switch { 1 => 1609.344, 2 => 1000, 4 => 0.3048, _ => 1 };
+
+        #endregion
+    }
+}
