@@ -13,7 +13,6 @@ using TelviVo.ViewModel;
 using TelviVo.View;
 using Xamarin.Forms.Xaml;
 using TelviVo.DataAccess.Interfaces;
-using TelviVo.Interfaces.SQLiteAccess;
 using TelviVo.DataModel.TransferObjects;
 
 namespace TelviVo
@@ -61,7 +60,7 @@ namespace TelviVo
                     
                     switch (loginStatus)
                     {
-                        case LoginStatus.Succeeded:
+                        case LoginStatus.Success:
 
                             var _localUoW = new SQLiteAccess.UoW.UoW();
                             // Module ids are read before the tasks start, so task2 works from this
@@ -101,7 +100,7 @@ namespace TelviVo
                             NotificationService.DialogService.HideLoading();
                             NavigationService.SetRoot(new MainPageViewModel(), false);
                             break;
-                        case LoginStatus.AccountExpired:
+                        case LoginStatus.SessionExpired:
                             NavigationService.SetRoot(new SessionTimeOutPageVM());
                             break;
                         default:
@@ -122,7 +121,7 @@ namespace TelviVo
                             NavigationService.SetRoot(new LoginPageViewModel());
                             // Only an expired password sends the reset details on. Every other
                             // failed status just lands on the login page.
-                            if (loginStatus == LoginStatus.PasswordExpired)
+                            if (loginStatus == LoginStatus.ResetPassword)
                             {
                                 MessagingCenter.Send<App, ResetPasswordInfoDTO>(this, "App:ResetPassord", resetPasswordInfo);
                             }

@@ -19,7 +19,7 @@ namespace TelviVo.CustomControls
             {
                 // Builds a new view each time the template changes. The cast throws if the
                 // template's root is not a View, such as a ViewCell.
-                var root = (View)view.ItemTemplate.CreateContent();
+                var root = (Xamarin.Forms.View)view.ItemTemplate.CreateContent();
                 view.Content = root;
             }
             else

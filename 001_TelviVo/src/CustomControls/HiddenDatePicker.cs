@@ -6,7 +6,7 @@ namespace TelviVo.CustomControls
     /// <summary>
     /// Never visible itself. Changes to IsDisplayed are turned into Focus and Unfocus calls.
     /// </summary>
-    public class HiddenDatePicker : View
+    public class HiddenDatePicker : Xamarin.Forms.View
     {
         /// <summary>
         /// DateTime.Today is read once when the type is initialized. An app that stays open past

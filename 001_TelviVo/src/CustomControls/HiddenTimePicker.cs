@@ -6,7 +6,7 @@ namespace TelviVo.CustomControls
     /// <summary>
     /// Same pattern as HiddenDatePicker, except that losing focus resets IsDisplayed here.
     /// </summary>
-    public class HiddenTimePicker : View
+    public class HiddenTimePicker : Xamarin.Forms.View
     {
         public static readonly BindableProperty IsDisplayedProperty =
             BindableProperty.Create(nameof(IsDisplayed), typeof(bool), typeof(HiddenTimePicker), false, BindingMode.TwoWay, propertyChanged: OnIsDisplayedChanged);

@@ -12,7 +12,7 @@ namespace TelviVo.Extensions
         /// reads currentObject.Site.Id as an int. If the last name is not found, the object itself
         /// is parsed. Any failure gives 0.
         /// </summary>
-        public static int GetIdByPropertyName(List<string> propertyNames, object currentObject)
+        public static int GetIdByPropertyName(this List<string> propertyNames, object currentObject)
         {
             try
             {

@@ -30,7 +30,7 @@ namespace TelviVo.Extensions
         /// Follows the property path the same way as GetIdByPropertyName and returns the last value
         /// as text. Any failure gives an empty string.
         /// </summary>
-        public static string GetPropertyName(List<string> propNames, object currentObject)
+        public static string GetPropertyName(this List<string> propNames, object currentObject)
         {
             try
             {

@@ -1,5 +1,4 @@
 using TelviVo.DataModel.TransferObjects;
-using TelviVo.SQLiteAccess.Database;
 using TelviVo.SQLiteAccess.Tables;
 using TelviVo.ViewModel;
 using TelviVo.ViewModel.Interfaces;

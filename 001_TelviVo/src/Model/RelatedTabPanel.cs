@@ -3,7 +3,6 @@ using TelviVo.DataModel.TransferObjects;
 using TelviVo.ViewModel;
 using Xamarin.Forms;
 using TelviVo.View;
-using TelviVo.Services.Navigation;
 using TelviVo.DataModel.Entities;
 
 namespace TelviVo.Model

@@ -24,12 +24,12 @@ namespace TelviVo.Model
         {
             // Uses the first Group-level entry only, or 0 when there is none. The score is
             // computed on each read.
-            get { return ChildGroups.FirstOrDefault(x => x.NestingLevel == QuestionGroupNestingLevel.Group)?.SumActualScore ?? 0; }
+            get { return ChildGroups.FirstOrDefault(x => x.NestingLevel == QuestionGroupNestingLevel.Level0)?.SumActualScore ?? 0; }
         }
 
         public int GroupMaxScore
         {
-            get { return ChildGroups.FirstOrDefault(x => x.NestingLevel == QuestionGroupNestingLevel.Group)?.SumMaxScore ?? 0; }
+            get { return ChildGroups.FirstOrDefault(x => x.NestingLevel == QuestionGroupNestingLevel.Level0)?.SumMaxScore ?? 0; }
         }
 
         public string GroupScoreDisplayText
@@ -54,14 +54,14 @@ namespace TelviVo.Model
         /// </summary>
         public void UpdateScoresForGroups()
         {
-            foreach (var group in ChildGroups.Where(x => x.NestingLevel == QuestionGroupNestingLevel.Question))
+            foreach (var group in ChildGroups.Where(x => x.NestingLevel == QuestionGroupNestingLevel.Level2))
             {
                 group.SumActualScore = group.ActualScore;
                 group.SumMaxScore = group.MaxScore;
                 group.ScoreDisplayText = SurveyService.GetScoreDisplayText(group.SumActualScore, group.SumMaxScore, "Group Score: ");
             }
 
-            foreach (var group in ChildGroups.Where(x => x.NestingLevel == QuestionGroupNestingLevel.Subgroup))
+            foreach (var group in ChildGroups.Where(x => x.NestingLevel == QuestionGroupNestingLevel.Level1))
             {
                 // Only direct children are added. Their sums already include their own
                 // descendants.
@@ -70,7 +70,7 @@ namespace TelviVo.Model
                 group.ScoreDisplayText = SurveyService.GetScoreDisplayText(group.SumActualScore, group.SumMaxScore, "Group Score: ");
             }
 
-            foreach (var group in ChildGroups.Where(x => x.NestingLevel == QuestionGroupNestingLevel.Group))
+            foreach (var group in ChildGroups.Where(x => x.NestingLevel == QuestionGroupNestingLevel.Level0))
             {
                 group.SumActualScore = group.ActualScore + ChildGroups.Where(x => x.ParentQuestionGroupId.HasValue && x.ParentQuestionGroupId.Value == group.QuestionGroupId).Select(x => x.SumActualScore).Sum();
                 group.SumMaxScore = group.MaxScore + ChildGroups.Where(x => x.ParentQuestionGroupId.HasValue && x.ParentQuestionGroupId.Value == group.QuestionGroupId).Select(x => x.SumMaxScore).Sum();

@@ -20,7 +20,7 @@ namespace TelviVo.Services
 
             switch (conditionValueType)
             {
-                case ConditionValueType.List_value:
+                case ConditionValueType.Value:
                     return
                         EvaluateValueCondition(
                                                conditionOperator,
@@ -53,7 +53,7 @@ namespace TelviVo.Services
                     return !ValueListEquals(conditionValues, answerValues);
                 case Operator.Contains:
                     return ValueListAny(conditionValues, answerValues);
-                case Operator.NotContains:
+                case Operator.NotAny:
                     return !ValueListAny(conditionValues, answerValues);
                 default:
                     return false;
@@ -78,9 +78,9 @@ namespace TelviVo.Services
                     // LessThan is the negation of GreaterThanOrEqualTo, and LessThanOrEqualTo is
                     // the negation of GreaterThan.
                     return !NumericGreaterThanOrEqualTo(conditionValue.Value, answerValue);
-                case Operator.GreaterThanOrEqualTo:
+                case Operator.GreaterThanEqual:
                     return NumericGreaterThanOrEqualTo(conditionValue.Value, answerValue);
-                case Operator.LessThanOrEqualTo:
+                case Operator.LessThanEqual:
                     return !NumericGreaterThan(conditionValue.Value, answerValue);
                 default:
                     return false;

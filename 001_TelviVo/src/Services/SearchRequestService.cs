@@ -1,5 +1,5 @@
 using Microsoft.AppCenter.Crashes;
-using Microsoft.Practices.Unity;
+using Unity;
 using TelviVo.DataAccess.UoW;
 using TelviVo.DataModel.Enum;
 using TelviVo.DataModel.Search.TransferObjects;
@@ -30,12 +30,12 @@ namespace TelviVo.Services
         public static List<FieldType> ValidSearchAttributeFieldTypes = new List<FieldType>
         {
             FieldType.Text,
-            FieldType.String,
-            FieldType.Int,
+            FieldType.LongText,
+            FieldType.WholeNumber,
             FieldType.Decimal,
-            FieldType.DateTimeOffset,
+            FieldType.Date,
             FieldType.Time,
-            FieldType.Boolean,
+            FieldType.YesNo,
             FieldType.Select,
             FieldType.MultiSelect
         };
@@ -48,8 +48,8 @@ namespace TelviVo.Services
             new OperatorListItem {Operator = Operator.NotAny, DisplayName = "Not Any"},
             new OperatorListItem {Operator = Operator.GreaterThan, DisplayName = "Greater Than"},
             new OperatorListItem {Operator = Operator.LessThan, DisplayName = "Less Than"},
-            new OperatorListItem {Operator = Operator.GreaterThanOrEqual, DisplayName = "Greater Than Or Equal To"},
-            new OperatorListItem {Operator = Operator.LessThanOrEqual, DisplayName = "Less Than Or Equal To"},
+            new OperatorListItem {Operator = Operator.GreaterThanEqual, DisplayName = "Greater Than Or Equal To"},
+            new OperatorListItem {Operator = Operator.LessThanEqual, DisplayName = "Less Than Or Equal To"},
             new OperatorListItem {Operator = Operator.Contains, DisplayName = "Contains"},
             new OperatorListItem {Operator = Operator.NotLike, DisplayName = "Not Like"},
             new OperatorListItem {Operator = Operator.Like, DisplayName = "Like"},
@@ -121,12 +121,12 @@ namespace TelviVo.Services
         public static Dictionary<FieldType, List<OperatorListItem>> SearchOperatorsMap = new Dictionary<FieldType, List<OperatorListItem>>
         {
             {FieldType.Text, TextAttributeOperators },
-            {FieldType.String, TextAttributeOperators },
-            {FieldType.Int, NumericAttributeOperators },
+            {FieldType.LongText, TextAttributeOperators },
+            {FieldType.WholeNumber, NumericAttributeOperators },
             {FieldType.Decimal, NumericAttributeOperators },
-            {FieldType.DateTimeOffset, DateAndTimeAttributeOperators },
+            {FieldType.Date, DateAndTimeAttributeOperators },
             {FieldType.Time, DateAndTimeAttributeOperators },
-            {FieldType.Boolean, BooleanAttributeOperators },
+            {FieldType.YesNo, BooleanAttributeOperators },
             {FieldType.Select, SelectAttributeOperators },
             {FieldType.MultiSelect, MultiSelectAttributeOperators },
             {FieldType.Bool, BooleanAttributeOperators }
@@ -139,12 +139,12 @@ namespace TelviVo.Services
         public static Dictionary<FieldType, ConditionValueType> ConditionValueTypeMap = new Dictionary<FieldType, ConditionValueType>
         {
             {FieldType.Text, ConditionValueType.String},
-            {FieldType.String, ConditionValueType.String},
-            {FieldType.Int, ConditionValueType.Int},
+            {FieldType.LongText, ConditionValueType.String},
+            {FieldType.WholeNumber, ConditionValueType.Int},
             {FieldType.Decimal, ConditionValueType.Decimal},
-            {FieldType.DateTimeOffset, ConditionValueType.DateTimeOffset},
-            {FieldType.Time, ConditionValueType.DateTimeOffset},
-            {FieldType.Boolean, ConditionValueType.Bit},
+            {FieldType.Date, ConditionValueType.DateTime},
+            {FieldType.Time, ConditionValueType.DateTime},
+            {FieldType.YesNo, ConditionValueType.Bit},
             {FieldType.Select, ConditionValueType.Value},
             {FieldType.MultiSelect, ConditionValueType.Value}
         };
@@ -162,7 +162,7 @@ namespace TelviVo.Services
                     // Only module attribute conditions become list items. The attribute is matched
                     // through the first attribute condition, and a missing match passes a null
                     // attribute to the item.
-                    foreach (var condition in conditions.Where(x => x.ConditionTypeId == (int)ConditionType.ModuleAttributeCondition))
+                    foreach (var condition in conditions.Where(x => x.ConditionTypeId == (int)ConditionType.ModuleAttributeCondtion))
                     {
                         var moduleAttribute =
                             module.Module.ModuleAttributes.FirstOrDefault(
@@ -199,7 +199,7 @@ namespace TelviVo.Services
                     // Decimal values are strings. They count as present only if they parse as a
                     // double under the current culture.
                     return double.TryParse(conditionValue.Decimal, out double result);
-                case ConditionValueType.DateTimeOffset:
+                case ConditionValueType.DateTime:
                     return conditionValue.DateTimeOffset.HasValue;
                 case ConditionValueType.Bit:
                     return conditionValue.Bit.HasValue;
@@ -254,10 +254,10 @@ namespace TelviVo.Services
                 // Any other search type returns an empty list when offline.
                 switch (searchType)
                 {
-                    case SearchType.Content:
+                    case SearchType.ModuleContent:
                         results = SearchCachedModuleContent(searchRequest, module);
                         break;
-                    case SearchType.RelatedContent:
+                    case SearchType.RelatedModuleContent:
                             results = SearchCachedRelatedModuleContent(searchRequest, module);
                         break;
                 }
@@ -328,9 +328,9 @@ namespace TelviVo.Services
                 };
                 var condition = new ConditionDTO
                 {
-                  ConditionTypeId = (int)ConditionType.ModuleAttributeCondition,
+                  ConditionTypeId = (int)ConditionType.ModuleAttributeCondtion,
                 };
-                if (searchAttribute.FieldTypeId == (int)FieldType.String || searchAttribute.FieldTypeId == (int)FieldType.Text)
+                if (searchAttribute.FieldTypeId == (int)FieldType.LongText || searchAttribute.FieldTypeId == (int)FieldType.Text)
                 {
                     condition.ConditionValueTypeId = (int)ConditionValueType.String;
                     condition.OperatorId = (int)Operator.Like;
@@ -340,7 +340,7 @@ namespace TelviVo.Services
                     };
                     condition.ConditionValues.Add(conditionValue);
                 }
-                else if (searchAttribute.FieldTypeId == (int)FieldType.Int)
+                else if (searchAttribute.FieldTypeId == (int)FieldType.WholeNumber)
                 {
                     var trimmedSearchQuery = searchQuery;
                     if (!string.IsNullOrEmpty(searchAttribute.Prefix) && searchQuery.StartsWith(searchAttribute.Prefix))

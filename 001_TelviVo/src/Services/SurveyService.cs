@@ -23,9 +23,9 @@ namespace TelviVo.Services
         /// </summary>
         public static List<DataModelEnum.QuestionType> QuestionsWithDefaultAnswers = new List<DataModelEnum.QuestionType>()
             {
-                DataModelEnum.QuestionType.SingleLineText,
+                DataModelEnum.QuestionType.Text,
                 DataModelEnum.QuestionType.Time,
-                DataModelEnum.QuestionType.DateAndTime
+                DataModelEnum.QuestionType.DateTime
             };
         /// <summary>
         /// These are the types that AnswerIsValid checks with a rule of its own. Keep both in step.
@@ -35,8 +35,8 @@ namespace TelviVo.Services
                 DataModelEnum.QuestionType.Email,
                 DataModelEnum.QuestionType.Numeric,
                 DataModelEnum.QuestionType.Phone,
-                DataModelEnum.QuestionType.SingleLineText,
-                DataModelEnum.QuestionType.MultiLineText
+                DataModelEnum.QuestionType.Text,
+                DataModelEnum.QuestionType.TextArea
             };
         /// <summary>
         /// Seeds exactly one empty entry in the collection that matches the question type. Other
@@ -53,32 +53,31 @@ namespace TelviVo.Services
 
             switch (question.QuestionTypeId)
             {
-                case (int)QuestionType.DropDownList:
+                case (int)QuestionType.Select:
                     newAnswer.AnswerContentValues.Add(new AnswerContentValueDTO());
                     break;
-                case (int)QuestionType.SingleLineText:
-                case (int)QuestionType.MultiLineText:
-                case (int)QuestionType.GPS:
+                case (int)QuestionType.Text:
+                case (int)QuestionType.TextArea:
+                case (int)QuestionType.GeoLocation:
                 case (int)QuestionType.Email:
                 case (int)QuestionType.Phone:
-                case (int)QuestionType.LongPlainText:
                 case (int)QuestionType.Barcode:
                     newAnswer.AnswerContentVarchars.Add(new AnswerContentVarcharDTO());
                     break;
                 case (int)QuestionType.Time:
                 case (int)QuestionType.Date:
-                case (int)QuestionType.DateAndTime:
+                case (int)QuestionType.DateTime:
                     newAnswer.AnswerContentDatetimeoffsets.Add(new AnswerContentDateTimeOffsetDTO());
                     break;
                 case (int)QuestionType.Numeric:
                     newAnswer.AnswerContentDecimals.Add(new AnswerContentDecimalDTO());
                     break;
-                case (int)QuestionType.OtherDocuments:
-                case (int)QuestionType.SignatureBox:
+                case (int)QuestionType.File:
+                case (int)QuestionType.Signature:
                 case (int)QuestionType.Image:
                     newAnswer.AnswerContentDocuments.Add(new AnswerContentDocumentDTO());
                     break;
-                case (int)QuestionType.NorveNexUsers:
+                case (int)QuestionType.UserGroup:
                     newAnswer.AnswerContentUserGroups.Add(new AnswerContentUserGroupDTO());
                     break;
                 default:
@@ -96,28 +95,27 @@ namespace TelviVo.Services
         {
             switch (Question.QuestionType)
             {
-                case QuestionType.DropDownList:
+                case QuestionType.Select:
                     AnswerToUpdate.AnswerContentValues = Question.AnswerContentDto.AnswerContentValues;
                     break;
-                case QuestionType.SingleLineText:
-                case QuestionType.MultiLineText:
-                case QuestionType.GPS:
+                case QuestionType.Text:
+                case QuestionType.TextArea:
+                case QuestionType.GeoLocation:
                 case QuestionType.Email:
                 case QuestionType.Phone:
-                case QuestionType.LongPlainText:
                 case QuestionType.Barcode:
                     AnswerToUpdate.AnswerContentVarchars = Question.AnswerContentDto.AnswerContentVarchars;
                     break;
                 case QuestionType.Time:
                 case QuestionType.Date:
-                case QuestionType.DateAndTime:
+                case QuestionType.DateTime:
                     AnswerToUpdate.AnswerContentDatetimeoffsets = Question.AnswerContentDto.AnswerContentDatetimeoffsets;
                     break;
                 case QuestionType.Numeric:
                     AnswerToUpdate.AnswerContentDecimals = Question.AnswerContentDto.AnswerContentDecimals;
                     break;
-                case QuestionType.OtherDocuments:
-                case QuestionType.SignatureBox:
+                case QuestionType.File:
+                case QuestionType.Signature:
                     // Documents are replaced only when at least one stored document has no
                     // AnswerContentId yet; an empty list passes All, so it is kept as is.
                     if(!AnswerToUpdate.AnswerContentDocuments.All(x => x.AnswerContentId > 0))
@@ -139,7 +137,7 @@ namespace TelviVo.Services
                         }
                     }
                     break;
-                case QuestionType.NorveNexUsers:
+                case QuestionType.UserGroup:
                     AnswerToUpdate.AnswerContentUserGroups = Question.AnswerContentDto.AnswerContentUserGroups;
                     break;
             }
@@ -157,15 +155,15 @@ namespace TelviVo.Services
 
             switch (question.QuestionType)
             {
-                case QuestionType.DropDownList:
+                case QuestionType.Select:
                     switch (question.QuestionDisplayType)
                     {
-                        case QuestionDisplayType.DropDownList:
+                        case QuestionDisplayType.DropdownBox:
                             // Assumes the previous answer holds at least one value.
                             question.SelectedDropDownListValue = question.DisplayListValues.FirstOrDefault(x => x.ValueListValue.ValueListValueId == previousAnswerContent.AnswerContentValues[0].Value);
                             break;
-                        case QuestionDisplayType.Checkboxes:
-                        case QuestionDisplayType.Radiobuttons:
+                        case QuestionDisplayType.MultiSelectCheckboxes:
+                        case QuestionDisplayType.RadioButtons:
                             // Clears the selection first, then assigns once per previous value.
                             question.ResetSelectList();
                             foreach (var value in previousAnswerContent.AnswerContentValues)
@@ -175,8 +173,8 @@ namespace TelviVo.Services
                             break;
                     }
                     break;;
-                case QuestionType.SingleLineText:
-                case QuestionType.MultiLineText:
+                case QuestionType.Text:
+                case QuestionType.TextArea:
                 case QuestionType.Email:
                     question.TextValue = previousAnswerContent.AnswerContentVarchars[0].Value;
                     break;
@@ -187,7 +185,7 @@ namespace TelviVo.Services
                     question.TextValue = previousAnswerContent.AnswerContentDecimals[0].Value.ToString();
                     break;
                 case QuestionType.Date:
-                case QuestionType.DateAndTime:
+                case QuestionType.DateTime:
                     // Date types take the offset's own clock time, while Time is converted from
                     // UTC through the localization service.
                     question.SelectedDate = previousAnswerContent.AnswerContentDatetimeoffsets[0].Value.DateTime;
@@ -195,7 +193,7 @@ namespace TelviVo.Services
                 case QuestionType.Time:
                     question.SelectedTime = DependencyService.Get<IDateTimeLocalization>().GetLocalizedDateTime(previousAnswerContent.AnswerContentDatetimeoffsets[0].Value.UtcDateTime);
                     break;
-                case QuestionType.NorveNexUsers:
+                case QuestionType.UserGroup:
                     question.ResetUserGroupValues();
                     // Copies the user groups into new objects stamped with the fresh answer's id
                     // rather than sharing the previous answer's list.
@@ -213,43 +211,42 @@ namespace TelviVo.Services
         {
             switch (questionType)
             {
-                case DataModelEnum.QuestionType.DropDownList:
+                case DataModelEnum.QuestionType.Select:
                     //  Check if the DropDown/Radiobuttons/Checkboxes list selection has been made
-                    return questionDisplayType == QuestionDisplayType.Checkboxes
+                    return questionDisplayType == QuestionDisplayType.MultiSelectCheckboxes
                             ? (answerContent.AnswerContentValues.Count > 0 && answerContent.AnswerContentValues.Any(acv => acv.Value > 0))
                             : (answerContent.AnswerContentValues.Count > 0 && answerContent.AnswerContentValues[0].Value > 0);
                 case DataModelEnum.QuestionType.Numeric:
                     //  Check if the Decimal Value has been set
                     return (answerContent.AnswerContentDecimals.Count > 0 && answerContent.AnswerContentDecimals.First().HasValue)
                         || (answerContent.AnswerContentInts.Count > 0 && answerContent.AnswerContentInts.First().HasValue);
-                case DataModelEnum.QuestionType.SignatureBox:
+                case DataModelEnum.QuestionType.Signature:
                     return (answerContent.AnswerContentDocuments.Count > 0 && (answerContent.AnswerContentDocuments[0].Value > 0))
                         || (BindableSignaturePadView.SignaturePad != null && !BindableSignaturePadView.SignaturePad.IsBlank);
-                case DataModelEnum.QuestionType.OtherDocuments:
+                case DataModelEnum.QuestionType.File:
                 case DataModelEnum.QuestionType.Image:
                     //  Check if the document has been set
                     return answerContent.AnswerContentDocuments.Count > 0 && (answerContent.AnswerContentDocuments[0].Value > 0);
                 case DataModelEnum.QuestionType.Date:
                     //  Check if the date has been selected
                     return answerContent.AnswerContentDatetimeoffsets.Count > 0 ? !answerContent.AnswerContentDatetimeoffsets[0].Value.Equals(DateTimeOffset.MinValue) : false;
-                case DataModelEnum.QuestionType.DateAndTime:
+                case DataModelEnum.QuestionType.DateTime:
                     //  Check if the date and time have been selected
                     return answerContent.AnswerContentDatetimeoffsets.Count > 0 ? (!answerContent.AnswerContentDatetimeoffsets[0].Value.Date.Equals(DateTimeOffset.MinValue.Date)) : false;
                 case DataModelEnum.QuestionType.Time:
                     //  Check if the time has been selected
                     return answerContent.AnswerContentDatetimeoffsets.Count > 0 ? (!answerContent.AnswerContentDatetimeoffsets[0].Value.TimeOfDay.Equals(DateTimeOffset.MinValue.TimeOfDay)) : false;
-                case DataModelEnum.QuestionType.GPS:
+                case DataModelEnum.QuestionType.GeoLocation:
                     // "0, 0" is treated as no position.
                     return answerContent.AnswerContentVarchars.Count > 0 && !String.IsNullOrWhiteSpace(answerContent.AnswerContentVarchars[0].Value) && answerContent.AnswerContentVarchars[0].Value != "0, 0";
-                case DataModelEnum.QuestionType.SingleLineText:
-                case DataModelEnum.QuestionType.MultiLineText:
+                case DataModelEnum.QuestionType.Text:
+                case DataModelEnum.QuestionType.TextArea:
                 case DataModelEnum.QuestionType.Email:
                 case DataModelEnum.QuestionType.Phone:
-                case DataModelEnum.QuestionType.LongPlainText:
                 case DataModelEnum.QuestionType.Barcode:
                     //  Check if the text field is not empty
                     return answerContent.AnswerContentVarchars.Count > 0 && !String.IsNullOrWhiteSpace(answerContent.AnswerContentVarchars[0].Value);
-                case DataModelEnum.QuestionType.NorveNexUsers:
+                case DataModelEnum.QuestionType.UserGroup:
                      return answerContent.AnswerContentUserGroups.Count > 0 ? answerContent.AnswerContentUserGroups.Any(x => x.Value > 0) : false;
             }
             // Types not listed never count as answered.
@@ -260,17 +257,17 @@ namespace TelviVo.Services
         {
             switch (questionType)
             {
-                case DataModelEnum.QuestionType.DropDownList:
+                case DataModelEnum.QuestionType.Select:
                     // Order is ignored. Counts must match and each current value must appear
                     // somewhere in the other list, so {1, 1} and {1, 2} compare equal.
                     return currentAnswer.AnswerContentValues.Count == answerToCompare.AnswerContentValues.Count
                             && currentAnswer.AnswerContentValues.All(x => answerToCompare.AnswerContentValues.Any(y => y.Value == x.Value));
                 case DataModelEnum.QuestionType.Date:
-                case DataModelEnum.QuestionType.DateAndTime:
+                case DataModelEnum.QuestionType.DateTime:
                 case DataModelEnum.QuestionType.Time:
                     return currentAnswer.AnswerContentDatetimeoffsets[0].Value == answerToCompare.AnswerContentDatetimeoffsets[0].Value;
-                case DataModelEnum.QuestionType.SingleLineText:
-                case DataModelEnum.QuestionType.MultiLineText:
+                case DataModelEnum.QuestionType.Text:
+                case DataModelEnum.QuestionType.TextArea:
                 case DataModelEnum.QuestionType.Email:
                 case DataModelEnum.QuestionType.Phone:
                 case DataModelEnum.QuestionType.Barcode:
@@ -280,7 +277,7 @@ namespace TelviVo.Services
                     return currentAnswer.AnswerContentVarchars[0].Value.Trim() == answerToCompare.AnswerContentVarchars[0].Value.Trim();
                 case DataModelEnum.QuestionType.Numeric:
                     return currentAnswer.AnswerContentDecimals[0].Value == answerToCompare.AnswerContentDecimals[0].Value;
-                case DataModelEnum.QuestionType.NorveNexUsers:
+                case DataModelEnum.QuestionType.UserGroup:
                     return currentAnswer.AnswerContentUserGroups.Count == answerToCompare.AnswerContentUserGroups.Count
                             && currentAnswer.AnswerContentUserGroups.All(x => answerToCompare.AnswerContentUserGroups.Any(y => y.Value == x.Value));
             }
@@ -295,8 +292,8 @@ namespace TelviVo.Services
         {
             switch (question.QuestionType)
             {
-                case QuestionType.DropDownList:
-                    if (question.QuestionDisplayType == QuestionDisplayType.DropDownList)
+                case QuestionType.Select:
+                    if (question.QuestionDisplayType == QuestionDisplayType.DropdownBox)
                     {
                         question.SelectedDropDownListValue = null;
                     }
@@ -307,22 +304,21 @@ namespace TelviVo.Services
                     }
                     break;
                 case QuestionType.Date:
-                case QuestionType.DateAndTime:
+                case QuestionType.DateTime:
                 case QuestionType.Time:
                     question.ResetDateTimeValues();
                     break;
-                case QuestionType.SingleLineText:
-                case QuestionType.MultiLineText:
+                case QuestionType.Text:
+                case QuestionType.TextArea:
                 case QuestionType.Numeric:
-                case QuestionType.GPS:
+                case QuestionType.GeoLocation:
                 case QuestionType.Email:
-                case QuestionType.LongPlainText:
                     question.TextValue = "";
                     break;
                 case QuestionType.Phone:
                     question.PhoneNumberText = "";
                     break;
-                case QuestionType.NorveNexUsers:
+                case QuestionType.UserGroup:
                     question.ResetUserGroupValues();
                     break;
             }
@@ -332,7 +328,7 @@ namespace TelviVo.Services
         {
             switch (questionType)
             {
-                case DataModelEnum.QuestionType.DropDownList:
+                case DataModelEnum.QuestionType.Select:
                     //  Return the selected list item texts seperated by commas
                     if (valueList != null)
                     {
@@ -347,7 +343,7 @@ namespace TelviVo.Services
                     //  Return the date formatted to standard
                     string dateAndTimeText = answerContent?.AnswerContentDatetimeoffsets[0]?.Value.ToString();
                     return (!String.IsNullOrEmpty(dateAndTimeText)) ? DependencyService.Get<IDateTimeLocalization>().GetLocalizedDateTime(answerContent.AnswerContentDatetimeoffsets[0].Value.UtcDateTime).ToString(DateTimeConverter.DateTimeOffSetConversion()) : "";
-                case DataModelEnum.QuestionType.DateAndTime:
+                case DataModelEnum.QuestionType.DateTime:
                     //  Return the date and time, formatted to standard
                     string dateTimeText = answerContent?.AnswerContentDatetimeoffsets[0]?.Value.ToString();
                     // Unlike Date and Time, this formats the stored offset value directly, without
@@ -358,8 +354,8 @@ namespace TelviVo.Services
                     string timeStringVal = answerContent?.AnswerContentDatetimeoffsets[0]?.Value.ToString();
                     // For 14:05 this gives "14:05", or "02:05 PM" in 12-hour mode.
                     return (!String.IsNullOrEmpty(timeStringVal)) ? DependencyService.Get<IDateTimeLocalization>().GetLocalizedDateTime(answerContent.AnswerContentDatetimeoffsets[0].Value.UtcDateTime).ToString((QuestionDto.Is24Hour) ? "HH:mm" : "hh:mm tt") ?? "" : "";
-                case DataModelEnum.QuestionType.SingleLineText:
-                case DataModelEnum.QuestionType.MultiLineText:
+                case DataModelEnum.QuestionType.Text:
+                case DataModelEnum.QuestionType.TextArea:
                 case DataModelEnum.QuestionType.Email:
                 case DataModelEnum.QuestionType.Barcode:
                     //  Return the text field answer
@@ -371,7 +367,7 @@ namespace TelviVo.Services
                     // gives "(555) 123-4567". Fewer than 6 characters gives "", since Insert(6)
                     // needs that length.
                     return (phoneNumber != null && phoneNumber.Length >= 6) ? "(" + phoneNumber.Insert(6, "-").Insert(3, ") ") : "";
-                case DataModelEnum.QuestionType.NorveNexUsers:
+                case DataModelEnum.QuestionType.UserGroup:
                     if (users != null)
                     {
                         // Output follows the order of the users list.
@@ -393,8 +389,8 @@ namespace TelviVo.Services
         {
             switch (questionType)
             {
-                case DataModelEnum.QuestionType.SingleLineText:
-                case DataModelEnum.QuestionType.MultiLineText:
+                case DataModelEnum.QuestionType.Text:
+                case DataModelEnum.QuestionType.TextArea:
                     // A null maximum length means no limit.
                     return question.MaximumLength == null
                            || answer.AnswerContentVarchars[0].Value.Length <= question.MaximumLength;

@@ -8,11 +8,6 @@ namespace TelviVo.Styles
 {
     public partial class CardTemplates : ResourceDictionary
     {
-        public CardTemplates()
-        {
-            this.InitializeComponent();
-        }
-
         private sealed partial class rk
         {
             internal object LoadDataTemplate()
@@ -93,7 +88,7 @@ namespace TelviVo.Styles
                 var conditionsStack = new ItemsStack();
                 conditionsStack.SetBinding(ItemsStack.ItemsSourceProperty, "SearchConditions");
                 conditionsStack.SetValue(ItemsStack.DisableSelectionProperty, true);
-                var conditionLoader = new rl { root = root };
+                var conditionLoader = new TemplateFactories.SearchInputCardTemplate { root = root };
                 var conditionTemplate = new DataTemplate(conditionLoader.LoadDataTemplate);
                 // The nested template's chain lists its items stack, the enclosing stack, the grid
                 // and the frame, innermost first, followed by this loader's own parents. It is
@@ -150,7 +145,7 @@ namespace TelviVo.Styles
                 var simpleConditionsStack = new ItemsStack();
                 simpleConditionsStack.SetBinding(ItemsStack.ItemsSourceProperty, "SearchConditions");
                 simpleConditionsStack.SetValue(ItemsStack.DisableSelectionProperty, true);
-                var simpleConditionLoader = new rm { root = root };
+                var simpleConditionLoader = new TemplateFactories.SearchInputCardTemplate { root = root };
                 var simpleConditionTemplate = new DataTemplate(simpleConditionLoader.LoadDataTemplate);
                 // The chain has the same order as the advanced conditions, but runs through the
                 // simple search stack.

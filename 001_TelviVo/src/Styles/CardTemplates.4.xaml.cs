@@ -11,6 +11,9 @@ namespace TelviVo.Styles
 		{
 			internal sealed partial class SearchInputCardTemplate
 			{
+				internal object[] parentValues;
+				internal CardTemplates root;
+
 				/// <summary>
 				/// Each field type gets a trigger that sets ItemTemplate, so a type with no trigger
 				/// keeps the view's default template.
@@ -18,17 +21,17 @@ namespace TelviVo.Styles
 				internal object LoadDataTemplate()
 				{
 					DataTemplateView templateView = new DataTemplateView();
-					// Types can share one input template: TextArea reuses the text input and
+					// Types can share one input template: LongText reuses the text input and
 					// Decimal the numeric one.
 					AddFieldTypeTrigger(templateView, FieldType.Text, "SearchInputText");
-					AddFieldTypeTrigger(templateView, FieldType.TextArea, "SearchInputText");
-					AddFieldTypeTrigger(templateView, FieldType.Numeric, "SearchInputNumeric");
+					AddFieldTypeTrigger(templateView, FieldType.LongText, "SearchInputText");
+					AddFieldTypeTrigger(templateView, FieldType.WholeNumber, "SearchInputNumeric");
 					AddFieldTypeTrigger(templateView, FieldType.Decimal, "SearchInputNumeric");
 					AddFieldTypeTrigger(templateView, FieldType.Date, "SearchInputDate");
 					AddFieldTypeTrigger(templateView, FieldType.Time, "SearchInputTime");
 					AddFieldTypeTrigger(templateView, FieldType.YesNo, "SearchInputYesNo");
-					AddFieldTypeTrigger(templateView, FieldType.ValueList, "SearchInputValueList");
-					AddFieldTypeTrigger(templateView, FieldType.OtherStaff, "SearchInputValueList");
+					AddFieldTypeTrigger(templateView, FieldType.Select, "SearchInputValueList");
+					AddFieldTypeTrigger(templateView, FieldType.UserGroup, "SearchInputValueList");
 
 					StackLayout layout = new StackLayout();
 					layout.Margin = new Thickness(0.0, 5.0, 0.0, 5.0);

@@ -6,7 +6,6 @@ namespace TelviVo.Styles {
     using TelviVo.CustomControls;
     
     
-    [Xamarin.Forms.Xaml.XamlFilePath("TelviVo\\TelviVo\\Styles\\DataTemplates\\CardTemplates.xaml")]
     public partial class CardTemplates : global::Xamarin.Forms.ResourceDictionary {
 
         private sealed partial class MyLocationsCardTemplate {
@@ -39,7 +38,7 @@ namespace TelviVo.Styles {
                 // RelativeLayout does not stretch children from HorizontalOptions, so the width is
                 // tied to the parent explicitly.
                 RelativeLayout.SetWidthConstraint(headerImage, Constraint.RelativeToParent(parent => parent.Width));
-                headerRelativeLayout.Children.Add(headerImage);
+                ((System.Collections.Generic.ICollection<Xamarin.Forms.View>)headerRelativeLayout.Children).Add(headerImage);
 
                 var titleLabel = new MultiLineLabel();
                 titleLabel.SetBinding(Label.TextProperty, "CardTitle");
@@ -54,7 +53,7 @@ namespace TelviVo.Styles {
                 // header with the 88-high image puts it near x 108, y 35.
                 RelativeLayout.SetXConstraint(titleLabel, Constraint.RelativeToParent(parent => parent.Width * 0.3));
                 RelativeLayout.SetYConstraint(titleLabel, Constraint.RelativeToParent(parent => parent.Height * 0.4));
-                headerRelativeLayout.Children.Add(titleLabel);
+                ((System.Collections.Generic.ICollection<Xamarin.Forms.View>)headerRelativeLayout.Children).Add(titleLabel);
 
                 headerLayout.Children.Add(headerRelativeLayout);
                 cardGrid.Children.Add(headerLayout);
@@ -101,7 +100,7 @@ namespace TelviVo.Styles {
                 contentList.SetBinding(VisualElement.IsVisibleProperty, "ShowCardContent");
                 // LoadDataTemplate is passed as a factory, so each item row gets its own view
                 // tree.
-                contentList.SetValue(ItemsStack.ItemTemplateProperty, new DataTemplate(new ContentItemTemplate().LoadDataTemplate));
+                contentList.SetValue(ItemsStack.ItemTemplateProperty, new DataTemplate(new TemplateLoaders.ModuleCardTemplate().LoadDataTemplate));
                 cardGrid.Children.Add(contentList);
 
                 var footerGrid = new Grid { Margin = new Thickness(0, 2.5, 0, 2.5) };

@@ -9,6 +9,9 @@ namespace TelviVo.Styles
   {
     private sealed partial class rp
     {
+      internal object[] parentValues;
+      internal CardTemplates root;
+
       /// <summary>
       /// Each call builds a new card tree and returns its frame as the root, so no views are shared
       /// between items.
@@ -48,7 +51,7 @@ namespace TelviVo.Styles
         };
         RelativeLayout.SetWidthConstraint(headerImage, Constraint.RelativeToParent(parent => parent.Width));
         headerImage.HeightRequest = 88d;
-        headerLayout.Children.Add(headerImage);
+        ((System.Collections.Generic.ICollection<Xamarin.Forms.View>)headerLayout.Children).Add(headerImage);
 
         var titleLabel = new MultiLineLabel();
         titleLabel.SetBinding(Label.TextProperty, "CardTitle");
@@ -63,7 +66,7 @@ namespace TelviVo.Styles
         // 360-wide, 88-high header puts it at x = 108, y = 35.2.
         RelativeLayout.SetXConstraint(titleLabel, Constraint.RelativeToParent(parent => parent.Width * 0.3));
         RelativeLayout.SetYConstraint(titleLabel, Constraint.RelativeToParent(parent => parent.Height * 0.4));
-        headerLayout.Children.Add(titleLabel);
+        ((System.Collections.Generic.ICollection<Xamarin.Forms.View>)headerLayout.Children).Add(titleLabel);
         headerStack.Children.Add(headerLayout);
         cardGrid.Children.Add(headerStack);
 
@@ -115,7 +118,7 @@ namespace TelviVo.Styles
         itemTemplateParents[1] = itemsStack;
         itemTemplateParents[2] = cardGrid;
         itemTemplateParents[3] = cardFrame;
-        var itemTemplateLoader = new rq();
+        var itemTemplateLoader = new ModuleCardTemplate.PrimaryAttributeRowTemplate();
         itemTemplateLoader.parentValues = itemTemplateParents;
         itemTemplateLoader.root = root;
         ((IDataTemplate)itemTemplate).LoadTemplate = itemTemplateLoader.LoadDataTemplate;
@@ -148,7 +151,7 @@ namespace TelviVo.Styles
         settingsIcon.SetValue(IconLabel.IconProperty, new MaterialIconsConverter().ConvertFromInvariantString("ic_settings"));
         settingsIcon.SetValue(Label.FontSizeProperty, 22d);
         settingsIcon.SetValue(Label.TextColorProperty, Color.Gray);
-        settingsIcon.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Start);
+        settingsIcon.SetValue(Xamarin.Forms.View.HorizontalOptionsProperty, LayoutOptions.Start);
         settingsStack.Children.Add(settingsIcon);
         footerGrid.Children.Add(settingsStack);
 
@@ -171,7 +174,7 @@ namespace TelviVo.Styles
         seeMoreLabel.SetValue(Label.TextProperty, "SEE MORE");
         seeMoreLabel.SetValue(Label.FontSizeProperty, 14d);
         seeMoreLabel.SetValue(Label.TextColorProperty, Color.Gray);
-        seeMoreLabel.SetValue(View.HorizontalOptionsProperty, LayoutOptions.End);
+        seeMoreLabel.SetValue(Xamarin.Forms.View.HorizontalOptionsProperty, LayoutOptions.End);
         seeMoreStack.Children.Add(seeMoreLabel);
         footerGrid.Children.Add(seeMoreStack);
         cardGrid.Children.Add(footerGrid);

@@ -9,6 +9,9 @@ namespace TelviVo.Styles
     {
         private sealed partial class rr
         {
+            internal object[] parentValues;
+            internal CardTemplates root;
+
             /// <summary>
             /// Builds a new card for each use: a frame around a three-row grid holding the header,
             /// the loading/content area and the footer. The object returned is that Frame.
@@ -52,7 +55,7 @@ namespace TelviVo.Styles
                 // The title's vertical position is derived from this height, so changing it moves
                 // the title as well.
                 headerImage.HeightRequest = 88;
-                ((ICollection<View>)headerLayout.Children).Add(headerImage);
+                ((ICollection<Xamarin.Forms.View>)headerLayout.Children).Add(headerImage);
 
                 var titleLabel = new MultiLineLabel();
                 // The X offset scales with the header width. For a 400-wide header the title
@@ -67,7 +70,7 @@ namespace TelviVo.Styles
                 titleLabel.SetValue(MultiLineLabel.LineCountProperty, 1);
                 titleLabel.LineBreakMode = LineBreakMode.NoWrap;
                 titleLabel.FontAttributes = FontAttributes.Bold;
-                ((ICollection<View>)headerLayout.Children).Add(titleLabel);
+                ((ICollection<Xamarin.Forms.View>)headerLayout.Children).Add(titleLabel);
 
                 headerStack.Children.Add(headerLayout);
                 cardGrid.Children.Add(headerStack);
@@ -125,7 +128,7 @@ namespace TelviVo.Styles
                 itemsStack.HorizontalOptions = LayoutOptions.Fill;
 
                 var itemTemplate = new DataTemplate();
-                var itemTemplateLoader = new rs();
+                var itemTemplateLoader = new ModuleCardTemplate.PrimaryAttributeRowTemplate();
                 // The elements built here are placed ahead of this template's own parentValues, so
                 // resource lookups from an item start at the nearest container (the item template,
                 // then itemsStack, contentStack, cardGrid, frame) before moving outward.

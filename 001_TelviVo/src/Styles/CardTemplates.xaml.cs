@@ -32,7 +32,7 @@ namespace TelviVo.Styles
 			Add("SearchCardTemplate", searchCardTemplate);
 
 			var favoritesCardTemplate = new DataTemplate();
-			var favoritesCardLoader = new rn { parentValues = new object[] { favoritesCardTemplate, this }, root = this };
+			var favoritesCardLoader = new MyLocationsCardTemplate();
 			((IDataTemplate)favoritesCardTemplate).LoadTemplate = favoritesCardLoader.LoadDataTemplate;
 			Add("FavoritesCardTemplate", favoritesCardTemplate);
 

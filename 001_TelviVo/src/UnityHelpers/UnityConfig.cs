@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using TelviVo.DataAccess.Interfaces;
 using TelviVo.DataAccess.UoW;
 using System;

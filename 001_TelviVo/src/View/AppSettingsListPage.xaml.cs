@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using TelviVo.Resources;
 using Xamarin.Essentials;
 using TelviVo.CustomControls;
 

@@ -1,7 +1,5 @@
-using TelviVo.ViewModel.Assessments;
 using Xamarin.Forms;
 using System.Runtime.CompilerServices;
-using TelviVo.ViewModel.Media;
 
 namespace TelviVo.View
 {

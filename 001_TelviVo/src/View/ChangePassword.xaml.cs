@@ -5,7 +5,6 @@ namespace TelviVo.View
 
 	using TelviVo.CustomControls;
 	using TelviVo.ViewModel;
-	using Field = Resource_Cache.Resource_Cache.TitleFields;
 
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ChangePassword : ContentPage

@@ -1,6 +1,5 @@
 using TelviVo.ViewModel;
 using TelviVo.CustomControls;
-using TelviVo.CustomControls.Entry;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,7 +1,6 @@
 using TelviVo.CustomControls;
 using TelviVo.DataAccess.Enums;
 using TelviVo.DataAccess.Interfaces;
-using TelviVo.ViewModel.Modals;
 using Xamarin.Forms;
 
 namespace TelviVo.View

@@ -2,9 +2,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using TelviVo.ViewModel;
 using TelviVo.CustomControls;
-using static TelviVo.ModuleConstant;
 using Xamarin.Essentials;
-using TelviVo.FileManagement;
 using TelviVo.View;
 using TelviVo.AttachedProperties;
 

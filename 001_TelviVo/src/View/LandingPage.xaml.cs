@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using TelviVo.ViewModel;
 using TelviVo.Services;
 using TelviVo.Styles;
-using TelviVo.Helpers;
 
 namespace TelviVo.View
 {

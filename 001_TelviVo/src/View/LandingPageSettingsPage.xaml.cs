@@ -1,4 +1,3 @@
-using TelviVo.Constants;
 using TelviVo.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

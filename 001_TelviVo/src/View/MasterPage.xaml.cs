@@ -1,9 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Essentials;
-using TelviVo.Languages;
 using TelviVo.DataAccess;
 using TelviVo.DataModel;
-using TelviVo.Models;
 using TelviVo.ViewModel;
 using TelviVo.AttachedProperties;
 

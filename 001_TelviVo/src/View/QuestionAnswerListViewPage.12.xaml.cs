@@ -1,4 +1,3 @@
-using TelviVo.Base;
 using TelviVo.CustomControls;
 using TelviVo.ViewModel;
 using Xamarin.Forms;
@@ -7,13 +6,6 @@ namespace TelviVo.View
 { 
     public partial class QuestionAnswerListViewPage : ContentPage
     {
-        public QuestionAnswerListViewPage(QuestionAnswerViewModel vModel)
-        {
-            this.BindingContext = vModel;
-            InitializeComponent();
-            InitializeControl();
-        }
-
         protected override void OnAppearing ()
         {
         }

@@ -2,31 +2,13 @@ namespace TelviVo.View
 {
     #region Using
     using TelviVo.CustomControls;
-    using TelviVo.Resources;
     using TelviVo.ViewModel;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml; 
     #endregion
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuestionAnswerListViewPage : ContentPage
     {
-        #region Constructors and destructors
-        public QuestionAnswerListViewPage()
-        {
-            InitializeComponent();
-
-            // The `as` cast yields null if the resource is missing or is not a MainViewModel.
-            BindingContext = this.Resources["mainViewModel"] as MainViewModel;
-            
-            CurrentPageData pageData = new CurrentPageData();
-            pageData.CurrentPage = Constants.View_Question_Answer_List;
-            // Subscribers receive this only if they subscribe with ConnectivityChangedDemoPage as
-            // the sender type and CurrentPageData as the argument.
-            MessagingCenter.Send(new ConnectivityChangedDemoPage(), "NavigatedEvent", pageData);
-        } 
-        #endregion
-
         #region Data templates
         internal object LoadNumericAnswerTemplate()
         {
@@ -183,7 +165,7 @@ namespace TelviVo.View
             // The error list is visible only while IsValid is false, through the inverting
             // converter.
             errorList.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsValid", converter: FindConverter("InvertBoolConverter")));
-            errorList.SetValue(ItemsStack.ItemTemplateProperty, new DataTemplate(LoadErrorStringTemplate));
+            errorList.SetValue(ItemsStack.ItemTemplateProperty, CreateMessageItemTemplate());
             templateGrid.Children.Add(errorList);
 
             return templateGrid;

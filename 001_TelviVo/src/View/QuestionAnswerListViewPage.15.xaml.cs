@@ -8,14 +8,13 @@ using Xamarin.Forms.Xaml;
 
 namespace TelviVo.View
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuestionAnswerListViewPage : ContentPage
     {
         /// <summary>
         /// Builds the signature cell: a saved state with a "New Signature" button, or an empty
         /// state with "Create Signature" or a notice, chosen by the item's HasValue.
         /// </summary>
-        internal object LoadDataTemplate()
+        internal object LoadSignatureTemplate()
         {
             // The page's own resources take precedence; Application resources are only the
             // fallback.

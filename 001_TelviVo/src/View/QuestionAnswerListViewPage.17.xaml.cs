@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TelviVo.View
 {
-    [XamlFilePath("View\\QuestionAnswerListViewPage.xaml")]
     public partial class QuestionAnswerListViewPage : ContentPage
     {
         /// <summary>
@@ -116,8 +115,7 @@ namespace TelviVo.View
                 documentList.SetValue(StackLayout.OrientationProperty, StackOrientation.Horizontal);
 
                 // Passes the page down so each document item can also bind to page-level elements.
-                var documentItemTemplate = new DocumentItemTemplate { root = root };
-                documentList.SetValue(ItemsStack.ItemTemplateProperty, new DataTemplate(documentItemTemplate.LoadDataTemplate));
+                documentList.SetValue(ItemsStack.ItemTemplateProperty, new DataTemplate(() => root.LoadDocumentTemplate(documentList)));
 
                 documentScroll.Content = documentList;
                 grid.Children.Add(documentScroll);

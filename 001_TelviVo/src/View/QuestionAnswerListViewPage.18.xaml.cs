@@ -1,9 +1,5 @@
 using TelviVo.CustomControls;
-using TelviVo.DataModel.AnswerEntity;
 using TelviVo.DataModel.Enum;
-using TelviVo.DataModel.ListEntity;
-using TelviVo.DataModel.QuestionEntity;
-using TelviVo.OifActEntity;
 using TelviVo.ViewModel.ValueConverters;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -11,14 +7,8 @@ using TelviVo.ViewModel.Interfaces;
 
 namespace TelviVo.View
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuestionAnswerListViewPage : ContentPage
     {
-        public QuestionAnswerListViewPage()
-        {
-            InitializeComponent();
-        }
-
         // Drop-down picker for list questions; enabled only while the question group allows editing.
         private Xamarin.Forms.View CreateDropDownListView()
         {
@@ -56,7 +46,7 @@ namespace TelviVo.View
         private Xamarin.Forms.View CreateRadioListItemView()
         {
             var container = new StackLayout();
-            container.SetValue(Layout.PaddingProperty, new Thickness(0d, 10d, 0d, 10d));
+            container.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0d, 10d, 0d, 10d));
             container.SetValue(StackLayout.SpacingProperty, 0d);
             container.SetValue(Xamarin.Forms.View.VerticalOptionsProperty, LayoutOptions.Fill);
             container.SetValue(Xamarin.Forms.View.HorizontalOptionsProperty, LayoutOptions.FillAndExpand);
@@ -113,7 +103,7 @@ namespace TelviVo.View
             var itemsStack = new ItemsStack();
             itemsStack.SetBinding(ItemsStack.ItemsSourceProperty, new Binding("DisplayListValues"));
             itemsStack.SetBinding(ItemsStack.SelectedItemProperty, new Binding("SelectedListValue", BindingMode.TwoWay));
-            itemsStack.SetValue(ItemsStack.ItemTemplateProperty, new DataTemplate(CreateSelectableListItemView));
+            itemsStack.SetValue(ItemsStack.ItemTemplateProperty, new DataTemplate(new bs.bt().LoadDataTemplate));
             return itemsStack;
         }
     }

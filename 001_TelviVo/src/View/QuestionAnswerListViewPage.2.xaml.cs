@@ -1,14 +1,12 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using TelviVo.CustomControls;
 using TelviVo.DataAccess;
 using TelviVo.ViewModel;
-using TelviVo.ViewModel.Validator;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace TelviVo.View
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuestionAnswerListViewPage : ContentPage
     {
         public DataTemplate LoadDataTemplate()
@@ -152,14 +150,14 @@ namespace TelviVo.View
                         };
                         errorIconLabel.SetValue(CustomControls.IconLabel.IconProperty, new CustomControls.MaterialIconsConverter().ConvertFromInvariantString("ic_error_outline"));
 
-                        var errorTextLabel = new CustomControls.MultilineTextLabel()
+                        var errorTextLabel = new CustomControls.MultiLineLabel()
                         {
                             XAlign = TextAlignment.Start,
                             Style = (Style)Xamarin.Forms.Application.Current.Resources["ErrorTextLabel"],
-                            FontSize = Device.GetNamedSize(NamedSize.Small, typeof(MultilineTextLabel))
+                            FontSize = Device.GetNamedSize(NamedSize.Small, typeof(MultiLineLabel))
                         };
                         // "." binds each item itself, so each error string becomes the label text.
-                        errorTextLabel.SetBinding(MultilineTextLabel.TextProperty, new Binding("."));
+                        errorTextLabel.SetBinding(MultiLineLabel.TextProperty, new Binding("."));
 
                         return new BorderedStackLayout()
                         {

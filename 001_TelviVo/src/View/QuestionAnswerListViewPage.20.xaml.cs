@@ -1,14 +1,11 @@
 using TelviVo.CustomControls;
 using TelviVo.DataModel;
-using TelviVo.DataModel.Flow;
-using TelviVo.DataModel.SiteTools;
 using TelviVo.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace TelviVo.View
 {
-	[XamlFilePath("View\\QuestionAnswerListViewPage.xaml")]
 	public partial class QuestionAnswerListViewPage : ContentPage
 	{
 		private DataTemplate CreateQuestionGroupTemplate()
@@ -60,7 +57,7 @@ namespace TelviVo.View
 				questionList.SetBinding(ItemsStack.ItemsSourceProperty, "Questions");
 				questionList.SetValue(ItemsStack.DisableSelectionProperty, true);
 				questionList.BackgroundColor = Color.Transparent;
-				questionList.SetValue(ItemsStack.ItemTemplateProperty, CreateQuestionTemplate());
+				questionList.SetValue(ItemsStack.ItemTemplateProperty, new DataTemplate(new ItemTemplateScope.QuestionItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate));
 
 				grid.Children.Add(questionList);
 

@@ -13,6 +13,8 @@ namespace TelviVo.View
         {
             internal sealed partial class QuestionItemTemplate
             {
+                internal object[] parentValues;
+
                 /// <summary>
                 /// Builds one question row as a three-row grid: the question panel, then the answer
                 /// input chosen by question type, then a 1-unit separator row. Every resource this
@@ -216,18 +218,18 @@ namespace TelviVo.View
                     AddTemplateTrigger(answerView, QuestionType.Numeric, "NumericTemplate");
                     AddTemplateTrigger(answerView, QuestionType.Date, "DateTemplate");
                     AddTemplateTrigger(answerView, QuestionType.Time, "TimeTemplate");
-                    // DateAndTime reuses the date template; there is no separate date-and-time
+                    // DateTime reuses the date template; there is no separate date-and-time
                     // template key.
-                    AddTemplateTrigger(answerView, QuestionType.DateAndTime, "DateTemplate");
+                    AddTemplateTrigger(answerView, QuestionType.DateTime, "DateTemplate");
                     AddTemplateTrigger(answerView, QuestionType.Image, "ImageTemplate");
-                    // MultipleChoice needs both QuestionType and QuestionDisplayType to match. A
+                    // Select needs both QuestionType and QuestionDisplayType to match. A
                     // display type other than these three gets no template.
-                    AddTemplateTrigger(answerView, QuestionType.MultipleChoice, QuestionDisplayType.DropdownText, "DropDownTemplate");
-                    AddTemplateTrigger(answerView, QuestionType.MultipleChoice, QuestionDisplayType.RadioButtons, "RadioButtonTemplate");
-                    AddTemplateTrigger(answerView, QuestionType.MultipleChoice, QuestionDisplayType.Checkbox, "MultiSelectCheckboxesTemplate");
-                    AddTemplateTrigger(answerView, QuestionType.PhoneNumber, "PhoneTemplate");
+                    AddTemplateTrigger(answerView, QuestionType.Select, QuestionDisplayType.DropdownBox, "DropDownTemplate");
+                    AddTemplateTrigger(answerView, QuestionType.Select, QuestionDisplayType.RadioButtons, "RadioButtonTemplate");
+                    AddTemplateTrigger(answerView, QuestionType.Select, QuestionDisplayType.MultiSelectCheckboxes, "MultiSelectCheckboxesTemplate");
+                    AddTemplateTrigger(answerView, QuestionType.Phone, "PhoneTemplate");
                     AddTemplateTrigger(answerView, QuestionType.Signature, "SignatureTemplate");
-                    AddTemplateTrigger(answerView, QuestionType.UserGroups, "UserGroupTemplate");
+                    AddTemplateTrigger(answerView, QuestionType.UserGroup, "UserGroupTemplate");
                     AddTemplateTrigger(answerView, QuestionType.WorkOrder, "WorkOrderTemplate");
                     AddTemplateTrigger(answerView, QuestionType.File, "FileTemplate");
                     itemGrid.Children.Add(answerView);

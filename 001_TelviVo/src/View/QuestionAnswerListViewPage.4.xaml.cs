@@ -1,15 +1,12 @@
 using TelviVo.CustomControls;
 using TelviVo.DataAccess;
 using TelviVo.SQLiteAccess;
-using TelviVo.View.AttachmentView;
 using TelviVo.ViewModel;
-using TelviVo.ViewModel.NavigationParameter;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace TelviVo.View
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuestionAnswerListViewPage : ContentPage
     {
         private DataTemplate CreateTextQuestionTemplate()
@@ -101,7 +98,7 @@ namespace TelviVo.View
                 // The error list shows only while IsValid is false, so messages stay hidden for a
                 // valid answer.
                 errorList.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsValid", converter: FindInvertBoolConverter()));
-                errorList.SetValue(ItemsStack.ItemTemplateProperty, CreateErrorStringTemplate());
+                errorList.SetValue(ItemsStack.ItemTemplateProperty, CreateMessageItemTemplate());
                 grid.Children.Add(errorList);
 
                 return grid;
@@ -116,18 +113,6 @@ namespace TelviVo.View
             if (Device.RuntimePlatform == Device.Android)
                 return new Thickness(5d, 0d, 5d, 0d);
             return default(Thickness);
-        }
-
-        /// <summary>
-        /// Page resources are searched first. The application lookup throws if the key is missing
-        /// there too.
-        /// </summary>
-        private IValueConverter FindInvertBoolConverter()
-        {
-            object converter;
-            if (Resources != null && Resources.TryGetValue("InvertBoolConverter", out converter))
-                return (IValueConverter)converter;
-            return (IValueConverter)Application.Current.Resources["InvertBoolConverter"];
         }
     }
 }

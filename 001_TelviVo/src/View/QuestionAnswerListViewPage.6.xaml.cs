@@ -1,10 +1,7 @@
 using System.ComponentModel;
-using FFImageLoading.Forms;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
-using TelviVo.AppCenterHelper;
 using TelviVo.CustomControls;
-using TelviVo.Interface;
 using TelviVo.Model;
 using TelviVo.ViewModel;
 using TelviVo.ViewModel.ValueConverters;
@@ -13,18 +10,8 @@ using Xamarin.Forms.Xaml;
 
 namespace TelviVo.View
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class QuestionAnswerListViewPage : ContentPage
 	{
-        public QuestionAnswerListViewPage ()
-		{
-            InitializeComponent();
-
-            // Every instance of this page shares the same singleton view model.
-            BindingContext = QuestionAnswerViewModel.Instance;
-            
-		}
-
         // Item template for a free-text question: edit icon, answer editor,
         // required-field marker and the list of validation errors.
         private object LoadTextQuestionTemplate()
@@ -126,7 +113,7 @@ namespace TelviVo.View
             // binding gets a null converter.
             errorList.SetBinding(VisualElement.IsVisibleProperty,
                 new Binding("IsValid", converter: FindConverter("InvertBoolConverter")));
-            errorList.SetValue(ItemsStack.ItemTemplateProperty, new DataTemplate(LoadErrorStringTemplate));
+            errorList.SetValue(ItemsStack.ItemTemplateProperty, CreateMessageItemTemplate());
             grid.Children.Add(errorList);
 
             return grid;
@@ -146,21 +133,6 @@ namespace TelviVo.View
                 default:
                     return new Thickness(0d);
             }
-        }
-
-        /// <summary>
-        /// Page resources are searched before application resources, so a page-level key hides an
-        /// application-level one. A resource that isn't an IValueConverter yields null.
-        /// </summary>
-        private IValueConverter FindConverter(string key)
-        {
-            object resource;
-            if (Resources != null && Resources.TryGetValue(key, out resource))
-                return resource as IValueConverter;
-            if (Application.Current != null && Application.Current.Resources != null
-                && Application.Current.Resources.TryGetValue(key, out resource))
-                return resource as IValueConverter;
-            return null;
         }
 
     }

@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using TelviVo.DataModel;
 using TelviVo.CustomControls;
 using TelviVo.AttachedProperties;
-using TelviVo.Application.Common.Validation;
 using Xamarin.Essentials;
 
 namespace TelviVo.View
@@ -102,7 +101,7 @@ namespace TelviVo.View
                 // The list is visible only while IsValid is false. If no converter is found, the
                 // binding passes IsValid through unchanged.
                 errorList.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsValid", converter: FindInvertBoolConverter()));
-                errorList.SetValue(ItemsStack.ItemTemplateProperty, CreateErrorStringTemplate());
+                errorList.SetValue(ItemsStack.ItemTemplateProperty, CreateMessageItemTemplate());
                 grid.Children.Add(errorList);
 
                 return grid;

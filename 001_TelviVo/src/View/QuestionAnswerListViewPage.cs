@@ -13,7 +13,7 @@ namespace TelviVo.View
         /// Creates the item view of an answer document.
         /// </summary>
         /// <returns>The root frame of the item.</returns>
-        private object LoadDocumentTemplate()
+        private object LoadDocumentTemplate(Xamarin.Forms.View documentList)
         {
             // Builds a new control tree on each call, so no list item shares controls with
             // another.

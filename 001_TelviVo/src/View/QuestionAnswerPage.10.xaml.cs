@@ -1,18 +1,12 @@
 using TelviVo.CustomControls;
 using TelviVo.DataModel.Enum;
 using TelviVo.ViewModel;
-using TelviVo.ViewModel.EventArguments;
 using Xamarin.Forms;
 
 namespace TelviVo.View
 {
     public partial class QuestionAnswerPage : ContentPage
     {
-        public QuestionAnswerPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the date answer row: a calendar icon cell beside the date text cell. All string
         /// bindings resolve against the row's BindingContext, so renaming a view model property

@@ -7,26 +7,8 @@ using TelviVo.CustomControls;
 using TelviVo.DataModel;
 using TelviVo.DataModel.Entities;
 using TelviVo.DataModel.Enum;
-using TelviVo.DataModel.InterfaceModels;
-using TelviVo.DataModel.Otimization;
-using TelviVo.Model.Inventory;
-using TelviVo.Model.Parameters;
-using TelviVo.Model.RasterCategory;
-using TelviVo.Model.RasterFolder;
-using TelviVo.Model.RasterMap;
-using TelviVo.Model.Setup;
-using TelviVo.Model.SoilSiteResults;
 using TelviVo.Properties;
 using TelviVo.SQLiteAccess;
-using TelviVo.Utility;
-using TelviVo.ViewModel.ExternalForm;
-using TelviVo.ViewModel.Inventory;
-using TelviVo.ViewModel.Parameter;
-using TelviVo.ViewModel.RasterCategory;
-using TelviVo.ViewModel.RasterFolder;
-using TelviVo.ViewModel.RasterMap;
-using TelviVo.ViewModel.Setup;
-using TelviVo.ViewModel.SoilSiteResults;
 
 
 namespace TelviVo.View

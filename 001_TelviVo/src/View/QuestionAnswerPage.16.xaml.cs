@@ -7,11 +7,6 @@ namespace TelviVo.View
 {
 	public partial class QuestionAnswerPage : ContentPage
 	{
-		public QuestionAnswerPage()
-		{
-            InitializeComponent();
-		}
-
 		private Xamarin.Forms.View CreateImageAnswerView()
 		{
 			var grid = new Grid { RowSpacing = 20 };
@@ -68,7 +63,7 @@ namespace TelviVo.View
 			imageList.SetBinding(ItemsStack.ItemsSourceProperty, "ImageValues");
 			// Selection is disabled so tapping an image does not mark it as selected.
 			imageList.SetValue(ItemsStack.DisableSelectionProperty, true);
-			imageList.SetValue(ItemsStack.ItemTemplateProperty, new DataTemplate(CreateImageItemView));
+			imageList.SetValue(ItemsStack.ItemTemplateProperty, CreateQuestionImageTemplate(imageList));
 
 			scroll.Content = imageList;
 			grid.Children.Add(scroll);

@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using SignaturePad.Forms;
 using TelviVo.CustomControls;
 using TelviVo.DataModel;

@@ -9,11 +9,6 @@ namespace TelviVo.View
 {
     public partial class QuestionAnswerPage : ContentPage
     {
-        public QuestionAnswerPage()
-        {
-            InitializeComponent();
-        }
-
         private sealed partial class DocumentQuestionTemplate
         {
             internal object[] parentValues;
@@ -105,23 +100,13 @@ namespace TelviVo.View
                 var documentList = new ItemsStack { BackgroundColor = Color.Transparent };
                 // Each generated grid gets its own name scope, so every templated question can
                 // register "documentList" without clashing with the others or with the page.
-                nameScope.RegisterName("documentList", documentList);
+                ((INameScope)nameScope).RegisterName("documentList", documentList);
                 documentList.SetBinding(ItemsStack.ItemsSourceProperty, new Binding("DocumentValues"));
                 // Selection is turned off, so tapping a document does not mark it as selected.
                 documentList.SetValue(ItemsStack.DisableSelectionProperty, true);
                 documentList.SetValue(StackLayout.OrientationProperty, StackOrientation.Horizontal);
 
-                var documentTemplate = new DocumentItemTemplate { root = root };
-                // Using a factory delegate means LoadDataTemplate builds a fresh element tree for
-                // every document item, so items never share views.
-                var itemTemplate = new DataTemplate(documentTemplate.LoadDataTemplate);
-                // The item template receives its own ancestors first (itemTemplate, documentList,
-                // scrollView, grid), followed by this template's parentValues, so nearer objects
-                // come at lower indexes.
-                documentTemplate.parentValues = new object[] { itemTemplate, documentList, scrollView, grid }
-                    .Concat(parentValues)
-                    .ToArray();
-                documentList.SetValue(ItemsStack.ItemTemplateProperty, itemTemplate);
+                documentList.SetValue(ItemsStack.ItemTemplateProperty, root.CreateDocumentTemplate(documentList));
 
                 scrollView.Content = documentList;
                 grid.Children.Add(scrollView);

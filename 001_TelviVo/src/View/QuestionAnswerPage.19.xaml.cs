@@ -3,13 +3,8 @@ using Microsoft.AppCenter.Crashes;
 using TelviVo.CustomControls;
 using TelviVo.DataModel;
 using TelviVo.DataModel.Enum;
-using TelviVo.Helper;
-using TelviVo.View.SketchPad;
 using TelviVo.ViewModel;
-using TelviVo.ViewModel.ElementViewModel;
-using TelviVo.ViewModel.Helper;
 using TelviVo.ViewModel.ValueConverters;
-using TelviVo.ViewModel.ValueConverters.Question;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -18,7 +13,7 @@ namespace TelviVo.View
 {
     public partial class QuestionAnswerPage : ContentPage
     {
-        private DataTemplate CreateDocumentTemplate()
+        private DataTemplate CreateDocumentTemplate(Xamarin.Forms.View documentList)
         {
             // The factory runs once per list item, so each card gets its own controls. Bindings
             // without an explicit source resolve against that document item.

@@ -15,10 +15,59 @@ namespace TelviVo.View
         public QuestionAnswerPage()
         {
             InitializeComponent();
+            // The answer view follows the current question, so its template is picked again
+            // each time the page model moves to another question.
+            answerView.BindingContextChanged += (sender, e) => answerView.ItemTemplate = CreateQuestionTemplate(answerView.BindingContext as SurveyInstanceQuestionVM);
+            MessagingCenter.Subscribe<QuestionAnswerPageVM>(this, "resetscroll", sender => questionContainer.ScrollToAsync(0, 0, false));
         }
         #endregion
 
         #region Templates
+        /// <summary>
+        /// Picks the answer template by question type. Geo location questions are filled from the
+        /// device position and sub-survey questions by the questions they add, so neither has one.
+        /// </summary>
+        private DataTemplate CreateQuestionTemplate(SurveyInstanceQuestionVM question)
+        {
+            switch (question?.QuestionType)
+            {
+                case QuestionType.Text:
+                case QuestionType.Email:
+                    return (DataTemplate)Resources["TextQuestionTemplate"];
+                case QuestionType.TextArea:
+                    return CreateTextAnswerTemplate();
+                case QuestionType.Numeric:
+                    return new DataTemplate(CreateNumericAnswerView);
+                case QuestionType.Date:
+                case QuestionType.DateTime:
+                    return new DataTemplate(CreateDateTimeTemplateContent);
+                case QuestionType.Time:
+                    return CreateDateTimeTemplate();
+                case QuestionType.Select when question.QuestionDisplayType == QuestionDisplayType.DropdownBox:
+                    return new DataTemplate(new DropDownListTemplate { root = this }.LoadDataTemplate);
+                case QuestionType.Select when question.QuestionDisplayType == QuestionDisplayType.RadioButtons:
+                    return new DataTemplate(new RadioListTemplate { root = this }.LoadDataTemplate);
+                case QuestionType.Select when question.QuestionDisplayType == QuestionDisplayType.MultiSelectCheckboxes:
+                    return new DataTemplate(new SelectionListTemplate { root = this }.LoadDataTemplate);
+                case QuestionType.Image:
+                    return new DataTemplate(CreateImageAnswerView);
+                case QuestionType.Phone:
+                    return CreatePhoneNumberQuestionTemplate();
+                case QuestionType.Signature:
+                    return new DataTemplate(LoadSignatureTemplate);
+                case QuestionType.ExternalLink:
+                    return CreateLinkTemplate();
+                case QuestionType.UserGroup:
+                    return CreateUserGroupTemplate();
+                case QuestionType.WorkOrder:
+                    return new DataTemplate(LoadDataTemplate);
+                case QuestionType.File:
+                    return new DataTemplate(new DocumentQuestionTemplate { root = this }.LoadDataTemplate);
+                default:
+                    return null;
+            }
+        }
+
         private static DataTemplate CreateMessageTemplate()
         {
             // The factory runs once per item, so every message gets its own label and stack

@@ -6,14 +6,8 @@ using Xamarin.Forms.Xaml;
 
 namespace TelviVo.View
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class QuestionAnswerPage : ContentPage
 	{
-		public QuestionAnswerPage()
-		{
-			InitializeComponent();
-		}
-
 		private sealed class DropDownListTemplate
 		{
 			internal QuestionAnswerPage root;
@@ -46,10 +40,9 @@ namespace TelviVo.View
 			{
 				var itemsStack = new ItemsStack();
 				itemsStack.SetBinding(ItemsStack.ItemsSourceProperty, new Binding("DisplayListValues"));
-				// This binding resolves EditingEnabled against the template's own BindingContext,
-				// unlike the drop-down and selection lists, which read it through
-				// questionContainer.
-				itemsStack.SetBinding(VisualElement.IsEnabledProperty, new Binding("EditingEnabled"));
+				// Like the drop-down and selection lists, EditingEnabled is read through
+				// questionContainer, since the question itself has no such property.
+				itemsStack.SetBinding(VisualElement.IsEnabledProperty, new Binding("BindingContext.EditingEnabled", source: root.questionContainer));
 				// TwoWay, so a tapped row writes back to SelectedListValue, not just reflects it.
 				itemsStack.SetBinding(ItemsStack.SelectedItemProperty, new Binding("SelectedListValue", BindingMode.TwoWay));
 				itemsStack.SetValue(VisualElement.BackgroundColorProperty, Color.Transparent);
@@ -130,9 +123,7 @@ namespace TelviVo.View
 				itemsStack.SetBinding(ItemsStack.ItemsSourceProperty, new Binding("DisplayListValues"));
 				itemsStack.SetValue(VisualElement.BackgroundColorProperty, Color.Transparent);
 
-				// Passes root down so each row can reach the page's named elements.
-				var itemTemplate = new SelectionListItemTemplate { root = root };
-				itemsStack.SetValue(ItemsStack.ItemTemplateProperty, new DataTemplate(itemTemplate.LoadDataTemplate));
+				itemsStack.SetValue(ItemsStack.ItemTemplateProperty, CreateMultiChoiceOptionTemplate());
 
 				return new ScrollView { Content = itemsStack };
 			}

@@ -1,7 +1,6 @@
 using TelviVo.CustomControls;
 using TelviVo.DataModel;
 using TelviVo.ViewModel;
-using TelviVo.CustomControls.KeyboardHelper;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using TelviVo.DataModel.Enum;

@@ -1,13 +1,11 @@
 using TelviVo.AttachedProperties;
 using TelviVo.CustomControls;
-using TelviVo.Helpers;
 using TelviVo.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace TelviVo.View
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuestionAnswerPage : ContentPage
     {
         private DataTemplate CreatePhoneNumberQuestionTemplate()
@@ -102,7 +100,7 @@ namespace TelviVo.View
                 }
                 // Inverted so the error list appears only while IsValid is false.
                 errorList.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsValid", converter: (IValueConverter)invertBoolConverter));
-                errorList.SetValue(ItemsStack.ItemTemplateProperty, CreateErrorStringItemTemplate());
+                errorList.SetValue(ItemsStack.ItemTemplateProperty, CreateErrorStringTemplate());
 
                 grid.Children.Add(errorList);
                 return grid;

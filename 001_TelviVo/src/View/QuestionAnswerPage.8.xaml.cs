@@ -8,7 +8,7 @@ namespace TelviVo.View
     /// </summary>
     public partial class QuestionAnswerPage : ContentPage
     {
-        private static DataTemplate CreateMessageTemplate()
+        private static DataTemplate CreateErrorStringTemplate()
         {
             return new DataTemplate(() =>
             {

@@ -3,7 +3,6 @@ using TelviVo.CustomControls;
 using TelviVo.Model;
 using TelviVo.ViewModel;
 using TelviVo.ViewModel.ValueConverters;
-using TelviVo.Model.ApiResponse;
 using TelviVo.DataModel.Enum;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

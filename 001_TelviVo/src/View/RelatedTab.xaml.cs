@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using TelviVo;
 using Xamarin.Forms;
 using TelviVo.ViewModel;

@@ -1,5 +1,4 @@
 using TelviVo.ViewModel;
-using TelviVo.ViewModel.ModuleAttribute;
 
 using Xamarin.Forms;
 

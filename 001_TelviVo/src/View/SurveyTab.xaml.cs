@@ -1,11 +1,4 @@
-using SiteToolsLib.Model;
-using TelviVo.NonUImodels;
-using TelviVo.Utils;
 using TelviVo.ViewModel;
-using TelviVo.ViewModel.ViewAssessmentsViewModelNS;
-using TelviVo.ViewModel.ViewAssessmentsViewModelNS.ViewAssessmentPageViewModelNS;
-using TelviVo.ViewModel.ViewAssessmentsViewModelNS.ViewAssessmentPageViewModelNS.ComponentViewModelsNS;
-using TelviVo.ViewModel.ViewSurveyPageViewModelNS;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -2,8 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using TelviVo.ViewModel;
 using TelviVo.DataModel;
-using TelviVo.ViewModel.Tabs;
-using TelviVo.View.Popups;
 
 namespace TelviVo.View
 {

@@ -81,6 +81,21 @@ namespace TelviVo.ViewModel
             DisplayInputLabel  = displayInputLabel;
         }
 
+        /// <summary>
+        /// A saved condition shown again for its own attribute: the stored values are kept, and
+        /// the value list, when the attribute has one, supplies their display names.
+        /// </summary>
+        public AdvancedSearchConditionListItem(ConditionDTO condition, ModuleAttributeDTO moduleAttribute, bool displayInputLabel = false) : base(condition, moduleAttribute?.ValueListId)
+        {
+            DisplayInputLabel = displayInputLabel;
+            if (moduleAttribute != null)
+            {
+                _selectedModuleAttribute = moduleAttribute;
+                ModuleAttributeName = moduleAttribute.Name;
+                FieldType = (FieldType)moduleAttribute.FieldTypeId;
+            }
+        }
+
 
         private void SelectedModuleAttributeChanged()
         {
@@ -100,7 +115,7 @@ namespace TelviVo.ViewModel
             // setter.
             SelectedOperator = Operators != null && Operators.Count > 0 ? Operators[0] : null;
             PlaceholderText = SetPlaceholderMessage();
-            if (FieldType == FieldType.SingleSelect || FieldType == FieldType.MultiSelect)
+            if (FieldType == FieldType.Select || FieldType == FieldType.MultiSelect)
             {
                 if (SelectedModuleAttribute.ValueListId.HasValue)
                 {

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using TelviVo.DataModel.TransferObjects;
-using TelviVo.Services.NotificationService;
 using TelviVo.Services;
 using TelviVo.ViewModel.Stores;
 using System.Linq;

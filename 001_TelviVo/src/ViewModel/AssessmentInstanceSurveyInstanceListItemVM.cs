@@ -61,22 +61,22 @@ namespace TelviVo.ViewModel
         }
 
         /// <summary>
-        /// Status rules: a missing instance or a Modified of MinValue is Incomplete, even if
+        /// Status rules: a missing instance or a Modified of MinValue is New, even if
         /// Completed is set. A Completed later than MinValue is Complete. Anything else is
-        /// InProgress.
+        /// Active.
         /// </summary>
         public void UpdateSurveyInstanceDisplayValues()
         {
             // validate we have a survey instance
             // if no, instance hasn't been started so is incomplete
             if (SurveyInstance == null || SurveyInstance.Modified == DateTimeOffset.MinValue)
-                SurveyInstanceStatus = AssessmentSurveyInstanceStatus.Incomplete;
+                SurveyInstanceStatus = AssessmentSurveyInstanceStatus.New;
             else
                 // if yes, instance has been started, validate if completed
                 if (SurveyInstance.Completed.HasValue && SurveyInstance.Completed > DateTimeOffset.MinValue)
                     SurveyInstanceStatus = AssessmentSurveyInstanceStatus.Complete;
                 else
-                    SurveyInstanceStatus = AssessmentSurveyInstanceStatus.InProgress;
+                    SurveyInstanceStatus = AssessmentSurveyInstanceStatus.Active;
 
             // With no instance, ModifiedDate and ModifiedBy keep their previous values, which are
             // null when called from the constructor.

@@ -6,7 +6,6 @@ using TelviVo.DataAccess.Model;
 using TelviVo.DataModel.MobileEntities;
 using TelviVo.DataModel.TransferObjects;
 using TelviVo.Services;
-using TelviVo.Services.NotificationService;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -113,14 +112,14 @@ namespace TelviVo.ViewModel
                     // inside reach the catch below.
                     await Task.Run(async () =>
                     {
-                        DialogService.ShowLoading("Logging In", "Please Wait", background: false);
+                        DialogService.ShowLoading("Logging In", "Please Wait", showLoading: false);
 
                         LoginStatus loginStatus = UoW.Admins.Login(selectedCompany.Username,
                                                                     selectedCompany.ApiUrl,
                                                                     selectedCompany.CompanyId,
                                                                     email: !string.IsNullOrWhiteSpace(_email) ? _email : SqlUoW.Sessions.Email,
                                                                     password: !string.IsNullOrWhiteSpace(_password) ? _password : SqlUoW.Sessions.Password,
-                                                                    siteLogin: false);
+                                                                    skipUserPermissions: false);
 
                         switch (loginStatus)
                         {
@@ -156,7 +155,7 @@ namespace TelviVo.ViewModel
                                             // Local data is uploaded first, and the incremental
                                             // load starts only after the upload completes.
                                             await UoW.Synchronizes.UploadDataAsync(true);
-                                            await UoW.Synchronizes.LoadDataAsync(refreshAllData: false);
+                                            await UoW.Synchronizes.LoadDataAsync(isSync: false);
                                         }
                                         else
                                         {
@@ -172,26 +171,26 @@ namespace TelviVo.ViewModel
                                 {
                                     DialogService.SetTitleAndMessage("Synchronizing", "");
 
-                                    await UoW.Synchronizes.LoadDataAsync(refreshAllData: false);
+                                    await UoW.Synchronizes.LoadDataAsync(isSync: false);
 
                                     NavigationService.SetRoot(new MainPageViewModel());
                                 }
 
                                 break;
-                            case LoginStatus.InvalidLogin:
-                                NavigationService.SetRoot(new LoginPageViewModel(), fromUserLogout: true);
+                            case LoginStatus.InvalidCredentials:
+                                NavigationService.SetRoot(new LoginPageViewModel());
 
                                 DialogService.PresentOKAlert("Invalid Login",
                                     "The credentials entered are invalid. Verify that your email and password are correct and try logging in again.",
                                     "Ok");
 
                                 break;
-                            case LoginStatus.APIUnreachable:
+                            case LoginStatus.NoConnection:
                                 DialogService.PresentOKAlert("Login Error",
                                     "No connection available, unable to log into the selected instance.",
                                     "Ok");
 
-                                NavigationService.SetRoot(new LoginPageViewModel(), fromUserLogout: true);
+                                NavigationService.SetRoot(new LoginPageViewModel());
 
                                 break;
                             case LoginStatus.ResetPassword:
@@ -208,13 +207,13 @@ namespace TelviVo.ViewModel
                                     Eamil = SqlUoW.Sessions.Email
                                 };
 
-                                NavigationService.SetRoot(new LoginPageViewModel(), fromUserLogout: true);
+                                NavigationService.SetRoot(new LoginPageViewModel());
 
                                 // Subscribers must listen with this exact message string.
                                 MessagingCenter.Send(App.Instance, "App:ResetPassord", resetPasswordInfoDTO);
 
                                 break;
-                            case LoginStatus.SessionTimeOut:
+                            case LoginStatus.SessionExpired:
                                 // Posted to the main thread. The break runs at once, so the
                                 // finally block clears IsRunning and hides loading before the
                                 // timeout modal appears.

@@ -1,4 +1,3 @@
-using TelviVo.DataModel.EntityList;
 using TelviVo.DataModel.MobileEntities;
 using TelviVo.DataModel.TransferObjects;
 using TelviVo.Services;
@@ -714,13 +713,13 @@ namespace TelviVo.ViewModel
             if (!showButton && WorkOrderAnimation.PanelIsExpanded)
             {
                 WorkOrderAnimation.PanelHeight = 0;
-                _ = WorkOrderAnimation.ExpandPanel();
+                WorkOrderAnimation.ExpandPanel();
             }
 
             if (showButton && !WorkOrderAnimation.PanelIsExpanded)
             {
                 WorkOrderAnimation.PanelHeight = 50;
-                _ = WorkOrderAnimation.ExpandPanel();
+                WorkOrderAnimation.ExpandPanel();
             }
         }
         #endregion

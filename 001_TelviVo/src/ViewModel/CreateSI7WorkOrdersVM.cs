@@ -1,7 +1,6 @@
 using TelviVo.DataModel.MobileEntities;
 using TelviVo.DataModel.TransferObjects;
 using TelviVo.Services;
-using TelviVo.Services.NotificationService;
 using TelviVo.SQLiteAccess.Tables;
 using System;
 using System.Collections.Generic;

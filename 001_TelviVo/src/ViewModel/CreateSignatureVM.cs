@@ -3,7 +3,6 @@ using System.IO;
 using System.Threading.Tasks;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
-using TelviVo.Services.NotificationService;
 using SignaturePad.Forms;
 using Xamarin.Forms;
 

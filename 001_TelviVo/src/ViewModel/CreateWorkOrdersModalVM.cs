@@ -3,7 +3,6 @@ using Microsoft.AppCenter.Crashes;
 using Plugin.Connectivity;
 using TelviVo.DataModel.MobileEntities;
 using TelviVo.DataModel.TransferObjects;
-using TelviVo.Services.NotificationService;
 using TelviVo.SQLiteAccess.Tables;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using Microsoft.AppCenter.Crashes;
 using TelviVo.DataModel.MobileEntities;
 using TelviVo.DataModel.TransferObjects;
-using TelviVo.Services.NotificationService;
 using TelviVo.SQLiteAccess.Tables;
 using Xamarin.Forms;
 

@@ -1,9 +1,6 @@
 using TelviVo.DataAccess.Model;
 using System.Collections.Generic;
 using Xamarin.Forms.Maps;
-using TelviVo.SQLiteAccess.DI;
-using TelviVo.SQLiteAccess.RepositoryInterface;
-using TelviVo.SQLiteAccess.UnitOfWork;
 using TelviVo.DataModel.Enum;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -10,7 +10,6 @@ using TelviVo.DataAccess.Interfaces;
 using TelviVo.DataModel.TransferObjects;
 using TelviVo.Model;
 using TelviVo.Services;
-using TelviVo.Services.NotificationService;
 using Xamarin.Forms;
 
 namespace TelviVo.ViewModel

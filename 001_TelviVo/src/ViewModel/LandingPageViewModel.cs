@@ -17,7 +17,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AppCenter.Analytics;
 using System.Runtime.CompilerServices;
-using TelviVo.UnitOfWork;
 using Xamarin.Forms;
 
 
@@ -192,7 +191,7 @@ namespace TelviVo.ViewModel
             if (_favoriteCardsToRefresh.Count > 0)
             {
                 //refresh module cards that needed updating.
-                foreach (var card in LandingPageCards.Where(c => c.CardType == CardType.Module))
+                foreach (var card in LandingPageCards.Where(c => c.CardType == CardType.Favorite))
                 {
                     if (card is ModuleCardVM favoriteCard)
                     {

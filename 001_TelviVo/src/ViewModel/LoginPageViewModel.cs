@@ -388,7 +388,7 @@ namespace TelviVo.ViewModel
             LoginStatus result = UoW.Admins.Login(company.Username, company.ApiUrl, company.CompanyId, Email, EncodedPassword, false);
             switch (result)
             {
-                case LoginStatus.SessionFound:
+                case LoginStatus.Success:
                     DateTimeOffset lastSuccessfulSyncDateUtc = SqlUoW.Users.GetLastSyncDateForUser();
                     if (SqlUoW.Sessions.SessionExists() && company.IsLoaded && ((lastSuccessfulSyncDateUtc != DateTimeOffset.MinValue)))
                     {
@@ -435,7 +435,7 @@ namespace TelviVo.ViewModel
                     NotificationService.DialogService.PresentOKAlert("Login Error",
                                 "No connection available, unable to log into the selected instance.", "Ok");
                     break;
-                case LoginStatus.PasswordExpired:
+                case LoginStatus.ResetPassword:
                     if(NavigationService.GetLastPage().BindingContext.GetType() != typeof(LoginPageViewModel))
                     {
                         NavigationService.SetRoot(new LoginPageViewModel());

@@ -567,7 +567,7 @@ namespace TelviVo.ViewModel
                     _commandIsRunning = true;
                     Device.BeginInvokeOnMainThread(NavigationService.HideSidebarMenu);
                     NotificationService.DialogService.ShowLoading("Loading Company Admin Info");
-                    await NavigationService.PushAsync(new CompanyAdminInfo());
+                    await NavigationService.PushAsync(new TelviVo.View.CompanyAdminInfo());
                 }
             }
             catch (Exception ex)
@@ -614,9 +614,9 @@ namespace TelviVo.ViewModel
 
                 // Only Ok and Fail produce an alert. Any other modal result closes without a
                 // message.
-                if(modalResults == ModalResultStatus.Ok)
+                if(modalResults == ModalResultStatus.Succeeded)
                     NotificationService.DialogService.PresentOKAlert("Feedback Sent", "Your feedback has been submitted successfully.", "Ok");
-                else if(modalResults == ModalResultStatus.Fail)
+                else if(modalResults == ModalResultStatus.Failed)
                     NotificationService.DialogService.PresentOKAlert("Feedback Not Sent", "A problem was encountered while submitting the feedback. Your feedback has been saved and will be sent again during the next sync.", "Ok");
             }
             catch (Exception ex)

@@ -148,13 +148,13 @@ namespace TelviVo.ViewModel
         /// </summary>
         public bool ModuleContentHasValue()
         {
-            if (FieldType == FieldType.ModuleId || FieldType == FieldType.CreatedDate || FieldType == FieldType.LastUpdatedDate || FieldType == FieldType.HyperLink)
+            if (FieldType == FieldType.SystemId || FieldType == FieldType.SystemCreated || FieldType == FieldType.SystemModified || FieldType == FieldType.Hyperlink)
                 return true;
 
             switch (DataType)
             {
                 case DataType.Varchar:
-                case DataType.Varchar16:
+                case DataType.Text:
                     return ModuleAttributeContentDto.ModuleAttributeContentVarchars.Count > 0 && !string.IsNullOrWhiteSpace(ModuleAttributeContentDto.ModuleAttributeContentVarchars[0].Value);
                 case DataType.Int:
                     return ModuleAttributeContentDto.ModuleAttributeContentInts.Count > 0;
@@ -168,7 +168,7 @@ namespace TelviVo.ViewModel
                     return false;
                 case DataType.Bit:
                     return ModuleAttributeContentDto.ModuleAttributeContentBits.Count > 0;
-                case DataType.ValueList:
+                case DataType.Value:
                     if (ModuleAttributeContentDto.ModuleAttributeContentValues.Count > 0)
                     {
                         return ModuleAttributeContentDto.ModuleAttributeContentValues.Any(v => v.Value > 0);
@@ -202,22 +202,22 @@ namespace TelviVo.ViewModel
 
             switch (FieldType)
             {
-                case FieldType.HyperLink:
+                case FieldType.Hyperlink:
                     return ModuleAttributeDto?.UrlLabel ?? "Link";
-                case FieldType.ModuleId:
+                case FieldType.SystemId:
                     var moduleContentId = ModuleContentId;
                     return moduleContentId.ToString();
-                case FieldType.CreatedDate:
+                case FieldType.SystemCreated:
                     var createdDate = ModuleContentHydratedDto.Created;
                     return createdDate.ToString(DateTimeConverter.DateFormatConversion());
-                case FieldType.LastUpdatedDate:
+                case FieldType.SystemModified:
                     var modifiedDate = ModuleContentHydratedDto.Modified;
                     return modifiedDate.ToString(DateTimeConverter.DateFormatConversion());
             }
             switch (DataType)
             {
                 case DataType.Varchar:
-                case DataType.Varchar16:
+                case DataType.Text:
                     return ModuleAttributeContentDto.ModuleAttributeContentVarchars[0].Value;
                 case DataType.Int:
                     var moduleContentIntValue = ModuleAttributeContentDto.ModuleAttributeContentInts[0].Value;
@@ -242,7 +242,7 @@ namespace TelviVo.ViewModel
                     var booleanValue = ModuleAttributeContentDto.ModuleAttributeContentBits[0].Value;
                     if (!booleanValue) return "No";
                     return "Yes";
-                case DataType.ValueList:
+                case DataType.Value:
                     return GetValueListValueString(ModuleAttributeContentDto);
                 case DataType.UserGroup:
                     // Only the first stored user group is looked up. An unknown group shows as "".
@@ -280,7 +280,7 @@ namespace TelviVo.ViewModel
         /// </summary>
         private void OpenUri()
         {
-            if (FieldType != FieldType.HyperLink)
+            if (FieldType != FieldType.Hyperlink)
                 return;
 
             var url = ModuleAttributeDto?.UrlLink;

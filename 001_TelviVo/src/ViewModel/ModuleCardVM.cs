@@ -27,7 +27,7 @@ namespace TelviVo.ViewModel
             try
             {
                 ModuleId = moduleId;
-                CardType = CardType.Module;
+                CardType = CardType.Favorite;
                 GoToSeeListCommand = new Command(SeeListClicked);
                 CardIsVisible = SqlUoW.Modules.GetFavoritesCardIsDisplayed(ModuleId);
                 if (CardIsVisible)

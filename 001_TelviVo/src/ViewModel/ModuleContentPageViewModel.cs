@@ -58,11 +58,11 @@ namespace TelviVo.ViewModel
                 {
                     tabViewModels.Add(new SI7WorkOrderTabVM(module, moduleContent));
                 }
-                else if (module.Module.ModuleLayouts.Any(x => x.Tabs.Any(t => t.TabTypeId == (int)DataModel.Enum.TabTypeEnum.SI7WorkOrder)))
+                else if (module.Module.ModuleLayouts.Any(x => x.Tabs.Any(t => t.TabTypeId == (int)DataModel.Enum.TabType.SI7WorkOrders)))
                 {
                     int? moduleAttributeId = module.Module.ModuleLayouts
                                                    .SelectMany(x => x.Tabs)
-                                                   .FirstOrDefault(x => x.TabTypeId == (int)DataModel.Enum.TabTypeEnum.SI7WorkOrder)
+                                                   .FirstOrDefault(x => x.TabTypeId == (int)DataModel.Enum.TabType.SI7WorkOrders)
                                                    ?.GalralinModuleAttributeId;
 
                     if (moduleAttributeId.HasValue)

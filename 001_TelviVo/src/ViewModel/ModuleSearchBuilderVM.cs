@@ -1,20 +1,14 @@
 using Newtonsoft.Json;
-using TelviVo.Constants;
 using TelviVo.DataAccess;
 using TelviVo.DataModel;
 using TelviVo.DataModel.Enum;
-using TelviVo.DataModel.Messaging;
 using TelviVo.DataModel.Search.TransferObjects;
 using TelviVo.DataModel.TransferObjects;
 using TelviVo.Model;
-using TelviVo.Model.Enums;
 using TelviVo.Services;
 using TelviVo.SQLiteAccess;
-using TelviVo.SQLiteAccess.CompositeTransferObjetcs;
 using TelviVo.SQLiteAccess.Tables;
 using TelviVo.View;
-using TelviVo.View.Display;
-using TelviVo.View.Results.ListItems;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -136,7 +130,7 @@ namespace TelviVo.ViewModel
             Request = BuildNewSearchRequest(module);
             SearchableModuleAttributes = module.Module.ModuleAttributes
                                             .Where(x => SearchRequestService.ValidSearchAttributeFieldTypes.Contains((FieldType)x.FieldTypeId)
-                                                        && x.ModuleAttributeTypeId == (int)ModuleAttributeType.Field
+                                                        && x.ModuleAttributeTypeId == (int)ModuleAttributeType.Standard
                                                         && !x.IsDeleted
                                                         && x.IsMobileSearch)
                                             .OrderBy(x => x.Name)
@@ -148,7 +142,7 @@ namespace TelviVo.ViewModel
 
         private void AddFilterCondition()
         {
-            SearchConditions.Add(new AdvancedSearchConditionListItem(new ConditionDTO() { ConditionTypeId = (int)ConditionType.Standard }, SearchableModuleAttributes));
+            SearchConditions.Add(new AdvancedSearchConditionListItem(new ConditionDTO() { ConditionTypeId = (int)ConditionType.ModuleAttributeCondtion }, SearchableModuleAttributes));
             NotifyPropertyChanged(nameof(HasFilters));
         }
 

@@ -72,7 +72,7 @@ namespace TelviVo.ViewModel
             {
                 _moduleId = moduleId;
 
-                CardType = CardType.Map;
+                CardType = CardType.PlacesNearMe;
                 // A missing user configuration counts as hidden.
                 CardIsVisible = UserConfig?.MapIsVisible ?? false;
                 GoToSeeMapCommand = new Command(DisplayMap);

@@ -46,7 +46,7 @@ namespace TelviVo.ViewModel
                     }
 
                     // push next vm
-                    await NavigationService.PushAsync(new QuestionGroupListVM(new SurveyStore(new SurveyInstanceHydrateDTO() { ModuleContentId = -1, SurveyId = -1 }, HydratedSurvey)), $"Preview Survey - {HydratedSurvey.Name}");
+                    await NavigationService.PushAsync(new QuestionGroupListVM(new SurveyStore(new SurveyInstanceHydrateDTO() { ModuleContentId = -1, SurveyId = -1 }, HydratedSurvey, 0, isPreview: true)), $"Preview Survey - {HydratedSurvey.Name}");
                 });
             }
             catch (Exception e)

@@ -2,8 +2,6 @@ using Microsoft.AppCenter.Crashes;
 using TelviVo.DataAccess;
 using TelviVo.DataModel.Enum;
 using TelviVo.DataModel.TransferObjects;
-using TelviVo.DataModel.TransferObjects.Surveys;
-using TelviVo.DataModel.TransferObjects.Surveys.QuestionResponses;
 using TelviVo.Services;
 using System;
 using System.Collections.Generic;

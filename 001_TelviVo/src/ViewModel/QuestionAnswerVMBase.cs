@@ -14,7 +14,6 @@ using System.Collections.ObjectModel;
 using TelviVo.ViewModel.Stores;
 using TelviVo.DataModel;
 using Newtonsoft.Json;
-using TelviVo.DataModel.Enums;
 using TelviVo.DataAccess.Model;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
@@ -273,7 +272,7 @@ namespace TelviVo.ViewModel
                     Task.Run(async () =>
                     {
                         //remove leading and trailing spaces from the answers of the survey
-                        if (SurveyDisplayMode == MobileDisplayModeType.GroupAtATime && LocalSurveyStore != null)
+                        if (SurveyDisplayMode == MobileDisplayModeType.ListVerticalAnswers && LocalSurveyStore != null)
                         {
                             try
                             {
@@ -352,7 +351,7 @@ namespace TelviVo.ViewModel
                                 {
                                     //if the last question is a geo question that does not have a value we want to attempt to give it a value. This wont work for Preview as it would break out of that code path.
                                     SurveyInstanceQuestionVM lastQuestion = (SurveyInstanceQuestionVM)CurrentQuestionGroup.AllQuestions.LastOrDefault();
-                                    if (lastQuestion != null && lastQuestion.QuestionType == QuestionType.Geo && !lastQuestion.HasValue)
+                                    if (lastQuestion != null && lastQuestion.QuestionType == QuestionType.GeoLocation && !lastQuestion.HasValue)
                                     {
                                         Task.Run(() =>
                                         {
@@ -451,7 +450,7 @@ namespace TelviVo.ViewModel
 
             // Only Accordion mode shows completion state and progress, so only that mode refreshes
             // them.
-            if (SurveyDisplayMode == MobileDisplayModeType.Accordion)
+            if (SurveyDisplayMode == MobileDisplayModeType.SingleQuestion)
             {
                 InvokeNotifyPropertyChanged("CanCompleteSurvey");
                 InvokeNotifyPropertyChanged("Progress");
@@ -461,14 +460,14 @@ namespace TelviVo.ViewModel
         private void ProcessAdditionalQuestions(SurveyInstanceQuestionVM question)
         {
             // Only single-select answers drive additional questions.
-            if (question.QuestionType != QuestionType.SingleSelect)
+            if (question.QuestionType != QuestionType.Select)
             {
                 return;
             }
 
             LocalSurveyStore.ProcessAdditionalQuestions(question);
 
-            if (SurveyDisplayMode == MobileDisplayModeType.Accordion)
+            if (SurveyDisplayMode == MobileDisplayModeType.SingleQuestion)
             {
                 InvokeNotifyPropertyChanged("CanCompleteSurvey");
                 InvokeNotifyPropertyChanged("Progress");
@@ -520,7 +519,7 @@ namespace TelviVo.ViewModel
                 // implementation throws InvalidCastException here.
                 var peakAtQ = (SurveyInstanceQuestionVM)SurveyInstanceQuestions[newQuestionIndex];
 
-                if (peakAtQ.QuestionType == QuestionType.Geo && peakAtQ.QuestionDto.QuestionGroupId == question.QuestionDto.QuestionGroupId)
+                if (peakAtQ.QuestionType == QuestionType.GeoLocation && peakAtQ.QuestionDto.QuestionGroupId == question.QuestionDto.QuestionGroupId)
                 {
                     // Questions that already have a value or a lookup in progress are skipped, so
                     // repeated saves do not start duplicate lookups.
@@ -547,7 +546,7 @@ namespace TelviVo.ViewModel
             {
                 var peakAtNextQ = (SurveyInstanceQuestionVM)SurveyInstanceQuestions[newQuestionIndex];
 
-                if (peakAtNextQ.QuestionType == QuestionType.Geo && question.QuestionDto.QuestionGroupId == peakAtNextQ.QuestionDto.QuestionGroupId)
+                if (peakAtNextQ.QuestionType == QuestionType.GeoLocation && question.QuestionDto.QuestionGroupId == peakAtNextQ.QuestionDto.QuestionGroupId)
                 {
                     if (!peakAtNextQ.HasValue && !peakAtNextQ.WaitingForGeoLocation)
                     {
@@ -570,7 +569,7 @@ namespace TelviVo.ViewModel
             // Toggles the additional questions between shown and hidden.
             LocalSurveyStore.ShowAdditionalQuestions(question, !question.AdditionalQuestionsShown);
 
-            if (SurveyDisplayMode == MobileDisplayModeType.Accordion)
+            if (SurveyDisplayMode == MobileDisplayModeType.SingleQuestion)
             {
                 InvokeNotifyPropertyChanged("CanCompleteSurvey");
                 InvokeNotifyPropertyChanged("Progress");
@@ -589,7 +588,7 @@ namespace TelviVo.ViewModel
 
         private void ClearDocumentsForQuestions()
         {
-            foreach (SurveyInstanceQuestionVM docQuestion in SurveyInstanceQuestions.Where(x => x.QuestionType == QuestionType.Document))
+            foreach (SurveyInstanceQuestionVM docQuestion in SurveyInstanceQuestions.Where(x => x.QuestionType == QuestionType.File))
             {
                 docQuestion.DocumentValues = new ObservableCollection<DocumentSourceListItem>();
             }
@@ -635,7 +634,7 @@ namespace TelviVo.ViewModel
                 // the question keeps no value.
                 question.WaitingForGeoLocation = true;
 
-                if (UoW.Admins.ConnectedToNetwork() && question.QuestionType == QuestionType.Geo)
+                if (UoW.Admins.ConnectedToNetwork() && question.QuestionType == QuestionType.GeoLocation)
                 {
                     Position Position = UoW.Admins.GetCurrentPositionAsync();
 

@@ -15,6 +15,7 @@ using TelviVo.ViewModel.Interfaces;
 using TelviVo.DataAccess.Interfaces;
 using TelviVo.DataAccess.Repository;
 using TelviVo.DataAccess.Model;
+using TelviVo.DataModel.Enum;
 using TelviVo.SQLiteAccess.Tables;
 
 namespace TelviVo.ViewModel
@@ -139,7 +140,7 @@ namespace TelviVo.ViewModel
 			{
 				// Upload status applies only to locally stored instances that are either queued
 				// for sync (DoSync) or have synced at least once (SyncDate not MinValue).
-				return (LocalSurveyStore.LocalSurveyInstanceId > 0 && (SqlUoW.SurveyInstances.GetById(LocalSurveyStore.LocalSurveyInstanceId).DoSync || SqlUoW.SurveyInstances.GetById(LocalSurveyStore.LocalSurveyInstanceId).SyncDate != DateTimeOffset.MinValue));
+				return (LocalSurveyStore.LocalSurveyInstanceId > 0 && (SqlUoW.SurveyInstances.GetById<TelviVo.SQLiteAccess.Tables.SurveyInstance>(LocalSurveyStore.LocalSurveyInstanceId).DoSync || SqlUoW.SurveyInstances.GetById<TelviVo.SQLiteAccess.Tables.SurveyInstance>(LocalSurveyStore.LocalSurveyInstanceId).SyncDate != DateTimeOffset.MinValue));
 			}
 		}
 
@@ -148,7 +149,7 @@ namespace TelviVo.ViewModel
 			get
 			{
 				// Uploaded means the status is shown and nothing is left queued to sync.
-				return ShowUploadStatus && !SqlUoW.SurveyInstances.GetById(LocalSurveyStore.LocalSurveyInstanceId).DoSync;
+				return ShowUploadStatus && !SqlUoW.SurveyInstances.GetById<TelviVo.SQLiteAccess.Tables.SurveyInstance>(LocalSurveyStore.LocalSurveyInstanceId).DoSync;
 			}
 		}
 
@@ -220,7 +221,7 @@ namespace TelviVo.ViewModel
 				SqlUoW.SurveyInstances.SetEditingStatus(LocalSurveyStore.LocalSurveyInstanceId, false);
 				// On leaving, an instance still queued for sync is saved on a background thread. A
 				// missing row leaves it unsaved.
-				if (SqlUoW.SurveyInstances.GetById(LocalSurveyStore.LocalSurveyInstanceId)?.DoSync == true)
+				if (SqlUoW.SurveyInstances.GetById<TelviVo.SQLiteAccess.Tables.SurveyInstance>(LocalSurveyStore.LocalSurveyInstanceId)?.DoSync == true)
 				{
 					await Task.Run(() =>
 					{
@@ -335,7 +336,7 @@ namespace TelviVo.ViewModel
 		    {
 		        return "";
             }
-			var syncDate = SqlUoW.SurveyInstances.GetById(LocalSurveyStore.LocalSurveyInstanceId).SyncDate;
+			var syncDate = SqlUoW.SurveyInstances.GetById<TelviVo.SQLiteAccess.Tables.SurveyInstance>(LocalSurveyStore.LocalSurveyInstanceId).SyncDate;
 			var dateMessage = (syncDate == DateTimeOffset.MinValue) ? "" : DependencyService.Get<IDateTimeLocalization>().GetLocalizedDateTime(syncDate.UtcDateTime).ToString($"{DateTimeConverter.DateFormatConversion()} {DateTimeConverter.TimeFormatConversion()}");
             // Reading this text after an upload finishes hides the "being uploaded" dialog shown
             // by SelectedQuestionGroup or CompleteSurveyInstance.
@@ -356,7 +357,7 @@ namespace TelviVo.ViewModel
 				LocalSurveyStore.SurveyPermission = null;
 				ViewModelBase vm;
 				// The display mode decides which answer page is opened.
-				if (LocalSurveyStore.SurveyDto.MobileDisplayModeTypeId == (int)MobileDisplayModeTypes.QuestionListModeTypeId)
+				if (LocalSurveyStore.SurveyDto.MobileDisplayModeTypeId == (int)MobileDisplayModeType.SingleQuestion)
 				{
 					vm = new QuestionAnswerPageVM(LocalSurveyStore, selectedQuestionGroup.QuestionGroupId, _updateAssessment);
 				}
@@ -404,7 +405,7 @@ namespace TelviVo.ViewModel
 			if (!CompleteEnabled) return;
 			// An instance that is uploading cannot be completed. The "being uploaded" dialog
 			// appears only for user calls; CleanupPage passes false to suppress it.
-			if (SqlUoW.SurveyInstances.GetById(LocalSurveyStore.LocalSurveyInstanceId)?.IsUploading == true)
+			if (SqlUoW.SurveyInstances.GetById<TelviVo.SQLiteAccess.Tables.SurveyInstance>(LocalSurveyStore.LocalSurveyInstanceId)?.IsUploading == true)
 			{
 				if (isUeingUploaded)
 				{
@@ -553,17 +554,17 @@ namespace TelviVo.ViewModel
 			// allowing it.
 			_shareConfig = new ShareInstanceConfig()
 			{
-				ShowIncludeImages = LocalSurveyStore.SurveyDto.ExportSettings[0].ImageIncludeTypeId == (int)ImportExportAllowIncludeTypes.AllowRequireTypeId ||
-									LocalSurveyStore.SurveyDto.ExportSettings[0].ImageIncludeTypeId == (int)ImportExportAllowIncludeTypes.IncludeRequireTypeId,
-				RequireIncludeImages = LocalSurveyStore.SurveyDto.ExportSettings[0].ImageIncludeTypeId == (int)ImportExportAllowIncludeTypes.IncludeRequireTypeId,
-				ShowIncludeScoring = (LocalSurveyStore.SurveyDto.ExportSettings[0].ScoringIncludeTypeId == (int)ImportExportAllowIncludeTypes.AllowRequireTypeId ||
-									LocalSurveyStore.SurveyDto.ExportSettings[0].ScoringIncludeTypeId == (int)ImportExportAllowIncludeTypes.IncludeRequireTypeId) &&
+				ShowIncludeImages = LocalSurveyStore.SurveyDto.ExportSettings[0].ImageIncludeTypeId == (int)IncludeType.Optional ||
+									LocalSurveyStore.SurveyDto.ExportSettings[0].ImageIncludeTypeId == (int)IncludeType.Yes,
+				RequireIncludeImages = LocalSurveyStore.SurveyDto.ExportSettings[0].ImageIncludeTypeId == (int)IncludeType.Yes,
+				ShowIncludeScoring = (LocalSurveyStore.SurveyDto.ExportSettings[0].ScoringIncludeTypeId == (int)IncludeType.Optional ||
+									LocalSurveyStore.SurveyDto.ExportSettings[0].ScoringIncludeTypeId == (int)IncludeType.Yes) &&
 									LocalSurveyStore.SurveyDto.EnableScoring && (LocalSurveyStore.ShowScoringQuestion || LocalSurveyStore.ShowScoringQuestionGroup || LocalSurveyStore.ShowScoringSurvey),
-				RequireIncludeScoring = LocalSurveyStore.SurveyDto.ExportSettings[0].ScoringIncludeTypeId == (int)ImportExportAllowIncludeTypes.IncludeRequireTypeId,
+				RequireIncludeScoring = LocalSurveyStore.SurveyDto.ExportSettings[0].ScoringIncludeTypeId == (int)IncludeType.Yes,
 				ShowIncludeConditionCalculation = (LocalSurveyStore.SurveyInstanceHydrateDto.Completed.HasValue && LocalSurveyStore.SurveyDto.EnableScoring && LocalSurveyStore.SurveyDto.EnableConditionCalculation &&
-									LocalSurveyStore.SurveyDto.ExportSettings[0].ConditionCalculationIncludeTypeId != (int)ImportExportAllowIncludeTypes.RequireTypeId &&
+									LocalSurveyStore.SurveyDto.ExportSettings[0].ConditionCalculationIncludeTypeId != (int)IncludeType.No &&
 									(LocalSurveyStore.SurveyDto.SurveyPermissions.FirstOrDefault()?.ShowConditionCalculation ?? false)),
-				IncludeConditionCalculation = LocalSurveyStore.SurveyDto.ExportSettings[0].ConditionCalculationIncludeTypeId == (int)ImportExportAllowIncludeTypes.IncludeRequireTypeId
+				IncludeConditionCalculation = LocalSurveyStore.SurveyDto.ExportSettings[0].ConditionCalculationIncludeTypeId == (int)IncludeType.Yes
 			};
 		}
 

@@ -19,7 +19,7 @@ namespace TelviVo.ViewModel
         public RecentLocationsVM(int moduleId)
         {
             CardTitle = "Recent Locations";
-            CardType = CardType.RecentLocation;
+            CardType = CardType.RecentLocations;
             CardIsVisible = UserConfig?.RecentLocationIsVisible ?? false;
             GoToSeeListCommand = new Command(SeeListClicked);
             _moduleId = moduleId;

@@ -1,7 +1,6 @@
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using TelviVo.DataModel.Enum;
-using TelviVo.DataModel.Quickbase;
 using TelviVo.DataModel.TransferObjects;
 using TelviVo.Model;
 using TelviVo.Services;
@@ -246,7 +245,7 @@ namespace TelviVo.ViewModel
                     if (!isSearching)
                     {
                         var moduleContents = await SearchRequestService.Search(SearchRequestService.GetRelatedModuleContentSearchRequest(moduleModule.ModuleModuleId, _moduleContent.ModuleContentId, module),
-                        module, SearchType.MobileSearch);
+                        module, SearchType.RelatedModuleContent);
                         panels.Add(new RelatedTabPanel(moduleModule.Name, SelectedModule, moduleContents));
                     }
                     else

@@ -3,7 +3,6 @@ using TelviVo.DataModel.Enum;
 using TelviVo.Services;
 using TelviVo.Services.Interfaces;
 using Xamarin.Forms;
-using static TelviVo.Helpers.SiteToolFunctions;
 using static TelviVo.Services.NotificationService;
 using TelviVo.DataModel.TransferObjects;
 using System.Text.RegularExpressions;

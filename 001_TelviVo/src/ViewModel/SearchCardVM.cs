@@ -485,7 +485,7 @@ namespace TelviVo.ViewModel
                 if (IsSimpleSearch)
                 {
                     // Always page 1 with 25 per page.
-                    this._searchRequest = SearchRequestService.BuildSearchRequest(this.SelectedModule, this.SimpleSearchQuery, page: 1, rpp: 25, isScan: _isScanning);
+                    this._searchRequest = SearchRequestService.BuildSearchRequest(this.SelectedModule, this.SimpleSearchQuery, page: 1, pageSize: 25, isScanning: _isScanning);
                     // Status conditions from the advanced list still narrow a simple search.
                     foreach (var item in this._searchConditions ?? Enumerable.Empty<AdvancedSearchConditionListItem>())
                     {
@@ -523,11 +523,11 @@ namespace TelviVo.ViewModel
                 // of them.
                 if (this._isScanning || IsSimpleSearch)
                 {
-                    this._searchRequest.Filter.LogicalOperatorId = (int)ConditionLogicalOperators.Or;
+                    this._searchRequest.Filter.LogicalOperatorId = (int)LogicalOperator.Or;
                 }
                 else
                 {
-                    this._searchRequest.Filter.LogicalOperatorId = (int)ConditionLogicalOperators.And;
+                    this._searchRequest.Filter.LogicalOperatorId = (int)LogicalOperator.And;
                 }
                 // Cleared before navigating, so the next search isn't treated as a scan.
                 this._isScanning = false;

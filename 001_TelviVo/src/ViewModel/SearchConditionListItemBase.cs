@@ -5,7 +5,6 @@ using TelviVo.Extensions;
 using TelviVo.Model;
 using TelviVo.Services;
 using TelviVo.SQLiteAccess.Tables;
-using TelviVo.Views;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -282,7 +281,7 @@ namespace TelviVo.ViewModel
         {
             get
             {
-                var hasConditionValuesPopulated = ConditionValueType == ConditionValueType.ValueList && 
+                var hasConditionValuesPopulated = ConditionValueType == ConditionValueType.Value && 
                     Condition.ConditionValues.Any(x => (x.Value != null && x.Value > 0));
                 return hasConditionValuesPopulated;
             }
@@ -425,7 +424,7 @@ namespace TelviVo.ViewModel
             {
                 numericTextValueAsDecimal = 0;
             }
-            if (FieldType == FieldType.Integer)
+            if (FieldType == FieldType.WholeNumber)
             {
                 Condition.ConditionValues.FirstOrDefault().Int = (int)numericTextValueAsDecimal;
             }
@@ -554,12 +553,12 @@ namespace TelviVo.ViewModel
                 // fields other than ModuleListFieldType. Every other combination picks a single
                 // value.
                 var singleSelect = FieldType == FieldType.ModuleListFieldType
-                                   || (Condition.OperatorId != OperatorIds.EqualTo
-                                   && Condition.OperatorId != OperatorIds.NotEqualTo);
+                                   || (Condition.OperatorId != (int)Operator.Equals
+                                   && Condition.OperatorId != (int)Operator.NotEquals);
                 // Ids already in the condition are passed so the modal opens with them
                 // preselected.
                 var existingValueListValueIds = new List<int>(Condition.ConditionValues.Where(cv => cv.Value != null).Select(cv => (int)cv.Value));
-                var selectedValueListValues = await ModalService.GetSelectedValueListValuesFromModal(ValueList.ValueListValues.ToList(), nameof(Model.ValueListValue.Value), nameof(Model.ValueListValue.ValueListValueId), existingValueListValueIds, singleSelect, true, 0, ModuleAttributeName + " List", "Select options from the list to search by.");
+                var selectedValueListValues = await ModalService.GetSelectedValueListValuesFromModal(ValueList.ValueListValues.ToList(), nameof(ValueListValueDTO.Value), nameof(ValueListValueDTO.ValueListValueId), existingValueListValueIds, singleSelect, true, 0, ModuleAttributeName + " List", "Select options from the list to search by.");
                 // A null result leaves the condition unchanged. Any other result replaces all
                 // entries, and an empty selection leaves the list empty.
                 if (selectedValueListValues != null)
@@ -608,7 +607,7 @@ namespace TelviVo.ViewModel
                 case (int)DataModel.Enum.ConditionValueType.Bit:
                     YesNoValue = (bool)conditionValue.Bit;
                     break;
-                case (int)DataModel.Enum.ConditionValueType.DateTimeOffset:
+                case (int)DataModel.Enum.ConditionValueType.DateTime:
                     if (FieldType == DataModel.Enum.FieldType.Time)
                     {
                         var timeValue = (DateTimeOffset)conditionValue.DateTimeOffset;
@@ -633,14 +632,12 @@ namespace TelviVo.ViewModel
                 case (int)DataModel.Enum.ConditionValueType.String:
                     TextValue = conditionValue.String;
                     break;
-                case (int)DataModel.Enum.ConditionValueType.ValueList:
+                case (int)DataModel.Enum.ConditionValueType.Value:
                     // Writes the backing field directly, without a change notification, and joins
                     // names with ", " as each stored id is visited.
                     _valueListText += (string.IsNullOrWhiteSpace(_valueListText) ? "" : ", ") + ValueList?.ValueListValues?.FirstOrDefault(x => x.ValueListValueId == conditionValue.Value)?.Value;
                     break;
-                case (int)DataModel.Enum.ConditionValueType.ModuleAttributeOrGeo:
                 case (int)DataModel.Enum.ConditionValueType.Geo:
-                case (int)DataModel.Enum.ConditionValueType.GeoBoundingBox:
                     // A missing geo value shows "0" and falls back to unit id 1.
                     DistanceTextValue = conditionValue?.ConditionValueGeo?.Distance.ToString() ?? "0";
                     var unitDistance = (UnitDistance)(conditionValue?.ConditionValueGeo?.UnitOfDistance ?? 1);

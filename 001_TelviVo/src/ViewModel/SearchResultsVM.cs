@@ -1,6 +1,5 @@
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
-using Microsoft.Practices.ObjectBuilder2;
 using TelviVo.DataModel;
 using TelviVo.DataModel.Enum;
 using TelviVo.DataModel.Search.TransferObjects;
@@ -116,7 +115,7 @@ namespace TelviVo.ViewModel
                     if (incrementPageNumber)
                         _searchRequest.Page++;
 
-                    var results = SearchRequestService.Search(_searchRequest, _module, SearchType.ModuleContentSearch).Result;
+                    var results = SearchRequestService.Search(_searchRequest, _module, SearchType.ModuleContent).Result;
 
                     if (results.Count > 0)
                     {

@@ -8,7 +8,6 @@ using TelviVo.DataModel.TransferObjects;
 using TelviVo.Services;
 using TelviVo.Services.Interfaces;
 using TelviVo.SQLiteAccess.Tables;
-using TelviVo.SQLiteAccess.Views;
 using Xamarin.Forms;
 
 namespace TelviVo.ViewModel

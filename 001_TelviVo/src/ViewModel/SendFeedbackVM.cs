@@ -83,7 +83,7 @@ namespace TelviVo.ViewModel
                     };
                     var version = Resources.ResourceManager.GetString("Version");
                     var buildNumber = Resources.ResourceManager.GetString("BuildNumber");
-                    var result = UoW.Feedbacks.SendFeedback(feedback, version, buildNumber) ? ModalResultStatus.Successful : ModalResultStatus.Failed;
+                    var result = UoW.Feedbacks.SendFeedback(feedback, version, buildNumber) ? ModalResultStatus.Succeeded : ModalResultStatus.Failed;
 
                     // The result is set only once. After it is set, the source is cleared, so a
                     // repeated completion does nothing.

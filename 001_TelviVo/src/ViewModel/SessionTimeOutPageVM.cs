@@ -9,9 +9,7 @@ using TelviVo.DataModel.TransferObjects;
 using TelviVo.Services;
 using TelviVo.Services.Interfaces;
 using TelviVo.SQLiteAccess.Tables;
-using TelviVo.SQLiteAccess.Views;
 using Xamarin.Forms;
-using static TelviVo.Helpers.SiteToolFunctions;
 
 namespace TelviVo.ViewModel
 {

@@ -11,6 +11,7 @@ using TelviVo.SQLiteAccess.Interface;
 using TelviVo.DataModel.Entities;
 using TelviVo.DataAccess.Utilities;
 using Microsoft.AppCenter.Crashes;
+using TelviVo.DataModel.Enum;
 
 namespace TelviVo.ViewModel
 {
@@ -37,7 +38,7 @@ namespace TelviVo.ViewModel
 
         public string Message { get; set; }
 
-        Bookmark _bookmark;
+        TelviVo.SQLiteAccess.Tables.Bookmark _bookmark;
 
         bool _isFavorite;
         public bool IsFavorite
@@ -80,7 +81,7 @@ namespace TelviVo.ViewModel
             // alongside panel building and the constructor does not wait for it.
             Task.Run(() =>
             {
-                GlobalSetting LocationModuleId = SqlUoW.GlobalSettings.GetGlobalSettingByName("Location ModuleId");
+                TelviVo.SQLiteAccess.Tables.GlobalSetting LocationModuleId = SqlUoW.GlobalSettings.GetGlobalSettingByName("Location ModuleId");
 
                 // The "Location ModuleId" setting must hold an integer; only records of that
                 // module are logged as recent locations.
@@ -123,9 +124,9 @@ namespace TelviVo.ViewModel
             var parentTabId = lay.Tabs.Where(x => x.ParentTabId == null).Select(x => x.TabId).ToList();
             // Panels are ordered by tab display order, then vertical, then horizontal order.
             // Panels whose attributes all lack a value are dropped.
-            var panels = lay.Tabs.Where(t => t.TabTypeId == (int)TabType.Summary && (parentTabId.Contains(t.TabId) || parentTabId.Contains(t.ParentTabId.GetValueOrDefault())))
+            var panels = lay.Tabs.Where(t => t.TabTypeId == (int)TabType.Module && (parentTabId.Contains(t.TabId) || parentTabId.Contains(t.ParentTabId.GetValueOrDefault())))
                              .OrderBy(t => t.DisplayOrder)
-                             .SelectMany(t => t.Panels.Where(p => p.PanelTypeId.Value == (int)PanelType.Grid_Panels && p.IsVisible)
+                             .SelectMany(t => t.Panels.Where(p => p.PanelTypeId.Value == (int)PanelType.Field && p.IsVisible)
                                                       .OrderBy(p => p.VerticalDisplayOrder)
                                                       .ThenBy(p => p.HorizontalDisplayOrder))
                              .Select(p => CreatePanelItem(p))

@@ -11,8 +11,6 @@ using TelviVo.DataModel.Entities;
 using TelviVo.DataModel.MobileEntities;
 using TelviVo.DataModel.TransferObjects;
 using TelviVo.Services;
-using TelviVo.Services.NotificationService;
-using TelviVo.ViewModel.Base;
 using TelviVo.ViewModel.Stores;
 using Xamarin.Forms;
 
@@ -22,6 +20,8 @@ namespace TelviVo.ViewModel
     {
         public bool IsValid { get; set; }
     }
+
+    public delegate void IsValidChangedEventHandler(object sender, IsValidEventArgs e);
 
     public class SurveyInstanceListVM : ViewModelBase
     {

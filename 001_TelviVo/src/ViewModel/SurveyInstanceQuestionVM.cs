@@ -1,7 +1,6 @@
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using Plugin.FilePicker;
-using TelviVo.DataAccess.Enum;
 using TelviVo.DataAccess.Interfaces;
 using TelviVo.DataAccess.UoW;
 using TelviVo.DataModel.Enum;
@@ -25,7 +24,6 @@ using TelviVo.DataAccess;
 using Plugin.Permissions.Abstractions;
 using Xamarin.Essentials;
 using TelviVo.SQLiteAccess.Interface;
-using TelviVo.DataAccess.Repositories;
 
 namespace TelviVo.ViewModel
 {
@@ -267,8 +265,8 @@ namespace TelviVo.ViewModel
         {
             get
             {
-                return QuestionType == QuestionType.Dropdown
-                    && QuestionDisplayType != QuestionDisplayType.List
+                return QuestionType == QuestionType.Select
+                    && QuestionDisplayType != QuestionDisplayType.MultiSelectCheckboxes
                     && HasValue
                     && QuestionDto.Scores.Any(x => !x.IsNotApplicable && x.ValueListValueId == AnswerContentDto.AnswerContentValues[0].Value);
             }
@@ -444,13 +442,13 @@ namespace TelviVo.ViewModel
         {
             get
             {
-                if (QuestionType.Equals(QuestionType.Document) || QuestionType.Equals(QuestionType.Image) || QuestionType.Equals(QuestionType.Signature))
+                if (QuestionType.Equals(QuestionType.File) || QuestionType.Equals(QuestionType.Image) || QuestionType.Equals(QuestionType.Signature))
                 {
                     return false;
                 }
                 // The apply button needs PopulatePreviousAnswers to be Yes. DisplayPreviousAnswer
                 // below only needs it not to be No.
-                return SurveyStore.staticInstance.ShowPreviousAnswers && SurveyStore.staticInstance.SurveyDto.PopulatePreviousAnswers == (int)YesNo.Yes;
+                return SurveyStore.staticInstance.ShowPreviousAnswers && SurveyStore.staticInstance.SurveyDto.PopulatePreviousAnswers == (int)PopulatePreviousAnswersType.Allow;
             }
         }
 
@@ -462,7 +460,7 @@ namespace TelviVo.ViewModel
                     && QuestionType != QuestionType.Signature
                     && QuestionType != QuestionType.WorkOrder
                     && PreviousAnswerHasValue
-                    && SurveyStore.staticInstance.SurveyDto.PopulatePreviousAnswers != (int)YesNo.No;
+                    && SurveyStore.staticInstance.SurveyDto.PopulatePreviousAnswers != (int)PopulatePreviousAnswersType.Hide;
 
             }
         }
@@ -540,11 +538,11 @@ namespace TelviVo.ViewModel
                 // setter raises IsValidChanged before the property change.
                 return QuestionType == QuestionType.Line ||
                     QuestionType == QuestionType.Image ||
-                    QuestionType == QuestionType.Dropdown ||
+                    QuestionType == QuestionType.Select ||
                     QuestionType == QuestionType.Signature ||
-                    QuestionType == QuestionType.TimeValue ||
-                    QuestionType == QuestionType.DateValue ||
-                    QuestionType == QuestionType.Document ||
+                    QuestionType == QuestionType.Time ||
+                    QuestionType == QuestionType.Date ||
+                    QuestionType == QuestionType.File ||
                     QuestionType == QuestionType.Participants ||
                     QuestionType == QuestionType.WorkOrder ||
                     _isValid;
@@ -581,7 +579,7 @@ namespace TelviVo.ViewModel
         {
             get
             {
-                return QuestionType == QuestionType.Dropdown
+                return QuestionType == QuestionType.Select
                        && QuestionDto.SubSurveyId != null;
             }
         }
@@ -619,7 +617,7 @@ namespace TelviVo.ViewModel
         {
             get
             {
-                if (QuestionDto.QuestionTypeId == (int)QuestionType.FreeText)
+                if (QuestionDto.QuestionTypeId == (int)QuestionType.Text)
                 {
                     if (!string.IsNullOrWhiteSpace(QuestionDto.DefaultAnswer))
                     {
@@ -642,11 +640,11 @@ namespace TelviVo.ViewModel
                     // Read from the raw input before it is parsed, because the parsed decimal
                     // loses a trailing '.'. With DecimalPlace 2, typing "12." stores 12, and the
                     // getter adds the '.' back so the user can keep typing.
-                    LastPlaceDecimal = QuestionDto.QuestionTypeId == (int)QuestionType.DecimalValue && value.Length > 0 && value[value.Length - 1] == '.';
+                    LastPlaceDecimal = QuestionDto.QuestionTypeId == (int)QuestionType.Numeric && value.Length > 0 && value[value.Length - 1] == '.';
                     SetFreeTextValue(value);
                     IsDefaultAnswer = false;
                     // Only decimal answers start rule processing from this setter.
-                    if (QuestionDto.QuestionTypeId == (int)QuestionType.DecimalValue && value != null)
+                    if (QuestionDto.QuestionTypeId == (int)QuestionType.Numeric && value != null)
                     {
                         MessagingCenter.Send(this, "SurveyInstanceQuestionVM:ProcessRulesAndActions");
                     }
@@ -662,13 +660,13 @@ namespace TelviVo.ViewModel
                 // This getter has a side effect. A FreeText question with a default answer and no
                 // stored text gets the default written into the answer and is marked as a default
                 // answer. It reads AnswerContentVarchars[0], so at least one entry must exist.
-                if (QuestionDto.QuestionTypeId == (int)QuestionType.FreeText && (!string.IsNullOrWhiteSpace(QuestionDto.DefaultAnswer) && AnswerContentDto.AnswerContentVarchars[0].Value == null))
+                if (QuestionDto.QuestionTypeId == (int)QuestionType.Text && (!string.IsNullOrWhiteSpace(QuestionDto.DefaultAnswer) && AnswerContentDto.AnswerContentVarchars[0].Value == null))
                 {
                     SetFreeTextValue(QuestionDto.DefaultAnswer);
                     IsDefaultAnswer = true;
                 }
                 _textValue = GetFreeTextValue();
-                return _textValue + (QuestionDto.QuestionTypeId == (int)QuestionType.DecimalValue && QuestionDto.DecimalPlace != null && QuestionDto.DecimalPlace > 0 && LastPlaceDecimal ? "." : "");
+                return _textValue + (QuestionDto.QuestionTypeId == (int)QuestionType.Numeric && QuestionDto.DecimalPlace != null && QuestionDto.DecimalPlace > 0 && LastPlaceDecimal ? "." : "");
             }
         }
         #endregion
@@ -693,7 +691,7 @@ namespace TelviVo.ViewModel
             }
             get
             {
-                if (QuestionType != QuestionType.PhoneNumber)
+                if (QuestionType != QuestionType.Phone)
                 {
                     return "";
                 }
@@ -805,7 +803,7 @@ namespace TelviVo.ViewModel
         {
             get
             {
-                if (QuestionType != QuestionType.DateValue || AnswerContentDto.AnswerContentDatetimeoffsets.Count == 0)
+                if (QuestionType != QuestionType.Date || AnswerContentDto.AnswerContentDatetimeoffsets.Count == 0)
                 {
                     return DateTime.Now.ToLocalTime();
                 }
@@ -887,7 +885,7 @@ namespace TelviVo.ViewModel
             get
             {
                 var localization = DependencyService.Get<IDateTimeLocalization>();
-                if (QuestionType != QuestionType.TimeValue || AnswerContentDto.AnswerContentDatetimeoffsets.Count == 0)
+                if (QuestionType != QuestionType.Time || AnswerContentDto.AnswerContentDatetimeoffsets.Count == 0)
                 {
                     return localization.GetLocalizedDateTime(DateTime.Now.ToUniversalTime()).TimeOfDay;
                 }
@@ -1040,12 +1038,12 @@ namespace TelviVo.ViewModel
                     return;
                 }
 
-                if (QuestionType != QuestionType.Dropdown || value == null)
+                if (QuestionType != QuestionType.Select || value == null)
                 {
                     return;
                 }
 
-                if (QuestionDisplayType == QuestionDisplayType.RadioButton)
+                if (QuestionDisplayType == QuestionDisplayType.RadioButtons)
                 {
                     OnRadioButtonListSelectionChanged(value);
                     NotifyPropertyChanged(nameof(HasScore));
@@ -1059,13 +1057,13 @@ namespace TelviVo.ViewModel
                     }
 
                     // In single-question mode a radio pick moves straight to the next question.
-                    if (SurveyStore.staticInstance.SurveyDto.MobileDisplayModeTypeId == (int)MobileDisplayModeTypes.SingleQuestion)
+                    if (SurveyStore.staticInstance.SurveyDto.MobileDisplayModeTypeId == (int)MobileDisplayModeType.SingleQuestion)
                     {
                         QuestionAnswerPageVM.Instance.Next();
                     }
                 }
 
-                if (QuestionDisplayType == QuestionDisplayType.List)
+                if (QuestionDisplayType == QuestionDisplayType.MultiSelectCheckboxes)
                 {
                     OnMultiSelectListSelectionChanged(value);
                 }
@@ -1168,10 +1166,10 @@ namespace TelviVo.ViewModel
         {
             switch ((QuestionType)QuestionDto.QuestionTypeId)
             {
-                case QuestionType.FreeText:
+                case QuestionType.Text:
                 case QuestionType.TextArea:
                 case QuestionType.Email:
-                case QuestionType.PhoneNumber:
+                case QuestionType.Phone:
                 case QuestionType.WorkOrder:
                     return AnswerContentDto.AnswerContentVarchars.FirstOrDefault().Value;
 
@@ -1179,7 +1177,7 @@ namespace TelviVo.ViewModel
                 // decimals and the typed count. Example: stored 1234.5 with 2 typed decimals gives
                 // "N2", which shows "1,234.50" when IsCommaFormatted. Otherwise the value prints
                 // with the default format, "1234.5".
-                case QuestionType.DecimalValue:
+                case QuestionType.Numeric:
                     var answer = AnswerContentDto.AnswerContentDecimals.FirstOrDefault();
                     var number = answer.Value;
                     var parts = number.ToString("G").Split('.');
@@ -1203,15 +1201,15 @@ namespace TelviVo.ViewModel
         {
             switch ((QuestionType)QuestionDto.QuestionTypeId)
             {
-                case QuestionType.FreeText:
+                case QuestionType.Text:
                 case QuestionType.TextArea:
                 case QuestionType.Email:
-                case QuestionType.PhoneNumber:
+                case QuestionType.Phone:
                 case QuestionType.WorkOrder:
                     AnswerContentDto.AnswerContentVarchars[0].Value = value;
                     break;
 
-                case QuestionType.DecimalValue:
+                case QuestionType.Numeric:
                     SetDecimalValue(value);
                     break;
             }
@@ -1296,7 +1294,7 @@ namespace TelviVo.ViewModel
         {
             get
             {
-                if (QuestionType != QuestionType.Document)
+                if (QuestionType != QuestionType.File)
                 {
                     return 0;
                 }
@@ -1669,7 +1667,7 @@ namespace TelviVo.ViewModel
                 // is not.
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    DependencyService.Get<IImageUtilities>().SavePictureToDisk(file.OpenReadAsync().Result);
+                    DependencyService.Get<IImageUtilities>().SavePictureToDisk(file.OpenReadAsync().Result, false);
                 });
             }
 
@@ -1752,7 +1750,7 @@ namespace TelviVo.ViewModel
             // we will want to tell the question answer page to save the answer content for question
             // This is so that when the Next button is clicked from the survey instance question vm
             // you can still progress to the next set of questions without reselecting your answer.
-            if (SurveyStore.staticInstance != null && SurveyStore.staticInstance.SurveyDto.MobileDisplayModeTypeId == (int)MobileDisplayModeTypes.List)
+            if (SurveyStore.staticInstance != null && SurveyStore.staticInstance.SurveyDto.MobileDisplayModeTypeId == (int)MobileDisplayModeType.ListVerticalAnswers)
             {
                 MessagingCenter.Send(this, "SurveyInstanceQuestionVM:SaveAnswerContentForQuestion");
             }
@@ -1855,7 +1853,7 @@ namespace TelviVo.ViewModel
         {
             const string title = "Previous Answer Details";
             var message = "• Question: \n" + QuestionDto.Description + "\n\n• Answer: \n" + PreviousAnswerDisplayValue;
-            if (SurveyStore.staticInstance.ShowPreviousAnswers && SurveyStore.staticInstance.SurveyDto.PopulatePreviousAnswers == (int)YesNo.Yes)
+            if (SurveyStore.staticInstance.ShowPreviousAnswers && SurveyStore.staticInstance.SurveyDto.PopulatePreviousAnswers == (int)PopulatePreviousAnswersType.Allow)
             {
                 // Apply runs only when the dialog returns true. It is offered under the same
                 // condition as the apply button.

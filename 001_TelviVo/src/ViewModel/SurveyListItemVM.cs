@@ -137,7 +137,7 @@ namespace TelviVo.ViewModel
                              0,
                              lastCompletedSurveyInstance,
                              false,
-                             isNewSurveyInstance: true), false);
+                             enableEditForCreate: true), false);
 
                     var moduleContent = SqlUoW.ModuleContents.GetByModuleContentId(ModuleContentId);
                     // With no local module content row, module id 0 and a null DTO are passed on

@@ -1,5 +1,5 @@
 using Microsoft.AppCenter.Crashes;
-using Microsoft.Practices.Unity;
+using Unity;
 using TelviVo.DataModel.TransferObjects;
 using TelviVo.Services;
 using TelviVo.ViewModel.Stores;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using TelviVo.DataAccess.UnitOfWork;
 using TelviVo.DataModel.Enum;
 using TelviVo.DataModel.TransferObjects;
 using SQLiteAccess = TelviVo.SQLiteAccess;
@@ -166,7 +165,7 @@ namespace TelviVo.ViewModel
             }
             //End Value List
 
-            if (this.QuestionType == QuestionType.UserPicker)
+            if (this.QuestionType == QuestionType.UserGroup)
             {
                 // Filled only for UserPicker questions; other types leave AllUserGroups null. Only
                 // active, non-deleted users are kept, sorted by name.

@@ -6,7 +6,6 @@ using System.Windows.Input;
 using Microsoft.AppCenter.Crashes;
 using TelviVo.DataModel.Enum;
 using TelviVo.DataModel.MobileEntities;
-using TelviVo.DataModel.StaticClasses;
 using TelviVo.DataModel.TransferObjects;
 using TelviVo.Services;
 using TelviVo.SQLiteAccess.Tables;

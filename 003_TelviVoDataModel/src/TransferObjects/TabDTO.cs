@@ -11,6 +11,7 @@ namespace TelviVo.DataModel.TransferObjects
         public int? ParentTabId { get; set; }
         public int? GalralinModuleAttributeId { get; set; }
         public int TabTypeId { get; set; }
+        public int DisplayOrder { get; set; }
         public List<PanelDTO> Panels { get; set; } = new List<PanelDTO>();
     }
 }

@@ -8,7 +8,6 @@ using SignaturePad.Forms;
 using TelviVo.CustomControls;
 using TelviVo.DataAccess.Enums;
 using TelviVo.DataAccess.UoW;
-using TelviVo.DataAccess.Utility;
 using TelviVo.DataModel.Enum;
 using TelviVo.DataModel.TransferObjects;
 using TelviVo.Model;
@@ -516,15 +515,15 @@ namespace TelviVo.ViewModel.Stores
                 if ((requiredQuestionGroupCount == 0 && questionGroupWithValueCount > 0) ||
                     (requiredQuestionGroupCount > 0 && requiredQuestionGroupCount == requiredQuestionGroupWithValueCount))
                 {
-                    masterQuestionGroup.CompletionType = GroupCompletionType.Completed;
+                    masterQuestionGroup.CompletionType = GroupCompletionType.Complete;
                 }
                 else if (questionGroupWithValueCount > 0)
                 {
-                    masterQuestionGroup.CompletionType = GroupCompletionType.Incomplete;
+                    masterQuestionGroup.CompletionType = GroupCompletionType.Active;
                 }
                 else
                 {
-                    masterQuestionGroup.CompletionType = GroupCompletionType.NotStarted;
+                    masterQuestionGroup.CompletionType = GroupCompletionType.Inactive;
                 }
             }
         }
@@ -604,7 +603,7 @@ namespace TelviVo.ViewModel.Stores
             var newQuestionGroupSection = new QuestionGroupItem
             {
                 DisplayOrder = displayOrder,
-                NestingLevel = QuestionGroupNestingLevel.First,
+                NestingLevel = QuestionGroupNestingLevel.Level0,
                 QuestionGroupId = rootGroup.QuestionGroupId,
                 Title = rootGroup.Name,
                 Questions = new ObservableCollection<ISurveyQuestionVM<object>>(CreateViewModelForQuestions(rootGroup
@@ -620,7 +619,7 @@ namespace TelviVo.ViewModel.Stores
                 {
                     ParentQuestionGroupId = newQuestionGroupSection.QuestionGroupId,
                     DisplayOrder = displayOrder,
-                    NestingLevel = QuestionGroupNestingLevel.Second,
+                    NestingLevel = QuestionGroupNestingLevel.Level1,
                     QuestionGroupId = childGroupN1.QuestionGroupId,
                     Title = childGroupN1.Name,
                     Questions = new ObservableCollection<ISurveyQuestionVM<object>>(CreateViewModelForQuestions(
@@ -636,7 +635,7 @@ namespace TelviVo.ViewModel.Stores
                     {
                         ParentQuestionGroupId = questionGroupN1Section.QuestionGroupId,
                         DisplayOrder = displayOrder,
-                        NestingLevel = QuestionGroupNestingLevel.Third,
+                        NestingLevel = QuestionGroupNestingLevel.Level2,
                         QuestionGroupId = childGroupN2.QuestionGroupId,
                         Title = childGroupN2.Name,
                         Questions = new ObservableCollection<ISurveyQuestionVM<object>>(CreateViewModelForQuestions(
@@ -662,7 +661,7 @@ namespace TelviVo.ViewModel.Stores
                     switch ((QuestionType)question.QuestionTypeId)
                     {
                         // Table Repeater - Show one Repeater Button
-                        case QuestionType.TableRepeater:
+                        case QuestionType.SubSurvey:
                             // A table repeater keeps its own question and adds its sub-survey
                             // questions, which start hidden.
                             qList.Add(new SurveyInstanceQuestionVM(GetAnswerContentById(question),
@@ -717,7 +716,7 @@ namespace TelviVo.ViewModel.Stores
                         {
                             switch ((QuestionType)question.QuestionTypeId)
                             {
-                                case QuestionType.TableRepeater:
+                                case QuestionType.SubSurvey:
                                     // Every sub-survey question is tied to its parent through
                                     // subSurveyMasterQuestionId, which is the parent question's
                                     // id. This id is how follow-ups and actions find it.
@@ -909,7 +908,7 @@ namespace TelviVo.ViewModel.Stores
             // conditions never passes. For example, AND over conditions true and false gives
             // false, and OR over false and true gives true.
             var logicalOperator = (LogicalOperator)filter.LogicalOperatorId;
-            var passedFilter = filter.Conditions.Count > 0 && logicalOperator == LogicalOperator.AND;
+            var passedFilter = filter.Conditions.Count > 0 && logicalOperator == LogicalOperator.And;
             var passedCondition = false;
             foreach (var condition in filter.Conditions)
             {
@@ -933,7 +932,7 @@ namespace TelviVo.ViewModel.Stores
                     }
                 }
 
-                if (logicalOperator == LogicalOperator.AND)
+                if (logicalOperator == LogicalOperator.And)
                 {
                     passedFilter = passedFilter && passedCondition;
                 }
@@ -1221,7 +1220,7 @@ namespace TelviVo.ViewModel.Stores
                                 question.AnswerContentDto.AnswerContentVarchars[0].Value =
                                     question.QuestionDto.DefaultAnswer;
                                 break;
-                            case QuestionType.Datetime:
+                            case QuestionType.DateTime:
                                 // For Datetime the default text is not used as the value. The
                                 // current time is used, clamped to MinValue or MaxValue when those
                                 // parse. Example: if MinValue is later than now, MinValue is
@@ -1332,10 +1331,10 @@ namespace TelviVo.ViewModel.Stores
                 // With the setting off, only sections that have been started are checked, and at
                 // least one section must be Completed. CompletionType must be current, so
                 // SetGroupCompletionFlag should run first.
-                if (MasterQuestionGroupList.Any(x => x.CompletionType == GroupCompletionType.Completed))
+                if (MasterQuestionGroupList.Any(x => x.CompletionType == GroupCompletionType.Complete))
                 {
                     var requiredQuestionGroupList = MasterQuestionGroupList
-                        ?.Where(x => x.CompletionType != GroupCompletionType.NotStarted)?.SelectMany(x => x.AllQuestions)
+                        ?.Where(x => x.CompletionType != GroupCompletionType.Inactive)?.SelectMany(x => x.AllQuestions)
                         ?.Where(x => x.IsRequired == true && x.IsVisible == true).ToList();
                     if (requiredQuestionGroupList == null || requiredQuestionGroupList.Count == 0)
                     {

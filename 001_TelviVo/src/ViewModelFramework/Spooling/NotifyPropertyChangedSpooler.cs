@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.Practices.ObjectBuilder2;
 using TelviVo.ViewModel.Interfaces;
 
 namespace TelviVo.ViewModelFramework.Spooling
@@ -28,7 +27,7 @@ namespace TelviVo.ViewModelFramework.Spooling
         {
             // Entries whose view model has been collected are skipped.
             var filteredList = NotificationSpool.Where(i => i.Source != null);
-            filteredList.ForEach(item => 
+            filteredList.ToList().ForEach(item => 
             {
                 item.Source.NotifyPropertyChanged();
             });

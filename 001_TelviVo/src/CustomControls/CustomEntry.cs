@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using TelviVo.DataModel.TransferObjects;
+using Xamarin.Forms;
+
+namespace TelviVo.CustomControls
+{
+    /// <summary>
+    /// Entry twin of CustomEditor: checks its text against the attached QuestionDto on every text
+    /// change and reports the outcome through IsValid, ErrorStrings and the text color.
+    /// </summary>
+    public class CustomEntry : Entry
+    {
+        public static readonly BindableProperty QuestionDtoProperty =
+            BindableProperty.Create("QuestionDto", typeof(QuestionDTO), typeof(CustomEntry), null);
+
+        public static readonly BindableProperty IsValidProperty =
+            BindableProperty.Create("IsValid", typeof(bool), typeof(CustomEntry), false, BindingMode.OneWayToSource);
+
+        public static readonly BindableProperty ErrorStringsProperty =
+            BindableProperty.Create("ErrorStrings", typeof(List<string>), typeof(CustomEntry), null, BindingMode.OneWayToSource);
+
+        public static readonly BindableProperty HideEntryUnderlineProperty =
+            BindableProperty.Create("HideEntryUnderline", typeof(bool), typeof(CustomEntry), false);
+
+        public static readonly BindableProperty DisplayBorderProperty =
+            BindableProperty.Create("DisplayBorder", typeof(bool), typeof(CustomEntry), false);
+
+        public bool HideEntryUnderline
+        {
+            get => (bool)GetValue(HideEntryUnderlineProperty);
+            set => SetValue(HideEntryUnderlineProperty, value);
+        }
+
+        public bool DisplayBorder
+        {
+            get => (bool)GetValue(DisplayBorderProperty);
+            set => SetValue(DisplayBorderProperty, value);
+        }
+
+        public List<string> ErrorStrings
+        {
+            get => (List<string>)GetValue(ErrorStringsProperty);
+            set => SetValue(ErrorStringsProperty, value);
+        }
+
+        public QuestionDTO QuestionDto
+        {
+            get => (QuestionDTO)GetValue(QuestionDtoProperty);
+            set => SetValue(QuestionDtoProperty, value);
+        }
+
+        public bool IsValid
+        {
+            get => (bool)GetValue(IsValidProperty);
+            set => SetValue(IsValidProperty, value);
+        }
+
+        public CustomEntry()
+        {
+            ErrorStrings = new List<string>();
+            TextChanged += (sender, e) => ValidateEntry(e.NewTextValue);
+        }
+
+        /// <summary>
+        /// Same rules as CustomEditor: without a QuestionDto every value passes; text of question
+        /// types 1 and 2 must fit MaximumLength; empty text fails only when the question is required.
+        /// </summary>
+        void ValidateEntry(string value)
+        {
+            var validationErrors = new List<string>();
+
+            if (QuestionDto != null)
+            {
+                if (!string.IsNullOrEmpty(value))
+                {
+                    if ((QuestionDto.QuestionTypeId == 1 || QuestionDto.QuestionTypeId == 2)
+                        && QuestionDto.MaximumLength != null && value.Length > QuestionDto.MaximumLength)
+                    {
+                        validationErrors.Add("Length cannot be longer than " + QuestionDto.MaximumLength + " characters. Current: " + value.Length);
+                    }
+                }
+                else if (QuestionDto.IsRequired == true)
+                {
+                    validationErrors.Add("This field is required");
+                }
+            }
+
+            IsValid = validationErrors.Count == 0;
+            TextColor = IsValid ? Color.Black : Color.Red;
+            ErrorStrings = validationErrors;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace TelviVo.ViewModel.Interfaces
+{
+    /// <summary>
+    /// A module content record shown in the app.
+    /// </summary>
+    public interface IModuleContent
+    {
+    }
+}
