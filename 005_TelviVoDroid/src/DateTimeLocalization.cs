@@ -1,12 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Android.App;
-using Android.OS;
-using Android.Provider;
-using Android.Util;
-using Android.Runtime;
-using Java.Util;
-using Java.Text;
 using TelviVo.DataAccess.Interfaces;
 using TelviVo.SQLiteAccess.Tables;
 using TelviVo.SQLiteAccess.UoW;

@@ -1,0 +1,54 @@
+// Stand-in for 005's custom renderers, on the text screen: IconLabel and IconButton show their icon (by name, as the
+// glyph means nothing in text), HiddenDatePicker and HiddenTimePicker show their dialog while IsDisplayed is true.
+using System;
+using System.Linq;
+using System.Reflection;
+using TelviVo.CustomControls;
+using Xamarin.Forms;
+
+namespace TelviVo.AndroidHost
+{
+    static class Renderers
+    {
+        static bool _registered;
+
+        public static void Register()
+        {
+            if (_registered)
+                return;
+            _registered = true;
+            var names = typeof(MaterialIcons).GetFields(BindingFlags.Public | BindingFlags.Static)
+                .Where(f => f.FieldType == typeof(MaterialIcons)).ToDictionary(f => f.GetValue(null), f => f.Name);
+            var text = TextScreen.TextOf;
+            TextScreen.TextOf = e =>
+            {
+                var icon = (e as IconLabel)?.GetValue(IconLabel.IconProperty) ?? (e as IconButton)?.GetValue(IconButton.IconProperty);
+                return icon != null && names.TryGetValue(icon, out var name) ? name : text(e);
+            };
+
+            // The picked value is written, then the dialog's dismissal sets IsDisplayed back to false.
+            TextScreen.Renderers[typeof(HiddenDatePicker)] = (screen, e) =>
+            {
+                var picker = (HiddenDatePicker)e;
+                if (picker.IsDisplayed)
+                    screen.Add(picker, "pick a date", picker.Date.ToString("yyyy-MM-dd"), null, s =>
+                    {
+                        picker.SelectedDate = DateTime.Parse(s);
+                        picker.IsDisplayed = false;
+                    });
+                return true;
+            };
+            TextScreen.Renderers[typeof(HiddenTimePicker)] = (screen, e) =>
+            {
+                var picker = (HiddenTimePicker)e;
+                if (picker.IsDisplayed)
+                    screen.Add(picker, "pick a time", picker.Time.ToString(@"hh\:mm"), null, s =>
+                    {
+                        picker.SelectedTime = DateTime.Today.Add(TimeSpan.Parse(s));
+                        picker.IsDisplayed = false;
+                    });
+                return true;
+            };
+        }
+    }
+}
