@@ -148,15 +148,15 @@ namespace TelviVo.AndroidHost
         }
     }
 
-    /// <summary>The position from the settings TELVIVO_LAT and TELVIVO_LON (default: a point in Sydney).</summary>
+    /// <summary>The position from the settings TELVIVO_LAT and TELVIVO_LON (default: a point near the seed data's places).</summary>
     public class CurrentPosition : ICurrentPosition
     {
         public Position GetPosition() => GetCurrentPositionAsync().Result;
 
         public Task<Position> GetCurrentPositionAsync() => Task.FromResult(new Position
         {
-            Latitude = double.Parse(Environment.GetEnvironmentVariable("TELVIVO_LAT") ?? "-33.8688", CultureInfo.InvariantCulture),
-            Longitude = double.Parse(Environment.GetEnvironmentVariable("TELVIVO_LON") ?? "151.2093", CultureInfo.InvariantCulture)
+            Latitude = double.Parse(Environment.GetEnvironmentVariable("TELVIVO_LAT") ?? "47.6062", CultureInfo.InvariantCulture),
+            Longitude = double.Parse(Environment.GetEnvironmentVariable("TELVIVO_LON") ?? "-122.3321", CultureInfo.InvariantCulture)
         });
     }
 
