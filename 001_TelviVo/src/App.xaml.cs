@@ -15,6 +15,7 @@ using Xamarin.Forms.Xaml;
 using TelviVo.DataAccess.Interfaces;
 using TelviVo.DataModel.TransferObjects;
 
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
 namespace TelviVo
 {
     public partial class App : Application

@@ -543,7 +543,7 @@ namespace TelviVo.ViewModel
                     QuestionType == QuestionType.Time ||
                     QuestionType == QuestionType.Date ||
                     QuestionType == QuestionType.File ||
-                    QuestionType == QuestionType.Participants ||
+                    QuestionType == QuestionType.UserGroup ||
                     QuestionType == QuestionType.WorkOrder ||
                     _isValid;
             }

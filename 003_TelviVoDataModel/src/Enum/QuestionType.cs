@@ -27,7 +27,6 @@ namespace TelviVo.DataModel.Enum
         Header = 20,
         Line = 21,
         Switch = 22,
-        Image360 = 23,
-        Participants = 24
+        Image360 = 23
     }
 }
