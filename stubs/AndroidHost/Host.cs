@@ -35,6 +35,7 @@ namespace TelviVo.AndroidHost
             dataDir = Path.GetFullPath(dataDir);
             Directory.CreateDirectory(dataDir);
             var host = Current = new Host(dataDir);
+            _idleWorkers = Enumerable.Range(0, 5).Min(i => { Thread.Sleep(20); return BusyWorkers(); });
             Device.PlatformServices = host.Platform;
             Device.Info = new PhoneInfo();
             Device.SetIdiom(TargetIdiom.Phone);
@@ -113,6 +114,16 @@ namespace TelviVo.AndroidHost
             Note("app closed");
         }
 
+        /// <summary>Pool threads busy before the app runs (a test runner's own), which settling leaves out.</summary>
+        static int _idleWorkers;
+
+        static int BusyWorkers()
+        {
+            ThreadPool.GetMaxThreads(out int max, out _);
+            ThreadPool.GetAvailableThreads(out int available, out _);
+            return max - available;
+        }
+
         /// <summary>
         /// Lets the main thread and background tasks run until nothing has happened for quietMs (and, if
         /// asked, no loading dialog shows), or until maxMs.
@@ -124,9 +135,9 @@ namespace TelviVo.AndroidHost
             while (clock.ElapsedMilliseconds < maxMs)
             {
                 Thread.Sleep(20);
-                long now = Platform.Ran + ThreadPool.CompletedWorkItemCount;
+                long now = Platform.Ran;
                 bool busy = now != last || Platform.Pending > 0 || ThreadPool.PendingWorkItemCount > 0
-                    || untilLoaded && Text.Loading;
+                    || BusyWorkers() > _idleWorkers || untilLoaded && Text.Loading;
                 last = now;
                 if (busy)
                     quietSince = clock.ElapsedMilliseconds;

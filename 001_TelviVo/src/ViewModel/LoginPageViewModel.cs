@@ -427,6 +427,7 @@ namespace TelviVo.ViewModel
                         NavigationService.SetRoot(new MainPageViewModel());
                     }
                     break;
+                case LoginStatus.InvalidCredentials:
                 case LoginStatus.Error:
                     NotificationService.DialogService.PresentOKAlert("Invalid Login",
                                 "The credentials entered are invalid. Verify that your email address and password are correct then try logging in again.", "Ok");

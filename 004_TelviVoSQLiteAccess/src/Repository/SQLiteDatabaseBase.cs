@@ -16,6 +16,10 @@ namespace TelviVo.SQLiteAccess.Repository
     public class SQLiteDatabaseBase : ISQLiteDatabaseBase
     {
         static object locker = new object();
+        /// <summary>
+        /// The one lock every repository takes, so no two threads use the shared connection at once.
+        /// </summary>
+        protected static object DatabaseLocker => locker;
         private static TelviVo.SQLiteAccess.UoW.UoW _sqluow;
         /// <summary>
         /// Every type here gets a table in BuildTables; a table type left out of this array is
@@ -336,21 +340,28 @@ namespace TelviVo.SQLiteAccess.Repository
 
         /// <summary>
         /// These check IsInTransaction so nested begin calls do not nest, and commit or rollback
-        /// with no open transaction do nothing.
+        /// with no open transaction do nothing. Begin and commit take the lock, so they never run
+        /// while another thread's locked InsertAll/UpdateAll opens or releases its savepoint.
         /// </summary>
         public void BeginTransaction()
         {
-            if (!Database.IsInTransaction)
+            lock (locker)
             {
-                Database.BeginTransaction();
+                if (!Database.IsInTransaction)
+                {
+                    Database.BeginTransaction();
+                }
             }
         }
 
         public void CommitTransaction()
         {
-            if (Database.IsInTransaction)
+            lock (locker)
             {
-                Database.Commit();
+                if (Database.IsInTransaction)
+                {
+                    Database.Commit();
+                }
             }
 
         }

@@ -293,6 +293,6 @@ namespace TelviVo.SQLiteAccess.Repository
 
         #endregion
 
-        private static object locker = new object();
+        private static object locker = DatabaseLocker;
     }
 }

@@ -20,7 +20,7 @@ namespace TelviVo.SQLiteAccess.Repository
         /// re-entrant, so public methods can call the private getters, which lock again on the same
         /// thread, without deadlocking.
         /// </summary>
-        private static readonly object locker = new object();
+        private static readonly object locker = DatabaseLocker;
 
         /// <summary>
         /// A row with no master id yields 0. One entry is returned per stored version, so a master

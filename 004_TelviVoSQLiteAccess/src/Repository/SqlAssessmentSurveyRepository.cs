@@ -11,7 +11,7 @@ namespace TelviVo.SQLiteAccess.Repository
   /// </summary>
   public class SqlAssessmentSurveyRepository : SQLiteDatabaseBase, ISqlAssessmentSurveyRepository
   {
-    private static object locker = new object();
+    private static object locker = DatabaseLocker;
 
     /// <summary>
     /// Determine if a selected assessment and the survey are still in the database
@@ -21,8 +21,7 @@ namespace TelviVo.SQLiteAccess.Repository
     /// <returns></returns>
     public bool Exists(int assessmentId, int masterSurveyId)
     {
-      // The lock is static, so it serialises all instances of this repository, but not other
-      // repositories sharing the same database.
+      // The lock is the one every repository shares, so it serialises all work on the database.
       lock (locker)
       {
         // UserGroupId.Value throws when the session has no user group; that exception is not

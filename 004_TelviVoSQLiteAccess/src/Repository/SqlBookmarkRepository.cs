@@ -12,7 +12,7 @@ namespace TelviVo.SQLiteAccess.Repository
     /// Shared by every instance of this class; AddBookmarks relies on it being reentrant, because
     /// GetBookmarksForUser takes it again on the same thread.
     /// </summary>
-    private static object locker = new object();
+    private static object locker = DatabaseLocker;
 
     /// <summary>
     /// Get the ids of all of the bookmarks for the user

@@ -13,7 +13,7 @@ namespace TelviVo.SQLiteAccess.Repository
     public class SqlCompanyAdminInfoRepository : SQLiteDatabaseBase, ISqlCompanyAdminInfoRepository
     {
         private static CompanyAdminInfo _companyAdminInfo;
-        private static readonly object locker = new object();
+        private static readonly object locker = DatabaseLocker;
 
         public SqlCompanyAdminInfoRepository()
         {

@@ -12,7 +12,7 @@ namespace TelviVo.SQLiteAccess.Repository
         /// <summary>
         /// One static lock shared by every instance serialises all company queries and inserts.
         /// </summary>
-        private static readonly object locker = new object();
+        private static readonly object locker = DatabaseLocker;
         /// <summary>
         /// Looks up companies by the user's email only; the password parameter is not used in the
         /// query.

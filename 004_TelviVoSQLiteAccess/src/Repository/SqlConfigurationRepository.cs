@@ -8,7 +8,7 @@ namespace TelviVo.SQLiteAccess.Repository
 {
   public class SqlConfigurationRepository : SQLiteDatabaseBase, ISqlConfigurationRepository
   {
-    private static object locker = new object();
+    private static object locker = DatabaseLocker;
 
 
     /// <summary>

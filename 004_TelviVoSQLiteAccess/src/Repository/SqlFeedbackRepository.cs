@@ -7,7 +7,7 @@ namespace TelviVo.SQLiteAccess.Repository
 {
   public class SqlFeedbackRepository : SQLiteDatabaseBase, ISqlFeedbackRepository
   {
-    private static object locker = new object();
+    private static object locker = DatabaseLocker;
 
     /// <summary>
     /// Every T is read from the Feedback table, scoped to the current user and company; T must map

@@ -17,7 +17,7 @@ namespace TelviVo.SQLiteAccess.Repository
 
         #endregion
 
-        private static readonly object locker = new object();
+        private static readonly object locker = DatabaseLocker;
 
         SqlGalralinTaskRepository _taskRepository;
         SqlGalralinTaskRepository TaskRepository

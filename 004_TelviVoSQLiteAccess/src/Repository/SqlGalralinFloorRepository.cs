@@ -19,7 +19,7 @@ namespace TelviVo.SQLiteAccess.Repository
 
         #endregion
 
-        private static readonly object locker = new object();
+        private static readonly object locker = DatabaseLocker;
 
         SqlGalralinProblemAreaRepository _problemAreaRepository;
         SqlGalralinProblemAreaRepository ProblemAreaRepository
@@ -66,7 +66,7 @@ namespace TelviVo.SQLiteAccess.Repository
                 List<GalralinFloor> floors = Database.Query<GalralinFloor>(string.Format("select * from GalralinFloor where GalralinSiteId = {0}", siteId));
                 if (floors.Count > 0)
                 {
-                    // This call takes another class's lock while this one is held.
+                    // This call takes the same shared lock again on this thread.
                     ProblemAreaRepository.Delete(floors.Select(x => x.Id).ToList());
                     Database.Execute(String.Format("delete from GalralinFloor where GalralinSiteId = {0}", siteId));
                 }

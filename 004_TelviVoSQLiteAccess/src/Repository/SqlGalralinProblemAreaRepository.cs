@@ -77,6 +77,6 @@ namespace TelviVo.SQLiteAccess.Repository
             }
         }
 
-        private static object locker = new object();
+        private static object locker = DatabaseLocker;
     }
 }

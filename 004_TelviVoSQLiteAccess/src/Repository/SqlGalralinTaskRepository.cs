@@ -8,7 +8,7 @@ namespace TelviVo.SQLiteAccess.Repository
 {
   public class SqlGalralinTaskRepository : SQLiteDatabaseBase
   {
-    private static object locker = new object();
+    private static object locker = DatabaseLocker;
 
     /// <summary>
     /// Returns the id of the existing task with this name under the category or problem area, or

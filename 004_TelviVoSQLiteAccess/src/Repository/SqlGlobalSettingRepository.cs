@@ -15,7 +15,7 @@ namespace TelviVo.SQLiteAccess.Repository
     /// </summary>
     public class SqlGlobalSettingRepository : SQLiteDatabaseBase, ISqlGlobalSettingRepository
     {
-        static object locker = new object();
+        static object locker = DatabaseLocker;
 
         public List<GlobalSetting> GetGlobalSettings()
         {

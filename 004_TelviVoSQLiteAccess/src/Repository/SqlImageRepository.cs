@@ -8,7 +8,7 @@ namespace TelviVo.SQLiteAccess.Repository
 {
   public class SqlImageRepository : SQLiteDatabaseBase, ISqlImageRepository
   {
-    private static object locker = new object();
+    private static object locker = DatabaseLocker;
 
     /// <summary>
     /// Images are filtered by user and company as well as the survey instance, so another user's

@@ -11,7 +11,7 @@ namespace TelviVo.SQLiteAccess.Repository
 {
     public class SqlLogRepository : SQLiteDatabaseBase, ISqlLogRepository
     {
-        private static object locker = new object();
+        private static object locker = DatabaseLocker;
 
         public void AddLog(string message, Exception ex)
         {

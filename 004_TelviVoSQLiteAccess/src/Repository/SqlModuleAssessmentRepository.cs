@@ -6,7 +6,7 @@ namespace TelviVo.SQLiteAccess.Repository
 {
     public class SqlModuleAssessmentRepository : SQLiteDatabaseBase, ISqlModuleAssessmentRepository
     {
-        private static readonly object locker = new object();
+        private static readonly object locker = DatabaseLocker;
 
         /// <summary>
         /// Checks for a module/assessment link scoped to the current session's user group and

@@ -22,7 +22,7 @@ namespace TelviVo.SQLiteAccess.Repository
         /// Static, so every instance of this repository shares one lock and loads never overlap
         /// with searches.
         /// </summary>
-        private static object locker = new object();
+        private static object locker = DatabaseLocker;
 
         public void LoadSearchAttributes(List<ModuleAttributeContentDTO> searchAttributeContents, int moduleId)
         {

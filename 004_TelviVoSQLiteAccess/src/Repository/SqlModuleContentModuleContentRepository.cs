@@ -7,7 +7,7 @@ namespace TelviVo.SQLiteAccess.Repository
 {
     public class SqlModuleContentModuleContentRepository : SQLiteDatabaseBase, ISqlModuleContentModuleContentRepository
     {
-        private static object locker = new object();
+        private static object locker = DatabaseLocker;
 
         public List<ModuleContentModuleContent> GetRelated(int moduleContentId, int moduleModuleId)
         {

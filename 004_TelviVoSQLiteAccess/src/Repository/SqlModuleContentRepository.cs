@@ -14,7 +14,7 @@ namespace TelviVo.SQLiteAccess.Repository
         /// One static lock is shared by all instances, so every statement on these tables runs one
         /// at a time across the app.
         /// </summary>
-        private static object locker = new object();
+        private static object locker = DatabaseLocker;
 
         public bool ModuleContentIsCached(int moduleContentId)
         {
@@ -168,8 +168,8 @@ namespace TelviVo.SQLiteAccess.Repository
                 {
                     List<int> currentRightIds;
 
-                    // Only the lookup of existing links is locked; the one InsertAll after the
-                    // loop runs outside the lock.
+                    // The lookup of existing links is locked, and so is the one InsertAll after
+                    // the loop.
                     lock (locker)
                     {
                         // Fetches the links already stored for this left id and ModuleModuleId, so
@@ -208,7 +208,10 @@ namespace TelviVo.SQLiteAccess.Repository
                 }
 
                 // The true argument runs all inserts in one transaction.
-                Database.InsertAll(insertItems, true);
+                lock (locker)
+                {
+                    Database.InsertAll(insertItems, true);
+                }
             }
             catch (Exception ex)
             {

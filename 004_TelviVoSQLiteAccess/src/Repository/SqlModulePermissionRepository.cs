@@ -18,10 +18,9 @@ namespace TelviVo.SQLiteAccess.Repository
     public class SqlModulePermissionRepository : SQLiteDatabaseBase, ISqlModulePermissionRepository
     {
         /// <summary>
-        /// Static and separate from the search repository's lock, so permission calls serialize
-        /// only among themselves.
+        /// The lock every repository shares, so permission calls never overlap other database work.
         /// </summary>
-        private static object locker = new object();
+        private static object locker = DatabaseLocker;
 
         /// <summary>
         /// Overrides the base GetAll so that only rows for the current user group and company are

@@ -17,7 +17,7 @@ namespace TelviVo.SQLiteAccess.Repository
         /// One static lock shared by every instance, so all module reads and writes on the device
         /// run one at a time.
         /// </summary>
-        private static object locker = new object();
+        private static object locker = DatabaseLocker;
         /// <summary>
         /// Removes cached modules of the current user group and company that are not in the user's
         /// allowed module ids, together with their module content.

@@ -15,7 +15,7 @@ namespace TelviVo.SQLiteAccess.Repository
         /// Public static lock, so other code can hold it to serialise with saving and reading
         /// recent content.
         /// </summary>
-        public static object locker = new object();
+        public static object locker = DatabaseLocker;
         /// <summary>
         /// Replaces the current user group and company rows for the given content ids and stamps
         /// every new row with the same DoSync flag.

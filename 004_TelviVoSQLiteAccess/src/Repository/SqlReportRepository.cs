@@ -21,7 +21,7 @@ namespace TelviVo.SQLiteAccess.Repository
         /// <summary>
         /// Lock object to make sqlite database access thread safe
         /// </summary>
-        private static object locker = new object();
+        private static object locker = DatabaseLocker;
 
         #endregion
 

@@ -38,6 +38,6 @@ namespace TelviVo.SQLiteAccess.Repository
         /// Static, so this lock is shared by all instances of this repository but not with other
         /// repository classes.
         /// </summary>
-        private static object locker = new object();
+        private static object locker = DatabaseLocker;
     }
 }

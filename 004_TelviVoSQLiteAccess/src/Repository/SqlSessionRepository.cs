@@ -16,7 +16,7 @@ namespace TelviVo.SQLiteAccess.Repository
         /// This must be consistantly in every class using the database or it is still
         /// possible to get a lock errors on the database.
         /// </summary>
-        private static object locker = new object();
+        private static object locker = DatabaseLocker;
 
         /// <summary>
         /// Only one session can exists at the same time. This is the current active session

@@ -19,7 +19,7 @@ namespace TelviVo.SQLiteAccess.Repository
     {
         //this locker is static since Database is saved as a static property on the Base and we don't want to have more than one
         //instance of the SqlSurveyInstanceRepository class access the Database at once
-        private static object locker = new object();
+        private static object locker = DatabaseLocker;
 
         public void SetEditingStatus(int id, bool isEditing)
         {

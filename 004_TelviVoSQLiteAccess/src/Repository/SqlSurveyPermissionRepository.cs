@@ -12,7 +12,7 @@ namespace TelviVo.SQLiteAccess.Repository
     /// </summary>
     public class SqlSurveyPermissionRepository : SQLiteDatabaseBase, ISqlSurveyPermissionRepository
     {
-        static object locker = new object();
+        static object locker = DatabaseLocker;
 
         public List<SurveyPermission> GetUserSurveyPermissions()
         {

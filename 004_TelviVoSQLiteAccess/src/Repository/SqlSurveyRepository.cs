@@ -14,7 +14,7 @@ namespace TelviVo.SQLiteAccess.Repository
     /// </summary>
     public class SqlSurveyRepository : SQLiteDatabaseBase, ISqlSurveyRepository
     {
-        static object locker = new object();
+        static object locker = DatabaseLocker;
 
         public List<int> GetMasterSurveyIds()
         {
