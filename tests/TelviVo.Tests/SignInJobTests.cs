@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Builder;
 using TelviVo.AndroidHost;
@@ -97,6 +100,18 @@ namespace TelviVo.Tests
             Assert.Contains("-- alert \"Invalid Login\"", screen);
         }
 
+        /// <summary>Each page registered in IoCService, and About and Company Admin Info, builds from its XAML.</summary>
+        static void AssertEveryPageLoads(Host host)
+        {
+            var registered = (Dictionary<Type, Type>)typeof(TelviVo.Services.IoCService)
+                .GetField("RegisteredTypes", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var pages = registered.Values.Where(t => typeof(Xamarin.Forms.Page).IsAssignableFrom(t))
+                .Concat(new[] { typeof(TelviVo.View.AboutPage), typeof(TelviVo.View.CompanyAdminInfo) }).Distinct();
+
+            foreach (var page in pages)
+                host.Platform.Invoke(() => Activator.CreateInstance(page));
+        }
+
         [Fact]
         public void OneCompanyUserSignsInIsSignedInAgainOnRestartAndLogsOut()
         {
@@ -106,6 +121,7 @@ namespace TelviVo.Tests
             Assert.Contains("-- alert \"Invalid Login\"", SignIn(host, "ben@example.com", "wrong"));
             Tap(host, "Ok");
             AssertLanded(SignIn(host, "ben@example.com", "Passw0rd!"));
+            AssertEveryPageLoads(host);
             host.Close();
 
             host = Start(dataDir);
