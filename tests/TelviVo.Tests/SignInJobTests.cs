@@ -121,11 +121,11 @@ namespace TelviVo.Tests
             Assert.Contains("-- alert \"Invalid Login\"", SignIn(host, "ben@example.com", "wrong"));
             Tap(host, "Ok");
             AssertLanded(SignIn(host, "ben@example.com", "Passw0rd!"));
-            AssertEveryPageLoads(host);
             host.Close();
 
             host = Start(dataDir);
             AssertLanded(host.Run("wait"));
+            AssertEveryPageLoads(host);
             Assert.Contains("Are you sure you want to logout", Tap(host, "Logout"));
             Tap(host, "Yes");
             Assert.StartsWith("== LoginPage", host.Run("wait"));
