@@ -78,7 +78,7 @@ namespace TelviVo.AndroidHost
             return Platform.Invoke(Text.Render);
         }
 
-        /// <summary>Runs one command (type, tap, pick, back, show, wait, quit) and returns the screen after it.</summary>
+        /// <summary>Runs one command (type, tap, pick, back, show, wait, network, quit) and returns the screen after it.</summary>
         public string Run(string command)
         {
             var verb = command.Trim().Split(' ')[0];
@@ -91,6 +91,12 @@ namespace TelviVo.AndroidHost
                 Settle(700, WaitLimit, true);
             if (verb == "wait" || verb == "show")
                 return Screen();
+            if (verb == "network")
+            {
+                // The phone's network switch: the connectivity broadcast tells the app (network on|off).
+                Connectivity.Change(command.Trim().EndsWith(" on"));
+                return Screen();
+            }
             var error = Platform.Invoke(() => Text.Execute(command));
             return (error == null ? "" : error + Environment.NewLine) + Screen();
         }

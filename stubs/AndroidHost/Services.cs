@@ -34,6 +34,7 @@ namespace TelviVo.AndroidHost
             {
                 SQLiteDatabaseBase.Database = null;
                 IoCService.Reset();
+                Connectivity._online = true;
             }
             SQLiteAndroid.DataDir = Path.GetFullPath(dataDir);
             Renderers.Register();
@@ -131,7 +132,7 @@ namespace TelviVo.AndroidHost
     /// <summary>The phone's network state: online unless a test turns it off with Change.</summary>
     public class Connectivity : INetworkConnection
     {
-        static bool _online = true;
+        internal static bool _online = true;
 
         public bool IsConnected => _online;
 

@@ -27,8 +27,9 @@ namespace ApiServer
                 builder.WebHost.UseUrls("http://localhost:5080");
             }
             builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
-            var app = builder.Build();
             var store = Store.Load(builder.Configuration["seed"] ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
+            builder.Services.AddSingleton(store);
+            var app = builder.Build();
             var data = store.Data;
 
             // Every call but the anonymous ones needs "Authorization: bearer <token>"; calls run one at a time on the data.

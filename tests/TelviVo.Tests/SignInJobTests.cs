@@ -1,96 +1,18 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
-using Microsoft.AspNetCore.Builder;
 using TelviVo.AndroidHost;
-using TelviVo.SQLiteAccess.Repository;
 using Xunit;
+using static TelviVo.Tests.Jobs;
 
 namespace TelviVo.Tests
 {
-    /// <summary>
-    /// The company server (stubs/ApiServer) on the lookup address, once for these tests.
-    /// </summary>
-    public class ApiServerFixture : IDisposable
-    {
-        readonly WebApplication _server = ApiServer.Program.Build(new string[0]);
-        readonly bool _started;
-
-        public ApiServerFixture()
-        {
-            try
-            {
-                _server.StartAsync().GetAwaiter().GetResult();
-                _started = true;
-            }
-            catch (IOException)
-            {
-                // One started by hand already listens on the lookup address.
-            }
-        }
-
-        public void Dispose()
-        {
-            if (_started)
-                _server.StopAsync().GetAwaiter().GetResult();
-            // The next test class opens its own database.
-            if (SQLiteAndroid.Opened)
-                SQLiteDatabaseBase.Database = null;
-        }
-    }
-
     /// <summary>
     /// Jobs 1 and 2 (start, sign in, change company, logout), typed on the app's pages through the host.
     /// </summary>
     public class SignInJobTests : IClassFixture<ApiServerFixture>
     {
-        static string NewDataDir() => Path.Combine(Path.GetTempPath(), "telvivo-job-" + Guid.NewGuid().ToString("N"));
-
-        static Host Start(string dataDir)
-        {
-            // Other test classes may have opened 004's database on their own file; the app opens its data folder's.
-            try
-            {
-                if (Xamarin.Forms.Device.PlatformServices is TestPlatformServices)
-                    SQLiteDatabaseBase.Database = null;
-            }
-            catch (InvalidOperationException)
-            {
-                // Forms not set up yet: nothing is open.
-            }
-            var host = Host.Start(dataDir);
-            host.Screen();
-            return host;
-        }
-
-        /// <summary>The number of the last element on the screen whose line holds the text.</summary>
-        static string Number(Host host, string text)
-        {
-            var found = Regex.Match(host.Screen(), @"\[(\d+)\][^\n]*" + Regex.Escape(text), RegexOptions.RightToLeft);
-            Assert.True(found.Success, "no element " + text);
-            return found.Groups[1].Value;
-        }
-
-        static string Tap(Host host, string text) => host.Run("tap " + Number(host, text));
-
-        static string SignIn(Host host, string email, string password)
-        {
-            host.Run($"type {Number(host, "\"Email\"")} {email}");
-            host.Run($"type {Number(host, "\"Password\"")} {password}");
-            Tap(host, "Button \"Login\"");
-            return host.Run("wait");
-        }
-
-        static void AssertLanded(string screen)
-        {
-            Assert.StartsWith("== LandingPage", screen);
-            Assert.Contains("Recent Locations", screen);
-            Assert.Contains("-- menu", screen);
-        }
-
         [Fact]
         public void WithoutSessionLoginShowsAndRefusesEmptyFields()
         {
