@@ -37,7 +37,10 @@ namespace ApiServer
             {
                 app.MapMethods(pattern, new[] { verb }, async (HttpContext http) =>
                 {
-                    var call = new Call { Http = http, Text = await new StreamReader(http.Request.Body).ReadToEndAsync() };
+                    // Buffered, so a file upload can read the body again as a form.
+                    http.Request.EnableBuffering();
+                    var call = new Call { Http = http, Text = await new StreamReader(http.Request.Body, leaveOpen: true).ReadToEndAsync() };
+                    http.Request.Body.Position = 0;
                     lock (store)
                     {
                         call.User = store.UserFor(http.Request.Headers.Authorization);
@@ -111,6 +114,25 @@ namespace ApiServer
             Map("POST", "/api/SurveyInstance/GetLastCompletedAndActive", c => V(LastCompletedAndActive(data.SurveyInstances,
                 i => store.MasterOfSurvey(I(i, "SurveyId")), c.Ints("masterSurveyIds"), c.Ints("moduleContentIds"))));
             Map("GET", "/api/Report/GetHydratedReport/{id}", c => data.Reports.FirstOrDefault(r => I(r, "ReportId") == c.Id()));
+
+            // surveys on a record: survey lists, instances with their answers and files, complete, share, delete
+            Map("GET", "/api/Survey/GetPublished/{id}", c => store.HydratedSurvey(c.User, store.PublishedSurvey(c.Id())));
+            Map("GET", "/api/Survey/GetHydratedSurvey/{id}", c => store.HydratedSurvey(c.User, data.Surveys.Concat(data.SubSurveys).FirstOrDefault(s => I(s, "SurveyId") == c.Id())));
+            Map("GET", "/api/Survey/GetSurveyInstanceCount/{id}", c => V(store.SurveyInstanceCounts(c.User, c.Id())));
+            Map("GET", "/api/SurveyInstance/GetByPage/{master}/{content}/{page}/{size}/{completed}", c => V(store.SurveyInstancePage(c.User,
+                c.Id("master"), c.Id("content"), c.Id("page"), c.Id("size"), c.Route("completed"))));
+            Map("GET", "/api/SurveyInstance/GetLastOfSurvey/{survey}/{content}", c => Json(store.LastCompleted(c.User, c.Id("survey"), c.Id("content"))));
+            Map("GET", "/api/SurveyInstance/GetHydratedSurveyInstance/{id}", c => V(new[] { store.SurveyInstance(c.User, c.Id()) }.Where(i => i != null)));
+            Map("POST", "/api/odata/SurveyInstances", c => Json(store.SaveSurveyInstance(c.User, (JObject)c.Body), 201));
+            Map("PUT", "/api/odata/SurveyInstances({id})", c => store.SaveSurveyInstance(c.User, (JObject)c.Body, c.Id()));
+            Map("POST", "/api/SurveyInstance/Complete/{id}", c => store.Complete(c.User, c.Id(), (JObject)c.Body));
+            Map("POST", "/api/Survey/ShareSurvey/{id}", c => store.Share(c.User, c.Id(), (JObject)c.Body));
+            Map("DELETE", "/api/SurveyInstance/{id}", c =>
+            {
+                var instance = store.SurveyInstance(c.User, c.Id());
+                return instance == null ? null : instance["IsDeleted"] = true;
+            });
+            Map("POST", "/api/Files/Upload", c => store.Upload(c.User, c.Http.Request.ReadFormAsync().Result.Files["image"], c.Http.Request.Headers));
 
             // what the app sends in: feedback and its error log
             Map("POST", "/api/Feedback/FeedbackEmailFromTablet", c => Stamp((JObject)c.Body, "FeedbackId", data.Feedback, c.User) != null);

@@ -55,7 +55,8 @@ namespace ApiServer
             SurveyPermissions = new List<JObject>(), Modules = new List<JObject>(), ValueLists = new List<JObject>(), ModuleContents = new List<JObject>(),
             Surveys = new List<JObject>(), SubSurveys = new List<JObject>(), Assessments = new List<JObject>(), Reports = new List<JObject>(),
             Bookmarks = new List<JObject>(), RecentModuleContents = new List<JObject>(), SurveyInstances = new List<JObject>(),
-            AssessmentInstances = new List<JObject>(), Logs = new List<JObject>(), Feedback = new List<JObject>();
+            AssessmentInstances = new List<JObject>(), Logs = new List<JObject>(), Feedback = new List<JObject>(),
+            SurveyShares = new List<JObject>(), Documents = new List<JObject>();
     }
 
     public class Store
@@ -343,6 +344,180 @@ namespace ApiServer
                 .SelectMany(g => g.Where(i => (string)i["Completed"] == null)
                     .Concat(g.Where(i => (string)i["Completed"] != null).OrderByDescending(i => When(i, "Completed")).Take(1)))
                 .ToList();
+
+        #endregion
+
+        #region survey instances (surveys on a record)
+
+        /// <summary>
+        /// SurveyHydratedDTO: one survey (or sub survey) carrying the user's permissions on its master, with the sub surveys
+        /// its questions open and the value lists both use.
+        /// </summary>
+        public object HydratedSurvey(Account user, JObject survey)
+        {
+            if (survey == null)
+            {
+                return null;
+            }
+            var copy = (JObject)survey.DeepClone();
+            copy["SurveyPermissions"] = new JArray(SurveyPermissions(user, (int?)survey["MasterSurveyId"] ?? I(survey, "SurveyId")));
+            var subIds = Refs(new[] { survey }, "SubSurveyId");
+            var subSurveys = Data.SubSurveys.Where(s => subIds.Contains(I(s, "SurveyId"))).ToList();
+            return new { Survey = copy, SubSurveys = subSurveys, ValueLists = ValueListsFor(subSurveys.Prepend(survey)) };
+        }
+
+        public IEnumerable<JObject> SurveyPermissions(Account user, int masterSurveyId) =>
+            Data.SurveyPermissions.Where(p => I(p, "SurveyId") == masterSurveyId && GroupsOf(user).Contains(I(p, "UserGroupId")));
+
+        public JObject PublishedSurvey(int masterSurveyId) =>
+            Data.Surveys.Where(s => (int?)s["MasterSurveyId"] == masterSurveyId && I(s, "SurveyStatusTypeId") == (int)TelviVo.DataModel.Enum.SurveyStatusType.Active)
+                .OrderByDescending(s => I(s, "SurveyId")).FirstOrDefault();
+
+        /// <summary>
+        /// The instances the user's company holds (made by one of its users), not deleted.
+        /// </summary>
+        public IEnumerable<JObject> SurveyInstances(Account user) =>
+            Data.SurveyInstances.Where(i => !B(i, "IsDeleted") && CompanyOf(user).UserGroupIds.Contains(I(i, "CreatedByUserId")));
+
+        public JObject SurveyInstance(Account user, int id) => SurveyInstances(user).FirstOrDefault(i => I(i, "SurveyInstanceId") == id);
+
+        /// <summary>
+        /// The surveys of the record's module the user may read, with the instances of each on the record (those outside assessments).
+        /// </summary>
+        public object SurveyInstanceCounts(Account user, int moduleContentId)
+        {
+            var content = Contents(user).FirstOrDefault(c => I(c, "ModuleContentId") == moduleContentId);
+            var module = Modules(user).FirstOrDefault(m => I(m["Module"], "ModuleId") == I(content, "ModuleId"));
+            var masters = (module?["Module"]?["ModuleSurveys"] ?? new JArray()).Select(s => I(s, "SurveyId"))
+                .Where(m => PublishedSurvey(m) != null && SurveyPermissions(user, m).Any(p => B(p, "Read")));
+            return masters.Select(m => new
+            {
+                MasterSurveyId = m, Name = (string)PublishedSurvey(m)["Name"],
+                SurveyInstanceCount = SurveyInstances(user).Count(i => I(i, "ModuleContentId") == moduleContentId && MasterOfSurvey(I(i, "SurveyId")) == m && I(i, "AssessmentInstanceId") == 0),
+            }).ToList();
+        }
+
+        /// <summary>
+        /// SurveyInstanceByPageDTO rows of a survey on a record, newest change first; completed "true", "false" or "null" (all).
+        /// </summary>
+        public object SurveyInstancePage(Account user, int masterSurveyId, int moduleContentId, int page, int pageSize, string completed) =>
+            SurveyInstances(user).Where(i => I(i, "ModuleContentId") == moduleContentId && MasterOfSurvey(I(i, "SurveyId")) == masterSurveyId
+                    && (completed == "null" || ((string)i["Completed"] != null) == (completed == "true")))
+                .OrderByDescending(i => When(i, "Modified")).Skip((Math.Max(page, 1) - 1) * pageSize).Take(pageSize)
+                .Select(i => new
+                {
+                    SurveyInstanceId = I(i, "SurveyInstanceId"), SurveyId = I(i, "SurveyId"), MasterSurveyId = masterSurveyId,
+                    Name = (string)Data.Surveys.FirstOrDefault(s => I(s, "SurveyId") == I(i, "SurveyId"))?["Name"],
+                    Created = i["Created"], CreatedByUserId = I(i, "CreatedByUserId"), Modified = i["Modified"], LastModifiedByUserId = I(i, "LastModifiedByUserId"), Completed = i["Completed"],
+                }).ToList();
+
+        /// <summary>
+        /// The last completed instance of a survey's master on a record, or null.
+        /// </summary>
+        public JObject LastCompleted(Account user, int surveyId, int moduleContentId) =>
+            SurveyInstances(user).Where(i => I(i, "ModuleContentId") == moduleContentId && MasterOfSurvey(I(i, "SurveyId")) == MasterOfSurvey(surveyId) && (string)i["Completed"] != null)
+                .OrderByDescending(i => When(i, "Completed")).FirstOrDefault();
+
+        /// <summary>
+        /// Stores an instance the app sends (new, or replacing the one with its id) with its answers; every id still 0
+        /// (instance, answer contents and their typed values) gets the next free one.
+        /// </summary>
+        public JObject SaveSurveyInstance(Account user, JObject instance, int id = 0)
+        {
+            var old = id == 0 ? null : SurveyInstance(user, id);
+            if (id != 0 && old == null)
+            {
+                return null;
+            }
+            instance["ModuleContent"] = null;
+            if (old == null)
+            {
+                Stamp(instance, "SurveyInstanceId", Data.SurveyInstances, user);
+            }
+            else
+            {
+                instance["SurveyInstanceId"] = id;
+                instance["Created"] = old["Created"];
+                instance["CreatedByUserId"] = old["CreatedByUserId"];
+                instance["Modified"] = Now;
+                instance["LastModifiedByUserId"] = user.UserGroupId;
+                Data.SurveyInstances[Data.SurveyInstances.IndexOf(old)] = instance;
+            }
+            foreach (var answer in instance["AnswerContents"] ?? new JArray())
+            {
+                Assign(answer, "AnswerContentId");
+                answer["SurveyInstanceId"] = instance["SurveyInstanceId"];
+                foreach (var values in answer.Children<JProperty>().Where(p => p.Value is JArray))
+                {
+                    foreach (var value in values.Value)
+                    {
+                        Assign(value, values.Name.TrimEnd('s') + "Id");
+                        value["AnswerContentId"] = answer["AnswerContentId"];
+                    }
+                }
+            }
+            return instance;
+        }
+
+        void Assign(JToken row, string idName)
+        {
+            if (I(row, idName) == 0)
+            {
+                row[idName] = Refs(Data.SurveyInstances, idName).DefaultIfEmpty(0).Max() + 1;
+            }
+        }
+
+        /// <summary>
+        /// Completes an instance; an e-mail asked for with it is recorded as a share.
+        /// </summary>
+        public JObject Complete(Account user, int id, JObject email)
+        {
+            var instance = SurveyInstance(user, id);
+            if (instance != null)
+            {
+                instance["Completed"] = instance["Modified"] = Now;
+                instance["CompletedByUserId"] = instance["LastModifiedByUserId"] = user.UserGroupId;
+                if (!string.IsNullOrWhiteSpace((string)email["Recipients"]))
+                {
+                    Share(user, id, email);
+                }
+            }
+            return instance;
+        }
+
+        /// <summary>
+        /// Records that the instance was e-mailed: recipients, subject and what the mail holds.
+        /// </summary>
+        public JObject Share(Account user, int id, JObject email)
+        {
+            if (SurveyInstance(user, id) == null)
+            {
+                return null;
+            }
+            email["SurveyInstanceId"] = id;
+            return Stamp(email, "SurveyShareId", Data.SurveyShares, user);
+        }
+
+        /// <summary>
+        /// Stores a file the app uploads (photo, signature or document) as a Document and answers its DocumentDTO.
+        /// </summary>
+        public JObject Upload(Account user, IFormFile file, IHeaderDictionary headers)
+        {
+            if (file == null)
+            {
+                return null;
+            }
+            using var bytes = new MemoryStream();
+            file.CopyTo(bytes);
+            decimal? Number(string name) => decimal.TryParse(headers[name], NumberStyles.Any, CultureInfo.InvariantCulture, out var n) ? n : null;
+            return Stamp(new JObject
+            {
+                ["DocumentGuid"] = Guid.NewGuid(), ["Name"] = (string)headers["DocumentName"] ?? file.FileName, ["Summary"] = (string)headers["DocumentSummary"],
+                ["ModuleContentId"] = int.TryParse(headers["ModuleContentId"], out var mc) ? mc : 0, ["OwnerUserId"] = user.UserGroupId, ["OwnerGroupId"] = user.UserGroupId,
+                ["Lat"] = Number("Latitude"), ["Lon"] = Number("Longitude"), ["Length"] = bytes.Length, ["DocumentDate"] = Now, ["Version"] = 1,
+                ["File"] = Convert.ToBase64String(bytes.ToArray()),
+            }, "DocumentId", Data.Documents, user);
+        }
 
         #endregion
 
