@@ -1,5 +1,6 @@
 // Stand-in for 005's custom renderers, on the text screen: IconLabel and IconButton show their icon (by name, as the
-// glyph means nothing in text), HiddenDatePicker and HiddenTimePicker show their dialog while IsDisplayed is true.
+// glyph means nothing in text), a visible picture in a row shows its file name (a status icon), HiddenDatePicker
+// and HiddenTimePicker show their dialog while IsDisplayed is true.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -23,7 +24,8 @@ namespace TelviVo.AndroidHost
             TextScreen.TextOf = e =>
             {
                 var icon = (e as IconLabel)?.GetValue(IconLabel.IconProperty) ?? (e as IconButton)?.GetValue(IconButton.IconProperty);
-                return icon != null && names.TryGetValue(icon, out var name) ? name : text(e);
+                return icon != null && names.TryGetValue(icon, out var name) ? name
+                    : e is Image image && image.IsVisible ? (image.Source as FileImageSource)?.File : text(e);
             };
 
             // The picked value is written, then the dialog's dismissal sets IsDisplayed back to false.
