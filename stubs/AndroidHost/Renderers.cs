@@ -1,9 +1,11 @@
 // Stand-in for 005's custom renderers, on the text screen: IconLabel and IconButton show their icon (by name, as the
-// glyph means nothing in text), a visible picture in a row shows its file name (a status icon), HiddenDatePicker
-// and HiddenTimePicker show their dialog while IsDisplayed is true.
+// glyph means nothing in text), a visible picture in a row shows its file name (a status icon), the signature pad
+// takes strokes as typed points, HiddenDatePicker and HiddenTimePicker show their dialog while IsDisplayed is true.
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using SignaturePad.Forms;
 using TelviVo.CustomControls;
 using Xamarin.Forms;
 
@@ -26,6 +28,15 @@ namespace TelviVo.AndroidHost
                 var icon = (e as IconLabel)?.GetValue(IconLabel.IconProperty) ?? (e as IconButton)?.GetValue(IconButton.IconProperty);
                 return icon != null && names.TryGetValue(icon, out var name) ? name
                     : e is Image image && image.IsVisible ? (image.Source as FileImageSource)?.File : text(e);
+            };
+
+            // The signature pad: typing "x,y x,y ..." draws a stroke through those points; a tap is its clear link.
+            TextScreen.Renderers[typeof(SignaturePadView)] = (screen, e) =>
+            {
+                var pad = (SignaturePadView)e;
+                screen.Add(pad, pad.CaptionText, pad.Strokes.Count() + " strokes", () => pad.Strokes = null,
+                    s => pad.Strokes = pad.Strokes.Append(s.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(ToPoint)));
+                return true;
             };
 
             // The picked value is written, then the dialog's dismissal sets IsDisplayed back to false.
@@ -51,6 +62,12 @@ namespace TelviVo.AndroidHost
                     });
                 return true;
             };
+        }
+
+        static Point ToPoint(string xy)
+        {
+            var p = xy.Split(',');
+            return new Point(double.Parse(p[0], CultureInfo.InvariantCulture), double.Parse(p[1], CultureInfo.InvariantCulture));
         }
     }
 }
