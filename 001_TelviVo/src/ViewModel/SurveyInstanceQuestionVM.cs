@@ -575,11 +575,15 @@ namespace TelviVo.ViewModel
             }
         }
 
+        /// <summary>
+        /// A table repeater (sub survey) shows its button to show or hide the sub-survey questions
+        /// it adds, hidden at first.
+        /// </summary>
         public override bool HasAdditionalQuestions
         {
             get
             {
-                return QuestionType == QuestionType.Select
+                return (QuestionType == QuestionType.Select || QuestionType == QuestionType.SubSurvey)
                        && QuestionDto.SubSurveyId != null;
             }
         }
