@@ -61,7 +61,16 @@ namespace TelviVo.CustomControls
         public CustomEntry()
         {
             ErrorStrings = new List<string>();
-            TextChanged += (sender, e) => ValidateEntry(e.NewTextValue);
+            // Only what the user types is checked: when the single-question page moves on, the
+            // entry on show is bound to the next question for a moment before its template is
+            // replaced, and that text must not mark the next question's answer.
+            TextChanged += (sender, e) =>
+            {
+                if (IsFocused)
+                {
+                    ValidateEntry(e.NewTextValue);
+                }
+            };
         }
 
         /// <summary>

@@ -18,6 +18,15 @@ namespace TelviVo.View
             // The answer view follows the current question, so its template is picked again
             // each time the page model moves to another question.
             answerView.BindingContextChanged += (sender, e) => answerView.ItemTemplate = CreateQuestionTemplate(answerView.BindingContext as SurveyInstanceQuestionVM);
+            // The old answer view goes before the next question reaches it: bound to a question of
+            // another type, its two-way bindings would write into that question.
+            answerView.Parent.PropertyChanging += (sender, e) =>
+            {
+                if (e.PropertyName == BindingContextProperty.PropertyName)
+                {
+                    answerView.ItemTemplate = null;
+                }
+            };
             MessagingCenter.Subscribe<QuestionAnswerPageVM>(this, "resetscroll", sender => questionContainer.ScrollToAsync(0, 0, false));
         }
         #endregion
