@@ -88,10 +88,10 @@ namespace TelviVo.ViewModel
                     Instances = new ObservableCollection<SurveyInstanceListItemVM>(surveyInstancesInfo
                         .Select(x =>
                         {
-                            // An instance counts as active only when Completed equals
-                            // DateTimeOffset.MinValue. A null Completed or any other date gives
-                            // false. A user id with no local match shows "Unknown".
-                            return new SurveyInstanceListItemVM { LastModifiedByUserName = SqlUoW.Users.GetByUserGroupId(x.LastModifiedByUserId)?.Name ?? "Unknown", LastModifiedDate = Xamarin.Forms.DependencyService.Get<IDateTimeLocalization>().GetLocalizedDateTime(x.Modified.UtcDateTime).ToString(DateTimeConverter.DateTimeOffSetConversion()), IsActive = x.Completed != null && x.Completed == DateTimeOffset.MinValue, MasterSurveyId = MasterSurveyId, SurveyInstanceInfo = x };
+                            // An instance is active while Completed is null or
+                            // DateTimeOffset.MinValue. A user id with no local match shows
+                            // "Unknown".
+                            return new SurveyInstanceListItemVM { LastModifiedByUserName = SqlUoW.Users.GetByUserGroupId(x.LastModifiedByUserId)?.Name ?? "Unknown", LastModifiedDate = Xamarin.Forms.DependencyService.Get<IDateTimeLocalization>().GetLocalizedDateTime(x.Modified.UtcDateTime).ToString(DateTimeConverter.DateTimeOffSetConversion()), IsActive = x.Completed == null || x.Completed == DateTimeOffset.MinValue, MasterSurveyId = MasterSurveyId, SurveyInstanceInfo = x };
                         }));
                 });
             }
