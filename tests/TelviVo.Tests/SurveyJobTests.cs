@@ -139,5 +139,100 @@ namespace TelviVo.Tests
             Assert.DoesNotContain(0, ids);
             Assert.Equal(ids.Count, ids.Distinct().Count());
         }
+
+        /// <summary>Site Visit's questions answered one by one, the damage question last (Previous back to it).</summary>
+        static void AnswerSiteVisit(Host host, int damaged)
+        {
+            Tap(host, "Visit");
+            host.Run("wait");
+            Tap(host, "Next");
+            Type(host, "Answer Here", "office@example.com");
+            Tap(host, "Next");
+            Tap(host, "Next");
+            Type(host, "Answer Here", "Ben Okafor");
+            for (int i = 0; i < 3; i++)
+                Tap(host, "Previous");
+            host.Run($"pick {Number(host, "BindablePicker")} {damaged}");
+            Tap(host, "Done");
+            host.Run("wait");
+        }
+
+        [Fact]
+        public void EmailAndPhoneAreCheckedAndTheDamageRuleShowsAndRequiresTheDescription()
+        {
+            var host = NewInstance("Site Visit");
+            Tap(host, "Visit");
+            Assert.Contains("\"1/4\"", host.Run("wait"));
+            Assert.Contains("\"2/4\"", Tap(host, "Next"));
+            Assert.Contains("invalid Email Address. Must be in the _@_._ form.", Tap(host, "Next"));
+            Tap(host, "AlertButton \"Ok\"");
+            Assert.Contains("Invalid Email Address. Must be in the _@_._ form.", Type(host, "Answer Here", "someone@"));
+            Assert.Contains("invalid Email Address", Tap(host, "Next"));
+            Tap(host, "AlertButton \"Ok\"");
+            Type(host, "Answer Here", "office@example.com");
+            Assert.Contains("Phone number for a follow-up call", Tap(host, "Next"));
+            Assert.Contains("Invalid Phone number format.", Type(host, "Answer Here", "555"));
+            Assert.Contains("invalid Phone number format. Must be in the (xxx) xxx-xxxx form.", Tap(host, "Next"));
+            Tap(host, "AlertButton \"Ok\"");
+            Assert.Contains("= \"(555) 010-4040\"", Type(host, "Answer Here", "5550104040"));
+            Assert.Contains("Inspector's name", Tap(host, "Next"));
+            Type(host, "Answer Here", "Ben Okafor");
+            for (int i = 0; i < 3; i++)
+                Tap(host, "Previous");
+
+            // Yes shows the description and makes it required: left empty, the survey cannot be completed.
+            Assert.Contains("\"1/5\"", host.Run($"pick {Number(host, "BindablePicker")} 0"));
+            Assert.Contains("Describe the damage.", Tap(host, "Next"));
+            Tap(host, "Done");
+            var screen = host.Run("wait");
+            Assert.Contains("StackLayout \"Complete\" (disabled)", screen);
+            Assert.Contains("survey_active.png | Visit", screen);
+
+            // No hides it again; every required answer is in.
+            Tap(host, "Visit");
+            host.Run("wait");
+            Assert.Contains("\"1/4\"", host.Run($"pick {Number(host, "BindablePicker")} 1"));
+            Assert.Contains("Who should get the report?", Tap(host, "Next"));
+            Tap(host, "Done");
+            screen = host.Run("wait");
+            Assert.DoesNotContain("(disabled)", screen.Substring(0, screen.IndexOf("-- menu")));
+            Assert.Contains("survey_complete.png | Visit", screen);
+        }
+
+        [Fact]
+        public void SharingNeedsARecipientAndDeletingRemovesTheInstanceOnTheDeviceAndTheServer()
+        {
+            var host = NewInstance("Site Visit");
+            AnswerSiteVisit(host, 1);
+            Tap(host, "StackLayout \"Complete\"");
+            Tap(host, "Yes & Share");
+            Assert.StartsWith("== EnterEmailAddressPage", host.Run("wait"));
+            Assert.Contains("-- alert \"Share Failed\" \"No recipients have been entered", Tap(host, "StackLayout \"Send\""));
+            Tap(host, "AlertButton \"Ok\"");
+            Tap(host, "XLS");
+            Tap(host, "Switch");
+            Type(host, "Enter a Subject", "North Depot visit");
+            Type(host, "Enter an Email Address", "dana@northwind.example");
+            Tap(host, "BorderedStackLayout \"Add\"");
+            Tap(host, "StackLayout \"Send\"");
+            Assert.Contains("-- alert \"Share Complete\"", host.Run("wait"));
+            Tap(host, "AlertButton \"Ok\"");
+
+            var data = _fixture.Store.Data;
+            var share = data.SurveyShares.Single(s => ((string)s["Recipients"]).Contains("dana@northwind.example"));
+            Assert.Equal("North Depot visit", (string)share["Subject"]);
+            Assert.True((bool)share["EmailXLS"] && (bool)share["Images"] && !(bool)share["EmailPDF"]);
+            var instance = data.SurveyInstances.Single(i => (int)i["SurveyInstanceId"] == (int)share["SurveyInstanceId"]);
+            Assert.NotNull((string)instance["Completed"]);
+
+            Tap(host, "Site Visit");
+            host.Run("wait");
+            Tap(host, "survey_complete.png");
+            host.Run("wait");
+            Tap(host, "StackLayout \"Delete\"");
+            Tap(host, "AlertButton \"Delete\"");
+            Assert.Contains("Site Visit | 0", host.Run("wait"));
+            Assert.True((bool)instance["IsDeleted"]);
+        }
     }
 }
