@@ -112,6 +112,14 @@ namespace ApiServer
                 i => store.MasterOfSurvey(I(i, "SurveyId")), c.Ints("masterSurveyIds"), c.Ints("moduleContentIds"))));
             Map("GET", "/api/Report/GetHydratedReport/{id}", c => data.Reports.FirstOrDefault(r => I(r, "ReportId") == c.Id()));
 
+            // work orders: the Galralin customer lookup and work orders; SI7 (token or REST calls, as the company is configured)
+            Map("POST", "/api/Sevice/Get", c => store.GalralinTasks(c.User, c.Str("CustomerNumber")));
+            Map("POST", "/api/Sevice", c => store.GalralinWorkOrder(c.User, (JObject)c.Body));
+            Map("GET", "/api/SI7/Visibility", c => V(B(store.SI7Of(c.User), "Visible") ? "true" : "false"));
+            Map("POST", "/api/SI7/RestIsConfigured", c => V(B(store.SI7Of(c.User), "RestConfigured") ? "true" : "false"));
+            Map("POST", "/api/SI7/Login", c => store.SI7Login(c.User, c.Str("email")));
+            Map("POST", "/api/SI7/{call}", c => store.SI7(c.User, c.Route("call"), (JObject)c.Body));
+
             // what the app sends in: feedback and its error log
             Map("POST", "/api/Feedback/FeedbackEmailFromTablet", c => Stamp((JObject)c.Body, "FeedbackId", data.Feedback, c.User) != null);
             Map("POST", "/api/error/LogOnTelviVo/{**rest}", c =>

@@ -56,6 +56,8 @@ namespace ApiServer
             Surveys = new List<JObject>(), SubSurveys = new List<JObject>(), Assessments = new List<JObject>(), Reports = new List<JObject>(),
             Bookmarks = new List<JObject>(), RecentModuleContents = new List<JObject>(), SurveyInstances = new List<JObject>(),
             AssessmentInstances = new List<JObject>(), Logs = new List<JObject>(), Feedback = new List<JObject>();
+        public List<JObject> GalralinSites = new List<JObject>(), GalralinWorkOrders = new List<JObject>(),
+            SI7 = new List<JObject>(), SI7Locations = new List<JObject>(), SI7Equipment = new List<JObject>(), SI7WorkOrders = new List<JObject>();
     }
 
     public class Store
@@ -343,6 +345,109 @@ namespace ApiServer
                 .SelectMany(g => g.Where(i => (string)i["Completed"] == null)
                     .Concat(g.Where(i => (string)i["Completed"] != null).OrderByDescending(i => When(i, "Completed")).Take(1)))
                 .ToList();
+
+        #endregion
+
+        #region work orders (Galralin and SI7)
+
+        readonly Dictionary<string, Account> si7Tokens = new Dictionary<string, Account>();
+
+        JObject GalralinSite(Account user, string customerNumber) => Data.GalralinSites.FirstOrDefault(s => I(s, "CompanyId") == user.CompanyId
+            && string.Equals((string)s["CustomerNumber"], customerNumber, StringComparison.OrdinalIgnoreCase));
+
+        /// <summary>
+        /// The customer lookup: the site's tasks as "floor>area|category|task" where they have a category (retail sites),
+        /// else "floor|area|task".
+        /// </summary>
+        public object GalralinTasks(Account user, string customerNumber)
+        {
+            var site = GalralinSite(user, customerNumber);
+            return site == null ? null : V(site["Tasks"].Select(t =>
+                t["Category"] == null ? $"{t["Floor"]}|{t["Area"]}|{t["Task"]}" : $"{t["Floor"]}>{t["Area"]}|{t["Category"]}|{t["Task"]}"));
+        }
+
+        /// <summary>
+        /// A work order for one of the site's tasks (the category goes as POC); the answer is the number it is given.
+        /// </summary>
+        public object GalralinWorkOrder(Account user, JObject order)
+        {
+            var tasks = GalralinSite(user, (string)order["CustomerNumber"])?["Tasks"] ?? new JArray();
+            if (!tasks.Any(t => (string)t["Floor"] == (string)order["Floor"] && (string)t["Area"] == (string)order["Area"]
+                && (string)t["Task"] == (string)order["Task"] && ((string)t["Category"] ?? "") == ((string)order["POC"] ?? "")))
+            {
+                return Program.Json(V("The site has no such task."), 400);
+            }
+            return V(I(Stamp(order, "WorkOrderNumber", Data.GalralinWorkOrders, user), "WorkOrderNumber").ToString());
+        }
+
+        public JObject SI7Of(Account user) => Data.SI7.FirstOrDefault(s => I(s, "CompanyId") == user.CompanyId);
+
+        /// <summary>
+        /// SI7 Login: a token for the signed-in user's own email where the company has SI7, else "".
+        /// </summary>
+        public object SI7Login(Account user, string email)
+        {
+            if (SI7Of(user) == null || !user.Email.Equals(email ?? "", StringComparison.OrdinalIgnoreCase))
+            {
+                return V("");
+            }
+            var token = NewToken();
+            si7Tokens[token] = user;
+            return V(token);
+        }
+
+        /// <summary>
+        /// The SI7 lists and work orders. The token calls need the user's token from SI7 Login, the REST ones (GetRest...,
+        /// RestCreateWorkOrder) a company configured for REST. A level, group or style is chosen by its Number or Name.
+        /// </summary>
+        public object SI7(Account user, string call, JObject body)
+        {
+            var rest = call.Contains("Rest");
+            if (SI7Of(user) == null || rest != B(SI7Of(user), "RestConfigured"))
+            {
+                return Program.Json(V($"SI7 is not configured for {(rest ? "REST" : "token")} calls."), 400);
+            }
+            if (!rest && !(si7Tokens.TryGetValue((string)body["token"] ?? "", out var holder) && holder == user))
+            {
+                return Program.Json(V("The SI7 token is not valid."), 400);
+            }
+            var locations = Data.SI7Locations.Where(l => I(l, "CompanyId") == user.CompanyId);
+            var equipment = Data.SI7Equipment.Where(e => I(e, "CompanyId") == user.CompanyId);
+            var problemCodes = equipment.SelectMany(g => g["Items"]).Where(s => body["E2"] == null || Is(s, body["E2"])).SelectMany(s => s["Items"]);
+            switch (call.Replace("Rest", ""))
+            {
+                case "GetL1Basics": return Listed(locations);
+                case "GetL2Basics": return Listed(Items(locations, body["L1"]));
+                case "GetL3Basics": return Listed(Items(locations, body["L1"], body["L2"]));
+                case "GetL4Basics": case "GetL4Basics3.4": return Listed(Items(locations, body["L1"], body["L2"], body["L3"]));
+                case "GetEquipGroupsListBasics": case "GetEquipGroupsList": return Listed(equipment);
+                case "GetEquipStyleListBasics": case "GetEquipStyleList": return Listed(Items(equipment, body["E1"]));
+                case "GetProblemCodeListBasics": case "GetProblemCodeList": return Listed(problemCodes);
+                case "CreateWorkOrder":
+                    var space = Items(locations, body["L1"], body["L2"], body["L3"]).FirstOrDefault(s => Is(s, body["L4"]));
+                    var currencies = ((string)Data.GlobalSettings.FirstOrDefault(g => (string)g["Name"] == "SI7 Currency Codes")?["Value"] ?? "").Split(',');
+                    if (space == null || !problemCodes.Any(p => Is(p, body["ProblemCode"]))
+                        || rest && ((string)body["customerNumber"] != (string)space["Number"] || !currencies.Contains((string)body["CurrencyCode"])))
+                    {
+                        return Program.Json(V("No such space, problem code or currency."), 400);
+                    }
+                    body.Remove("token");
+                    body["CompanyId"] = user.CompanyId;
+                    return V(I(Stamp(body, "WorkOrderNumber", Data.SI7WorkOrders, user), "WorkOrderNumber").ToString());
+                default:
+                    return null;
+            }
+        }
+
+        static bool Is(JToken item, JToken key) => (string)item["Number"] == (string)key || (string)item["Name"] == (string)key;
+
+        /// <summary>
+        /// The items below the one chosen at each level of the path.
+        /// </summary>
+        static IEnumerable<JToken> Items(IEnumerable<JToken> list, params JToken[] path) =>
+            path.Aggregate(list, (items, key) => items.FirstOrDefault(i => Is(i, key))?["Items"] ?? new JArray());
+
+        static object Listed(IEnumerable<JToken> items) => V(items.Select(i => new JObject(((JObject)i).Properties().Where(p => p.Name != "Items" && p.Name != "CompanyId"))));
 
         #endregion
 

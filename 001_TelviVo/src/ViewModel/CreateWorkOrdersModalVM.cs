@@ -595,12 +595,8 @@ namespace TelviVo.ViewModel
 
             #region Get the Problem Area picker items.
 
-            // Fetched only while the list is null or empty; once filled, the same list is kept for
-            // later floor choices.
-            if (GalralinProblemAreas == null || GalralinProblemAreas.Count == 0)
-            {
-                GalralinProblemAreas = new ObservableCollection<GalralinProblemArea>(UoW.GalralinWorkOrders.GetProblemAreas(galralinFloor.Id));
-            }
+            // Fetched for the floor chosen.
+            GalralinProblemAreas = new ObservableCollection<GalralinProblemArea>(UoW.GalralinWorkOrders.GetProblemAreas(galralinFloor.Id));
 
             // A new floor always drops the earlier problem area, so lower choices must be made
             // again.
@@ -629,12 +625,8 @@ namespace TelviVo.ViewModel
             {
                 #region Retail: Get the Category picker items.
 
-                // Fetched only while the list is null or empty; once filled, the same list is kept
-                // for later problem areas.
-                if (GalralinCategories == null || GalralinCategories.Count == 0)
-                {
-                    GalralinCategories = new ObservableCollection<GalralinCategory>(UoW.GalralinWorkOrders.GetCategories(galralinProblemArea.Id));
-                }
+                // Fetched for the problem area chosen.
+                GalralinCategories = new ObservableCollection<GalralinCategory>(UoW.GalralinWorkOrders.GetCategories(galralinProblemArea.Id));
 
                 CategoryListEnabled = GalralinCategories?.Count > 0;
 
@@ -645,14 +637,9 @@ namespace TelviVo.ViewModel
             {
                 #region Non-Retail: Get the Task picker items.
 
-                // Fetched only while the list is null or empty; once filled, the same list is kept
-                // for later problem areas.
-                if (GalralinTasks == null || GalralinTasks.Count == 0)
-                {
-                    // Non-retail sites skip the category step and load tasks from the problem
-                    // area. The second argument is false here and true on the category path.
-                    GalralinTasks = new ObservableCollection<GalralinTask>(UoW.GalralinWorkOrders.GetTasks(galralinProblemArea.Id, false));
-                }
+                // Non-retail sites skip the category step and load tasks from the problem
+                // area chosen. The second argument is false here and true on the category path.
+                GalralinTasks = new ObservableCollection<GalralinTask>(UoW.GalralinWorkOrders.GetTasks(galralinProblemArea.Id, false));
 
                 TaskListEnabled = GalralinTasks?.Count > 0;
 
@@ -676,12 +663,8 @@ namespace TelviVo.ViewModel
 
             #region Get the Task picker items.
 
-            // Fetched only while the list is null or empty; once filled, the same list is kept for
-            // later categories.
-            if (GalralinTasks == null || GalralinTasks.Count == 0)
-            {
-                GalralinTasks = new ObservableCollection<GalralinTask>(UoW.GalralinWorkOrders.GetTasks(galralinCategory.Id, true));
-            }
+            // Fetched for the category chosen.
+            GalralinTasks = new ObservableCollection<GalralinTask>(UoW.GalralinWorkOrders.GetTasks(galralinCategory.Id, true));
 
             // A new category always drops the earlier task, so the task must be chosen again.
             SelectedTask = null;

@@ -499,11 +499,8 @@ namespace TelviVo.ViewModel
             }
             else
             {
-                //Load problem areas if necessary
-                if (GalralinProblemAreas == null || GalralinProblemAreas.Count == 0)
-                {
-                    GalralinProblemAreas = new ObservableCollection<GalralinProblemArea>(UoW.GalralinWorkOrders.GetProblemAreas(galralinFloor.Id));
-                }
+                //Load the floor's problem areas
+                GalralinProblemAreas = new ObservableCollection<GalralinProblemArea>(UoW.GalralinWorkOrders.GetProblemAreas(galralinFloor.Id));
 
                 SelectedProblemArea = null;
                 // The list stays disabled when the service returns no problem areas.
@@ -526,20 +523,14 @@ namespace TelviVo.ViewModel
                 // the problem area, with false passed as the last argument.
                 if (_isRetail)
                 {
-                    //Load categories if necessary
-                    if (GalralinCategories == null || GalralinCategories.Count == 0)
-                    {
-                        GalralinCategories = new ObservableCollection<GalralinCategory>(UoW.GalralinWorkOrders.GetCategories(galralinProblemArea.Id));
-                    }
+                    //Load the problem area's categories
+                    GalralinCategories = new ObservableCollection<GalralinCategory>(UoW.GalralinWorkOrders.GetCategories(galralinProblemArea.Id));
                     CategoryListEnabled = GalralinCategories?.Count > 0;
                 }
                 else
                 {
-                    //Load tasks if necessary
-                    if (GalralinTasks == null || GalralinTasks.Count == 0)
-                    {
-                        GalralinTasks = new ObservableCollection<GalralinTask>(UoW.GalralinWorkOrders.GetTasks(galralinProblemArea.Id, false));
-                    }
+                    //Load the problem area's tasks
+                    GalralinTasks = new ObservableCollection<GalralinTask>(UoW.GalralinWorkOrders.GetTasks(galralinProblemArea.Id, false));
                     TaskListEnabled = GalralinTasks?.Count > 0;
                 }
             }
@@ -556,13 +547,10 @@ namespace TelviVo.ViewModel
             }
             else
             {
-                //Load tasks if necessary
-                if (GalralinTasks == null || GalralinTasks.Count == 0)
-                {
-                    // Tasks here are fetched by category id with true, unlike the non-retail path,
-                    // which uses the problem area id.
-                    GalralinTasks = new ObservableCollection<GalralinTask>(UoW.GalralinWorkOrders.GetTasks(galralinCategory.Id, true));
-                }
+                //Load the category's tasks
+                // Tasks here are fetched by category id with true, unlike the non-retail path,
+                // which uses the problem area id.
+                GalralinTasks = new ObservableCollection<GalralinTask>(UoW.GalralinWorkOrders.GetTasks(galralinCategory.Id, true));
 
                 SelectedTask = null;
                 TaskListEnabled = GalralinTasks?.Count > 0;

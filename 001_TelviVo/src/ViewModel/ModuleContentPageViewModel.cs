@@ -58,11 +58,11 @@ namespace TelviVo.ViewModel
                 {
                     tabViewModels.Add(new SI7WorkOrderTabVM(module, moduleContent));
                 }
-                else if (module.Module.ModuleLayouts.Any(x => x.Tabs.Any(t => t.TabTypeId == (int)DataModel.Enum.TabType.SI7WorkOrders)))
+                else if (module.Module.ModuleLayouts.Any(x => x.Tabs.Any(t => t.TabTypeId == (int)DataModel.Enum.TabType.WorkOrders)))
                 {
                     int? moduleAttributeId = module.Module.ModuleLayouts
                                                    .SelectMany(x => x.Tabs)
-                                                   .FirstOrDefault(x => x.TabTypeId == (int)DataModel.Enum.TabType.SI7WorkOrders)
+                                                   .FirstOrDefault(x => x.TabTypeId == (int)DataModel.Enum.TabType.WorkOrders)
                                                    ?.GalralinModuleAttributeId;
 
                     if (moduleAttributeId.HasValue)
