@@ -602,7 +602,7 @@ namespace TelviVo.ViewModel
         {
             if(l2Basic == null)
             {
-                SelectedL2Basic = null;
+                SelectedL3Basic = null;
                 AnimateCreateWorkOrderButton();
             }
             else
@@ -624,7 +624,7 @@ namespace TelviVo.ViewModel
         {
             if(l3Basic == null)
             {
-                SelectedL3Basic = null;
+                SelectedL4Basic = null;
                 AnimateCreateWorkOrderButton();
             }
             else

@@ -514,7 +514,7 @@ namespace TelviVo.ViewModel
 		{
 			if (l2Basic == null)
 			{
-				SelectedL2Basic = null;
+				SelectedL3Basic = null;
 				AnimateCreateWorkOrderButton();
 				return;
 			}
@@ -533,7 +533,7 @@ namespace TelviVo.ViewModel
 		{
 			if (l3Basic == null)
 			{
-				SelectedL3Basic = null;
+				SelectedL4Basic = null;
 				AnimateCreateWorkOrderButton();
 				return;
 			}
