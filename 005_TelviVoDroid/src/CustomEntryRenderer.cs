@@ -7,6 +7,7 @@ using TelviVo.CustomControls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(CustomEntry), typeof(TelviVo.Droid.CustomEntryRenderer))]
 namespace TelviVo.Droid
 {
 	public class CustomEntryRenderer : EntryRenderer

@@ -7,6 +7,8 @@ using Xamarin.Forms;
 using TelviVo.SQLiteAccess.Interface;
 using SQLite;
 using TelviVo.DataAccess.Repository;
+using TelviVo.Droid.PhoneSpecific;
+using TelviVo.Services.Interfaces;
 using E = System.Environment;
 using I = System.IO;
 
@@ -34,6 +36,7 @@ namespace TelviVo.Droid
             Xamarin.Forms.DependencyService.Register<ICloseApplication, CloseApplication>();
             Xamarin.Forms.DependencyService.Register<IGrantLocationPermission, GrantLocationPermission>();
             Xamarin.Forms.DependencyService.Register<IDateTimeLocalization, DateTimeLocalization>();
+            Xamarin.Forms.DependencyService.Register<IForceKeyboardDismissalService, AndroidForceKeyboardDismissalService>();
 
             // NoHistory on this activity drops it from the back stack once MainActivity opens, so
             // Back does not return to the splash.

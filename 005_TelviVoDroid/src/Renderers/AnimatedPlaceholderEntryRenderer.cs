@@ -11,6 +11,7 @@ using Xamarin.Forms.Platform.Android.AppCompat;
 using Entry = Xamarin.Forms.Entry;
 using View = Android.Views.View;
 
+[assembly: ExportRenderer(typeof(TelviVo.CustomControls.AnimatedPlaceholderEntry), typeof(TelviVo.Droid.Renderers.AnimatedPlaceholderEntryRenderer))]
 namespace TelviVo.Droid.Renderers
 {
 public class AnimatedPlaceholderEntryRenderer : Xamarin.Forms.Platform.Android.AppCompat.ViewRenderer<Entry, View>

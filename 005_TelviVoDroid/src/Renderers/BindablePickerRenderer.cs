@@ -15,6 +15,7 @@ using Android.Graphics;
 using System;
 using ListView = Android.Widget.ListView;
 
+[assembly: ExportRenderer(typeof(BindablePicker), typeof(BindablePickerRenderer))]
 namespace TelviVo.Droid.Renderers
 {
     public class BindablePickerRenderer : PickerRenderer

@@ -5,6 +5,7 @@ using Android.Content;
 using System.ComponentModel;
 using Android.Views;
 
+[assembly: ExportRenderer(typeof(TelviVo.CustomControls.BorderedStackLayout), typeof(BorderedStackLayoutRenderer))]
 namespace TelviVo.Droid.Renderers
 {
     public partial class BorderedStackLayoutRenderer : VisualElementRenderer<StackLayout>

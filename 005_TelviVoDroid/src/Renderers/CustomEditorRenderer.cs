@@ -6,6 +6,7 @@ using Android.Graphics.Drawables;
 using Android.Content;
 using Android.Views.InputMethods;
 
+[assembly: ExportRenderer(typeof(CustomEditor), typeof(CustomEditorRenderer))]
 namespace TelviVo.Droid.Renderers
 {
     public class CustomEditorRenderer : EditorRenderer

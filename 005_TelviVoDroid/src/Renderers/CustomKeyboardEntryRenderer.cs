@@ -3,6 +3,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Android.Text;
 
+[assembly: ExportRenderer(typeof(TelviVo.CustomControls.CustomKeyboardEntry), typeof(TelviVo.Droid.Renderers.CustomKeyboardEntryRenderer))]
 namespace TelviVo.Droid.Renderers
 {
 	public class CustomKeyboardEntryRenderer : EntryRenderer

@@ -4,6 +4,7 @@ using TelviVo.Droid.Renderers;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 
+[assembly: ExportRenderer(typeof(EnhancedButton), typeof(EnhancedButtonRenderer))]
 namespace TelviVo.Droid.Renderers
 {
     public class EnhancedButtonRenderer : ButtonRenderer

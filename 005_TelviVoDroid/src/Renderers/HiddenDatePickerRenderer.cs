@@ -9,6 +9,7 @@ using Xamarin.Forms.Platform.Android;
 using Java.Lang;
 
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(HiddenDatePicker), typeof(TelviVo.Droid.Renderers.HiddenDatePickerRenderer))]
 namespace TelviVo.Droid.Renderers
 {
 

@@ -9,6 +9,7 @@ using Xamarin.Forms.Platform.Android;
 using Java.Lang;
 
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(HiddenTimePicker), typeof(TelviVo.Droid.Renderers.HiddenTimePickerRenderer))]
 namespace TelviVo.Droid.Renderers
 {
 

@@ -8,7 +8,8 @@ using TelviVo.Droid.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportEffect(typeof(TintImageRenderer), nameof(IconTintColorEffect))]
+[assembly: ResolutionGroupName(IconTintColorEffectRouter.GroupName)]
+[assembly: ExportEffect(typeof(TintImageRenderer), IconTintColorEffectRouter.Name)]
 namespace TelviVo.Droid.Renderers
 {
     public class TintImageRenderer : PlatformEffect

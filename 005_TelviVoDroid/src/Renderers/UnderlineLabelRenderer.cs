@@ -8,6 +8,7 @@ using TelviVo.Droid.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(UnderlineLabel), typeof(UnderlineLabelRenderer))]
 namespace TelviVo.Droid.Renderers
 {
     /// <summary>
