@@ -56,8 +56,7 @@ namespace ApiServer
 
             // signing in and passwords
             Map("POST", "/token", c => store.Token(c.Text), true);
-            Map("POST", "/api/Account/ForgotPassword", c => data.Accounts.Any(a => a.Email.Equals(c.Str("Email"), StringComparison.OrdinalIgnoreCase))
-                ? "Email Sent" : Json("No account has that email.", 400), true);
+            Map("POST", "/api/Account/ForgotPassword", c => store.ForgotPassword(c.Str("Email")), true);
             Map("POST", "/api/Account/SetPasswordWithToken", c => store.SetPassword(c.Str("Token"), c.Str("NewPassword"), c.Int("GroupId")), true);
             Map("POST", "/api/User/ValidatePasswordComplexity/{id}", c => c.Id() == c.User.UserGroupId
                 ? store.ChangePassword(c.User, c.Str("CurrentPassword"), c.Str("Password"), c.Str("ConfirmPassword")) : Json("Failed: not your account.", 403));

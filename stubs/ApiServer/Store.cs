@@ -51,6 +51,7 @@ namespace ApiServer
         public List<Company> Companies = new List<Company>();
         public List<Account> Accounts = new List<Account>();
         public List<Relation> Relations = new List<Relation>();
+        public List<JObject> PasswordResets = new List<JObject>();
         public List<JObject> UserGroups = new List<JObject>(), GlobalSettings = new List<JObject>(), ModulePermissions = new List<JObject>(),
             SurveyPermissions = new List<JObject>(), Modules = new List<JObject>(), ValueLists = new List<JObject>(), ModuleContents = new List<JObject>(),
             Surveys = new List<JObject>(), SubSurveys = new List<JObject>(), Assessments = new List<JObject>(), Reports = new List<JObject>(),
@@ -205,12 +206,47 @@ namespace ApiServer
                 && tokens.TryGetValue(parts[1].Trim(), out var token) && token.Expires > DateTimeOffset.UtcNow ? token.User : null;
         }
 
+        #endregion
+
+        #region passwords
+
+        /// <summary>
+        /// The one password complexity rule: eight characters or more, an upper-case letter, a lower-case letter and a digit.
+        /// </summary>
+        static bool MeetsRule(string password) =>
+            System.Text.RegularExpressions.Regex.IsMatch(password ?? "", "^(?=.*[A-Z])(?=.*[0-9])(?=.*[a-z]).{8,}$");
+
+        /// <summary>
+        /// Forgot password: each sign-in of the email gets a reset token, and the email that carries it is recorded.
+        /// </summary>
+        public object ForgotPassword(string email)
+        {
+            var users = Data.Accounts.Where(a => a.Email.Equals(email, StringComparison.OrdinalIgnoreCase)).ToList();
+            if (users.Count == 0)
+            {
+                return Program.Json("No account has that email.", 400);
+            }
+            foreach (var user in users)
+            {
+                user.ResetToken = NewToken();
+                Stamp(new JObject { ["Email"] = user.Email, ["UserGroupId"] = user.UserGroupId, ["Token"] = user.ResetToken }, "PasswordResetId", Data.PasswordResets, user);
+            }
+            return "Email Sent";
+        }
+
+        /// <summary>
+        /// Sets the password with a reset token (an expired password's or a forgot-password email's).
+        /// </summary>
         public object SetPassword(string resetToken, string newPassword, int userGroupId)
         {
             var user = Data.Accounts.FirstOrDefault(a => a.UserGroupId == userGroupId && a.ResetToken != null && a.ResetToken == resetToken);
-            if (user == null || string.IsNullOrEmpty(newPassword))
+            if (user == null)
             {
                 return Program.Json("The reset token is not valid.", 400);
+            }
+            if (!MeetsRule(newPassword))
+            {
+                return Program.Json("The new password does not meet the complexity rule.", 400);
             }
             user.Password = newPassword;
             user.PasswordExpired = false;
@@ -225,7 +261,7 @@ namespace ApiServer
         {
             var problem = current != user.Password ? "Failed: the current password is not correct."
                 : password != confirm ? "Failed: the new passwords do not match."
-                : !System.Text.RegularExpressions.Regex.IsMatch(password ?? "", "^(?=.*[A-Z])(?=.*[0-9])(?=.*[a-z]).{8,}$") ? "Failed: the new password does not meet the complexity rule."
+                : !MeetsRule(password) ? "Failed: the new password does not meet the complexity rule."
                 : null;
             if (problem != null)
             {
