@@ -230,6 +230,7 @@ namespace ApiServer
             {
                 user.ResetToken = NewToken();
                 Stamp(new JObject { ["Email"] = user.Email, ["UserGroupId"] = user.UserGroupId, ["Token"] = user.ResetToken }, "PasswordResetId", Data.PasswordResets, user);
+                Console.WriteLine($"password reset email to {user.Email} ({user.Username}), token {user.ResetToken}");
             }
             return "Email Sent";
         }
