@@ -95,8 +95,6 @@ namespace TelviVo.ViewModel
             }
             finally
             {
-                // DisplayedContentList is replaced through BeginInvokeOnMainThread, so this reads
-                // whichever list is assigned when finally runs.
                 CardIsLoading = false;
                 ShowCardContent = DisplayedContentList != null && DisplayedContentList.Count > 0;
                 // With no module loaded, the name part is empty.
@@ -133,13 +131,13 @@ namespace TelviVo.ViewModel
             // Take keeps at most the limit. For example, 12 favourites with a limit of 5 show the
             // first 5 after sorting, and a limit of 0 or less shows none.
             var contentListShortened = ContentList.Take(favoritesDisplayLimit).ToList();
-            // The bound collection is replaced on the UI thread. A card with no favourites is then
-            // hidden.
-            Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
+            // The bound collection is replaced on the UI thread, before GetDataForCard reads it to
+            // show the content or the message. A card with no favourites is then hidden.
+            Xamarin.Forms.Device.InvokeOnMainThreadAsync(() =>
             {
                 DisplayedContentList = new ObservableCollection<ModuleContentVM>(contentListShortened);
                 CardIsVisible = CardIsVisible && DisplayedContentList.Any();
-            });
+            }).Wait();
         }
 
         private void OrderFavorites()
