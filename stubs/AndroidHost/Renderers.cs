@@ -1,5 +1,6 @@
 // Stand-in for 005's custom renderers, on the text screen: IconLabel and IconButton show their icon (by name, as the
-// glyph means nothing in text), HiddenDatePicker and HiddenTimePicker show their dialog while IsDisplayed is true.
+// glyph means nothing in text), HiddenDatePicker and HiddenTimePicker show their dialog while IsDisplayed is true, a
+// map shows its pins (a tap on one is a tap on its marker).
 using System;
 using System.Linq;
 using System.Reflection;
@@ -47,6 +48,12 @@ namespace TelviVo.AndroidHost
                         picker.SelectedTime = DateTime.Today.Add(TimeSpan.Parse(s));
                         picker.IsDisplayed = false;
                     });
+                return true;
+            };
+            TextScreen.Renderers[typeof(Xamarin.Forms.Maps.Map)] = (screen, e) =>
+            {
+                foreach (var pin in ((Xamarin.Forms.Maps.Map)e).Pins)
+                    screen.Add(pin, pin.Label, null, pin.SendMarkerClick);
                 return true;
             };
         }

@@ -356,6 +356,10 @@ namespace ApiServer
             var hits = Contents(user).Where(c => Matches(c, request.Filter, true)).ToList();
             var sortId = request.SortAttributes?.FirstOrDefault()?.ModuleAttributeId ?? 0;
             var sorted = hits.OrderBy(c => sortId == 0 ? I(c, "ModuleContentId").ToString("D10") : Texts(c, new[] { sortId }).FirstOrDefault() ?? "", StringComparer.OrdinalIgnoreCase).ToList();
+            if (request.SortFieldType == TelviVo.DataModel.Enum.FieldType.Geography)
+            {
+                sorted = hits.OrderBy(c => Nearness(c, request.Filter, new[] { sortId })).ToList();
+            }
             if (request.SortDescending == true)
             {
                 sorted.Reverse();
@@ -399,7 +403,7 @@ namespace ApiServer
             }
             if (condition.ConditionValueTypeId == (int)TelviVo.DataModel.Enum.ConditionValueType.Geo)
             {
-                var places = AttributeContents(content, attributes).SelectMany(a => a["ModuleAttributeContentGeographies"] ?? new JArray()).Select(g => g["Value"]);
+                var places = Places(content, attributes);
                 return values.Any(v => v.ConditionValueGeo != null && places.Any(p => Metres(p, v.ConditionValueGeo) <= v.ConditionValueGeo.Distance * Unit(v.ConditionValueGeo.UnitOfDistance)));
             }
             var have = Texts(content, attributes).Where(t => t != "").ToList();
@@ -461,7 +465,25 @@ namespace ApiServer
             return 6371000 * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
         }
 
-        static double Unit(int unitOfDistance) => unitOfDistance switch { 1 => 1609.344, 2 => 1000, 4 => 0.3048, _ => 1 };
+        static double Unit(int unitOfDistance) => unitOfDistance switch { 1 => 1609.344, 2 => 1000, 4 => 0.3048, 5 => 1852, 6 => 0.9144, _ => 1 };
+
+        #endregion
+
+        #region places near me
+
+        static IEnumerable<JToken> Places(JObject content, ICollection<int> attributes) =>
+            AttributeContents(content, attributes).SelectMany(a => a["ModuleAttributeContentGeographies"] ?? new JArray()).Select(g => g["Value"]);
+
+        /// <summary>
+        /// How far the content's place lies from the point of the filter's geo condition (a search sorted by a
+        /// geography attribute lists the nearest first).
+        /// </summary>
+        static double Nearness(JObject content, FilterDTO filter, ICollection<int> attributes)
+        {
+            var from = (filter?.Conditions ?? new List<ConditionDTO>()).Where(c => c.ConditionValueTypeId == (int)TelviVo.DataModel.Enum.ConditionValueType.Geo)
+                .SelectMany(c => c.ConditionValues ?? new List<ConditionValueDTO>()).Select(v => v.ConditionValueGeo).FirstOrDefault(g => g != null);
+            return from == null ? 0 : Places(content, attributes).Select(p => Metres(p, from)).DefaultIfEmpty(double.MaxValue).Min();
+        }
 
         #endregion
     }
