@@ -30,9 +30,10 @@ namespace TelviVo.AndroidHost
         public static Host Start(string dataDir)
         {
             // A second start in one process (tests) opens its own data folder and pages, as a new process would.
-            if (SQLiteAndroid.Opened)
+            if (Current != null)
             {
-                SQLiteDatabaseBase.Database = null;
+                if (SQLiteAndroid.Opened)
+                    SQLiteDatabaseBase.Database = null;
                 IoCService.Reset();
                 Connectivity._online = true;
             }
