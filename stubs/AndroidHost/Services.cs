@@ -30,7 +30,7 @@ namespace TelviVo.AndroidHost
         public static Host Start(string dataDir)
         {
             // A second start in one process (tests) opens its own data folder and pages, as a new process would.
-            if (SQLiteAndroid.Opened)
+            if (Current != null)
             {
                 // A test class's end may have closed it already, for the next class to open its own.
                 if (SQLiteAndroid.IsOpen)
@@ -167,7 +167,6 @@ namespace TelviVo.AndroidHost
     public class SQLiteAndroid : ISQLite
     {
         public static string DataDir;
-        public static bool Opened;
         static SQLiteConnection _connection;
 
         /// <summary>Whether the connection last handed out is still open (closing it clears its handle).</summary>
@@ -175,7 +174,6 @@ namespace TelviVo.AndroidHost
 
         public SQLiteConnection GetConnection()
         {
-            Opened = true;
             ImageRepository.ImagePath = Directory.CreateDirectory(Path.Combine(DataDir, "Pictures")).FullName;
             return _connection = new SQLiteConnection(Path.Combine(DataDir, "SiteTools.db"),
                 SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.SharedCache);
