@@ -1,5 +1,5 @@
 // Stand-in for the company servers (the company-lookup server and the company web API), which can't be had.
-// Start: dotnet run --project stubs/ApiServer [--urls http://localhost:5080] [--seed path/to/seed.json]
+// Start: dotnet run --project stubs/ApiServer [--urls http://localhost:5080] [--seed path/to/seed.json] [--tokenSeconds 1800]
 // The route table below holds every call it answers; Store.cs holds the data and the work behind them.
 using System.Text;
 using Newtonsoft.Json;
@@ -28,6 +28,10 @@ namespace ApiServer
             }
             builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
             var store = Store.Load(builder.Configuration["seed"] ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
+            if (int.TryParse(builder.Configuration["tokenSeconds"], out var tokenSeconds))
+            {
+                store.TokenLife = TimeSpan.FromSeconds(tokenSeconds);
+            }
             builder.Services.AddSingleton(store);
             var app = builder.Build();
             var data = store.Data;

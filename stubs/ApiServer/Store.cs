@@ -73,7 +73,10 @@ namespace ApiServer
             ["AssessmentInstances[*]"] = typeof(AssessmentInstanceContentDTO), ["Companies[*].AdminInfo"] = typeof(CompanyAdminInfoDTO),
         };
 
-        static readonly TimeSpan TokenLife = TimeSpan.FromMinutes(30);
+        /// <summary>
+        /// How long an access token lasts (setting tokenSeconds, default 30 minutes); a call with an older one is answered 401.
+        /// </summary>
+        public TimeSpan TokenLife = TimeSpan.FromMinutes(30);
 
         /// <summary>
         /// Dates stay the text they came as (the app may run in the same process, so the global defaults are left alone).

@@ -612,7 +612,7 @@ namespace TelviVo.ViewModel
                 Device.BeginInvokeOnMainThread(NavigationService.HideSidebarMenu);
                 ModalResultStatus modalResults = await ModalService.SendFeedbackFromModal();
 
-                // Only Ok and Fail produce an alert. Any other modal result closes without a
+                // Only Succeeded and Failed produce an alert. Any other modal result closes without a
                 // message.
                 if(modalResults == ModalResultStatus.Succeeded)
                     NotificationService.DialogService.PresentOKAlert("Feedback Sent", "Your feedback has been submitted successfully.", "Ok");

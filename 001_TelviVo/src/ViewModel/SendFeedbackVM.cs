@@ -9,7 +9,7 @@ using TelviVo.Services;
 namespace TelviVo.ViewModel
 {
     /// <summary>
-    /// Feedback form. It completes with Successful or Failed depending on whether the server send
+    /// Feedback form. It completes with Succeeded or Failed depending on whether the server send
     /// returns true.
     /// </summary>
     public class SendFeedbackVM : ModalViewModelBase<ModalResultStatus>
