@@ -32,7 +32,9 @@ namespace TelviVo.AndroidHost
             // A second start in one process (tests) opens its own data folder and pages, as a new process would.
             if (SQLiteAndroid.Opened)
             {
-                SQLiteDatabaseBase.Database = null;
+                // A test class's end may have closed it already, for the next class to open its own.
+                if (SQLiteAndroid.IsOpen)
+                    SQLiteDatabaseBase.Database = null;
                 IoCService.Reset();
                 Connectivity._online = true;
             }
@@ -166,12 +168,16 @@ namespace TelviVo.AndroidHost
     {
         public static string DataDir;
         public static bool Opened;
+        static SQLiteConnection _connection;
+
+        /// <summary>Whether the connection last handed out is still open (closing it clears its handle).</summary>
+        public static bool IsOpen => _connection?.Handle != null;
 
         public SQLiteConnection GetConnection()
         {
             Opened = true;
             ImageRepository.ImagePath = Directory.CreateDirectory(Path.Combine(DataDir, "Pictures")).FullName;
-            return new SQLiteConnection(Path.Combine(DataDir, "SiteTools.db"),
+            return _connection = new SQLiteConnection(Path.Combine(DataDir, "SiteTools.db"),
                 SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.SharedCache);
         }
     }
