@@ -51,6 +51,7 @@ namespace ApiServer
         public List<Company> Companies = new List<Company>();
         public List<Account> Accounts = new List<Account>();
         public List<Relation> Relations = new List<Relation>();
+        public List<JObject> PasswordResets = new List<JObject>();
         public List<JObject> UserGroups = new List<JObject>(), GlobalSettings = new List<JObject>(), ModulePermissions = new List<JObject>(),
             SurveyPermissions = new List<JObject>(), Modules = new List<JObject>(), ValueLists = new List<JObject>(), ModuleContents = new List<JObject>(),
             Surveys = new List<JObject>(), SubSurveys = new List<JObject>(), Assessments = new List<JObject>(), Reports = new List<JObject>(),
@@ -75,7 +76,10 @@ namespace ApiServer
             ["AssessmentInstances[*]"] = typeof(AssessmentInstanceContentDTO), ["Companies[*].AdminInfo"] = typeof(CompanyAdminInfoDTO),
         };
 
-        static readonly TimeSpan TokenLife = TimeSpan.FromMinutes(30);
+        /// <summary>
+        /// How long an access token lasts (setting tokenSeconds, default 30 minutes); a call with an older one is answered 401.
+        /// </summary>
+        public TimeSpan TokenLife = TimeSpan.FromMinutes(30);
 
         /// <summary>
         /// Dates stay the text they came as (the app may run in the same process, so the global defaults are left alone).
@@ -207,12 +211,48 @@ namespace ApiServer
                 && tokens.TryGetValue(parts[1].Trim(), out var token) && token.Expires > DateTimeOffset.UtcNow ? token.User : null;
         }
 
+        #endregion
+
+        #region passwords
+
+        /// <summary>
+        /// The one password complexity rule: eight characters or more, an upper-case letter, a lower-case letter and a digit.
+        /// </summary>
+        static bool MeetsRule(string password) =>
+            System.Text.RegularExpressions.Regex.IsMatch(password ?? "", "^(?=.*[A-Z])(?=.*[0-9])(?=.*[a-z]).{8,}$");
+
+        /// <summary>
+        /// Forgot password: each sign-in of the email gets a reset token, and the email that carries it is recorded.
+        /// </summary>
+        public object ForgotPassword(string email)
+        {
+            var users = Data.Accounts.Where(a => a.Email.Equals(email, StringComparison.OrdinalIgnoreCase)).ToList();
+            if (users.Count == 0)
+            {
+                return Program.Json("No account has that email.", 400);
+            }
+            foreach (var user in users)
+            {
+                user.ResetToken = NewToken();
+                Stamp(new JObject { ["Email"] = user.Email, ["UserGroupId"] = user.UserGroupId, ["Token"] = user.ResetToken }, "PasswordResetId", Data.PasswordResets, user);
+                Console.WriteLine($"password reset email to {user.Email} ({user.Username}), token {user.ResetToken}");
+            }
+            return "Email Sent";
+        }
+
+        /// <summary>
+        /// Sets the password with a reset token (an expired password's or a forgot-password email's).
+        /// </summary>
         public object SetPassword(string resetToken, string newPassword, int userGroupId)
         {
             var user = Data.Accounts.FirstOrDefault(a => a.UserGroupId == userGroupId && a.ResetToken != null && a.ResetToken == resetToken);
-            if (user == null || string.IsNullOrEmpty(newPassword))
+            if (user == null)
             {
                 return Program.Json("The reset token is not valid.", 400);
+            }
+            if (!MeetsRule(newPassword))
+            {
+                return Program.Json("The new password does not meet the complexity rule.", 400);
             }
             user.Password = newPassword;
             user.PasswordExpired = false;
@@ -227,7 +267,7 @@ namespace ApiServer
         {
             var problem = current != user.Password ? "Failed: the current password is not correct."
                 : password != confirm ? "Failed: the new passwords do not match."
-                : !System.Text.RegularExpressions.Regex.IsMatch(password ?? "", "^(?=.*[A-Z])(?=.*[0-9])(?=.*[a-z]).{8,}$") ? "Failed: the new password does not meet the complexity rule."
+                : !MeetsRule(password) ? "Failed: the new password does not meet the complexity rule."
                 : null;
             if (problem != null)
             {
@@ -461,6 +501,10 @@ namespace ApiServer
             var hits = Contents(user).Where(c => Matches(c, request.Filter, true)).ToList();
             var sortId = request.SortAttributes?.FirstOrDefault()?.ModuleAttributeId ?? 0;
             var sorted = hits.OrderBy(c => sortId == 0 ? I(c, "ModuleContentId").ToString("D10") : Texts(c, new[] { sortId }).FirstOrDefault() ?? "", StringComparer.OrdinalIgnoreCase).ToList();
+            if (request.SortFieldType == TelviVo.DataModel.Enum.FieldType.Geography)
+            {
+                sorted = hits.OrderBy(c => Nearness(c, request.Filter, new[] { sortId })).ToList();
+            }
             if (request.SortDescending == true)
             {
                 sorted.Reverse();
@@ -504,7 +548,7 @@ namespace ApiServer
             }
             if (condition.ConditionValueTypeId == (int)TelviVo.DataModel.Enum.ConditionValueType.Geo)
             {
-                var places = AttributeContents(content, attributes).SelectMany(a => a["ModuleAttributeContentGeographies"] ?? new JArray()).Select(g => g["Value"]);
+                var places = Places(content, attributes);
                 return values.Any(v => v.ConditionValueGeo != null && places.Any(p => Metres(p, v.ConditionValueGeo) <= v.ConditionValueGeo.Distance * Unit(v.ConditionValueGeo.UnitOfDistance)));
             }
             var have = Texts(content, attributes).Where(t => t != "").ToList();
@@ -566,7 +610,25 @@ namespace ApiServer
             return 6371000 * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
         }
 
-        static double Unit(int unitOfDistance) => unitOfDistance switch { 1 => 1609.344, 2 => 1000, 4 => 0.3048, _ => 1 };
+        static double Unit(int unitOfDistance) => unitOfDistance switch { 1 => 1609.344, 2 => 1000, 4 => 0.3048, 5 => 1852, 6 => 0.9144, _ => 1 };
+
+        #endregion
+
+        #region places near me
+
+        static IEnumerable<JToken> Places(JObject content, ICollection<int> attributes) =>
+            AttributeContents(content, attributes).SelectMany(a => a["ModuleAttributeContentGeographies"] ?? new JArray()).Select(g => g["Value"]);
+
+        /// <summary>
+        /// How far the content's place lies from the point of the filter's geo condition (a search sorted by a
+        /// geography attribute lists the nearest first).
+        /// </summary>
+        static double Nearness(JObject content, FilterDTO filter, ICollection<int> attributes)
+        {
+            var from = (filter?.Conditions ?? new List<ConditionDTO>()).Where(c => c.ConditionValueTypeId == (int)TelviVo.DataModel.Enum.ConditionValueType.Geo)
+                .SelectMany(c => c.ConditionValues ?? new List<ConditionValueDTO>()).Select(v => v.ConditionValueGeo).FirstOrDefault(g => g != null);
+            return from == null ? 0 : Places(content, attributes).Select(p => Metres(p, from)).DefaultIfEmpty(double.MaxValue).Min();
+        }
 
         #endregion
     }

@@ -38,7 +38,7 @@ namespace TelviVo.Tests
             if (_started)
                 _server.StopAsync().GetAwaiter().GetResult();
             // The next test class opens its own database.
-            if (SQLiteAndroid.Opened)
+            if (SQLiteAndroid.IsOpen)
                 SQLiteDatabaseBase.Database = null;
         }
     }
