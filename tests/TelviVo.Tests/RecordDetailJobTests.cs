@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using TelviVo.AndroidHost;
 using Xunit;
 using static TelviVo.Tests.Jobs;
@@ -14,8 +15,17 @@ namespace TelviVo.Tests
 
         public RecordDetailJobTests(ApiServerFixture fixture) => _fixture = fixture;
 
-        /// <summary>Picks an item of the picker whose first item is given.</summary>
-        static string Pick(Host host, string firstItem, int index) => host.Run($"pick {Number(host, "(0 " + firstItem)} {index}");
+        /// <summary>Picks each item in turn in the picker that lists it; returns the screen after the last.</summary>
+        static string Choose(Host host, params string[] items)
+        {
+            var screen = host.Screen();
+            foreach (var item in items)
+            {
+                var picker = Regex.Matches(screen, @"\[(\d+)\] BindablePicker[^\n]*?[(|] ?(\d+) " + Regex.Escape(item) + @"( \||\))").Last();
+                screen = host.Run($"pick {picker.Groups[1].Value} {picker.Groups[2].Value}");
+            }
+            return screen;
+        }
 
         static Host OnRecord(string record, string email = "ben@example.com", string company = null)
         {
@@ -41,7 +51,7 @@ namespace TelviVo.Tests
 
             Tap(host, "Tab \"Related\"");
             host.Run("wait");
-            // Equipment has no Status, so it shows with the inactive records.
+            // Include Inactive: equipment has no Status, so it shows only with the inactive records.
             Tap(host, "StackLayout \"\"");
             Tap(host, "Equipment at the location | 1");
             host.Run("wait");
@@ -60,13 +70,10 @@ namespace TelviVo.Tests
 
             Assert.Contains("alert \"No Floor Selected\"", Tap(host, "Create Work Order\""));
             Tap(host, "Ok");
-            Pick(host, "Ground Floor", 1);
-            Assert.Contains("(0 Sales Floor | 1 Stock Room)", Pick(host, "Ground Floor", 0));
+            Assert.Contains("(0 Sales Floor | 1 Stock Room)", Choose(host, "First Floor", "Ground Floor"));
             Assert.Contains("alert \"No Problem Area Selected\"", Tap(host, "Create Work Order\""));
             Tap(host, "Ok");
-            Pick(host, "Sales Floor", 0);
-            Pick(host, "Plumbing", 1);
-            Pick(host, "Replace light fitting", 0);
+            Choose(host, "Sales Floor", "Electrical", "Replace light fitting");
             Type(host, "CustomEditor", "Flickering");
             Tap(host, "Create Work Order\"");
             Assert.Contains("alert \"Work Order Created\" \"Work Order # 1\"", host.Run("wait"));
@@ -75,13 +82,9 @@ namespace TelviVo.Tests
                 new[] { "CustomerNumber", "Floor", "Area", "POC", "Task", "Text" }.Select(f => (string)sent[f]));
 
             Tap(host, "Ok");
-            host.Run("back");
-            Tap(host, "Work Order\"");
+            Tap(host, "ic_content_paste | Work Order");
             Assert.StartsWith("== WorkOrderTab", host.Run("wait"));
-            Pick(host, "Ground Floor", 1);
-            Pick(host, "Staff Room", 0);
-            Pick(host, "Plumbing", 0);
-            Pick(host, "Fix leaking tap", 0);
+            Choose(host, "First Floor", "Staff Room", "Plumbing", "Fix leaking tap");
             Tap(host, "Create Work Order\"");
             Assert.Contains("alert \"Work Order Created\" \"Work Order # 2\"", host.Run("wait"));
         }
@@ -95,15 +98,10 @@ namespace TelviVo.Tests
 
             Assert.Contains("alert \"No City Selected\"", Tap(host, "Create SI7 Work Order"));
             Tap(host, "Ok");
-            Pick(host, "Redmond", 0);
-            Pick(host, "1 Contoso Way", 0);
-            Pick(host, "Building A", 0);
+            Choose(host, "Redmond", "1 Contoso Way", "Building A");
             Assert.Contains("alert \"No Space Selected\"", Tap(host, "Create SI7 Work Order"));
             Tap(host, "Ok");
-            Pick(host, "Room 101", 1);
-            Pick(host, "HVAC", 0);
-            Pick(host, "Rooftop Unit", 0);
-            Pick(host, "Not cooling", 1);
+            Choose(host, "Plant Room", "HVAC", "Rooftop Unit", "Noisy fan");
             Tap(host, "Create SI7 Work Order");
             Assert.Contains("alert \"Work Order Created \" \"1\"", host.Run("wait"));
             var sent = _fixture.Store.Data.SI7WorkOrders.Last();
@@ -122,14 +120,7 @@ namespace TelviVo.Tests
                 host.Run("wait");
                 Tap(host, "Tab \"SI7 Work Order\"");
                 host.Run("wait");
-                Pick(host, "Redmond", 1);
-                Pick(host, "20 Main Street", 0);
-                Pick(host, "Ground Floor", 0);
-                Pick(host, "Kitchen", 0);
-                Pick(host, "HVAC", 1);
-                Pick(host, "Water Heater", 0);
-                Pick(host, "No hot water", 0);
-                Pick(host, "USD", 1);
+                Choose(host, "Bellevue", "20 Main Street", "Ground Floor", "Kitchen", "Plumbing", "Water Heater", "No hot water", "CAD");
                 Tap(host, "Create SI7 Work Order");
                 Assert.Contains("alert \"Work Order Created \" \"2\"", host.Run("wait"));
                 sent = _fixture.Store.Data.SI7WorkOrders.Last();
