@@ -42,6 +42,8 @@ namespace TelviVo.AndroidHost
         List<Item> _building;
         StringBuilder _text;
         List<Page> _shown = new List<Page>();
+        /// <summary>The list rows drawn so far (by list and item): a row appears once, when first drawn.</summary>
+        readonly HashSet<(ListView, object)> _drawn = new HashSet<(ListView, object)>();
 
         /// <summary>The page on top: the last modal page, else the main page.</summary>
         static Page Root()
@@ -306,6 +308,9 @@ namespace TelviVo.AndroidHost
             Add(cell.GetType().Name, text, null, cell.IsEnabled ? tap : null);
             if (cell is ViewCell viewCell)
                 Walk(viewCell.View, true);
+            // As the list renderer does when it makes a row's view (ItemAppearing); sent after this screen is drawn.
+            if (_drawn.Add((list, cell.BindingContext)))
+                Device.BeginInvokeOnMainThread(() => list.SendCellAppearing(cell));
         }
 
         static void Type(Element e, BindableProperty property, object value)

@@ -102,6 +102,11 @@ namespace ApiServer
                     }
                 }
             }
+            // A record's attribute values name the record they belong to, as the server's tables have them.
+            foreach (var value in seed.SelectTokens("ModuleContents[*].ModuleAttributeContents[*]").ToList())
+            {
+                value["ModuleContentId"] = value.Parent.Parent.Parent["ModuleContentId"];
+            }
             return new Store { Data = seed.ToObject<Seed>(JsonSerializer.Create(Settings)) };
         }
 
@@ -381,9 +386,15 @@ namespace ApiServer
                 return false;
             }
             IEnumerable<IFilter> inner = filter is FilterDTO f ? f.Filters : (filter as FilterAltDTO)?.Filters;
-            var results = (filter.Conditions ?? new List<ConditionDTO>()).Select(c => Matches(content, c))
+            var or = filter.LogicalOperatorId == (int)TelviVo.DataModel.Enum.LogicalOperator.Or;
+            var conditions = filter.Conditions ?? new List<ConditionDTO>();
+            // A condition picking list values narrows the search whatever the filter's operator: the app adds its Status
+            // condition to a quick search or a scan (joined with Or) to narrow it.
+            var narrowing = conditions.Where(c => or && c.ConditionTypeId == (int)TelviVo.DataModel.Enum.ConditionType.ModuleAttributeCondtion
+                && (c.ConditionValues ?? new List<ConditionValueDTO>()).Any(v => v.Value != null)).ToList();
+            var results = conditions.Except(narrowing).Select(c => Matches(content, c))
                 .Concat((inner ?? new List<IFilter>()).Select(x => Matches(content, x, false))).ToList();
-            return filter.LogicalOperatorId == (int)TelviVo.DataModel.Enum.LogicalOperator.Or ? results.Count == 0 || results.Contains(true) : !results.Contains(false);
+            return narrowing.All(c => Matches(content, c)) && (or ? results.Count == 0 || results.Contains(true) : !results.Contains(false));
         }
 
         bool Matches(JObject content, ConditionDTO condition)
@@ -403,12 +414,15 @@ namespace ApiServer
                 return values.Any(v => v.ConditionValueGeo != null && places.Any(p => Metres(p, v.ConditionValueGeo) <= v.ConditionValueGeo.Distance * Unit(v.ConditionValueGeo.UnitOfDistance)));
             }
             var have = Texts(content, attributes).Where(t => t != "").ToList();
-            var want = values.Select(v => v.Value?.ToString() ?? v.Int?.ToString() ?? v.String ?? v.Decimal ?? v.Bit?.ToString() ?? v.DateTimeOffset?.ToString("o") ?? v.UserGroup?.ToString()).ToList();
+            // Text comes with its single quotes doubled, as a SQL literal has them.
+            var want = values.Select(v => v.Value?.ToString() ?? v.Int?.ToString() ?? v.String?.Replace("''", "'") ?? v.Decimal ?? v.Bit?.ToString() ?? v.DateTimeOffset?.ToString("o") ?? v.UserGroup?.ToString()).ToList();
             switch (condition.OperatorId)
             {
                 case (int)TelviVo.DataModel.Enum.Operator.IsNullOrEmpty:
+                    // The search card's optional text field: with text it keeps the contents whose value holds it; without,
                     // Bit true asks for contents without a value, otherwise for contents with one.
-                    return (have.Count == 0) == (values.FirstOrDefault()?.Bit == true);
+                    var text = values.Select(v => v.String?.Replace("''", "'")).FirstOrDefault(t => !string.IsNullOrEmpty(t));
+                    return text != null ? have.Any(h => Test(11, h, text)) : (have.Count == 0) == (values.FirstOrDefault()?.Bit == true);
                 case (int)TelviVo.DataModel.Enum.Operator.NotEquals:
                 case (int)TelviVo.DataModel.Enum.Operator.NotAny:
                     return !have.Any(h => want.Any(w => Test(1, h, w)));
@@ -422,7 +436,10 @@ namespace ApiServer
         static bool Test(int op, string have, string want)
         {
             var numbers = decimal.TryParse(have, NumberStyles.Any, CultureInfo.InvariantCulture, out var h) & decimal.TryParse(want, NumberStyles.Any, CultureInfo.InvariantCulture, out var w);
-            var compared = numbers ? h.CompareTo(w) : string.Compare(have, want, StringComparison.OrdinalIgnoreCase);
+            // Dates compare by the day each names (a date picked on the phone comes at its local midnight).
+            var dates = !numbers & DateTimeOffset.TryParse(have, CultureInfo.InvariantCulture, DateTimeStyles.None, out var hd)
+                & DateTimeOffset.TryParse(want, CultureInfo.InvariantCulture, DateTimeStyles.None, out var wd);
+            var compared = numbers ? h.CompareTo(w) : dates ? hd.Date.CompareTo(wd.Date) : string.Compare(have, want, StringComparison.OrdinalIgnoreCase);
             switch (op)
             {
                 case 5: return compared > 0;
@@ -461,7 +478,7 @@ namespace ApiServer
             return 6371000 * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
         }
 
-        static double Unit(int unitOfDistance) => unitOfDistance switch { 1 => 1609.344, 2 => 1000, 4 => 0.3048, _ => 1 };
+        static double Unit(int unitOfDistance) => unitOfDistance switch { 1 => 1609.344, 2 => 1000, 4 => 0.3048, 5 => 1852, 6 => 0.9144, _ => 1 };
 
         #endregion
     }

@@ -12,10 +12,14 @@ namespace TelviVo.DataModel.Constants
             AND = LogicalOperator.And
         }
 
+        /// <summary>
+        /// Bool marks the report's text conditions (Address, City ...): the search card shows them as text inputs,
+        /// which fill their String.
+        /// </summary>
         public enum ConditionValueTypesEnum
         {
             Int = ConditionValueType.Int,
-            Bool = ConditionValueType.Bit
+            Bool = ConditionValueType.String
         }
 
         public enum OperatorsEnum
