@@ -25,7 +25,15 @@ namespace TelviVo.Tests
 
             Assert.Contains("Please enter a search term", Tap(host, "Button \"Search\""));
             Tap(host, "AlertButton \"Ok\"");
-            host.Run("type " + (int.Parse(Number(host, "Label \"City\"")) + 1) + " Seattle");
+            Tap(host, "ic_add_circle");
+            Assert.StartsWith("== ListItemsPage \"Status List\"", host.Run("wait"));
+            Tap(host, "StackLayout \"ic_radio_button_unchecked | Inactive\"");
+            Tap(host, "StackLayout \"Ok\"");
+            Assert.Contains("Label \"Inactive\"", host.Run("wait"));
+            Assert.Contains("No Status selected", Tap(host, "Reset Defaults"));
+
+            var city = int.Parse(Number(host, "Label \"City\"")) + 1;
+            host.Run($"type {city} Seattle");
             Tap(host, "Button \"Search\"");
             var screen = host.Run("wait");
             Assert.StartsWith("== SearchResults \"Location Search Results\"", screen);
@@ -35,6 +43,9 @@ namespace TelviVo.Tests
 
             Tap(host, "StackLayout \"North Depot\"");
             Assert.StartsWith("== ModuleContentPage \"North Depot\"", host.Run("wait"));
+            host.Run("back");
+            // Back on the card, its fields are cleared for the next search.
+            Assert.Contains($"[{city}] CustomKeyboardEntry \"\" = \"\"", host.Run("back"));
         }
 
         [Fact]
@@ -97,14 +108,13 @@ namespace TelviVo.Tests
             Assert.Contains("Air Handler, Pump", host.Run("wait"));
 
             Tap(host, "StackLayout \"Search\"");
-            screen = host.Run("wait");
-            Assert.StartsWith("== SearchResults \"Equipment Search Results\"", screen);
-            Assert.Equal(25, Rows(screen));
-            // The last row shown asks for the next page: 7 more, then the end.
+            Assert.StartsWith("== SearchResults \"Equipment Search Results\"", host.Run("wait"));
+            // Pages of 25: the last row shown asks for the next page (7 more), then for the one after, which is empty.
+            host.Run("wait");
             screen = host.Run("wait");
             Assert.Equal(32, Rows(screen));
             Assert.DoesNotContain("GEN-02", screen);
-            Assert.Contains("All Results Shown", host.Run("wait"));
+            Assert.Contains("All Results Shown", screen);
 
             Tap(host, "StackLayout \"PMP-12\"");
             Assert.StartsWith("== ModuleContentPage \"PMP-12\"", host.Run("wait"));
