@@ -102,7 +102,21 @@ namespace ApiServer
             // assessments, surveys, reports
             Map("GET", "/api/Assessment/GetUserAssessments", c => V(data.Assessments.Select(store.HydratedAssessment)));
             Map("POST", "/api/AssessmentInstance/Tablet/GetLastCompletedAndActive", c => V(LastCompletedAndActive(data.AssessmentInstances,
-                i => store.MasterOfAssessment(I(i, "AssessmentId")), c.Ints("masterAssessmentIds"), c.Ints("moduleContentIds"))));
+                i => store.MasterOfAssessment(I(i, "AssessmentId")), c.Ints("masterAssessmentIds"), c.Ints("moduleContentIds"))
+                .Select(i => store.AssessmentContent(c.User, i)).Where(i => i != null)));
+
+            // assessments on a record: counts, new, paged lists, summary, complete (job 11)
+            Map("GET", "/api/Assessment/GetAssessmentsWithAssessmentInstanceCount/{id:int}", c => store.AssessmentCounts(c.User, c.Id()));
+            Map("GET", "/api/Assessment/GetPublishedId/{id:int}", c => V(store.PublishedAssessmentId(c.Id())));
+            Map("GET", "/api/AssessmentInstance/New/{assessmentId:int}/{moduleContentId:int}", c => store.NewAssessmentInstance(c.User, c.Id("assessmentId"), c.Id("moduleContentId")));
+            Map("GET", "/api/AssessmentInstance/GetByPage/{master:int}/{moduleContentId:int}/{page:int}/{size:int}/{completed}", c => V(store
+                .AssessmentInstances(c.User, c.Id("master"), c.Id("moduleContentId"), c.Route("completed")).Skip((Math.Max(c.Id("page"), 1) - 1) * c.Id("size")).Take(c.Id("size"))));
+            Map("POST", "/api/odata/AssessmentInstances", c => store.AddAssessmentInstance(c.User, (JObject)c.Body));
+            Map("GET", "/api/AssessmentInstance/{id:int}/Summary", c => store.AssessmentInstance(c.User, c.Id()) is JObject i ? store.AssessmentContent(c.User, i) : null);
+            Map("POST", "/api/AssessmentInstance/{id:int}/Complete", c => store.CompleteAssessmentInstance(c.User, c.Id()));
+            Map("POST", "/api/AssessmentInstance/{id:int}/UpdateModifiedDate", c => store.AssessmentInstance(c.User, c.Id()) is JObject i
+                ? i["Modified"] = c.Str("modifiedDate") ?? Now : null);
+
             Map("POST", "/api/permission/GetLoggedIn", c => V(data.SurveyPermissions.Where(p => store.GroupsOf(c.User).Contains(I(p, "UserGroupId"))
                 && (c.Ints("surveyIds").Count == 0 || c.Ints("surveyIds").Contains(I(p, "SurveyId"))) && (!B(c.Body, "activeOnly") || store.SurveyIsActive(I(p, "SurveyId"))))));
             Map("POST", "/api/Survey/tablet/GetActive", c => V(c.Ints("masterSurveyIds").Where(store.SurveyIsActive)));

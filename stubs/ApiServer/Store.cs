@@ -346,6 +346,132 @@ namespace ApiServer
 
         #endregion
 
+        #region assessment instances
+
+        JObject AssessmentById(int assessmentId) => Data.Assessments.FirstOrDefault(a => I(a["Assessment"], "AssessmentId") == assessmentId);
+
+        /// <summary>
+        /// The newest active version of a master assessment, or 0.
+        /// </summary>
+        public int PublishedAssessmentId(int masterAssessmentId) =>
+            Data.Assessments.Select(a => a["Assessment"])
+                .Where(a => MasterOfAssessment(I(a, "AssessmentId")) == masterAssessmentId && I(a, "AssessmentStatusTypeId") == (int)TelviVo.DataModel.Enum.AssessmentStatusType.Active)
+                .Select(a => I(a, "AssessmentId")).DefaultIfEmpty(0).Max();
+
+        /// <summary>
+        /// The user's instances of a master assessment on a module content, newest first; completed "true" or "false" keeps those only.
+        /// </summary>
+        public IEnumerable<JObject> AssessmentInstances(Account user, int masterAssessmentId, int moduleContentId, string completed = "null") =>
+            Data.AssessmentInstances.Where(i => !B(i, "IsDeleted") && I(i, "ModuleContentId") == moduleContentId && MasterOfAssessment(I(i, "AssessmentId")) == masterAssessmentId
+                    && Contents(user).Any(c => I(c, "ModuleContentId") == moduleContentId)
+                    && (!bool.TryParse(completed, out var done) || ((string)i["Completed"] != null) == done))
+                .OrderByDescending(i => When(i, "Modified"));
+
+        /// <summary>
+        /// The assessments whose top module is the content's module, with the number of instances taken on it.
+        /// </summary>
+        public object AssessmentCounts(Account user, int moduleContentId)
+        {
+            var content = Contents(user).FirstOrDefault(c => I(c, "ModuleContentId") == moduleContentId);
+            return content == null ? null : V(Data.Assessments.Select(a => a["Assessment"])
+                .Where(a => (a["ModuleModuleAssessments"] ?? new JArray()).Any(m => I(m, "ModuleId") == I(content, "ModuleId")))
+                .GroupBy(a => MasterOfAssessment(I(a, "AssessmentId")))
+                .Select(g => new
+                {
+                    MasterAssessmentId = g.Key, Name = (string)g.OrderByDescending(a => I(a, "AssessmentId")).First()["Name"],
+                    AssessmentInstanceCount = AssessmentInstances(user, g.Key, moduleContentId).Count(),
+                }));
+        }
+
+        /// <summary>
+        /// AssessmentInstanceContentDTO: the instance with its module content, the contents the assessment's module links reach
+        /// from it, the assessment and the survey instances taken inside it.
+        /// </summary>
+        public JObject AssessmentContent(Account user, JObject instance)
+        {
+            var assessment = AssessmentById(I(instance, "AssessmentId"));
+            var content = Contents(user).FirstOrDefault(c => I(c, "ModuleContentId") == I(instance, "ModuleContentId"));
+            var top = (assessment?["Assessment"]["ModuleModuleAssessments"] ?? new JArray()).FirstOrDefault(m => I(m, "ModuleId") == I(content, "ModuleId"));
+            if (top == null)
+            {
+                return null;
+            }
+            var copy = (JObject)instance.DeepClone();
+            copy["ModuleContent"] = content;
+            copy["ModuleContentChildren"] = new JArray(AssessmentNode(user, content, top, 0, null));
+            copy["Assessment"] = HydratedAssessment(assessment);
+            copy["SurveyInstances"] = new JArray(Data.SurveyInstances.Where(s => (int?)s["AssessmentInstanceId"] == I(instance, "AssessmentInstanceId") && !B(s, "IsDeleted"))
+                .Select(s => JObject.FromObject(s.ToObject<SurveyInstanceDTO>())));
+            return copy;
+        }
+
+        /// <summary>
+        /// One content of the assessment tree and, below it, the contents related to it through each child link of its module link.
+        /// </summary>
+        JObject AssessmentNode(Account user, JObject content, JToken link, int parentId, int? moduleModuleId)
+        {
+            var id = I(content, "ModuleContentId");
+            var primary = Data.Modules.Select(m => m["Module"]).Where(m => I(m, "ModuleId") == I(content, "ModuleId"))
+                .SelectMany(m => m["ModuleAttributes"]).Where(a => B(a, "IsPrimaryAttribute")).Select(a => I(a, "ModuleAttributeId")).ToList();
+            var children = (link["ModuleModuleAssessmentChildren"] ?? new JArray()).SelectMany(child => Data.Relations
+                .Where(r => r.ModuleModuleId == I(child, "ModuleModuleId") && (r.LeftModuleContentId == id || r.RightModuleContentId == id))
+                .Select(r => r.LeftModuleContentId == id ? r.RightModuleContentId : r.LeftModuleContentId).Where(r => r != parentId).Distinct()
+                .Select(r => Contents(user).FirstOrDefault(c => I(c, "ModuleContentId") == r)).Where(c => c != null)
+                .Select(c => AssessmentNode(user, c, child, id, I(child, "ModuleModuleId"))));
+            return new JObject
+            {
+                ["ModuleContentId"] = id, ["ModuleId"] = I(content, "ModuleId"), ["DisplayName"] = Texts(content, primary).LastOrDefault(),
+                ["ModuleModuleId"] = moduleModuleId, ["ModuleModuleAssessmentId"] = I(link, "ModuleModuleAssessmentId"), ["ModuleContentChildren"] = new JArray(children),
+            };
+        }
+
+        /// <summary>
+        /// A new instance of the assessment on the content, not stored (the app posts it when it is saved).
+        /// </summary>
+        public JObject NewAssessmentInstance(Account user, int assessmentId, int moduleContentId) => AssessmentContent(user, new JObject
+        {
+            ["AssessmentInstanceId"] = 0, ["AssessmentId"] = assessmentId, ["ModuleContentId"] = moduleContentId, ["IsDeleted"] = false,
+            ["Completed"] = null, ["CompletedByUserId"] = null, ["Created"] = Now, ["Modified"] = Now,
+            ["CreatedByUserId"] = user.UserGroupId, ["LastModifiedByUserId"] = user.UserGroupId,
+        });
+
+        /// <summary>
+        /// Stores a posted AssessmentInstanceDTO under a new id; one finished offline keeps its completion time.
+        /// </summary>
+        public object AddAssessmentInstance(Account user, JObject posted)
+        {
+            var row = posted.ToObject<AssessmentInstanceDTO>();
+            if (AssessmentById(row.AssessmentId) == null || !Contents(user).Any(c => I(c, "ModuleContentId") == row.ModuleContentId))
+            {
+                return Program.Json("No such assessment or module content.", 400);
+            }
+            var stored = Stamp(new JObject
+            {
+                ["AssessmentId"] = row.AssessmentId, ["ModuleContentId"] = row.ModuleContentId, ["IsDeleted"] = false,
+                ["Completed"] = row.Completed?.ToString("o"), ["CompletedByUserId"] = row.Completed == null ? null : (int?)user.UserGroupId,
+            }, "AssessmentInstanceId", Data.AssessmentInstances, user);
+            return Program.Json(stored, 201);
+        }
+
+        /// <summary>
+        /// Completes an instance (once: a second call keeps the first completion).
+        /// </summary>
+        public object CompleteAssessmentInstance(Account user, int id)
+        {
+            var row = AssessmentInstance(user, id);
+            if (row != null && (string)row["Completed"] == null)
+            {
+                row["Completed"] = row["Modified"] = Now;
+                row["CompletedByUserId"] = row["LastModifiedByUserId"] = user.UserGroupId;
+            }
+            return row;
+        }
+
+        public JObject AssessmentInstance(Account user, int id) =>
+            Data.AssessmentInstances.FirstOrDefault(i => I(i, "AssessmentInstanceId") == id && !B(i, "IsDeleted") && Contents(user).Any(c => I(c, "ModuleContentId") == I(i, "ModuleContentId")));
+
+        #endregion
+
         #region search
 
         /// <summary>
