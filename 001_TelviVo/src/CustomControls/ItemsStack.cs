@@ -11,7 +11,16 @@ namespace TelviVo.CustomControls
     {
         public static readonly BindableProperty ItemsSourceProperty =
             BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(ItemsStack), null,
-                propertyChanged: (bindable, oldValue, newValue) => BindableLayout.SetItemsSource(bindable, (IEnumerable)newValue));
+                propertyChanged: (bindable, oldValue, newValue) =>
+                {
+                    BindableLayout.SetItemsSource(bindable, (IEnumerable)newValue);
+                    // With EnableAsync the owner shows it is loading until the new items are laid out,
+                    // which is once the bindings being applied now are done.
+                    if (newValue != null && ((ItemsStack)bindable).EnableAsync)
+                    {
+                        Device.BeginInvokeOnMainThread(() => ((ItemsStack)bindable).IsRendering = false);
+                    }
+                });
 
         public static readonly BindableProperty ItemTemplateProperty =
             BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate), typeof(ItemsStack), null,
@@ -27,7 +36,7 @@ namespace TelviVo.CustomControls
             BindableProperty.Create(nameof(EnableAsync), typeof(bool), typeof(ItemsStack), false);
 
         public static readonly BindableProperty IsRenderingProperty =
-            BindableProperty.Create(nameof(IsRendering), typeof(bool), typeof(ItemsStack), false);
+            BindableProperty.Create(nameof(IsRendering), typeof(bool), typeof(ItemsStack), false, BindingMode.TwoWay);
 
         public IEnumerable ItemsSource
         {
