@@ -37,6 +37,12 @@ namespace TelviVo.ViewModel
 
         public ICommand EditInstanceCommand => new Command<AssessmentInstanceListItemVM>(EditAssessmentInstance);
 
+        /// <summary>
+        /// The add button starts a new instance as the assessment's row on the survey tab does; the row hands
+        /// its command over when it opens this page.
+        /// </summary>
+        public ICommand AddInstanceCommand { get; set; }
+
         #endregion Commands
 
         #region Properties
@@ -64,6 +70,8 @@ namespace TelviVo.ViewModel
         }
 
         private int _selectedAssessmentInstanceId { get; set; }
+
+        public bool CanCreate => AddInstanceCommand != null;
 
         public ObservableCollection<AssessmentInstanceListItemVM> AssessmentInstances
         {

@@ -234,7 +234,7 @@ namespace TelviVo.ViewModel
                 NotificationService.DialogService.ShowLoading("Loading...", "Please Wait", false);
                 await Task.Run(async () =>
                 {
-                    await NavigationService.PushAsync(new AssessmentInstancesListPageVM(MasterAssessmentId, ModuleContentId), Name, false);
+                    await NavigationService.PushAsync(new AssessmentInstancesListPageVM(MasterAssessmentId, ModuleContentId) { AddInstanceCommand = AddInstanceCommand }, Name, false);
                 });
 
             }

@@ -527,7 +527,7 @@ namespace TelviVo.ViewModel
         /// </summary>
         private void UpdateSurveyListItem(object sender, SurveyDTO hydratedSurvey)
         {
-            var surveyToUpdate = Surveys.FirstOrDefault(s => s.MasterSurveyId == hydratedSurvey.MasterSurveyId);
+            var surveyToUpdate = Surveys?.FirstOrDefault(s => s.MasterSurveyId == hydratedSurvey.MasterSurveyId);
 
             if (surveyToUpdate != null)
             {
