@@ -37,9 +37,13 @@ namespace TelviVo.Tests
         {
             if (_started)
                 _server.StopAsync().GetAwaiter().GetResult();
-            // The next test class opens its own database.
+            // The next test class opens its own database and pages (a host started next has nothing left to close).
             if (SQLiteAndroid.Opened)
+            {
                 SQLiteDatabaseBase.Database = null;
+                SQLiteAndroid.Opened = false;
+                TelviVo.Services.IoCService.Reset();
+            }
         }
     }
 
