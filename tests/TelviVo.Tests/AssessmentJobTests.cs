@@ -71,11 +71,11 @@ namespace TelviVo.Tests
         }
 
         [Fact]
-        public void StatusIsNewActiveOrCompletedAndCompletionWaitsForStartedSurveys()
+        public void InstancesShowTheirStatusAreListedNewestFirstAndAStartedSurveyHoldsCompletionBack()
         {
             var host = OnSurveyTab("North Depot");
 
-            // The seed's instances on this record, newest first: one still open, one completed.
+            // The seed's instances on this record: one still open, one completed.
             Tap(host, "Annual Site Review | 2");
             host.Run("wait");
             Tap(host, "05/10/2024");
@@ -88,9 +88,15 @@ namespace TelviVo.Tests
             Assert.Contains("[4] MultiLineLabel \"Completed\"", host.Run("wait"));
             Assert.DoesNotContain("-- alert", host.Run("back"));
 
-            // A survey started and left with nothing answered keeps a new assessment from completing.
             Tap(host, "SEE MORE");
-            host.Run("wait");
+            screen = host.Run("wait");
+            Assert.StartsWith("== AssessmentInstancesListPage \"Annual Site Review\"", screen);
+            Assert.Matches("05/10/2024[^\n]*Anna Berg\"\n(.*\n)*.*05/02/2024[^\n]*Ben Okafor", screen);
+            Tap(host, "ic_swap_vert");
+            Tap(host, "Last Modified (ascending)");
+            Assert.Matches("05/02/2024[^\n]*Ben Okafor\"\n(.*\n)*.*05/10/2024[^\n]*Anna Berg", host.Run("wait"));
+
+            // A survey started and left with nothing answered keeps a new assessment from completing.
             Tap(host, "plus_fab.png");
             Assert.Contains("[4] MultiLineLabel \"New\"", host.Run("wait"));
             Tap(host, "Site Inspection");
@@ -102,43 +108,36 @@ namespace TelviVo.Tests
         }
 
         [Fact]
-        public void SeeMoreListsTheInstancesNewestFirstAndSortsThem()
-        {
-            var host = OnSurveyTab("North Depot");
-            Tap(host, "Annual Site Review | 2");
-            host.Run("wait");
-            Tap(host, "SEE MORE");
-
-            var screen = host.Run("wait");
-            Assert.StartsWith("== AssessmentInstancesListPage \"Annual Site Review\"", screen);
-            Assert.Matches("05/10/2024[^\n]*Anna Berg\"\n(.*\n)*.*05/02/2024[^\n]*Ben Okafor", screen);
-            Tap(host, "ic_swap_vert");
-            Tap(host, "Last Modified (ascending)");
-            Assert.Matches("05/02/2024[^\n]*Ben Okafor\"\n(.*\n)*.*05/10/2024[^\n]*Anna Berg", host.Run("wait"));
-        }
-
-        [Fact]
-        public void CompletedOfflineIsKeptInSQLiteAndSentAtTheNextSync()
+        public void CompletedOnlineItIsCreatedCompletedOfflineItIsKeptAndSentAtTheNextSync()
         {
             var host = OnSurveyTab("East Warehouse");
             NewAssessment(host);
-            host.Run("network off");
-
             Assert.Contains("Are you sure you want to complete this Assessment?", Tap(host, "StackLayout \"Complete\""));
             Tap(host, "Ok");
             Assert.Contains("Annual Site Review | 1", host.Run("wait"));
+            Assert.NotNull((string)ServerInstance(1003)["Completed"]);
+
+            Tap(host, "Annual Site Review | 1");
+            host.Run("wait");
+            Tap(host, "ic_add_circle");
+            host.Run("wait");
+            host.Run("network off");
+            Tap(host, "StackLayout \"Complete\"");
+            Tap(host, "Ok");
+            host.Run("wait");
             var local = LocalInstance(1003);
             Assert.Equal(0, local.AssessmentInstanceId);
             Assert.True(local.DoSync);
             Assert.NotNull(local.Completed);
-            Assert.DoesNotContain(_fixture.Store.Data.AssessmentInstances, i => (int)i["ModuleContentId"] == 1003);
+            Assert.Single(_fixture.Store.Data.AssessmentInstances, i => (int)i["ModuleContentId"] == 1003);
 
             host.Run("network on");
             host.Run("wait");
-            var instance = ServerInstance(1003);
-            Assert.NotNull((string)instance["Completed"]);
+            var sent = _fixture.Store.Data.AssessmentInstances.Where(i => (int)i["ModuleContentId"] == 1003).Last();
+            Assert.NotNull((string)sent["Completed"]);
+            Assert.Equal(12, (int)sent["CompletedByUserId"]);
             local = LocalInstance(1003);
-            Assert.Equal((int)instance["AssessmentInstanceId"], local.AssessmentInstanceId);
+            Assert.Equal((int)sent["AssessmentInstanceId"], local.AssessmentInstanceId);
             Assert.False(local.DoSync);
         }
     }
