@@ -68,6 +68,10 @@ namespace TelviVo.Tests
             Assert.Equal(51, (int)instance["AssessmentId"]);
             Assert.NotNull((string)instance["Completed"]);
             Assert.Equal(12, (int)instance["CompletedByUserId"]);
+            // The device keeps the instance once, completed as the server holds it.
+            var local = LocalInstance(1001);
+            Assert.Equal((int)instance["AssessmentInstanceId"], local.AssessmentInstanceId);
+            Assert.NotNull(local.Completed);
         }
 
         [Fact]

@@ -75,7 +75,9 @@ namespace TelviVo.DataAccess.Repository
         public async Task<AssessmentInstanceContentDTO> GetHydratedAssessmentInstance(int assessmentInstanceId, int localAssessmentInstanceId = 0)
         {
             AssessmentInstanceContentDTO assessmentInstanceDTO = null;
-            var dbAssessmentInstance = SqlUoW.AssessmentInstances.GetById<AssessmentInstance>(localAssessmentInstanceId);
+            // Without a local id, a server instance this device already keeps is found by its server id.
+            var dbAssessmentInstance = SqlUoW.AssessmentInstances.GetById<AssessmentInstance>(localAssessmentInstanceId)
+                ?? (assessmentInstanceId > 0 ? SqlUoW.AssessmentInstances.GetByAssessmentInstanceId(assessmentInstanceId) : null);
             // if we have a local assessment instance still waiting to sync, use the local copy
             if (!(localAssessmentInstanceId > 0 && dbAssessmentInstance?.DoSync == true) && UoW.Admins.ConnectedToNetwork())
             {
@@ -89,8 +91,8 @@ namespace TelviVo.DataAccess.Repository
                         assessmentInstanceDTO = JsonConvert.DeserializeObject<AssessmentInstanceContentDTO>(result);
                         if (assessmentInstanceDTO != null)
                         {
-                            // Only a first server fetch inserts a row; it is flagged DoSync =
-                            // true, and later fetches only refresh Data on the existing row.
+                            // Only a first server fetch inserts a row; it holds nothing to send,
+                            // and later fetches only refresh Data on the existing row.
                             if (dbAssessmentInstance == null)
                             {
                                 dbAssessmentInstance = new AssessmentInstance()
@@ -100,7 +102,7 @@ namespace TelviVo.DataAccess.Repository
                                     CompanyId = SqlUoW.Sessions.CompanyId,
                                     Completed = assessmentInstanceDTO.Completed,
                                     CompletedByUserId = assessmentInstanceDTO.CompletedByUserId,
-                                    DoSync = true,
+                                    DoSync = false,
                                     IsDeleted = false,
                                     LastModifiedByUserId = assessmentInstanceDTO.LastModifiedByUserId,
                                     ModifiedDate = assessmentInstanceDTO.Modified,

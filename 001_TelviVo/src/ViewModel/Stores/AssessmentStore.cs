@@ -121,12 +121,14 @@ namespace TelviVo.ViewModel.Stores
                     }
                 }
 
-                // The local record is created once per store. isNewAi is true when the server call
-                // above was skipped or returned null.
+                // The local record is created once per store, unless the fetch of the server's
+                // instance already keeps it. isNewAi is true when the server call above was skipped
+                // or returned null.
                 if (LocalAssessmentInstanceId == 0)
                 {
                     var isNewAi = AssessmentInstanceId == 0;
-                    LocalAssessmentInstanceId = _sqlUoW.AssessmentInstances.CreateAssessmentInstance(AssessmentInstanceContentDto, isNewAi);
+                    LocalAssessmentInstanceId = (isNewAi ? null : _sqlUoW.AssessmentInstances.GetByAssessmentInstanceId(AssessmentInstanceId))?.Id
+                        ?? _sqlUoW.AssessmentInstances.CreateAssessmentInstance(AssessmentInstanceContentDto, isNewAi);
                 }
                 // The list items are updated so that surveys saved later carry the new ids.
                 foreach (var item in AssessmentSurveys)
