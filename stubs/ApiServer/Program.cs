@@ -1,5 +1,5 @@
 // Stand-in for the company servers (the company-lookup server and the company web API), which can't be had.
-// Start: dotnet run --project stubs/ApiServer [--urls http://localhost:5080] [--seed path/to/seed.json]
+// Start: dotnet run --project stubs/ApiServer [--urls http://localhost:5080] [--seed path/to/seed.json] [--tokenSeconds 1800]
 // The route table below holds every call it answers; Store.cs holds the data and the work behind them.
 using System.Text;
 using Newtonsoft.Json;
@@ -28,6 +28,10 @@ namespace ApiServer
             }
             builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
             var store = Store.Load(builder.Configuration["seed"] ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
+            if (int.TryParse(builder.Configuration["tokenSeconds"], out var tokenSeconds))
+            {
+                store.TokenLife = TimeSpan.FromSeconds(tokenSeconds);
+            }
             builder.Services.AddSingleton(store);
             var app = builder.Build();
             var data = store.Data;
@@ -59,8 +63,7 @@ namespace ApiServer
 
             // signing in and passwords
             Map("POST", "/token", c => store.Token(c.Text), true);
-            Map("POST", "/api/Account/ForgotPassword", c => data.Accounts.Any(a => a.Email.Equals(c.Str("Email"), StringComparison.OrdinalIgnoreCase))
-                ? "Email Sent" : Json("No account has that email.", 400), true);
+            Map("POST", "/api/Account/ForgotPassword", c => store.ForgotPassword(c.Str("Email")), true);
             Map("POST", "/api/Account/SetPasswordWithToken", c => store.SetPassword(c.Str("Token"), c.Str("NewPassword"), c.Int("GroupId")), true);
             Map("POST", "/api/User/ValidatePasswordComplexity/{id}", c => c.Id() == c.User.UserGroupId
                 ? store.ChangePassword(c.User, c.Str("CurrentPassword"), c.Str("Password"), c.Str("ConfirmPassword")) : Json("Failed: not your account.", 403));
@@ -105,7 +108,21 @@ namespace ApiServer
             // assessments, surveys, reports
             Map("GET", "/api/Assessment/GetUserAssessments", c => V(data.Assessments.Select(store.HydratedAssessment)));
             Map("POST", "/api/AssessmentInstance/Tablet/GetLastCompletedAndActive", c => V(LastCompletedAndActive(data.AssessmentInstances,
-                i => store.MasterOfAssessment(I(i, "AssessmentId")), c.Ints("masterAssessmentIds"), c.Ints("moduleContentIds"))));
+                i => store.MasterOfAssessment(I(i, "AssessmentId")), c.Ints("masterAssessmentIds"), c.Ints("moduleContentIds"))
+                .Select(i => store.AssessmentContent(c.User, i)).Where(i => i != null)));
+
+            // assessments on a record: counts, new, paged lists, summary, complete (job 11)
+            Map("GET", "/api/Assessment/GetAssessmentsWithAssessmentInstanceCount/{id:int}", c => store.AssessmentCounts(c.User, c.Id()));
+            Map("GET", "/api/Assessment/GetPublishedId/{id:int}", c => V(store.PublishedAssessmentId(c.Id())));
+            Map("GET", "/api/AssessmentInstance/New/{assessmentId:int}/{moduleContentId:int}", c => store.NewAssessmentInstance(c.User, c.Id("assessmentId"), c.Id("moduleContentId")));
+            Map("GET", "/api/AssessmentInstance/GetByPage/{master:int}/{moduleContentId:int}/{page:int}/{size:int}/{completed}", c => V(store
+                .AssessmentInstances(c.User, c.Id("master"), c.Id("moduleContentId"), c.Route("completed")).Skip((Math.Max(c.Id("page"), 1) - 1) * c.Id("size")).Take(c.Id("size"))));
+            Map("POST", "/api/odata/AssessmentInstances", c => store.AddAssessmentInstance(c.User, (JObject)c.Body));
+            Map("GET", "/api/AssessmentInstance/{id:int}/Summary", c => store.AssessmentInstance(c.User, c.Id()) is JObject i ? store.AssessmentContent(c.User, i) : null);
+            Map("POST", "/api/AssessmentInstance/{id:int}/Complete", c => store.CompleteAssessmentInstance(c.User, c.Id()));
+            Map("POST", "/api/AssessmentInstance/{id:int}/UpdateModifiedDate", c => store.AssessmentInstance(c.User, c.Id()) is JObject i
+                ? i["Modified"] = c.Str("modifiedDate") ?? Now : null);
+
             Map("POST", "/api/permission/GetLoggedIn", c => V(data.SurveyPermissions.Where(p => store.GroupsOf(c.User).Contains(I(p, "UserGroupId"))
                 && (c.Ints("surveyIds").Count == 0 || c.Ints("surveyIds").Contains(I(p, "SurveyId"))) && (!B(c.Body, "activeOnly") || store.SurveyIsActive(I(p, "SurveyId"))))));
             Map("POST", "/api/Survey/tablet/GetActive", c => V(c.Ints("masterSurveyIds").Where(store.SurveyIsActive)));
@@ -133,6 +150,14 @@ namespace ApiServer
                 return instance == null ? null : instance["IsDeleted"] = true;
             });
             Map("POST", "/api/Files/Upload", c => store.Upload(c.User, c.Http.Request.ReadFormAsync().Result.Files["image"], c.Http.Request.Headers));
+
+            // work orders: the Galralin customer lookup and work orders; SI7 (token or REST calls, as the company is configured)
+            Map("POST", "/api/Sevice/Get", c => store.GalralinTasks(c.User, c.Str("CustomerNumber")));
+            Map("POST", "/api/Sevice", c => store.GalralinWorkOrder(c.User, (JObject)c.Body));
+            Map("GET", "/api/SI7/Visibility", c => V(B(store.SI7Of(c.User), "Visible") ? "true" : "false"));
+            Map("POST", "/api/SI7/RestIsConfigured", c => V(B(store.SI7Of(c.User), "RestConfigured") ? "true" : "false"));
+            Map("POST", "/api/SI7/Login", c => store.SI7Login(c.User, c.Str("email")));
+            Map("POST", "/api/SI7/{call}", c => store.SI7(c.User, c.Route("call"), (JObject)c.Body));
 
             // what the app sends in: feedback and its error log
             Map("POST", "/api/Feedback/FeedbackEmailFromTablet", c => Stamp((JObject)c.Body, "FeedbackId", data.Feedback, c.User) != null);

@@ -51,12 +51,15 @@ namespace ApiServer
         public List<Company> Companies = new List<Company>();
         public List<Account> Accounts = new List<Account>();
         public List<Relation> Relations = new List<Relation>();
+        public List<JObject> PasswordResets = new List<JObject>();
         public List<JObject> UserGroups = new List<JObject>(), GlobalSettings = new List<JObject>(), ModulePermissions = new List<JObject>(),
             SurveyPermissions = new List<JObject>(), Modules = new List<JObject>(), ValueLists = new List<JObject>(), ModuleContents = new List<JObject>(),
             Surveys = new List<JObject>(), SubSurveys = new List<JObject>(), Assessments = new List<JObject>(), Reports = new List<JObject>(),
             Bookmarks = new List<JObject>(), RecentModuleContents = new List<JObject>(), SurveyInstances = new List<JObject>(),
             AssessmentInstances = new List<JObject>(), Logs = new List<JObject>(), Feedback = new List<JObject>(),
             SurveyShares = new List<JObject>(), Documents = new List<JObject>();
+        public List<JObject> GalralinSites = new List<JObject>(), GalralinWorkOrders = new List<JObject>(),
+            SI7 = new List<JObject>(), SI7Locations = new List<JObject>(), SI7Equipment = new List<JObject>(), SI7WorkOrders = new List<JObject>();
     }
 
     public class Store
@@ -74,7 +77,10 @@ namespace ApiServer
             ["AssessmentInstances[*]"] = typeof(AssessmentInstanceContentDTO), ["Companies[*].AdminInfo"] = typeof(CompanyAdminInfoDTO),
         };
 
-        static readonly TimeSpan TokenLife = TimeSpan.FromMinutes(30);
+        /// <summary>
+        /// How long an access token lasts (setting tokenSeconds, default 30 minutes); a call with an older one is answered 401.
+        /// </summary>
+        public TimeSpan TokenLife = TimeSpan.FromMinutes(30);
 
         /// <summary>
         /// Dates stay the text they came as (the app may run in the same process, so the global defaults are left alone).
@@ -102,6 +108,11 @@ namespace ApiServer
                         throw new InvalidDataException($"{path} {item.Path}: {e.Message}");
                     }
                 }
+            }
+            // A record's attribute values name the record they belong to, as the server's tables have them.
+            foreach (var value in seed.SelectTokens("ModuleContents[*].ModuleAttributeContents[*]").ToList())
+            {
+                value["ModuleContentId"] = value.Parent.Parent.Parent["ModuleContentId"];
             }
             return new Store { Data = seed.ToObject<Seed>(JsonSerializer.Create(Settings)) };
         }
@@ -206,12 +217,48 @@ namespace ApiServer
                 && tokens.TryGetValue(parts[1].Trim(), out var token) && token.Expires > DateTimeOffset.UtcNow ? token.User : null;
         }
 
+        #endregion
+
+        #region passwords
+
+        /// <summary>
+        /// The one password complexity rule: eight characters or more, an upper-case letter, a lower-case letter and a digit.
+        /// </summary>
+        static bool MeetsRule(string password) =>
+            System.Text.RegularExpressions.Regex.IsMatch(password ?? "", "^(?=.*[A-Z])(?=.*[0-9])(?=.*[a-z]).{8,}$");
+
+        /// <summary>
+        /// Forgot password: each sign-in of the email gets a reset token, and the email that carries it is recorded.
+        /// </summary>
+        public object ForgotPassword(string email)
+        {
+            var users = Data.Accounts.Where(a => a.Email.Equals(email, StringComparison.OrdinalIgnoreCase)).ToList();
+            if (users.Count == 0)
+            {
+                return Program.Json("No account has that email.", 400);
+            }
+            foreach (var user in users)
+            {
+                user.ResetToken = NewToken();
+                Stamp(new JObject { ["Email"] = user.Email, ["UserGroupId"] = user.UserGroupId, ["Token"] = user.ResetToken }, "PasswordResetId", Data.PasswordResets, user);
+                Console.WriteLine($"password reset email to {user.Email} ({user.Username}), token {user.ResetToken}");
+            }
+            return "Email Sent";
+        }
+
+        /// <summary>
+        /// Sets the password with a reset token (an expired password's or a forgot-password email's).
+        /// </summary>
         public object SetPassword(string resetToken, string newPassword, int userGroupId)
         {
             var user = Data.Accounts.FirstOrDefault(a => a.UserGroupId == userGroupId && a.ResetToken != null && a.ResetToken == resetToken);
-            if (user == null || string.IsNullOrEmpty(newPassword))
+            if (user == null)
             {
                 return Program.Json("The reset token is not valid.", 400);
+            }
+            if (!MeetsRule(newPassword))
+            {
+                return Program.Json("The new password does not meet the complexity rule.", 400);
             }
             user.Password = newPassword;
             user.PasswordExpired = false;
@@ -226,7 +273,7 @@ namespace ApiServer
         {
             var problem = current != user.Password ? "Failed: the current password is not correct."
                 : password != confirm ? "Failed: the new passwords do not match."
-                : !System.Text.RegularExpressions.Regex.IsMatch(password ?? "", "^(?=.*[A-Z])(?=.*[0-9])(?=.*[a-z]).{8,}$") ? "Failed: the new password does not meet the complexity rule."
+                : !MeetsRule(password) ? "Failed: the new password does not meet the complexity rule."
                 : null;
             if (problem != null)
             {
@@ -521,6 +568,235 @@ namespace ApiServer
 
         #endregion
 
+        #region work orders (Galralin and SI7)
+
+        readonly Dictionary<string, Account> si7Tokens = new Dictionary<string, Account>();
+
+        JObject GalralinSite(Account user, string customerNumber) => Data.GalralinSites.FirstOrDefault(s => I(s, "CompanyId") == user.CompanyId
+            && string.Equals((string)s["CustomerNumber"], customerNumber, StringComparison.OrdinalIgnoreCase));
+
+        /// <summary>
+        /// The customer lookup: the site's tasks as "floor>area|category|task" where they have a category (retail sites),
+        /// else "floor|area|task".
+        /// </summary>
+        public object GalralinTasks(Account user, string customerNumber)
+        {
+            var site = GalralinSite(user, customerNumber);
+            return site == null ? null : V(site["Tasks"].Select(t =>
+                t["Category"] == null ? $"{t["Floor"]}|{t["Area"]}|{t["Task"]}" : $"{t["Floor"]}>{t["Area"]}|{t["Category"]}|{t["Task"]}"));
+        }
+
+        /// <summary>
+        /// A work order for one of the site's tasks (the category goes as POC); the answer is the number it is given.
+        /// </summary>
+        public object GalralinWorkOrder(Account user, JObject order)
+        {
+            var tasks = GalralinSite(user, (string)order["CustomerNumber"])?["Tasks"] ?? new JArray();
+            if (!tasks.Any(t => (string)t["Floor"] == (string)order["Floor"] && (string)t["Area"] == (string)order["Area"]
+                && (string)t["Task"] == (string)order["Task"] && ((string)t["Category"] ?? "") == ((string)order["POC"] ?? "")))
+            {
+                return Program.Json(V("The site has no such task."), 400);
+            }
+            return V(I(Stamp(order, "WorkOrderNumber", Data.GalralinWorkOrders, user), "WorkOrderNumber").ToString());
+        }
+
+        public JObject SI7Of(Account user) => Data.SI7.FirstOrDefault(s => I(s, "CompanyId") == user.CompanyId);
+
+        /// <summary>
+        /// SI7 Login: a token for the signed-in user's own email where the company has SI7, else "".
+        /// </summary>
+        public object SI7Login(Account user, string email)
+        {
+            if (SI7Of(user) == null || !user.Email.Equals(email ?? "", StringComparison.OrdinalIgnoreCase))
+            {
+                return V("");
+            }
+            var token = NewToken();
+            si7Tokens[token] = user;
+            return V(token);
+        }
+
+        /// <summary>
+        /// The SI7 lists and work orders. The token calls need the user's token from SI7 Login, the REST ones (GetRest...,
+        /// RestCreateWorkOrder) a company configured for REST. A level, group or style is chosen by its Number or Name.
+        /// </summary>
+        public object SI7(Account user, string call, JObject body)
+        {
+            var rest = call.Contains("Rest");
+            if (SI7Of(user) == null || rest != B(SI7Of(user), "RestConfigured"))
+            {
+                return Program.Json(V($"SI7 is not configured for {(rest ? "REST" : "token")} calls."), 400);
+            }
+            if (!rest && !(si7Tokens.TryGetValue((string)body["token"] ?? "", out var holder) && holder == user))
+            {
+                return Program.Json(V("The SI7 token is not valid."), 400);
+            }
+            var locations = Data.SI7Locations.Where(l => I(l, "CompanyId") == user.CompanyId);
+            var equipment = Data.SI7Equipment.Where(e => I(e, "CompanyId") == user.CompanyId);
+            var problemCodes = equipment.SelectMany(g => g["Items"]).Where(s => body["E2"] == null || Is(s, body["E2"])).SelectMany(s => s["Items"]);
+            switch (call.Replace("Rest", ""))
+            {
+                case "GetL1Basics": return Listed(locations);
+                case "GetL2Basics": return Listed(Items(locations, body["L1"]));
+                case "GetL3Basics": return Listed(Items(locations, body["L1"], body["L2"]));
+                case "GetL4Basics": case "GetL4Basics3.4": return Listed(Items(locations, body["L1"], body["L2"], body["L3"]));
+                case "GetEquipGroupsListBasics": case "GetEquipGroupsList": return Listed(equipment);
+                case "GetEquipStyleListBasics": case "GetEquipStyleList": return Listed(Items(equipment, body["E1"]));
+                case "GetProblemCodeListBasics": case "GetProblemCodeList": return Listed(problemCodes);
+                case "CreateWorkOrder":
+                    var space = Items(locations, body["L1"], body["L2"], body["L3"]).FirstOrDefault(s => Is(s, body["L4"]));
+                    var currencies = ((string)Data.GlobalSettings.FirstOrDefault(g => (string)g["Name"] == "SI7 Currency Codes")?["Value"] ?? "").Split(',');
+                    if (space == null || !problemCodes.Any(p => Is(p, body["ProblemCode"]))
+                        || rest && ((string)body["customerNumber"] != (string)space["Number"] || !currencies.Contains((string)body["CurrencyCode"])))
+                    {
+                        return Program.Json(V("No such space, problem code or currency."), 400);
+                    }
+                    body.Remove("token");
+                    body["CompanyId"] = user.CompanyId;
+                    return V(I(Stamp(body, "WorkOrderNumber", Data.SI7WorkOrders, user), "WorkOrderNumber").ToString());
+                default:
+                    return null;
+            }
+        }
+
+        static bool Is(JToken item, JToken key) => (string)item["Number"] == (string)key || (string)item["Name"] == (string)key;
+
+        /// <summary>
+        /// The items below the one chosen at each level of the path.
+        /// </summary>
+        static IEnumerable<JToken> Items(IEnumerable<JToken> list, params JToken[] path) =>
+            path.Aggregate(list, (items, key) => items.FirstOrDefault(i => Is(i, key))?["Items"] ?? new JArray());
+
+        static object Listed(IEnumerable<JToken> items) => V(items.Select(i => new JObject(((JObject)i).Properties().Where(p => p.Name != "Items" && p.Name != "CompanyId"))));
+
+        #endregion
+
+        #region assessment instances
+
+        JObject AssessmentById(int assessmentId) => Data.Assessments.FirstOrDefault(a => I(a["Assessment"], "AssessmentId") == assessmentId);
+
+        /// <summary>
+        /// The newest active version of a master assessment, or 0.
+        /// </summary>
+        public int PublishedAssessmentId(int masterAssessmentId) =>
+            Data.Assessments.Select(a => a["Assessment"])
+                .Where(a => MasterOfAssessment(I(a, "AssessmentId")) == masterAssessmentId && I(a, "AssessmentStatusTypeId") == (int)TelviVo.DataModel.Enum.AssessmentStatusType.Active)
+                .Select(a => I(a, "AssessmentId")).DefaultIfEmpty(0).Max();
+
+        /// <summary>
+        /// The user's instances of a master assessment on a module content, newest first; completed "true" or "false" keeps those only.
+        /// </summary>
+        public IEnumerable<JObject> AssessmentInstances(Account user, int masterAssessmentId, int moduleContentId, string completed = "null") =>
+            Data.AssessmentInstances.Where(i => !B(i, "IsDeleted") && I(i, "ModuleContentId") == moduleContentId && MasterOfAssessment(I(i, "AssessmentId")) == masterAssessmentId
+                    && Contents(user).Any(c => I(c, "ModuleContentId") == moduleContentId)
+                    && (!bool.TryParse(completed, out var done) || ((string)i["Completed"] != null) == done))
+                .OrderByDescending(i => When(i, "Modified"));
+
+        /// <summary>
+        /// The assessments whose top module is the content's module, with the number of instances taken on it.
+        /// </summary>
+        public object AssessmentCounts(Account user, int moduleContentId)
+        {
+            var content = Contents(user).FirstOrDefault(c => I(c, "ModuleContentId") == moduleContentId);
+            return content == null ? null : V(Data.Assessments.Select(a => a["Assessment"])
+                .Where(a => (a["ModuleModuleAssessments"] ?? new JArray()).Any(m => I(m, "ModuleId") == I(content, "ModuleId")))
+                .GroupBy(a => MasterOfAssessment(I(a, "AssessmentId")))
+                .Select(g => new
+                {
+                    MasterAssessmentId = g.Key, Name = (string)g.OrderByDescending(a => I(a, "AssessmentId")).First()["Name"],
+                    AssessmentInstanceCount = AssessmentInstances(user, g.Key, moduleContentId).Count(),
+                }));
+        }
+
+        /// <summary>
+        /// AssessmentInstanceContentDTO: the instance with its module content, the contents the assessment's module links reach
+        /// from it, the assessment and the survey instances taken inside it.
+        /// </summary>
+        public JObject AssessmentContent(Account user, JObject instance)
+        {
+            var assessment = AssessmentById(I(instance, "AssessmentId"));
+            var content = Contents(user).FirstOrDefault(c => I(c, "ModuleContentId") == I(instance, "ModuleContentId"));
+            var top = (assessment?["Assessment"]["ModuleModuleAssessments"] ?? new JArray()).FirstOrDefault(m => I(m, "ModuleId") == I(content, "ModuleId"));
+            if (top == null)
+            {
+                return null;
+            }
+            var copy = (JObject)instance.DeepClone();
+            copy["ModuleContent"] = content;
+            copy["ModuleContentChildren"] = new JArray(AssessmentNode(user, content, top, 0, null));
+            copy["Assessment"] = HydratedAssessment(assessment);
+            copy["SurveyInstances"] = new JArray(Data.SurveyInstances.Where(s => (int?)s["AssessmentInstanceId"] == I(instance, "AssessmentInstanceId") && !B(s, "IsDeleted"))
+                .Select(s => JObject.FromObject(s.ToObject<SurveyInstanceDTO>())));
+            return copy;
+        }
+
+        /// <summary>
+        /// One content of the assessment tree and, below it, the contents related to it through each child link of its module link.
+        /// </summary>
+        JObject AssessmentNode(Account user, JObject content, JToken link, int parentId, int? moduleModuleId)
+        {
+            var id = I(content, "ModuleContentId");
+            var primary = Data.Modules.Select(m => m["Module"]).Where(m => I(m, "ModuleId") == I(content, "ModuleId"))
+                .SelectMany(m => m["ModuleAttributes"]).Where(a => B(a, "IsPrimaryAttribute")).Select(a => I(a, "ModuleAttributeId")).ToList();
+            var children = (link["ModuleModuleAssessmentChildren"] ?? new JArray()).SelectMany(child => Data.Relations
+                .Where(r => r.ModuleModuleId == I(child, "ModuleModuleId") && (r.LeftModuleContentId == id || r.RightModuleContentId == id))
+                .Select(r => r.LeftModuleContentId == id ? r.RightModuleContentId : r.LeftModuleContentId).Where(r => r != parentId).Distinct()
+                .Select(r => Contents(user).FirstOrDefault(c => I(c, "ModuleContentId") == r)).Where(c => c != null)
+                .Select(c => AssessmentNode(user, c, child, id, I(child, "ModuleModuleId"))));
+            return new JObject
+            {
+                ["ModuleContentId"] = id, ["ModuleId"] = I(content, "ModuleId"), ["DisplayName"] = Texts(content, primary).LastOrDefault(),
+                ["ModuleModuleId"] = moduleModuleId, ["ModuleModuleAssessmentId"] = I(link, "ModuleModuleAssessmentId"), ["ModuleContentChildren"] = new JArray(children),
+            };
+        }
+
+        /// <summary>
+        /// A new instance of the assessment on the content, not stored (the app posts it when it is saved).
+        /// </summary>
+        public JObject NewAssessmentInstance(Account user, int assessmentId, int moduleContentId) => AssessmentContent(user, new JObject
+        {
+            ["AssessmentInstanceId"] = 0, ["AssessmentId"] = assessmentId, ["ModuleContentId"] = moduleContentId, ["IsDeleted"] = false,
+            ["Completed"] = null, ["CompletedByUserId"] = null, ["Created"] = Now, ["Modified"] = Now,
+            ["CreatedByUserId"] = user.UserGroupId, ["LastModifiedByUserId"] = user.UserGroupId,
+        });
+
+        /// <summary>
+        /// Stores a posted AssessmentInstanceDTO under a new id; one finished offline keeps its completion time.
+        /// </summary>
+        public object AddAssessmentInstance(Account user, JObject posted)
+        {
+            var row = posted.ToObject<AssessmentInstanceDTO>();
+            if (AssessmentById(row.AssessmentId) == null || !Contents(user).Any(c => I(c, "ModuleContentId") == row.ModuleContentId))
+            {
+                return Program.Json("No such assessment or module content.", 400);
+            }
+            var stored = Stamp(new JObject
+            {
+                ["AssessmentId"] = row.AssessmentId, ["ModuleContentId"] = row.ModuleContentId, ["IsDeleted"] = false,
+                ["Completed"] = row.Completed?.ToString("o"), ["CompletedByUserId"] = row.Completed == null ? null : (int?)user.UserGroupId,
+            }, "AssessmentInstanceId", Data.AssessmentInstances, user);
+            return Program.Json(stored, 201);
+        }
+
+        /// <summary>
+        /// Completes an instance (once: a second call keeps the first completion).
+        /// </summary>
+        public object CompleteAssessmentInstance(Account user, int id)
+        {
+            var row = AssessmentInstance(user, id);
+            if (row != null && (string)row["Completed"] == null)
+            {
+                row["Completed"] = row["Modified"] = Now;
+                row["CompletedByUserId"] = row["LastModifiedByUserId"] = user.UserGroupId;
+            }
+            return row;
+        }
+
+        public JObject AssessmentInstance(Account user, int id) =>
+            Data.AssessmentInstances.FirstOrDefault(i => I(i, "AssessmentInstanceId") == id && !B(i, "IsDeleted") && Contents(user).Any(c => I(c, "ModuleContentId") == I(i, "ModuleContentId")));
+
+        #endregion
+
         #region search
 
         /// <summary>
@@ -531,6 +807,10 @@ namespace ApiServer
             var hits = Contents(user).Where(c => Matches(c, request.Filter, true)).ToList();
             var sortId = request.SortAttributes?.FirstOrDefault()?.ModuleAttributeId ?? 0;
             var sorted = hits.OrderBy(c => sortId == 0 ? I(c, "ModuleContentId").ToString("D10") : Texts(c, new[] { sortId }).FirstOrDefault() ?? "", StringComparer.OrdinalIgnoreCase).ToList();
+            if (request.SortFieldType == TelviVo.DataModel.Enum.FieldType.Geography)
+            {
+                sorted = hits.OrderBy(c => Nearness(c, request.Filter, new[] { sortId })).ToList();
+            }
             if (request.SortDescending == true)
             {
                 sorted.Reverse();
@@ -556,9 +836,15 @@ namespace ApiServer
                 return false;
             }
             IEnumerable<IFilter> inner = filter is FilterDTO f ? f.Filters : (filter as FilterAltDTO)?.Filters;
-            var results = (filter.Conditions ?? new List<ConditionDTO>()).Select(c => Matches(content, c))
+            var or = filter.LogicalOperatorId == (int)TelviVo.DataModel.Enum.LogicalOperator.Or;
+            var conditions = filter.Conditions ?? new List<ConditionDTO>();
+            // A condition picking list values narrows the search whatever the filter's operator: the app adds its Status
+            // condition to a quick search or a scan (joined with Or) to narrow it.
+            var narrowing = conditions.Where(c => or && c.ConditionTypeId == (int)TelviVo.DataModel.Enum.ConditionType.ModuleAttributeCondtion
+                && (c.ConditionValues ?? new List<ConditionValueDTO>()).Any(v => v.Value != null)).ToList();
+            var results = conditions.Except(narrowing).Select(c => Matches(content, c))
                 .Concat((inner ?? new List<IFilter>()).Select(x => Matches(content, x, false))).ToList();
-            return filter.LogicalOperatorId == (int)TelviVo.DataModel.Enum.LogicalOperator.Or ? results.Count == 0 || results.Contains(true) : !results.Contains(false);
+            return narrowing.All(c => Matches(content, c)) && (or ? results.Count == 0 || results.Contains(true) : !results.Contains(false));
         }
 
         bool Matches(JObject content, ConditionDTO condition)
@@ -574,16 +860,19 @@ namespace ApiServer
             }
             if (condition.ConditionValueTypeId == (int)TelviVo.DataModel.Enum.ConditionValueType.Geo)
             {
-                var places = AttributeContents(content, attributes).SelectMany(a => a["ModuleAttributeContentGeographies"] ?? new JArray()).Select(g => g["Value"]);
+                var places = Places(content, attributes);
                 return values.Any(v => v.ConditionValueGeo != null && places.Any(p => Metres(p, v.ConditionValueGeo) <= v.ConditionValueGeo.Distance * Unit(v.ConditionValueGeo.UnitOfDistance)));
             }
             var have = Texts(content, attributes).Where(t => t != "").ToList();
-            var want = values.Select(v => v.Value?.ToString() ?? v.Int?.ToString() ?? v.String ?? v.Decimal ?? v.Bit?.ToString() ?? v.DateTimeOffset?.ToString("o") ?? v.UserGroup?.ToString()).ToList();
+            // Text comes with its single quotes doubled, as a SQL literal has them.
+            var want = values.Select(v => v.Value?.ToString() ?? v.Int?.ToString() ?? v.String?.Replace("''", "'") ?? v.Decimal ?? v.Bit?.ToString() ?? v.DateTimeOffset?.ToString("o") ?? v.UserGroup?.ToString()).ToList();
             switch (condition.OperatorId)
             {
                 case (int)TelviVo.DataModel.Enum.Operator.IsNullOrEmpty:
+                    // The search card's optional text field: with text it keeps the contents whose value holds it; without,
                     // Bit true asks for contents without a value, otherwise for contents with one.
-                    return (have.Count == 0) == (values.FirstOrDefault()?.Bit == true);
+                    var text = values.Select(v => v.String?.Replace("''", "'")).FirstOrDefault(t => !string.IsNullOrEmpty(t));
+                    return text != null ? have.Any(h => Test(11, h, text)) : (have.Count == 0) == (values.FirstOrDefault()?.Bit == true);
                 case (int)TelviVo.DataModel.Enum.Operator.NotEquals:
                 case (int)TelviVo.DataModel.Enum.Operator.NotAny:
                     return !have.Any(h => want.Any(w => Test(1, h, w)));
@@ -597,7 +886,10 @@ namespace ApiServer
         static bool Test(int op, string have, string want)
         {
             var numbers = decimal.TryParse(have, NumberStyles.Any, CultureInfo.InvariantCulture, out var h) & decimal.TryParse(want, NumberStyles.Any, CultureInfo.InvariantCulture, out var w);
-            var compared = numbers ? h.CompareTo(w) : string.Compare(have, want, StringComparison.OrdinalIgnoreCase);
+            // Dates compare by the day each names (a date picked on the phone comes at its local midnight).
+            var dates = !numbers & DateTimeOffset.TryParse(have, CultureInfo.InvariantCulture, DateTimeStyles.None, out var hd)
+                & DateTimeOffset.TryParse(want, CultureInfo.InvariantCulture, DateTimeStyles.None, out var wd);
+            var compared = numbers ? h.CompareTo(w) : dates ? hd.Date.CompareTo(wd.Date) : string.Compare(have, want, StringComparison.OrdinalIgnoreCase);
             switch (op)
             {
                 case 5: return compared > 0;
@@ -636,7 +928,25 @@ namespace ApiServer
             return 6371000 * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
         }
 
-        static double Unit(int unitOfDistance) => unitOfDistance switch { 1 => 1609.344, 2 => 1000, 4 => 0.3048, _ => 1 };
+        static double Unit(int unitOfDistance) => unitOfDistance switch { 1 => 1609.344, 2 => 1000, 4 => 0.3048, 5 => 1852, 6 => 0.9144, _ => 1 };
+
+        #endregion
+
+        #region places near me
+
+        static IEnumerable<JToken> Places(JObject content, ICollection<int> attributes) =>
+            AttributeContents(content, attributes).SelectMany(a => a["ModuleAttributeContentGeographies"] ?? new JArray()).Select(g => g["Value"]);
+
+        /// <summary>
+        /// How far the content's place lies from the point of the filter's geo condition (a search sorted by a
+        /// geography attribute lists the nearest first).
+        /// </summary>
+        static double Nearness(JObject content, FilterDTO filter, ICollection<int> attributes)
+        {
+            var from = (filter?.Conditions ?? new List<ConditionDTO>()).Where(c => c.ConditionValueTypeId == (int)TelviVo.DataModel.Enum.ConditionValueType.Geo)
+                .SelectMany(c => c.ConditionValues ?? new List<ConditionValueDTO>()).Select(v => v.ConditionValueGeo).FirstOrDefault(g => g != null);
+            return from == null ? 0 : Places(content, attributes).Select(p => Metres(p, from)).DefaultIfEmpty(double.MaxValue).Min();
+        }
 
         #endregion
     }
