@@ -1,7 +1,6 @@
 // Stand-in for 005's custom renderers, on the text screen: IconLabel and IconButton show their icon (by name, as the
-// glyph means nothing in text), a visible picture in a row shows its file name (a status icon), the signature pad
-// takes strokes as typed points, HiddenDatePicker and HiddenTimePicker show their dialog while IsDisplayed is true, a
-// map shows its pins (a tap on one is a tap on its marker).
+// glyph means nothing in text), the signature pad takes strokes as typed points, HiddenDatePicker and HiddenTimePicker
+// show their dialog while IsDisplayed is true, a map shows its pins (a tap on one is a tap on its marker).
 using System;
 using System.Globalization;
 using System.Linq;
@@ -27,8 +26,7 @@ namespace TelviVo.AndroidHost
             TextScreen.TextOf = e =>
             {
                 var icon = (e as IconLabel)?.GetValue(IconLabel.IconProperty) ?? (e as IconButton)?.GetValue(IconButton.IconProperty);
-                return icon != null && names.TryGetValue(icon, out var name) ? name
-                    : e is Image image && image.IsVisible ? (image.Source as FileImageSource)?.File : text(e);
+                return icon != null && names.TryGetValue(icon, out var name) ? name : text(e);
             };
 
             // The signature pad: typing "x,y x,y ..." draws a stroke through those points; a tap is its clear link.

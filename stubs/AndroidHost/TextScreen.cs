@@ -194,6 +194,15 @@ namespace TelviVo.AndroidHost
             return string.Join(" | ", parts.Where(s => !string.IsNullOrWhiteSpace(s)));
         }
 
+        /// <summary>The file names of the visible pictures inside a row or tappable area (status icons), as a suffix.</summary>
+        static string Pictures(Element e)
+        {
+            if (e is VisualElement v && !v.IsVisible)
+                return "";
+            var own = e is Image image && image.Source is FileImageSource file ? " (" + file.File + ")" : "";
+            return own + string.Concat((e is ViewCell cell ? new[] { cell.View } : Children(e)).Select(Pictures));
+        }
+
         static Action Tapper(Element e)
         {
             var tap = (e as Xamarin.Forms.View)?.GestureRecognizers.OfType<TapGestureRecognizer>().LastOrDefault();
@@ -267,6 +276,7 @@ namespace TelviVo.AndroidHost
             if (tapper != null)
             {
                 Add(e, Texts(e), null, tapper);
+                Suffix(Pictures(e));
                 quiet = true;
             }
             foreach (var child in Children(e).ToList())
@@ -306,6 +316,7 @@ namespace TelviVo.AndroidHost
             };
             var text = cell is TextCell textCell ? string.Join(" | ", new[] { textCell.Text, textCell.Detail }.Where(s => !string.IsNullOrEmpty(s))) : Texts(cell);
             Add(cell.GetType().Name, text, null, cell.IsEnabled ? tap : null);
+            Suffix(Pictures(cell));
             if (cell is ViewCell viewCell)
                 Walk(viewCell.View, true);
             // As the list renderer does when it makes a row's view (ItemAppearing); sent after this screen is drawn.

@@ -58,7 +58,9 @@ namespace TelviVo.Tests
             Type(host, "Answer Here Text", "Sunny");
             Tap(host, "Button \"Done\"");
             host.Run("wait");
-            host.Run("back");
+            // Leaving the uploaded survey with its required answers in offers to complete it.
+            Assert.Contains("-- alert \"Complete Survey\"", host.Run("back"));
+            Tap(host, "AlertButton \"Cancel\"");
             Assert.Contains("Site Inspection | Modified: | ", host.Run("wait"));
 
             Assert.Contains("You are able to complete this Assessment", host.Run("back"));
@@ -95,10 +97,10 @@ namespace TelviVo.Tests
             Tap(host, "SEE MORE");
             screen = host.Run("wait");
             Assert.StartsWith("== AssessmentInstancesListPage \"Annual Site Review\"", screen);
-            Assert.Matches("05/10/2024[^\n]*Anna Berg\"\n(.*\n)*.*05/02/2024[^\n]*Ben Okafor", screen);
+            Assert.Matches("05/10/2024[^\n]*Anna Berg\"[^\n]*\n(.*\n)*.*05/02/2024[^\n]*Ben Okafor", screen);
             Tap(host, "ic_swap_vert");
             Tap(host, "Last Modified (ascending)");
-            Assert.Matches("05/02/2024[^\n]*Ben Okafor\"\n(.*\n)*.*05/10/2024[^\n]*Anna Berg", host.Run("wait"));
+            Assert.Matches("05/02/2024[^\n]*Ben Okafor\"[^\n]*\n(.*\n)*.*05/10/2024[^\n]*Anna Berg", host.Run("wait"));
 
             // A survey started and left with nothing answered keeps a new assessment from completing.
             Tap(host, "plus_fab.png");

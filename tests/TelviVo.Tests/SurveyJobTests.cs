@@ -73,7 +73,7 @@ namespace TelviVo.Tests
             Tap(host, "StackLayout \"Ok\"");
             host.Run("wait");
             Tap(host, "Done");
-            Assert.Contains("survey_complete.png | General", host.Run("wait"));
+            Assert.Contains("General\" (survey_complete.png)", host.Run("wait"));
 
             Tap(host, "Evidence");
             host.Run("wait");
@@ -186,7 +186,7 @@ namespace TelviVo.Tests
             Tap(host, "Done");
             var screen = host.Run("wait");
             Assert.Contains("StackLayout \"Complete\" (disabled)", screen);
-            Assert.Contains("survey_active.png | Visit", screen);
+            Assert.Contains("Visit\" (survey_active.png)", screen);
 
             // No hides it again; every required answer is in.
             Tap(host, "Visit");
@@ -196,7 +196,7 @@ namespace TelviVo.Tests
             Tap(host, "Done");
             screen = host.Run("wait");
             Assert.DoesNotContain("(disabled)", screen.Substring(0, screen.IndexOf("-- menu")));
-            Assert.Contains("survey_complete.png | Visit", screen);
+            Assert.Contains("Visit\" (survey_complete.png)", screen);
         }
 
         [Fact]
@@ -227,7 +227,7 @@ namespace TelviVo.Tests
 
             Tap(host, "Site Visit");
             host.Run("wait");
-            Tap(host, "survey_complete.png");
+            Tap(host, "(survey_complete.png)");
             host.Run("wait");
             Tap(host, "StackLayout \"Delete\"");
             Tap(host, "AlertButton \"Delete\"");
