@@ -21,8 +21,9 @@ namespace TelviVo.Tests
         static Host NewInstance(string survey)
         {
             var host = SignedIn();
-            Tap(host, "StackLayout \"North Depot\"");
             host.Run("wait");
+            Tap(host, "\"North Depot\"");
+            Assert.StartsWith("== ModuleContentPage \"North Depot\"", host.Run("wait"));
             Tap(host, "Tab \"Surveys\"");
             host.Run("wait");
             Tap(host, survey);
