@@ -93,6 +93,12 @@ namespace TelviVo.ViewModel.Stores
         public void Cleanup()
         {
             UnsubscribeFromMessages();
+            // The static instance is the assessment open on screen: once it closes, a survey taken
+            // on its own is not saved into it.
+            if (instance == this)
+            {
+                instance = null;
+            }
             foreach (var item in AssessmentSurveys)
             {
                 item.CleanupPage();
