@@ -429,6 +429,12 @@ namespace ApiServer
         public JObject SurveyInstance(Account user, int id) => SurveyInstances(user).FirstOrDefault(i => I(i, "SurveyInstanceId") == id);
 
         /// <summary>
+        /// The instances of a master survey taken on a record on their own (not inside an assessment).
+        /// </summary>
+        IEnumerable<JObject> SurveyInstances(Account user, int masterSurveyId, int moduleContentId) =>
+            SurveyInstances(user).Where(i => I(i, "ModuleContentId") == moduleContentId && MasterOfSurvey(I(i, "SurveyId")) == masterSurveyId && I(i, "AssessmentInstanceId") == 0);
+
+        /// <summary>
         /// The surveys of the record's module the user may read, with the instances of each on the record (those outside assessments).
         /// </summary>
         public object SurveyInstanceCounts(Account user, int moduleContentId)
@@ -440,16 +446,16 @@ namespace ApiServer
             return masters.Select(m => new
             {
                 MasterSurveyId = m, Name = (string)PublishedSurvey(m)["Name"],
-                SurveyInstanceCount = SurveyInstances(user).Count(i => I(i, "ModuleContentId") == moduleContentId && MasterOfSurvey(I(i, "SurveyId")) == m && I(i, "AssessmentInstanceId") == 0),
+                SurveyInstanceCount = SurveyInstances(user, m, moduleContentId).Count(),
             }).ToList();
         }
 
         /// <summary>
-        /// SurveyInstanceByPageDTO rows of a survey on a record, newest change first; completed "true", "false" or "null" (all).
+        /// SurveyInstanceByPageDTO rows of a survey's instances on a record, newest change first; completed "true", "false" or
+        /// "null" (all).
         /// </summary>
         public object SurveyInstancePage(Account user, int masterSurveyId, int moduleContentId, int page, int pageSize, string completed) =>
-            SurveyInstances(user).Where(i => I(i, "ModuleContentId") == moduleContentId && MasterOfSurvey(I(i, "SurveyId")) == masterSurveyId
-                    && (completed == "null" || ((string)i["Completed"] != null) == (completed == "true")))
+            SurveyInstances(user, masterSurveyId, moduleContentId).Where(i => completed == "null" || ((string)i["Completed"] != null) == (completed == "true"))
                 .OrderByDescending(i => When(i, "Modified")).Skip((Math.Max(page, 1) - 1) * pageSize).Take(pageSize)
                 .Select(i => new
                 {
