@@ -32,6 +32,23 @@ namespace ApiServer
             var app = builder.Build();
             var data = store.Data;
 
+            // Each company's web API is served under its own path, the ApiUrl the lookup answers for it ("/nwf-01/token"):
+            // the path names the company (so /token and the bearer tokens are that company's) and comes off before the routes.
+            app.Use((http, next) =>
+            {
+                foreach (var company in data.Companies)
+                {
+                    if (http.Request.Path.StartsWithSegments("/" + company.InstanceId, out var rest))
+                    {
+                        http.Items[typeof(Company)] = company;
+                        http.Request.PathBase = "/" + company.InstanceId;
+                        http.Request.Path = rest;
+                    }
+                }
+                return next(http);
+            });
+            app.UseRouting();
+
             // Every call but the anonymous ones needs "Authorization: bearer <token>"; calls run one at a time on the data.
             void Map(string verb, string pattern, Func<Call, object> handler, bool anonymous = false)
             {
@@ -40,7 +57,7 @@ namespace ApiServer
                     var call = new Call { Http = http, Text = await new StreamReader(http.Request.Body).ReadToEndAsync() };
                     lock (store)
                     {
-                        call.User = store.UserFor(http.Request.Headers.Authorization);
+                        call.User = store.UserFor(http.Request.Headers.Authorization, call.Company);
                         if (call.User == null && !anonymous)
                         {
                             return Results.Unauthorized();
@@ -55,7 +72,7 @@ namespace ApiServer
             Map("GET", "/api/Instances/{email}/{password?}", c => store.Companies(c.Route("email"), c.BaseUrl), true);
 
             // signing in and passwords
-            Map("POST", "/token", c => store.Token(c.Text), true);
+            Map("POST", "/token", c => store.Token(c.Text, c.Company), true);
             Map("POST", "/api/Account/ForgotPassword", c => data.Accounts.Any(a => a.Email.Equals(c.Str("Email"), StringComparison.OrdinalIgnoreCase))
                 ? "Email Sent" : Json("No account has that email.", 400), true);
             Map("POST", "/api/Account/SetPasswordWithToken", c => store.SetPassword(c.Str("Token"), c.Str("NewPassword"), c.Int("GroupId")), true);
@@ -139,6 +156,9 @@ namespace ApiServer
         public JToken Body => body ??= string.IsNullOrWhiteSpace(Text) ? new JObject() : JsonConvert.DeserializeObject<JToken>(Text, Settings);
 
         public string BaseUrl => $"{Http.Request.Scheme}://{Http.Request.Host}";
+
+        /// <summary>The company whose ApiUrl the call came to.</summary>
+        public Company Company => Http.Items[typeof(Company)] as Company;
 
         public string Route(string name) => (string)Http.GetRouteValue(name);
 

@@ -146,32 +146,32 @@ namespace ApiServer
         public Company CompanyOf(Account user) => Data.Companies.First(c => c.CompanyId == user.CompanyId);
 
         /// <summary>
-        /// The company lookup: every company the email has a sign-in for, all served from this server's address.
+        /// The company lookup: every company the email has a sign-in for, each served under its own path of this server's address.
         /// </summary>
-        public object Companies(string email, string apiUrl) =>
+        public object Companies(string email, string baseUrl) =>
             Data.Accounts.Where(a => a.Email.Equals(email, StringComparison.OrdinalIgnoreCase)).Select(a => new
             {
-                CompanyOf(a).CompanyId, CompanyOf(a).CompanyName, ApiUrl = apiUrl, a.Username, a.UserGroupId, IsLoaded = false, CompanyOf(a).InstanceId,
+                CompanyOf(a).CompanyId, CompanyOf(a).CompanyName, ApiUrl = baseUrl + "/" + CompanyOf(a).InstanceId, a.Username, a.UserGroupId, IsLoaded = false, CompanyOf(a).InstanceId,
             }).ToList();
 
         /// <summary>
         /// POST /token: the password and refresh_token grants; the body is a form whatever its content type.
         /// </summary>
-        public object Token(string body)
+        public object Token(string body, Company company)
         {
             var form = QueryHelpers.ParseQuery(body);
             string Field(string key) => form.TryGetValue(key, out var v) ? v.ToString() : null;
             Account user;
             if (Field("grant_type") == "refresh_token")
             {
-                if (!refreshTokens.TryGetValue(Field("refresh_token") ?? "", out user))
+                if (!refreshTokens.TryGetValue(Field("refresh_token") ?? "", out user) || user.CompanyId != company?.CompanyId)
                 {
                     return Program.Json(new { error = "invalid_grant", error_description = "The refresh token is invalid." }, 400);
                 }
             }
             else
             {
-                user = Data.Accounts.FirstOrDefault(a => a.Username.Equals(Field("username"), StringComparison.OrdinalIgnoreCase));
+                user = Data.Accounts.FirstOrDefault(a => a.CompanyId == company?.CompanyId && a.Username.Equals(Field("username"), StringComparison.OrdinalIgnoreCase));
                 if (user == null || user.Password != Field("password"))
                 {
                     return Program.Json(new { error = "invalid_grant", error_description = "The username or password is incorrect." }, 400);
@@ -196,13 +196,13 @@ namespace ApiServer
         }
 
         /// <summary>
-        /// The account an "Authorization: bearer token" header stands for, or null.
+        /// The account an "Authorization: bearer token" header stands for at that company, or null.
         /// </summary>
-        public Account UserFor(string authorization)
+        public Account UserFor(string authorization, Company company)
         {
             var parts = (authorization ?? "").Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
-            return parts.Length == 2 && parts[0].Equals("bearer", StringComparison.OrdinalIgnoreCase)
-                && tokens.TryGetValue(parts[1].Trim(), out var token) && token.Expires > DateTimeOffset.UtcNow ? token.User : null;
+            return parts.Length == 2 && parts[0].Equals("bearer", StringComparison.OrdinalIgnoreCase) && tokens.TryGetValue(parts[1].Trim(), out var token)
+                && token.Expires > DateTimeOffset.UtcNow && token.User.CompanyId == company?.CompanyId ? token.User : null;
         }
 
         public object SetPassword(string resetToken, string newPassword, int userGroupId)
