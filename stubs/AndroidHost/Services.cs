@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using SQLite;
 using TelviVo.DataAccess.Enums;
@@ -31,11 +32,11 @@ namespace TelviVo.AndroidHost
         {
             // A second start in one process (tests) opens its own data folder and pages, as a new process would.
             if (SQLiteAndroid.Opened)
-            {
                 SQLiteDatabaseBase.Database = null;
-                IoCService.Reset();
-                Connectivity._online = true;
-            }
+            IoCService.Reset();
+            Connectivity._online = true;
+            // Messages reach only the new app (the earlier app's view models may still be alive).
+            typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
             SQLiteAndroid.DataDir = Path.GetFullPath(dataDir);
             Renderers.Register();
             DependencyService.Register<IDialogService, DialogService>();

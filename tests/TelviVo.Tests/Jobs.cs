@@ -39,7 +39,10 @@ namespace TelviVo.Tests
                 _server.StopAsync().GetAwaiter().GetResult();
             // The next test class opens its own database.
             if (SQLiteAndroid.Opened)
+            {
                 SQLiteDatabaseBase.Database = null;
+                SQLiteAndroid.Opened = false;
+            }
         }
     }
 

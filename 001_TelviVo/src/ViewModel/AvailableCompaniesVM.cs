@@ -165,7 +165,7 @@ namespace TelviVo.ViewModel
                                         }
                                     }
 
-                                    NavigationService.SetRoot(new MainPageViewModel());
+                                    NavigationService.SetRoot(new MainPageViewModel(), false);
                                 }
                                 else
                                 {
@@ -173,7 +173,7 @@ namespace TelviVo.ViewModel
 
                                     await UoW.Synchronizes.LoadDataAsync(isSync: false);
 
-                                    NavigationService.SetRoot(new MainPageViewModel());
+                                    NavigationService.SetRoot(new MainPageViewModel(), false);
                                 }
 
                                 break;

@@ -417,14 +417,14 @@ namespace TelviVo.ViewModel
                         }
 
                         // Removes Back chevron in Navigation Bar
-                        NavigationService.SetRoot(new MainPageViewModel());
+                        NavigationService.SetRoot(new MainPageViewModel(), false);
                     }
                     else
                     {
                         NotificationService.DialogService.SetTitleAndMessage("Synchronizing", "");
                         await UoW.Synchronizes.LoadDataAsync(false);
                         // Removes Back chevron in Navigation Bar
-                        NavigationService.SetRoot(new MainPageViewModel());
+                        NavigationService.SetRoot(new MainPageViewModel(), false);
                     }
                     break;
                 case LoginStatus.InvalidCredentials:
