@@ -148,6 +148,10 @@ namespace TelviVo.Tests
             Assert.DoesNotContain("Preview Survey", screen);
             Tap(host, "| About");
             Assert.Contains("\"Company | Contoso Property\"", host.Run("wait"));
+            host.Run("back");
+            // Contoso names no secondary contact.
+            Tap(host, "| Company Admin Info");
+            Assert.Contains("\"Primary Contact Name | Sam Ortiz\"", host.Run("wait"));
         }
     }
 }

@@ -34,7 +34,7 @@ namespace TelviVo.ViewModel
             CompanyAdminInfoProperties.Add(new CompanyAdminInfoItem
             {
                 Key = "Primary Contact Phone",
-                Value = companyAdminInfo.PrimaryContactPhone.ToString() ?? string.Empty
+                Value = companyAdminInfo.PrimaryContactPhone?.ToString() ?? string.Empty
             });
             CompanyAdminInfoProperties.Add(new CompanyAdminInfoItem
             {
@@ -49,7 +49,7 @@ namespace TelviVo.ViewModel
             CompanyAdminInfoProperties.Add(new CompanyAdminInfoItem
             {
                 Key = "Secondary Contact Phone",
-                Value = companyAdminInfo.SecondaryContactPhone.ToString() ?? string.Empty
+                Value = companyAdminInfo.SecondaryContactPhone?.ToString() ?? string.Empty
             });
             CompanyAdminInfoProperties.Add(new CompanyAdminInfoItem
             {
