@@ -139,7 +139,7 @@ namespace TelviVo.Tests
             Tap(host, "AlertButton \"Yes\"");
             host.Run("wait");
             Tap(host, "Contoso Property");
-            host.Run("wait");
+            Assert.Contains("East Warehouse", Card(host.Run("wait"), "My Location"));
             host.Close();
 
             host = Start(dataDir);

@@ -240,8 +240,9 @@ namespace TelviVo.ViewModel
 
                             Device.BeginInvokeOnMainThread(NavigationService.HideSidebarMenu);
 
-                            // Pops to root before the root is replaced with the login page.
-                            await NavigationService.PopToRootAsync();
+                            // Pops to root before the root is replaced with the login page; the cached pages
+                            // go, so the next sign-in builds its own landing page and menu.
+                            await NavigationService.PopToRootAsync(true);
                             NavigationService.SetRoot(new LoginPageViewModel());
                         }
                     }
@@ -307,7 +308,8 @@ namespace TelviVo.ViewModel
                             {
                                 Device.BeginInvokeOnMainThread(() =>
                                 {
-                                    NavigationService.PopToRootAsync();
+                                    // The cached pages go, so the company chosen builds its own landing page and menu.
+                                    NavigationService.PopToRootAsync(true);
                                     NavigationService.SetRoot(new AvailableCompaniesVM(instances));
                                 });
                                 return;
