@@ -31,12 +31,16 @@ namespace TelviVo.AndroidHost
         public static Host Start(string dataDir)
         {
             // A second start in one process (tests) opens its own data folder and pages, as a new process would.
-            if (SQLiteAndroid.Opened)
-                SQLiteDatabaseBase.Database = null;
-            IoCService.Reset();
-            Connectivity._online = true;
-            // Messages reach only the new app (the earlier app's view models may still be alive).
-            typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            if (Current != null)
+            {
+                // A test class's end may have closed it already, for the next class to open its own.
+                if (SQLiteAndroid.IsOpen)
+                    SQLiteDatabaseBase.Database = null;
+                IoCService.Reset();
+                Connectivity._online = true;
+                // Messages reach only the new app (the earlier app's view models may still be alive).
+                typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            }
             SQLiteAndroid.DataDir = Path.GetFullPath(dataDir);
             Renderers.Register();
             DependencyService.Register<IDialogService, DialogService>();
@@ -166,13 +170,15 @@ namespace TelviVo.AndroidHost
     public class SQLiteAndroid : ISQLite
     {
         public static string DataDir;
-        public static bool Opened;
+        static SQLiteConnection _connection;
+
+        /// <summary>Whether the connection last handed out is still open (closing it clears its handle).</summary>
+        public static bool IsOpen => _connection?.Handle != null;
 
         public SQLiteConnection GetConnection()
         {
-            Opened = true;
             ImageRepository.ImagePath = Directory.CreateDirectory(Path.Combine(DataDir, "Pictures")).FullName;
-            return new SQLiteConnection(Path.Combine(DataDir, "SiteTools.db"),
+            return _connection = new SQLiteConnection(Path.Combine(DataDir, "SiteTools.db"),
                 SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.SharedCache);
         }
     }
