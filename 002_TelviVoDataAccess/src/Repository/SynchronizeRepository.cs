@@ -43,8 +43,8 @@ namespace TelviVo.DataAccess.Repository
                         // GlobalSetting
                         UoW.GlobalSettings.LoadGlobalSettings();
 
-                        // CompanyAdminInfo
-                        UoW.CompanyAdminInfo.LoadCompanyAdminInfo();
+                        // CompanyAdminInfo (in before the side menu is built, which looks once whether there is any)
+                        UoW.CompanyAdminInfo.LoadCompanyAdminInfo().Wait();
 
                         // Modules
                         UoW.Modules.LoadUserModulePermissions();
