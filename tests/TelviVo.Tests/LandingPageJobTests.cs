@@ -106,7 +106,7 @@ namespace TelviVo.Tests
             var screen = SignIn(host, "ben@example.com", "Passw0rd!");
 
             var gear = Regex.Match(Card(screen, "Recent Locations"), "\\[(\\d+)\\][^\n]*ic_settings").Groups[1].Value;
-            screen = host.Run("tap " + gear);
+            host.Run("tap " + gear);
             screen = host.Run("wait");
             Assert.StartsWith("== LandingPageSettingsPage", screen);
             host.Run($"tap {int.Parse(Number(host, "Display Recent Locations")) + 1}");
