@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using SQLite;
 using TelviVo.DataAccess.Enums;
@@ -37,6 +38,8 @@ namespace TelviVo.AndroidHost
                     SQLiteDatabaseBase.Database = null;
                 IoCService.Reset();
                 Connectivity._online = true;
+                // Messages reach only the new app (the earlier app's view models may still be alive).
+                typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
             }
             SQLiteAndroid.DataDir = Path.GetFullPath(dataDir);
             Renderers.Register();

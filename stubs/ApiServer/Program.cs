@@ -36,6 +36,23 @@ namespace ApiServer
             var app = builder.Build();
             var data = store.Data;
 
+            // Each company's web API is served under its own path, the ApiUrl the lookup answers for it ("/nwf-01/token"):
+            // the path names the company (so /token and the bearer tokens are that company's) and comes off before the routes.
+            app.Use((http, next) =>
+            {
+                foreach (var company in data.Companies)
+                {
+                    if (http.Request.Path.StartsWithSegments("/" + company.InstanceId, out var rest))
+                    {
+                        http.Items[typeof(Company)] = company;
+                        http.Request.PathBase = "/" + company.InstanceId;
+                        http.Request.Path = rest;
+                    }
+                }
+                return next(http);
+            });
+            app.UseRouting();
+
             // Every call but the anonymous ones needs "Authorization: bearer <token>"; calls run one at a time on the data.
             void Map(string verb, string pattern, Func<Call, object> handler, bool anonymous = false)
             {
@@ -44,7 +61,7 @@ namespace ApiServer
                     var call = new Call { Http = http, Text = await new StreamReader(http.Request.Body).ReadToEndAsync() };
                     lock (store)
                     {
-                        call.User = store.UserFor(http.Request.Headers.Authorization);
+                        call.User = store.UserFor(http.Request.Headers.Authorization, call.Company);
                         if (call.User == null && !anonymous)
                         {
                             return Results.Unauthorized();
@@ -59,7 +76,7 @@ namespace ApiServer
             Map("GET", "/api/Instances/{email}/{password?}", c => store.Companies(c.Route("email"), c.BaseUrl), true);
 
             // signing in and passwords
-            Map("POST", "/token", c => store.Token(c.Text), true);
+            Map("POST", "/token", c => store.Token(c.Text, c.Company), true);
             Map("POST", "/api/Account/ForgotPassword", c => store.ForgotPassword(c.Str("Email")), true);
             Map("POST", "/api/Account/SetPasswordWithToken", c => store.SetPassword(c.Str("Token"), c.Str("NewPassword"), c.Int("GroupId")), true);
             Map("POST", "/api/User/ValidatePasswordComplexity/{id}", c => c.Id() == c.User.UserGroupId
@@ -164,6 +181,9 @@ namespace ApiServer
         public JToken Body => body ??= string.IsNullOrWhiteSpace(Text) ? new JObject() : JsonConvert.DeserializeObject<JToken>(Text, Settings);
 
         public string BaseUrl => $"{Http.Request.Scheme}://{Http.Request.Host}";
+
+        /// <summary>The company whose ApiUrl the call came to.</summary>
+        public Company Company => Http.Items[typeof(Company)] as Company;
 
         public string Route(string name) => (string)Http.GetRouteValue(name);
 
