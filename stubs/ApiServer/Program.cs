@@ -77,7 +77,7 @@ namespace ApiServer
 
             // signing in and passwords
             Map("POST", "/token", c => store.Token(c.Text, c.Company), true);
-            Map("POST", "/api/Account/ForgotPassword", c => store.ForgotPassword(c.Str("Email")), true);
+            Map("POST", "/api/Account/ForgotPassword", c => store.ForgotPassword(c.Str("Email"), c.Company), true);
             Map("POST", "/api/Account/SetPasswordWithToken", c => store.SetPassword(c.Str("Token"), c.Str("NewPassword"), c.Int("GroupId")), true);
             Map("POST", "/api/User/ValidatePasswordComplexity/{id}", c => c.Id() == c.User.UserGroupId
                 ? store.ChangePassword(c.User, c.Str("CurrentPassword"), c.Str("Password"), c.Str("ConfirmPassword")) : Json("Failed: not your account.", 403));

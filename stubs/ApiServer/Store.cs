@@ -227,11 +227,11 @@ namespace ApiServer
             System.Text.RegularExpressions.Regex.IsMatch(password ?? "", "^(?=.*[A-Z])(?=.*[0-9])(?=.*[a-z]).{8,}$");
 
         /// <summary>
-        /// Forgot password: each sign-in of the email gets a reset token, and the email that carries it is recorded.
+        /// Forgot password: the email's sign-in to the company asked (each one when none is named) gets a reset token, and the email that carries it is recorded.
         /// </summary>
-        public object ForgotPassword(string email)
+        public object ForgotPassword(string email, Company company)
         {
-            var users = Data.Accounts.Where(a => a.Email.Equals(email, StringComparison.OrdinalIgnoreCase)).ToList();
+            var users = Data.Accounts.Where(a => a.Email.Equals(email, StringComparison.OrdinalIgnoreCase) && (company == null || a.CompanyId == company.CompanyId)).ToList();
             if (users.Count == 0)
             {
                 return Program.Json("No account has that email.", 400);

@@ -36,7 +36,9 @@ namespace TelviVo.Tests
             Assert.StartsWith("== SelectCompany", SubmitForgotPassword(host, "anna@example.com"));
             Tap(host, "Contoso Property");
             Assert.Contains("-- alert \"Email Sent\" \"An email was sent to anna@example.com", host.Run("wait"));
-            Assert.Contains(_fixture.Store.Data.PasswordResets, r => (string)r["Token"] == Account("anna@example.com").ResetToken);
+            // The reset is the chosen company's sign-in only.
+            var reset = Assert.Single(_fixture.Store.Data.PasswordResets, r => (string)r["Email"] == "anna@example.com");
+            Assert.Equal(_fixture.Store.Data.Accounts.Single(a => a.Email == "anna@example.com" && a.CompanyId == 2).ResetToken, (string)reset["Token"]);
         }
 
         [Fact]
