@@ -1,9 +1,11 @@
 // Stand-in for 005's custom renderers, on the text screen: IconLabel and IconButton show their icon (by name, as the
-// glyph means nothing in text), HiddenDatePicker and HiddenTimePicker show their dialog while IsDisplayed is true, a
-// map shows its pins (a tap on one is a tap on its marker).
+// glyph means nothing in text), the signature pad takes strokes as typed points, HiddenDatePicker and HiddenTimePicker
+// show their dialog while IsDisplayed is true, a map shows its pins (a tap on one is a tap on its marker).
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using SignaturePad.Forms;
 using TelviVo.CustomControls;
 using Xamarin.Forms;
 
@@ -25,6 +27,15 @@ namespace TelviVo.AndroidHost
             {
                 var icon = (e as IconLabel)?.GetValue(IconLabel.IconProperty) ?? (e as IconButton)?.GetValue(IconButton.IconProperty);
                 return icon != null && names.TryGetValue(icon, out var name) ? name : text(e);
+            };
+
+            // The signature pad: typing "x,y x,y ..." draws a stroke through those points; a tap is its clear link.
+            TextScreen.Renderers[typeof(SignaturePadView)] = (screen, e) =>
+            {
+                var pad = (SignaturePadView)e;
+                screen.Add(pad, pad.CaptionText, pad.Strokes.Count() + " strokes", () => pad.Strokes = null,
+                    s => pad.Strokes = pad.Strokes.Append(s.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(ToPoint)));
+                return true;
             };
 
             // The picked value is written, then the dialog's dismissal sets IsDisplayed back to false.
@@ -56,6 +67,12 @@ namespace TelviVo.AndroidHost
                     screen.Add(pin, pin.Label, null, pin.SendMarkerClick);
                 return true;
             };
+        }
+
+        static Point ToPoint(string xy)
+        {
+            var p = xy.Split(',');
+            return new Point(double.Parse(p[0], CultureInfo.InvariantCulture), double.Parse(p[1], CultureInfo.InvariantCulture));
         }
     }
 }

@@ -575,11 +575,15 @@ namespace TelviVo.ViewModel
             }
         }
 
+        /// <summary>
+        /// A table repeater (sub survey) shows its button to show or hide the sub-survey questions
+        /// it adds, hidden at first.
+        /// </summary>
         public override bool HasAdditionalQuestions
         {
             get
             {
-                return QuestionType == QuestionType.Select
+                return (QuestionType == QuestionType.Select || QuestionType == QuestionType.SubSurvey)
                        && QuestionDto.SubSurveyId != null;
             }
         }
@@ -676,6 +680,13 @@ namespace TelviVo.ViewModel
         {
             set
             {
+                // Like the getter, only a phone question takes the text: the phone entry is bound
+                // to the next question for a moment when the page moves on.
+                if (QuestionType != QuestionType.Phone)
+                {
+                    return;
+                }
+
                 _phoneNumberText = value;
                 if (_phoneNumberText != null)
                 {
