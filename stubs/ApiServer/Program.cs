@@ -168,6 +168,9 @@ namespace ApiServer
             });
             Map("POST", "/api/Files/Upload", c => store.Upload(c.User, c.Http.Request.ReadFormAsync().Result.Files["image"], c.Http.Request.Headers));
 
+            // preview surveys (job 10, admins): the module's surveys changed since they were last published
+            Map("GET", "/api/Survey/tablet/GetModified/{id}", c => c.User.IsAdmin ? V(store.ModifiedSurveys(c.User, c.Id())) : Json("Preview is for admins.", 403));
+
             // work orders: the Galralin customer lookup and work orders; SI7 (token or REST calls, as the company is configured)
             Map("POST", "/api/Sevice/Get", c => store.GalralinTasks(c.User, c.Str("CustomerNumber")));
             Map("POST", "/api/Sevice", c => store.GalralinWorkOrder(c.User, (JObject)c.Body));

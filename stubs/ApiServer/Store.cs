@@ -394,6 +394,21 @@ namespace ApiServer
 
         #endregion
 
+        #region preview surveys
+
+        /// <summary>
+        /// MobileSurveyDisplayDTO rows of the module's master surveys (the rows without a MasterSurveyId, the copy admins
+        /// edit) changed since their newest version was published, or never published.
+        /// </summary>
+        public List<object> ModifiedSurveys(Account user, int moduleId) =>
+            Modules(user).Where(m => I(m["Module"], "ModuleId") == moduleId).SelectMany(m => m["Module"]["ModuleSurveys"] ?? new JArray())
+                .Select(link => Data.Surveys.FirstOrDefault(s => I(s, "SurveyId") == I(link, "SurveyId") && I(s, "MasterSurveyId") == 0))
+                .Where(master => master != null && When(master, "Modified") > Data.Surveys.Where(s => I(s, "MasterSurveyId") == I(master, "SurveyId"))
+                    .Select(s => When(s, "Created")).DefaultIfEmpty(DateTimeOffset.MinValue).Max())
+                .Select(master => (object)new { SurveyId = I(master, "SurveyId"), Name = (string)master["Name"] }).ToList();
+
+        #endregion
+
         #region survey instances (surveys on a record)
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace TelviVo.Tests
     /// </summary>
     public class ApiServerFixture : IDisposable
     {
-        readonly WebApplication _server = ApiServer.Program.Build(new string[0]);
+        WebApplication _server = ApiServer.Program.Build(new string[0]);
         readonly bool _started;
 
         /// <summary>What the server holds (what the app sent it).</summary>
@@ -32,6 +32,12 @@ namespace TelviVo.Tests
                 // One started by hand already listens on the lookup address.
             }
         }
+
+        /// <summary>The server goes down: calls to it fail until Start.</summary>
+        public void Stop() => _server.StopAsync().GetAwaiter().GetResult();
+
+        /// <summary>The server comes back, holding its seed again (the stand-in keeps its data in memory).</summary>
+        public void Start() => (_server = ApiServer.Program.Build(new string[0])).StartAsync().GetAwaiter().GetResult();
 
         public void Dispose()
         {

@@ -103,9 +103,9 @@ namespace TelviVo.DataAccess.Repository
 							return null;
 						}
 						// The flag is persisted before the network call so other readers of the
-						// table also see the record as in flight. On an exception, the catch only
-						// clears it in memory and never saves it. If the server rejects the save
-						// without throwing, the flag stays true in the store.
+						// table also see the record as in flight. On an exception, the catch clears
+						// it again. If the server rejects the save without throwing, the flag stays
+						// true in the store.
 						localSurveyInstance.IsUploading = true;
 						SqlUoW.SurveyInstances.Update(localSurveyInstance);
 						var localSurveyInstanceDto = JsonConvert.DeserializeObject<SurveyInstanceHydrateDTO>(localSurveyInstance.Data);
@@ -180,6 +180,7 @@ namespace TelviVo.DataAccess.Repository
 				if (localSurveyInstance != null)
 				{
 					localSurveyInstance.IsUploading = false;
+					SqlUoW.SurveyInstances.Update(localSurveyInstance);
 				}
 				UoW.Logs.LogMessage(new LogDTO { Message = "Exception in SurveyInstance Repository : SaveSurveyInstanceToAPI", Ex = ex });
 			}
