@@ -26,6 +26,7 @@ namespace TelviVo.Tests
             Tap(host, "| Preview Survey");
             Assert.Contains("No Surveys Found for Previewing", host.Run("wait"));
             host.Run($"pick {Number(host, "BindablePicker")} 0");
+            host.Run("wait");
             Tap(host, "StackLayout \"Safety Check\"");
             Assert.StartsWith("== QuestionGroupListPage \"Preview Survey - Safety Check\"", host.Run("wait"));
             Tap(host, "Safety");
@@ -83,8 +84,10 @@ namespace TelviVo.Tests
 
             Tap(host, "| Survey Manager");
             host.Run("wait");
-            Assert.Contains("Site Visit | Modified", Tap(host, "North Depot | 1"));
-            Assert.Contains("Survey Uploaded on", Tap(host, "ic_file_upload"));
+            Tap(host, "North Depot | 1");
+            Assert.Contains("Survey Not Uploaded", host.Run("wait"));
+            Tap(host, "ic_file_upload");
+            Assert.Contains("Survey Uploaded on", host.Run("wait"));
             var instance = Assert.Single(_fixture.Store.Data.SurveyInstances, i => (int)i["SurveyId"] == 37001);
             Assert.Equal(1002, (int)instance["ModuleContentId"]);
 
