@@ -51,17 +51,7 @@ namespace TelviVo.Tests
             Assert.Contains("MultiLineLabel \"New\"", screen);
             Assert.Matches("Label \"AHU-01\"\n\\[\\d+\\] Grid \"Survey: \\| Equipment Check", screen);
             Assert.Matches("Label \"Harbor Office\"\n\\[\\d+\\] Grid \"Survey: \\| Site Inspection", screen);
-            Tap(host, "Site Inspection");
-            host.Run("wait");
-            Tap(host, "ViewCell \"General\"");
-            host.Run("wait");
-            Type(host, "Answer Here Text", "Sunny");
-            Tap(host, "Button \"Done\"");
-            host.Run("wait");
-            // Leaving the uploaded survey with its required answers in offers to complete it.
-            Assert.Contains("-- alert \"Complete Survey\"", host.Run("back"));
-            Tap(host, "AlertButton \"Cancel\"");
-            Assert.Contains("Site Inspection | Modified: | ", host.Run("wait"));
+            Assert.Contains("Site Inspection | Modified: | ", AnswerInAssessment(host, "Site Inspection", "General", "Sunny"));
 
             Assert.Contains("You are able to complete this Assessment", host.Run("back"));
             Tap(host, "Ok");
@@ -70,6 +60,7 @@ namespace TelviVo.Tests
             Assert.Equal(51, (int)instance["AssessmentId"]);
             Assert.NotNull((string)instance["Completed"]);
             Assert.Equal(12, (int)instance["CompletedByUserId"]);
+            Assert.Contains(_fixture.Store.Data.SurveyInstances, s => (int?)s["AssessmentInstanceId"] == (int)instance["AssessmentInstanceId"] && (int)s["SurveyId"] == 101);
             // The device keeps the instance once, completed as the server holds it.
             var local = LocalInstance(1001);
             Assert.Equal((int)instance["AssessmentInstanceId"], local.AssessmentInstanceId);

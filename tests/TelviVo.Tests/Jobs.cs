@@ -95,6 +95,24 @@ namespace TelviVo.Tests
             return host;
         }
 
+        /// <summary>
+        /// On an assessment's page: a row's survey opened, a text answer given in one of its question groups, and the
+        /// survey left open (leaving it with its required answers in offers to complete it).
+        /// </summary>
+        public static string AnswerInAssessment(Host host, string survey, string group, string text)
+        {
+            Tap(host, survey);
+            host.Run("wait");
+            Tap(host, $"ViewCell \"{group}\"");
+            host.Run("wait");
+            Type(host, "Answer Here Text", text);
+            Tap(host, "Button \"Done\"");
+            host.Run("wait");
+            Assert.Contains("-- alert \"Complete Survey\"", host.Run("back"));
+            Tap(host, "AlertButton \"Cancel\"");
+            return host.Run("wait");
+        }
+
         public static void AssertLanded(string screen)
         {
             Assert.StartsWith("== LandingPage", screen);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using TelviVo.AndroidHost;
@@ -104,6 +105,67 @@ namespace TelviVo.Tests
             Tap(host, "Yes");
             AssertLanded(host.Run("wait"));
             Assert.True(host.Platform.Invoke(() => SqlUoW.Users.GetLastSyncDateForUser()) > lastSync);
+        }
+
+        [Fact]
+        public void ACompletedSurveyWithAPictureAndAnAssessmentWithItsSurveyTakenOfflineGoUpAtTheSync()
+        {
+            var photo = Path.Combine(Directory.CreateDirectory(NewDataDir()).FullName, "photo.png");
+            File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"));
+            Environment.SetEnvironmentVariable("TELVIVO_PICTURE", photo);
+            var host = SignedIn();
+            Tap(host, "\"North Depot\"");
+            host.Run("wait");
+            Tap(host, "Tab \"Surveys\"");
+            host.Run("wait");
+
+            host.Run("network off");
+            Tap(host, "Site Inspection");
+            Tap(host, "+ New Survey");
+            host.Run("wait");
+            Tap(host, "General");
+            host.Run("wait");
+            Type(host, "Answer Here Text", "Rainy");
+            Tap(host, "Button \"Done\"");
+            host.Run("wait");
+            Tap(host, "Evidence");
+            host.Run("wait");
+            Tap(host, "Take Picture");
+            Tap(host, "Button \"Done\"");
+            host.Run("wait");
+            Tap(host, "StackLayout \"Complete\"");
+            Tap(host, "AlertButton \"Complete\"");
+            host.Run("wait");
+
+            Tap(host, "Annual Site Review | 2");
+            host.Run("wait");
+            Tap(host, "ic_add_circle");
+            host.Run("wait");
+            AnswerInAssessment(host, "Equipment Check", "Check", "Belt worn");
+            Assert.Contains("You are able to complete this Assessment", host.Run("back"));
+            Tap(host, "AlertButton \"Ok\"");
+            host.Run("wait");
+            // Taken offline, neither instance has reached the server (the seed's one is on Harbor Office).
+            var data = _fixture.Store.Data;
+            lock (_fixture.Store)
+                Assert.DoesNotContain(data.SurveyInstances, s => (int)s["ModuleContentId"] != 1001);
+
+            host.Run("network on");
+            host.Run("wait");
+            lock (_fixture.Store)
+            {
+                var survey = Assert.Single(data.SurveyInstances, s => (int)s["ModuleContentId"] == 1002);
+                Assert.Equal(101, (int)survey["SurveyId"]);
+                Assert.NotNull((string)survey["Completed"]);
+                Assert.Equal("Rainy", (string)survey.SelectToken("AnswerContents[*].AnswerContentVarchars[0].Value"));
+                Assert.Equal((int)Assert.Single(data.Documents)["DocumentId"], (int)survey.SelectToken("AnswerContents[?(@.MasterQuestionId == 14)].AnswerContentDocuments[0].Value"));
+
+                var inAssessment = Assert.Single(data.SurveyInstances, s => (int)s["SurveyId"] == 201);
+                var assessment = Assert.Single(data.AssessmentInstances, i => (int)i["AssessmentInstanceId"] == (int?)inAssessment["AssessmentInstanceId"]);
+                Assert.Equal(1002, (int)assessment["ModuleContentId"]);
+                Assert.NotNull((string)assessment["Completed"]);
+                Assert.Equal("Belt worn", (string)inAssessment.SelectToken("AnswerContents[*].AnswerContentVarchars[0].Value"));
+            }
         }
 
         [Fact]

@@ -48,7 +48,7 @@ namespace TelviVo.DataAccess.Interfaces
         /// Sends assessment instances and their survey instances together so the server receives
         /// both sides.
         /// </summary>
-        void UploadAssessmentInstancesAndAssessmentSurveyInstances();
+        Task UploadAssessmentInstancesAndAssessmentSurveyInstances();
         bool Complete(int assessmentInstanceId);
 
         void UpdateAssessmentInstanceModifiedDate(int assessmentInstanceId, System.DateTimeOffset modifiedDate);

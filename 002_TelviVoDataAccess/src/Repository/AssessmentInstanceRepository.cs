@@ -245,10 +245,10 @@ namespace TelviVo.DataAccess.Repository
         }
 
         /// <summary>
-        /// Runs as async void, so callers cannot await it and exceptions escaping here are not seen
-        /// by them.
+        /// The sync waits for it, so its survey instances are saved (and no longer marked for sync)
+        /// before the completed survey instances are read for their own upload.
         /// </summary>
-        public async void UploadAssessmentInstancesAndAssessmentSurveyInstances()
+        public async Task UploadAssessmentInstancesAndAssessmentSurveyInstances()
 		{
 			var assessmentInstances = SqlUoW.AssessmentInstances.GetForUpload<AssessmentInstance>();
 			// Get the assessment Instances and make sure are updated in the SQL Cache

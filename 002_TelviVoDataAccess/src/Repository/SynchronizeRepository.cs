@@ -141,7 +141,7 @@ namespace TelviVo.DataAccess.Repository
 
                         UoW.Bookmarks.SynchronizeBookmarks();
                         UoW.Logs.UploadLogs();
-                        UoW.AssessmentInstances.UploadAssessmentInstancesAndAssessmentSurveyInstances();
+                        Task.Run(() => UoW.AssessmentInstances.UploadAssessmentInstancesAndAssessmentSurveyInstances()).Wait();
                         UoW.SurveyInstances.UploadCompletedSurveyInstance();
                         UoW.Feedbacks.UploadFeedback();
                         UoW.RecentModuleContents.UploadRecentLocation();
