@@ -680,13 +680,6 @@ namespace TelviVo.ViewModel
         {
             set
             {
-                // Like the getter, only a phone question takes the text: the phone entry is bound
-                // to the next question for a moment when the page moves on.
-                if (QuestionType != QuestionType.Phone)
-                {
-                    return;
-                }
-
                 _phoneNumberText = value;
                 if (_phoneNumberText != null)
                 {
