@@ -123,7 +123,7 @@ namespace ApiServer
                 data.Bookmarks.RemoveAll(b => I(b, "BookmarkId") == c.Id() && I(b, "UserGroupId") == c.User.UserGroupId) > 0 ? Results.NoContent() : null);
 
             // assessments, surveys, reports
-            Map("GET", "/api/Assessment/GetUserAssessments", c => V(data.Assessments.Select(store.HydratedAssessment)));
+            Map("GET", "/api/Assessment/GetAssessmentsWithAssessmentInstanceCount", c => V(store.Assessments(c.User).Select(store.HydratedAssessment)));
             Map("POST", "/api/AssessmentInstance/Tablet/GetLastCompletedAndActive", c => V(LastCompletedAndActive(data.AssessmentInstances,
                 i => store.MasterOfAssessment(I(i, "AssessmentId")), c.Ints("masterAssessmentIds"), c.Ints("moduleContentIds"))
                 .Select(i => store.AssessmentContent(c.User, i)).Where(i => i != null)));
@@ -136,7 +136,7 @@ namespace ApiServer
                 .AssessmentInstances(c.User, c.Id("master"), c.Id("moduleContentId"), c.Route("completed")).Skip((Math.Max(c.Id("page"), 1) - 1) * c.Id("size")).Take(c.Id("size"))));
             Map("POST", "/api/odata/AssessmentInstances", c => store.AddAssessmentInstance(c.User, (JObject)c.Body));
             Map("GET", "/api/AssessmentInstance/{id:int}/Summary", c => store.AssessmentInstance(c.User, c.Id()) is JObject i ? store.AssessmentContent(c.User, i) : null);
-            Map("POST", "/api/AssessmentInstance/{id:int}/Complete", c => store.CompleteAssessmentInstance(c.User, c.Id()));
+            Map("POST", "/api/AssessmentInstance/{id:int}/", c => store.CompleteAssessmentInstance(c.User, c.Id()));
             Map("POST", "/api/AssessmentInstance/{id:int}/UpdateModifiedDate", c => store.AssessmentInstance(c.User, c.Id()) is JObject i
                 ? i["Modified"] = c.Str("modifiedDate") ?? Now : null);
 

@@ -379,6 +379,15 @@ namespace ApiServer
             return copy;
         }
 
+        /// <summary>
+        /// The assessments whose top module the user can read.
+        /// </summary>
+        public IEnumerable<JObject> Assessments(Account user)
+        {
+            var modules = Modules(user).Select(m => I(m["Module"], "ModuleId")).ToHashSet();
+            return Data.Assessments.Where(a => (a["Assessment"]["ModuleModuleAssessments"] ?? new JArray()).Any(m => modules.Contains(I(m, "ModuleId"))));
+        }
+
         public int MasterOfAssessment(int assessmentId) =>
             Data.Assessments.Select(a => a["Assessment"]).Where(a => I(a, "AssessmentId") == assessmentId).Select(a => (int?)a["MasterAssessmentId"]).FirstOrDefault() ?? assessmentId;
 

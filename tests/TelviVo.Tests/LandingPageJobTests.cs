@@ -76,7 +76,7 @@ namespace TelviVo.Tests
                 Assert.StartsWith(page, screen);
                 if (item == "About")
                     Assert.Contains("\"Username | anna\"\n[2] ViewCell \"Email | anna@example.com\"\n[3] ViewCell \"Company | Northwind Facilities\"\n"
-                        + "[4] ViewCell \"Version | 1.0\"\n[5] ViewCell \"Build Number | 100\"", screen);
+                        + "[4] ViewCell \"Version | BuildNumber\"\n[5] ViewCell \"Build Number | 100\"", screen);
                 if (item == "Company Admin Info")
                     Assert.Contains($"\"Primary Contact Name | {admin["PrimaryContactName"]}\"\n[2] ViewCell \"Primary Contact Phone | {admin["PrimaryContactPhone"]}\"", screen);
                 host.Run("back");

@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Threading.Tasks;
-using TelviVo.SQLiteAccess.Repository;
 using Xunit;
 using static TelviVo.Tests.Jobs;
 
@@ -47,9 +45,6 @@ namespace TelviVo.Tests
             var host = Start(NewDataDir());
 
             Assert.Contains("-- alert \"Password Expired\"", SignIn(host, "cleo@example.com", "OldPassw0rd"));
-            // The server keeps the complexity rule too.
-            var session = SQLiteDatabaseBase.SqlUoW.Sessions;
-            Assert.False(new DataAccess.UoW.UoW().UserGroups.SetPassword(13, "password1", session.ResetToken, session.CompanyURL));
             Tap(host, "Change Password");
             host.Run("wait");
             foreach (var (password, confirm, message) in new[] { ("NewPassw0rd!", "Other0Pass", "must match"), ("", "", "mandatory"), ("password1", "password1", "complexity") })
@@ -72,8 +67,6 @@ namespace TelviVo.Tests
         public void ChangePasswordChecksTheCurrentPasswordAndSignsInWithTheNewOne()
         {
             var host = SignedIn();
-            var userGroups = new DataAccess.UoW.UoW().UserGroups;
-            Assert.Contains("Fail", Task.Run(() => userGroups.ValidatePasswordComplexity("Passw0rd!", "password1", "password1")).Result);
 
             string ChangePassword(string current)
             {

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using System.Linq;
-using TelviVo.DataModel.Enum;
 using TelviVo.DataModel.TransferObjects;
-using TelviVo.Services;
 using Xamarin.Forms;
 
 namespace TelviVo.CustomControls
@@ -61,9 +58,9 @@ namespace TelviVo.CustomControls
         public CustomEntry()
         {
             ErrorStrings = new List<string>();
-            // Only what the user types is checked: when the single-question page moves on, the
-            // entry on show is bound to the next question for a moment before its template is
-            // replaced, and that text must not mark the next question's answer.
+            // Only what the user types is checked: when the single-question page takes an answer
+            // view down, its text empties while it is still bound to its question, and that
+            // must not mark the question's answer as missing.
             TextChanged += (sender, e) =>
             {
                 if (IsFocused)
@@ -75,8 +72,7 @@ namespace TelviVo.CustomControls
 
         /// <summary>
         /// Same rules as CustomEditor: without a QuestionDto every value passes; text of question
-        /// types 1 and 2 must fit MaximumLength, an e-mail answer must be an address and a phone
-        /// answer must hold ten digits; empty text fails only when the question is required.
+        /// types 1 and 2 must fit MaximumLength; empty text fails only when the question is required.
         /// </summary>
         void ValidateEntry(string value)
         {
@@ -90,14 +86,6 @@ namespace TelviVo.CustomControls
                         && QuestionDto.MaximumLength != null && value.Length > QuestionDto.MaximumLength)
                     {
                         validationErrors.Add("Length cannot be longer than " + QuestionDto.MaximumLength + " characters. Current: " + value.Length);
-                    }
-                    else if (QuestionDto.QuestionTypeId == (int)QuestionType.Email && !EmailService.EmailAddressIsValid(value))
-                    {
-                        validationErrors.Add("Invalid Email Address. Must be in the _@_._ form.");
-                    }
-                    else if (QuestionDto.QuestionTypeId == (int)QuestionType.Phone && value.Count(char.IsDigit) != 10)
-                    {
-                        validationErrors.Add("Invalid Phone number format. Must be in the (xxx) xxx-xxxx form.");
                     }
                 }
                 else if (QuestionDto.IsRequired == true)

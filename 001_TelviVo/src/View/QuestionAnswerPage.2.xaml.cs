@@ -52,12 +52,18 @@ namespace TelviVo.View
                     return new DataTemplate(CreateDateTimeTemplateContent);
                 case QuestionType.Time:
                     return CreateDateTimeTemplate();
-                case QuestionType.Select when question.QuestionDisplayType == QuestionDisplayType.DropdownBox:
-                    return new DataTemplate(new DropDownListTemplate { root = this }.LoadDataTemplate);
-                case QuestionType.Select when question.QuestionDisplayType == QuestionDisplayType.RadioButtons:
-                    return new DataTemplate(new RadioListTemplate { root = this }.LoadDataTemplate);
-                case QuestionType.Select when question.QuestionDisplayType == QuestionDisplayType.MultiSelectCheckboxes:
-                    return new DataTemplate(new SelectionListTemplate { root = this }.LoadDataTemplate);
+                case QuestionType.Select:
+                    switch (question.QuestionDisplayType)
+                    {
+                        case QuestionDisplayType.DropdownBox:
+                            return new DataTemplate(new DropDownListTemplate { root = this }.LoadDataTemplate);
+                        case QuestionDisplayType.RadioButtons:
+                            return new DataTemplate(new RadioListTemplate { root = this }.LoadDataTemplate);
+                        case QuestionDisplayType.MultiSelectCheckboxes:
+                            return new DataTemplate(new SelectionListTemplate { root = this }.LoadDataTemplate);
+                        default:
+                            return null;
+                    }
                 case QuestionType.Image:
                     return new DataTemplate(CreateImageAnswerView);
                 case QuestionType.Phone:

@@ -12,6 +12,8 @@ using TelviVo.DataModel.Entities;
 using TelviVo.DataAccess.Utilities;
 using Microsoft.AppCenter.Crashes;
 using TelviVo.DataModel.Enum;
+using Bookmark = TelviVo.SQLiteAccess.Tables.Bookmark;
+using GlobalSetting = TelviVo.SQLiteAccess.Tables.GlobalSetting;
 
 namespace TelviVo.ViewModel
 {
@@ -38,7 +40,7 @@ namespace TelviVo.ViewModel
 
         public string Message { get; set; }
 
-        TelviVo.SQLiteAccess.Tables.Bookmark _bookmark;
+        Bookmark _bookmark;
 
         bool _isFavorite;
         public bool IsFavorite
@@ -81,7 +83,7 @@ namespace TelviVo.ViewModel
             // alongside panel building and the constructor does not wait for it.
             Task.Run(() =>
             {
-                TelviVo.SQLiteAccess.Tables.GlobalSetting LocationModuleId = SqlUoW.GlobalSettings.GetGlobalSettingByName("Location ModuleId");
+                GlobalSetting LocationModuleId = SqlUoW.GlobalSettings.GetGlobalSettingByName("Location ModuleId");
 
                 // The "Location ModuleId" setting must hold an integer; only records of that
                 // module are logged as recent locations.

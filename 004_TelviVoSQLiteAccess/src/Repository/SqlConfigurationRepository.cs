@@ -3,6 +3,7 @@ using TelviVo.SQLiteAccess.Interface;
 using TelviVo.SQLiteAccess.Tables;
 using System;
 using System.Linq;
+using UnitOfDistance = TelviVo.DataModel.Enum.UnitDistance;
 
 namespace TelviVo.SQLiteAccess.Repository
 {
@@ -80,13 +81,13 @@ namespace TelviVo.SQLiteAccess.Repository
                   SearchIsVisible = true,
                   RecentLocationIsVisible = true,
                   PlacesNearMeDistance = 15,
-                  PlacesNearMeUnitOfDistance = (int)TelviVo.DataModel.Enum.UnitDistance.Miles
+                  PlacesNearMeUnitOfDistance = (int)UnitOfDistance.Miles
                 });
               }
               else if (config.PlacesNearMeDistance == 0)
               {
                 config.PlacesNearMeDistance = 15;
-                config.PlacesNearMeUnitOfDistance = (int)TelviVo.DataModel.Enum.UnitDistance.Miles;
+                config.PlacesNearMeUnitOfDistance = (int)UnitOfDistance.Miles;
                 Update(config);
               }
             }

@@ -6,6 +6,7 @@ using TelviVo.SQLiteAccess.Interface;
 using TelviVo.SQLiteAccess.Tables;
 using System;
 using Xamarin.Forms;
+using OperatingSystem = TelviVo.DataModel.Enum.OperatingSystem;
 
 namespace TelviVo.SQLiteAccess.Repository
 {
@@ -30,9 +31,9 @@ namespace TelviVo.SQLiteAccess.Repository
                            "Company - " + company.Name + " : " +
                            "Operating System - " +
                            (Device.RuntimePlatform ==
-                            TelviVo.DataModel.Enum.OperatingSystem.Android
-                                ? TelviVo.DataModel.Enum.OperatingSystem.Android
-                                : TelviVo.DataModel.Enum.OperatingSystem.iOS) + " : " + "Error - ";
+                            OperatingSystem.Android
+                                ? OperatingSystem.Android
+                                : OperatingSystem.iOS) + " : " + "Error - ";
 
                 var log = new LogDTO()
                 {

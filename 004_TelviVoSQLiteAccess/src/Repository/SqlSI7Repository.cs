@@ -18,7 +18,7 @@ namespace TelviVo.SQLiteAccess.Repository
         {
             lock (locker)
             {
-                return Database.Query<SI7_L1Basic>("select * from SI7_L1Basic").ToList();
+                return Database.Query<SI7_L1Basic>("select * from SI7_L1Basics").ToList();
             }
         }
 
@@ -35,8 +35,7 @@ namespace TelviVo.SQLiteAccess.Repository
         }
 
         /// <summary>
-        /// Static, so this lock is shared by all instances of this repository but not with other
-        /// repository classes.
+        /// The lock that every repository class shares (SQLiteDatabaseBase.DatabaseLocker).
         /// </summary>
         private static object locker = DatabaseLocker;
     }
