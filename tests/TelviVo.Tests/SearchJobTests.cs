@@ -23,16 +23,20 @@ namespace TelviVo.Tests
         {
             var host = SignedIn();
 
-            Assert.Contains("Please enter a search term", Tap(host, "Button \"Search\""));
-            Tap(host, "AlertButton \"Ok\"");
+            Assert.Contains("Label \"Active\"", host.Screen());
             Tap(host, "ic_add_circle");
             Assert.StartsWith("== ListItemsPage \"Status List\"", host.Run("wait"));
             Tap(host, "StackLayout \"ic_radio_button_unchecked | Inactive\"");
             Tap(host, "StackLayout \"Ok\"");
             Assert.Contains("Label \"Inactive\"", host.Run("wait"));
-            Assert.Contains("No Status selected", Tap(host, "Reset Defaults"));
-
             var city = int.Parse(Number(host, "Label \"City\"")) + 1;
+            host.Run($"type {city} Bellevue");
+            Tap(host, "Button \"Search\"");
+            Assert.StartsWith("== ModuleContentPage \"East Warehouse\"", host.Run("wait"));
+            host.Run("back");
+            host.Run("back");
+            Assert.Contains("Label \"Active\"", Tap(host, "Reset Defaults"));
+
             host.Run($"type {city} Seattle");
             Tap(host, "Button \"Search\"");
             var screen = host.Run("wait");
@@ -134,7 +138,7 @@ namespace TelviVo.Tests
         };
 
         [Fact]
-        public void CardRowsCountTypedTextButNotTheReportsPresetStatus()
+        public void CardRowsCountTypedTextAndTheReportsPresetStatus()
         {
             var module = new ModuleHydratedDTO();
             module.Module.ModuleAttributes.Add(new ModuleAttributeDTO { ModuleAttributeId = 1, Name = "Address", FieldTypeId = (int)FieldType.Text });
@@ -155,7 +159,7 @@ namespace TelviVo.Tests
             rows[0].TextValue = "Pier";
             Assert.True(HasValue(rows[0]));
             Assert.Equal("Pier", conditions[0].ConditionValues.Single().String);
-            Assert.False(HasValue(rows[1]));
+            Assert.True(HasValue(rows[1]));
         }
 
         static bool HasValue(TelviVo.ViewModel.AdvancedSearchConditionListItem row) =>

@@ -14,11 +14,11 @@ namespace TelviVo.DataModel.Constants
 
         /// <summary>
         /// Bool marks the report's text conditions (Address, City ...): the search card shows them as text inputs,
-        /// which fill their String.
+        /// which fill their String. Int marks its Status conditions, which carry a value list entry's id in Value.
         /// </summary>
         public enum ConditionValueTypesEnum
         {
-            Int = ConditionValueType.Int,
+            Int = ConditionValueType.Value,
             Bool = ConditionValueType.String
         }
 
