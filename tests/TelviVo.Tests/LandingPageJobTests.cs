@@ -19,6 +19,8 @@ namespace TelviVo.Tests
         /// <summary>The lines of the card with that title, down to its gear.</summary>
         static string Card(string screen, string title) => Regex.Match(screen, "\"" + title + "\"\n(.*\n)*?.*ic_settings").Value;
 
+        static string Gear(string screen, string title) => Regex.Match(Card(screen, title), "\\[(\\d+)\\][^\n]*ic_settings").Groups[1].Value;
+
         static Host AnnaAtNorthwind(string dataDir)
         {
             var host = Start(dataDir);
@@ -105,28 +107,30 @@ namespace TelviVo.Tests
             var host = Start(dataDir);
             var screen = SignIn(host, "ben@example.com", "Passw0rd!");
 
-            var gear = Regex.Match(Card(screen, "Recent Locations"), "\\[(\\d+)\\][^\n]*ic_settings").Groups[1].Value;
-            host.Run("tap " + gear);
+            host.Run("tap " + Gear(screen, "Recent Locations"));
             screen = host.Run("wait");
             Assert.StartsWith("== LandingPageSettingsPage", screen);
             host.Run($"tap {int.Parse(Number(host, "Display Recent Locations")) + 1}");
             host.Run($"pick {int.Parse(Number(host, "Amount of Places to Display")) + 1} 1");
+            host.Run($"pick {int.Parse(Number(host, "Display My Location |")) + 2} 1");
             host.Run("back");
 
             var config = new TelviVo.SQLiteAccess.UoW.UoW().Configurations.GetConfigurationForUser();
             Assert.False(config.RecentLocationIsVisible);
             Assert.Equal(2, config.MapDisplayRows);
-            foreach (var landing in new[] { host.Run("wait"), RestartAndWait(host, dataDir) })
+            foreach (var restart in new[] { false, true })
             {
+                if (restart)
+                {
+                    host.Close();
+                    host = Start(dataDir);
+                }
+                var landing = host.Run("wait");
                 Assert.DoesNotContain("Recent Locations", landing);
                 Assert.Equal(2, Regex.Matches(Card(landing, "Location Near Me"), "\\[").Count - 1);
+                host.Run("tap " + Gear(landing, "My Location"));
+                Assert.Matches("Display My Location .*\n.*\n.*BindablePicker \"\" = \"2\"", host.Run("wait"));
             }
-        }
-
-        static string RestartAndWait(Host host, string dataDir)
-        {
-            host.Close();
-            return Start(dataDir).Run("wait");
         }
 
         [Fact]

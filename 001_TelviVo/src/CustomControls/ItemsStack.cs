@@ -13,7 +13,12 @@ namespace TelviVo.CustomControls
             BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(ItemsStack), null,
                 propertyChanged: (bindable, oldValue, newValue) =>
                 {
-                    BindableLayout.SetItemsSource(bindable, (IEnumerable)newValue);
+                    // A list bound while a new BindingContext is applied gets its item views once the stack has raised
+                    // BindingContextChanged: bindings in them through the stack's BindingContext are then applied once.
+                    if (bindable.BindingContext == ((ItemsStack)bindable)._context)
+                    {
+                        BindableLayout.SetItemsSource(bindable, (IEnumerable)newValue);
+                    }
                     // With EnableAsync the owner shows it is loading until the new items are laid out,
                     // which is once the bindings being applied now are done.
                     if (newValue != null && ((ItemsStack)bindable).EnableAsync)
@@ -74,9 +79,18 @@ namespace TelviVo.CustomControls
             set => SetValue(IsRenderingProperty, value);
         }
 
+        object _context;
+
         public ItemsStack()
         {
             ChildAdded += OnChildAdded;
+        }
+
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+            _context = BindingContext;
+            BindableLayout.SetItemsSource(this, ItemsSource);
         }
 
         void OnChildAdded(object sender, ElementEventArgs e)
