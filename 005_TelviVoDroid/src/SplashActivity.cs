@@ -40,7 +40,7 @@ namespace TelviVo.Droid
 
             // NoHistory on this activity drops it from the back stack once MainActivity opens, so
             // Back does not return to the splash.
-            StartActivity(new Android.Content.Intent(Application.Context, typeof(MainActivity)));
+            StartActivity(new Android.Content.Intent(Android.App.Application.Context, typeof(MainActivity)));
         }
     }
 

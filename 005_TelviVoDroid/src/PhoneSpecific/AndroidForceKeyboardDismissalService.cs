@@ -4,10 +4,10 @@ using Plugin.CurrentActivity;
 using TelviVo.Droid.PhoneSpecific;
 using TelviVo.Services.Interfaces;
 using Xamarin.Forms;
-using View = Android.Views.View;
 
 namespace TelviVo.Droid.PhoneSpecific
 {
+    using View = Android.Views.View;
     public class AndroidForceKeyboardDismissalService : IForceKeyboardDismissalService
     {
         public void DismissKeyboard()

@@ -9,11 +9,11 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Platform.Android.AppCompat;
 using Entry = Xamarin.Forms.Entry;
-using View = Android.Views.View;
 
 [assembly: ExportRenderer(typeof(TelviVo.CustomControls.AnimatedPlaceholderEntry), typeof(TelviVo.Droid.Renderers.AnimatedPlaceholderEntryRenderer))]
 namespace TelviVo.Droid.Renderers
 {
+using View = Android.Views.View;
 public class AnimatedPlaceholderEntryRenderer : Xamarin.Forms.Platform.Android.AppCompat.ViewRenderer<Entry, View>
 {
   private TextInputLayout _nativeView;

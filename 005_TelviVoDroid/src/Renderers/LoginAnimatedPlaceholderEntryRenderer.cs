@@ -13,7 +13,6 @@ using TelviVo.Droid.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android.AppCompat;
 using Color = Xamarin.Forms.Color;
-using View = Android.Views.View;
 using MaterialAnimatedEntry = TelviVo.CustomControls.LoginAnimatedPlaceholderEntry;
 using ViewExtensions = Xamarin.Forms.Platform.Android.ViewExtensions;
 
@@ -22,6 +21,7 @@ using ViewExtensions = Xamarin.Forms.Platform.Android.ViewExtensions;
 [assembly: ExportRenderer(typeof(MaterialAnimatedEntry), typeof(LoginAnimatedPlaceholderEntryRenderer), Priority = 1)]
 namespace TelviVo.Droid.Renderers
 {
+    using View = Android.Views.View;
     /// <summary>
     /// Replaces the Forms Entry with an inflated TextInputLayout so the placeholder turns into a
     /// floating hint.

@@ -10,7 +10,7 @@ namespace TelviVo.Droid.Utils
     public class Utilities
     {
         // Method to detemine if Android has required permissions.
-        public static async Task<bool> HasPermissions (Permission permission)
+        public static async Task<bool> HasPermissions (Plugin.Permissions.Abstractions.Permission permission)
         {
             // Marshmallow+ requester permission manager
             if ((int)Build.VERSION.SdkInt >= 23)
