@@ -1,5 +1,6 @@
-// Device stand-in for Plugin.FilePicker (not served): the document "picked" is the file named by
-// the host's setting TELVIVO_DOCUMENT; unset means the user cancelled (null).
+// Device stand-in for Plugin.FilePicker 2.0 (Xamarin.Plugin.FilePicker 2.0.135, not served; its FileData.ReadFully
+// is public, as 005 calls it): the document "picked" is the file named by the host's setting TELVIVO_DOCUMENT;
+// unset means the user cancelled (null).
 using System;
 using System.IO;
 using System.Threading.Tasks;
