@@ -56,6 +56,7 @@ namespace TelviVo.Droid
             //Initializations for the Plugins
             Xamarin.Essentials.Platform.Init(this, bundle);
             Xamarin.FormsMaps.Init(this, bundle);
+            ZXing.Net.Mobile.Forms.Android.Platform.Init();
             TelviVo.Droid.Renderers.MaterialIconControls.Init();
 
             InitThaiCalendar();
