@@ -167,8 +167,14 @@ namespace TelviVo.Tests
             Assert.Contains("\"2/4\"", Tap(host, "Next"));
             Assert.Contains("invalid Email Address. Must be in the _@_._ form.", Tap(host, "Next"));
             Tap(host, "AlertButton \"Ok\"");
-            Type(host, "Answer Here", "someone@");
+            Assert.Contains("Invalid Email Address. Must be in the _@_._ form.", Type(host, "Answer Here", "someone@"));
+            Assert.Contains("invalid Email Address", Tap(host, "Next"));
+            Tap(host, "AlertButton \"Ok\"");
+            Type(host, "Answer Here", "office@example.com");
             Assert.Contains("Phone number for a follow-up call", Tap(host, "Next"));
+            Assert.Contains("Invalid Phone number format.", Type(host, "Answer Here", "555"));
+            Assert.Contains("invalid Phone number format. Must be in the (xxx) xxx-xxxx form.", Tap(host, "Next"));
+            Tap(host, "AlertButton \"Ok\"");
             Assert.Contains("= \"(555) 010-4040\"", Type(host, "Answer Here", "5550104040"));
             Assert.Contains("Inspector's name", Tap(host, "Next"));
             Type(host, "Answer Here", "Ben Okafor");
@@ -183,19 +189,11 @@ namespace TelviVo.Tests
             Assert.Contains("StackLayout \"Complete\" (disabled)", screen);
             Assert.Contains("Visit\" (survey_active.png)", screen);
 
-            // No hides it again; the e-mail answer that is no address still holds the survey back.
+            // No hides it again; every required answer is in.
             Tap(host, "Visit");
             host.Run("wait");
             Assert.Contains("\"1/4\"", host.Run($"pick {Number(host, "BindablePicker")} 1"));
             Assert.Contains("Who should get the report?", Tap(host, "Next"));
-            Tap(host, "Done");
-            Assert.Contains("StackLayout \"Complete\" (disabled)", host.Run("wait"));
-
-            // With an address every required answer is in.
-            Tap(host, "Visit");
-            host.Run("wait");
-            Tap(host, "Next");
-            Type(host, "Answer Here", "office@example.com");
             Tap(host, "Done");
             screen = host.Run("wait");
             Assert.DoesNotContain("(disabled)", screen.Substring(0, screen.IndexOf("-- menu")));

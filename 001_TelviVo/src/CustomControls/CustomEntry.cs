@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
+using TelviVo.DataModel.Enum;
 using TelviVo.DataModel.TransferObjects;
+using TelviVo.Services;
 using Xamarin.Forms;
 
 namespace TelviVo.CustomControls
@@ -72,7 +75,8 @@ namespace TelviVo.CustomControls
 
         /// <summary>
         /// Same rules as CustomEditor: without a QuestionDto every value passes; text of question
-        /// types 1 and 2 must fit MaximumLength; empty text fails only when the question is required.
+        /// types 1 and 2 must fit MaximumLength, an e-mail answer must be an address and a phone
+        /// answer must hold ten digits; empty text fails only when the question is required.
         /// </summary>
         void ValidateEntry(string value)
         {
@@ -86,6 +90,14 @@ namespace TelviVo.CustomControls
                         && QuestionDto.MaximumLength != null && value.Length > QuestionDto.MaximumLength)
                     {
                         validationErrors.Add("Length cannot be longer than " + QuestionDto.MaximumLength + " characters. Current: " + value.Length);
+                    }
+                    else if (QuestionDto.QuestionTypeId == (int)QuestionType.Email && !EmailService.EmailAddressIsValid(value))
+                    {
+                        validationErrors.Add("Invalid Email Address. Must be in the _@_._ form.");
+                    }
+                    else if (QuestionDto.QuestionTypeId == (int)QuestionType.Phone && value.Count(char.IsDigit) != 10)
+                    {
+                        validationErrors.Add("Invalid Phone number format. Must be in the (xxx) xxx-xxxx form.");
                     }
                 }
                 else if (QuestionDto.IsRequired == true)
