@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using TelviVo.DataAccess.Extensions;
 using TelviVo.DataAccess.Interfaces;
@@ -31,8 +32,9 @@ namespace TelviVo.DataAccess.Factory
         /// </summary>
         public RepositoryFactoryBase()
         {
-            // Cache available repositories. Initialized in ctor.
-            Repositories = new Dictionary<Type, object>();
+            // Cache available repositories. Initialized in ctor. A view model's tasks share its
+            // UoW and may ask for their first repositories at the same time.
+            Repositories = new ConcurrentDictionary<Type, object>();
         }
 
         /// <summary>
