@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using TelviVo.DataModel.Enum;
 using TelviVo.DataModel.TransferObjects;
@@ -27,16 +28,20 @@ namespace TelviVo.Services
                                                condition.ConditionValues.Where(x => x.Value.HasValue).ToList(),
                                                question.AnswerContentDto.AnswerContentValues.ToList());
                 case ConditionValueType.Int:
+                    if (!question.AnswerContentDto.AnswerContentInts.Any())
+                        return false;
                     return EvaluateNumericCondition(
                                                     conditionOperator,
                                                     condition.ConditionValues.First().Int,
                                                     question.AnswerContentDto.AnswerContentInts.First().Value);
                 case ConditionValueType.Decimal:
+                    if (!question.AnswerContentDto.AnswerContentDecimals.Any())
+                        return false;
                     return EvaluateNumericCondition(
                                                     conditionOperator,
                                                     string.IsNullOrEmpty(condition.ConditionValues.First().Decimal)
                                                         ? (double?)null
-                                                        : double.Parse(condition.ConditionValues.First().Decimal),
+                                                        : double.Parse(condition.ConditionValues.First().Decimal, CultureInfo.InvariantCulture),
                                                     (double)question.AnswerContentDto.AnswerContentDecimals.First().Value);
                 default:
                     return false;
