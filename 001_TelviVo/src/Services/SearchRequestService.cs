@@ -53,7 +53,7 @@ namespace TelviVo.Services
             new OperatorListItem {Operator = Operator.Contains, DisplayName = "Contains"},
             new OperatorListItem {Operator = Operator.NotLike, DisplayName = "Not Like"},
             new OperatorListItem {Operator = Operator.Like, DisplayName = "Like"},
-            new OperatorListItem {Operator = Operator.Contains, DisplayName = "Does Not Contain"}
+            new OperatorListItem {Operator = Operator.NotLike, DisplayName = "Does Not Contain"}
         };
 
         /// <summary>
