@@ -125,9 +125,11 @@ namespace TelviVo.Services
                     foreach (var document in AnswerToUpdate.AnswerContentDocuments)
                     {
                         // A document id of 0 marks an unsaved document; its Value is used as the
-                        // image row id, and that row is flagged so the image is synced.
+                        // image row id, and that row is flagged so the image is synced. A Value of 0
+                        // is a placeholder with nothing captured yet.
                         if(document != null 
-                        && document.AnswerContentDocumentId == 0)
+                        && document.AnswerContentDocumentId == 0
+                        && document.Value > 0)
                         {
                             // Flag to do sync
                             SqlImageRepository sqlImageRepository = new SqlImageRepository();
