@@ -8,9 +8,9 @@ using Xamarin.Forms;
 namespace TelviVo.View
 {
     /// <summary>
-    /// Declares no members, so it behaves exactly like a plain ContentPage.
+    /// This part declares no members; the other parts of the class supply them.
     /// </summary>
-    public class QuestionAnswerPage : ContentPage
+    public partial class QuestionAnswerPage : ContentPage
     {
     }
 }
