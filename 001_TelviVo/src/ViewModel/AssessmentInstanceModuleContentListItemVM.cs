@@ -96,6 +96,8 @@ namespace TelviVo.ViewModel
             ModuleContentId = moduleContent.ModuleContentId;
             SurveyInstances = surveyInstances;
             Surveys = surveys;
+            AssessmentInstanceId = assessmentInstanceId;
+            LocalAssessmentInstanceId = localAssessmentInstanceId;
 
             foreach (var surveyInstance in SurveyInstances)
             {
@@ -107,9 +109,6 @@ namespace TelviVo.ViewModel
             MessagingCenter.Send(this, "AssessmentInstanceModuleContentListItemVM:SaveStoreDictionary", SurveyStores);
 
             SetComplete(this);
-
-            AssessmentInstanceId = assessmentInstanceId;
-            LocalAssessmentInstanceId = localAssessmentInstanceId;
 
             CreateAssessmentInstanceSurveyInstanceListItems();
 
@@ -370,9 +369,9 @@ namespace TelviVo.ViewModel
                 {
                     var survey = Surveys.FirstOrDefault(x => x.SurveyId == surveyId);
 
-                    // Permission is asked for the survey's master id, or 0 when surveyId is not in
-                    // Surveys.
-                    var permission = await UoW.Surveys.GetUserPermissionForSurvey(survey?.MasterSurveyId.Value ?? 0);
+                    // Permission is asked for the survey's master id, or its own id when it has
+                    // none (as in AssessmentStore), or 0 when surveyId is not in Surveys.
+                    var permission = await UoW.Surveys.GetUserPermissionForSurvey(survey?.MasterSurveyId ?? survey?.SurveyId ?? 0);
 
                     if (permission.Create)
                     {
@@ -395,9 +394,14 @@ namespace TelviVo.ViewModel
                         };
 
                         // Unlike AddStore, an existing store for this key is kept. The page below
-                        // is still built on the new item.
+                        // is built on the registered store.
                         if (!SurveyStores.Any(x => x.Key.Equals(key)))
                             SurveyStores.Add(key, item);
+                        else
+                        {
+                            item = SurveyStores[key];
+                            SurveyStore.staticInstance = item;
+                        }
 
                         var viewModel = new QuestionGroupListVM(item);
 
