@@ -84,6 +84,7 @@ namespace TelviVo.ViewModel
 
         private async void LoginToCompanyAsync(AvailableInstance selectedCompany)
         {
+            bool startedLogin = false;
             try
             {
                 // This runs before the IsRunning check, so the stored instance id changes even
@@ -95,6 +96,7 @@ namespace TelviVo.ViewModel
                 if (IsRunning == false)
                 {
                     IsRunning = true;
+                    startedLogin = true;
 
                     // Offline login is allowed only for an instance whose data is already loaded.
                     // A first login needs the network.
@@ -249,9 +251,12 @@ namespace TelviVo.ViewModel
             }
             finally
             {
-                // Always reset, so that a later tap can start a new login.
-                IsRunning = false;
-                DialogService.HideLoading();
+                // Reset only by the call that started the login, so that a later tap can start a new login.
+                if (startedLogin)
+                {
+                    IsRunning = false;
+                    DialogService.HideLoading();
+                }
             }
         }
     }
