@@ -106,6 +106,9 @@ namespace TelviVo.ViewModel
         /// <param name="e"></param>
         private void PinClicked(object sender, System.EventArgs e)
         {
+            if (_taskCompletionSource == null)
+                return;
+
             Pin pin = (Pin)sender;
 
             // Matches by label, so when labels repeat, the first site with that label is returned.
