@@ -40,10 +40,11 @@ namespace TelviVo.ViewModel
 
         public LandingPageViewModel()
         {
+            _favoriteCardsToRefresh = new List<int>();
+            LandingPageCards = new ObservableCollection<CardBase>();
+
             Task.Run(() =>
             {
-                _favoriteCardsToRefresh = new List<int>();
-
                 _cardFactory = new CardFactory();
                 LoadCards();
                 SubscribeToMessages();
@@ -149,7 +150,7 @@ namespace TelviVo.ViewModel
                     NotificationService.DialogService.ShowLoading("Synchronizing", "Please Wait");
 
                     // Load (but don't sync) the current company's data.
-                    UoW.Synchronizes.LoadDataAsync();
+                    Task.Run(() => UoW.Synchronizes.LoadDataAsync()).Wait();
                     NotificationService.DialogService.HideLoading();
 
                 }
@@ -221,7 +222,7 @@ namespace TelviVo.ViewModel
                 {
                     int compId = SqlUoW.Sessions.CompanyId;
                     string userName = (string)Xamarin.Forms.Application.Current.Properties["Username"];
-                    string password = (string)Xamarin.Forms.Application.Current.Properties["Password"];
+                    string password = SqlUoW.Sessions.Password;
 
 
                     List<AvailableInstance> avail = UoW.Admins.GetAvailableStiInstances(userName, password).Result;
