@@ -162,13 +162,12 @@ namespace TelviVo.ViewModel
         {
             try
             {
+                // Only the username is kept on the device; the password is typed again.
                 string username = (string)Application.Current.Properties["Username"];
-                string password = (string)Application.Current.Properties["Password"];
 
-                if (username != null && password != null)
+                if (username != null)
                 {
                     Email = username;
-                    Password = password;
                 }
             }
             catch (Exception ex)
@@ -357,7 +356,7 @@ namespace TelviVo.ViewModel
             {
                 Application.Current.Properties["LastLoginTime"] = DateTime.Now;
                 Application.Current.Properties["Username"] = username;
-                Application.Current.Properties["Password"] = password;
+                Application.Current.Properties.Remove("Password");
                 await Application.Current.SavePropertiesAsync();
             }
             catch (Exception ex)
