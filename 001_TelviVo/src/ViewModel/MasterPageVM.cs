@@ -165,6 +165,9 @@ namespace TelviVo.ViewModel
                 return;
             }
 
+            if (_commandIsRunning)
+                return;
+
             try
             {
                 if (!_commandIsRunning)
@@ -222,6 +225,9 @@ namespace TelviVo.ViewModel
 
         async Task LoadLogoutCommand()
         {
+            if (_commandIsRunning)
+                return;
+
             try
             {
                 if (!_commandIsRunning)
@@ -277,6 +283,9 @@ namespace TelviVo.ViewModel
 
         async Task LoadChangeCompany()
         {
+            if (_commandIsRunning)
+                return;
+
             try
             {
                 if (!_commandIsRunning)
@@ -335,6 +344,7 @@ namespace TelviVo.ViewModel
             }
             catch (Exception ex)
             {
+                NotificationService.DialogService.HideLoading();
                 var properties = new Dictionary<string, string>();
                 properties.Add("Analytics Message", "Exception LogoutCommand.");
                 Microsoft.AppCenter.Crashes.Crashes.TrackError(ex, properties);
@@ -362,10 +372,11 @@ namespace TelviVo.ViewModel
 
         async Task LoadConfigurationCommand()
         {
+            if (_commandIsRunning)
+                return;
+
             try
             {                
-                if (_commandIsRunning)
-                    return;
 
                 _commandIsRunning = true;
 
@@ -405,6 +416,9 @@ namespace TelviVo.ViewModel
 
         async Task LoadSyncCommand()
         {
+            if (_commandIsRunning)
+                return;
+
             try
             {
                 if (!_commandIsRunning)
@@ -473,6 +487,7 @@ namespace TelviVo.ViewModel
             }
             catch (Exception ex)
             {
+                NotificationService.DialogService.HideLoading();
                 var properties = new Dictionary<string, string>();
                 properties.Add("Analytics Message", "Exception in SyncCommand");
                 Microsoft.AppCenter.Crashes.Crashes.TrackError(ex, properties);
@@ -500,6 +515,9 @@ namespace TelviVo.ViewModel
 
         async Task LoadAboutCommand()
         {
+            if (_commandIsRunning)
+                return;
+
             try
             {
                 if (!_commandIsRunning)
@@ -562,6 +580,9 @@ namespace TelviVo.ViewModel
         /// </summary>
         async Task LoadCompanyAdminInfo()
         {
+            if (_commandIsRunning)
+                return;
+
             try
             {
                 if (!_commandIsRunning)
@@ -605,11 +626,11 @@ namespace TelviVo.ViewModel
         /// </summary>
         async void SendFeedback()
         {
+            if (_commandIsRunning)
+                return;
+
             try
             {
-                if (_commandIsRunning)
-                    return;
-
                 _commandIsRunning = true;
                 Device.BeginInvokeOnMainThread(NavigationService.HideSidebarMenu);
                 ModalResultStatus modalResults = await ModalService.SendFeedbackFromModal();
@@ -655,6 +676,9 @@ namespace TelviVo.ViewModel
 
         void NavigateToModuleSearch()
         {
+            if (_commandIsRunning)
+                return;
+
             try
             {
                 if (!_commandIsRunning)
@@ -714,11 +738,11 @@ namespace TelviVo.ViewModel
         /// </summary>
         async void NavigateToSurveyManager()
         {
+            if (_commandIsRunning)
+                return;
+
             try
             {
-                if (_commandIsRunning)
-                    return;
-
                 _commandIsRunning = true;
 
                 Device.BeginInvokeOnMainThread(NavigationService.HideSidebarMenu);
@@ -763,11 +787,11 @@ namespace TelviVo.ViewModel
         {
             string workOrderResults;
 
+            if (_commandIsRunning)
+                return;
+
             try
             {
-                if (_commandIsRunning)
-                    return;
-
                 _commandIsRunning = true;
 
                 Device.BeginInvokeOnMainThread(NavigationService.HideSidebarMenu);
@@ -824,11 +848,11 @@ namespace TelviVo.ViewModel
         async Task ChangePassword()
         {            
                 string changePasswordResults;
+            if (_commandIsRunning)
+                return;
+
             try
             {
-                if (_commandIsRunning)
-                    return;
-
                 _commandIsRunning = true;
 
                 Device.BeginInvokeOnMainThread(NavigationService.HideSidebarMenu);
