@@ -100,14 +100,14 @@ namespace TelviVo.ViewModel
             // record, not on this attribute. When the record has none, they fall back to GetValue.
             if (FieldType == FieldType.Latitude)
             {
-                var values = moduleContentHydratedDto.ModuleAttributeContents.Where(x => x.ModuleAttributeContentGeographies.Any()).Select(x => x.ModuleAttributeContentGeographies.FirstOrDefault()).Select(x => x.Value.Latitude).ToList();
+                var values = moduleContentHydratedDto.ModuleAttributeContents.Where(x => x.ModuleAttributeContentGeographies.Any()).Select(x => x.ModuleAttributeContentGeographies.FirstOrDefault()).Where(x => x?.Value != null).Select(x => x.Value.Latitude).ToList();
                 Value = values.Count > 0 ? values[0].ToString() : GetValue();
                 return;
             }
 
             if (FieldType == FieldType.Longitude)
             {
-                var values = moduleContentHydratedDto.ModuleAttributeContents.Where(x => x.ModuleAttributeContentGeographies.Any()).Select(x => x.ModuleAttributeContentGeographies.FirstOrDefault()).Select(x => x.Value.Longitude).ToList();
+                var values = moduleContentHydratedDto.ModuleAttributeContents.Where(x => x.ModuleAttributeContentGeographies.Any()).Select(x => x.ModuleAttributeContentGeographies.FirstOrDefault()).Where(x => x?.Value != null).Select(x => x.Value.Longitude).ToList();
                 Value = values.Count > 0 ? values[0].ToString() : GetValue();
                 return;
             }
