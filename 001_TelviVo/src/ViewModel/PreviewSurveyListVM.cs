@@ -21,6 +21,7 @@ namespace TelviVo.ViewModel
         private bool _hasSurveys;
         private bool _isLoading;
         private string _message;
+        private ModuleHydratedDTO _pendingModule;
 
 
         public ObservableCollection<ModuleHydratedDTO> HydratedModules
@@ -118,11 +119,11 @@ namespace TelviVo.ViewModel
         /// </summary>
         private async void ModuleSelected(ModuleHydratedDTO selectedModule)
         {
+            if (selectedModule is null) { return; }
+            // A selection made while a load runs is loaded once that load ends.
+            if (IsLoading) { _pendingModule = selectedModule; return; }
             try
             {
-                // A selection made while a load runs loads nothing, even though SelectedModule
-                // still changes.
-                if (selectedModule is null || IsLoading) { return; }
 
                 HasSurveys = false;
                 IsLoading = true;
@@ -145,12 +146,18 @@ namespace TelviVo.ViewModel
             }
             finally
             {
-                // Runs after success, after the early return and after an error alike, so the
+                // Runs after success and after an error alike, so the
                 // loading state is always cleared. The empty message shows whenever the list is
                 // null or empty.
                 HasSurveys = Surveys != null && Surveys.Count > 0;
                 Message = HasSurveys ? "" : "No Surveys Found for Previewing";
                 IsLoading = false;
+                if (_pendingModule != null)
+                {
+                    var next = _pendingModule;
+                    _pendingModule = null;
+                    ModuleSelected(next);
+                }
             }
         }
 
