@@ -254,6 +254,8 @@ namespace TelviVo.ViewModel
                                 "Unable to save the question, " +
                                 "invalid Phone number format. " +
                                 "Must be in the (xxx) xxx-xxxx form.", "Ok");
+                            if (SurveyInstanceQuestion.HasValue)
+                                return;
                         }
                         else if (SurveyInstanceQuestion.QuestionType == QuestionType.Email)
                         {
@@ -261,6 +263,8 @@ namespace TelviVo.ViewModel
                                 "Unable to save the question, " +
                                 "invalid Email Address. " +
                                 "Must be in the _@_._ form.", "Ok");
+                            if (SurveyInstanceQuestion.HasValue)
+                                return;
                         }
                     }
                 }
@@ -382,7 +386,6 @@ namespace TelviVo.ViewModel
 
         private async void SkipToSelectedQuestion(int questionId)
         {
-            await Task.Run(async () =>
             {
                 DialogService.ShowLoading("Preparing Question", "Please Wait");
                 if (EditingEnabled && SurveyInstanceQuestion.HasValue && SurveyInstanceQuestion.IsValid)
@@ -399,7 +402,7 @@ namespace TelviVo.ViewModel
                 // Holds the loading dialog up for 500 ms before hiding it.
                 await Task.Delay(500);
                 DialogService.HideLoading();
-            });
+            }
         }
 
         private void ChangeActiveQuestion(bool movingForward, int? assignedPosition = null)
