@@ -379,7 +379,23 @@ namespace TelviVo.ViewModel
                                 });
                             }
                         }
-                    });
+                    }).ContinueWith(t =>
+                    {
+                        var properties = new Dictionary<string, string>
+                        {
+                            { "Analytics Message", $"Exception in OnQuestionSelectedFromNavigation method QuestionAnswerVMBase." }
+                        };
+
+                        Crashes.TrackError(t.Exception, properties);
+
+                        UoW.Logs.LogMessage(new LogDTO { Message = $"Exception in {nameof(QuestionAnswerVMBase)}", Ex = t.Exception });
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            Services.NotificationService.DialogService.HideLoading();
+                            Services.NotificationService.DialogService.PresentOKAlert("Save Error", "An error was encountered while saving your answers, please try again.", "Ok");
+                            DoneDisabled = false;
+                        });
+                    }, TaskContinuationOptions.OnlyOnFaulted);
                 }
                 catch (Exception ex)
                 {
