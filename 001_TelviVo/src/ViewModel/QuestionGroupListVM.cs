@@ -272,7 +272,7 @@ namespace TelviVo.ViewModel
 			{
 				try
 				{
-					SurveyInstance surveyInstance = SqlUoW.SurveyInstances.GetBySurveyInstanceId(LocalSurveyStore.LocalSurveyInstanceId);
+					SurveyInstance surveyInstance = SqlUoW.SurveyInstances.GetById<SurveyInstance>(LocalSurveyStore.LocalSurveyInstanceId);
 					if (surveyInstance != null)
 					{
 						// The stored instance is reloaded from its JSON Data only when it is not
@@ -505,13 +505,13 @@ namespace TelviVo.ViewModel
 
 		private async void ShareSurveyInstance()
 		{
+			// _commandIsRunning is shared by share, upload and delete.
+			if (_commandIsRunning) {
+				return;
+			}
 			try
 			{
 				if (!ShareEnabled) return;
-				// _commandIsRunning is shared by share, upload and delete.
-				if (_commandIsRunning) {
-					return;
-				}
 				_commandIsRunning = true;
 				if (_shareConfig == null)
 				{
@@ -570,12 +570,12 @@ namespace TelviVo.ViewModel
 
 		private async void UploadSurveyInstance()
 		{
+			if (_commandIsRunning)
+			{
+				return;
+			}
 			try
 			{
-				if (_commandIsRunning)
-				{
-					return;
-				}
 				_commandIsRunning = true;
 				if (!UoW.Admins.ConnectedToNetwork())
 				{
@@ -607,13 +607,13 @@ namespace TelviVo.ViewModel
 
 		private async void DeleteSurveyInstance()
 		{
+			if (_commandIsRunning)
+			{
+				return;
+			}
 			try
 			{
 				if (!DeleteEnabled) return;
-				if (_commandIsRunning)
-				{
-					return;
-				}
 				_commandIsRunning = true;
 				bool deleteChoice = await NotificationService.DialogService.PresentOKCancelAlert("Confirm Delete Survey", "Are you sure you want to delete this survey?", "Cancel", "Delete");
 				if (deleteChoice)
