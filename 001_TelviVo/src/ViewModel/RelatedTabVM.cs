@@ -207,6 +207,10 @@ namespace TelviVo.ViewModel
                 SearchText = "";
                 Message = "Loading Related Records";
                 var panels = await CreateRelatedContentPanels(module);
+                if (module != SelectedModule)
+                {
+                    return;
+                }
                 RelatedTabPanelAllRecords = new ObservableCollection<RelatedTabPanel>(panels);
                 SearchReports();
                 UpdateRelatedTabAfterModuleChanged();
