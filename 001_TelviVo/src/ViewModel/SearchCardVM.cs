@@ -225,9 +225,6 @@ namespace TelviVo.ViewModel
 
             var scanPage = new ZXingScannerPage(null, overlay){ Title = "Scan Barcode Or QRCode"};
             NavigationService.PushAsync(scanPage);
-            // Read by Search to choose the Or operator and the scan flag. It stays set until a
-            // Search gets as far as navigation.
-            _isScanning = true;
 
             scanPage.OnScanResult += (result) =>
             {
@@ -239,6 +236,9 @@ namespace TelviVo.ViewModel
                     // A blank scan leaves the card untouched.
                     if (!string.IsNullOrWhiteSpace(result.Text))
                     {
+                        // Read by Search to choose the Or operator and the scan flag. It stays set
+                        // until a Search gets as far as navigation.
+                        _isScanning = true;
                         scanPage.IsAnalyzing = false;
                         scanPage = null;
                         var temperaryConditions = new ObservableCollection<AdvancedSearchConditionListItem>();
@@ -251,6 +251,10 @@ namespace TelviVo.ViewModel
                             {
                                 // A condition already on the card for this field just takes the
                                 // scan text, and no new condition is built.
+                                if (_searchConditions == null)
+                                {
+                                    SearchConditions = new ObservableCollection<AdvancedSearchConditionListItem>();
+                                }
                                 var item = _searchConditions.FirstOrDefault(x => x.ModuleAttributeName == field.Name);
                                 if(item is object)
                                 {
@@ -348,9 +352,9 @@ namespace TelviVo.ViewModel
                                     if (scannedCondition is ObservableCollection<AdvancedSearchConditionListItem> && scannedCondition.Any())
                                     {
                                         // Inserts ahead of the last existing condition. Three
-                                        // items put the new one at index 2. The list must hold at
-                                        // least one item, or the index is -1 and Insert throws.
-                                        var indexNumber = _searchConditions.Count()-1;
+                                        // items put the new one at index 2. An empty list takes
+                                        // it at index 0.
+                                        var indexNumber = Math.Max(_searchConditions.Count()-1, 0);
                                         _searchConditions.Insert(indexNumber, scannedCondition.FirstOrDefault());
                                         // Tracked so it can be taken off the card once the search
                                         // has been built.
