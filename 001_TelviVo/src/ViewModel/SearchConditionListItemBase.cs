@@ -438,7 +438,7 @@ namespace TelviVo.ViewModel
 
         void DistanceTextValueChanged()
         {
-            if (Condition.ConditionValues?.FirstOrDefault() == null)
+            if (Condition.ConditionValues?.FirstOrDefault()?.ConditionValueGeo == null)
             {
                 return;
             }
