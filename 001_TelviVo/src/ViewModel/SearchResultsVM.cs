@@ -119,13 +119,14 @@ namespace TelviVo.ViewModel
 
                     if (results.Count > 0)
                     {
-                        results.ForEach(r => ResultsList.Add(r));
+                        var loadedCount = ResultsList.Count + results.Count;
+                        Device.BeginInvokeOnMainThread(() => results.ForEach(r => ResultsList.Add(r)));
                         SetMessage("", false);
 
-                        // ResultsList holds every page loaded so far, so this only fires while the
+                        // The count covers every page loaded so far, so this only fires while the
                         // total stays under one page; past that, the end is reached only when a
                         // page comes back empty.
-                        if (ResultsList.Count < _searchRequest.PageSize)
+                        if (loadedCount < _searchRequest.PageSize)
                             SetEndOfResults();
                     }
                     else
@@ -138,7 +139,7 @@ namespace TelviVo.ViewModel
                     }
 
                     //handles the scenario when the scanner searches by serial number
-                    if (results.Count == 1)
+                    if (results.Count == 1 && !incrementPageNumber)
                         results.FirstOrDefault().NavigateToModuleDetails(); //auto navigates you to module detail page
                 }
                 catch (Exception e)
