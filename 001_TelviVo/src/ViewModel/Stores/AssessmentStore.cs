@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using TelviVo.DataModel.TransferObjects;
@@ -18,10 +19,11 @@ namespace TelviVo.ViewModel.Stores
         protected DataAccess.UoW.UoW _UoW = null;
         protected SQLiteAccess.UoW.UoW _sqlUoW = null;
         private List<ModuleModuleAssessmentHierarchyMobileDTO> _assessmentModuleContent = null;
-        private List<ModuleModuleAssessmentMobileDTO> _moduleModuleAssessments = null;
+        private List<ModuleModuleAssessmentMobileDTO> _moduleModuleAssessments = new List<ModuleModuleAssessmentMobileDTO>();
         private List<SurveyPermissionDTO> _surveyPermissions = null;
 
         private bool _isRoot = true;
+        private readonly SemaphoreSlim _saveLock = new SemaphoreSlim(1, 1);
 
         public static AssessmentStore instance;
 
@@ -111,6 +113,7 @@ namespace TelviVo.ViewModel.Stores
         /// </summary>
         public async Task SaveAssessmentInstance(int localSurveyInstanceId)
         {
+            await _saveLock.WaitAsync();
             try
             {
                 // If the DTO is null, the null-conditional comparison is false and the && stops,
@@ -168,6 +171,10 @@ namespace TelviVo.ViewModel.Stores
                 Microsoft.AppCenter.Crashes.Crashes.TrackError(ex, properties);
                 _UoW.Logs.LogMessage(new LogDTO { Message = "Exception in AssessmentStore method CreateNewAssessmentInstance.", Ex = ex });
             }
+            finally
+            {
+                _saveLock.Release();
+            }
         }
 
         private List<AssessmentInstanceModuleContentListItemVM> BuildAssessmentLayout()
@@ -205,6 +212,7 @@ namespace TelviVo.ViewModel.Stores
             // list and the Alt list calls down with the plain list. If both lists are null or
             // empty, nothing is added and the recursion ends.
             _isRoot = parentName == null;
+            var isRoot = _isRoot;
 
             if (moduleModuleAssessmentHierarchy != null && moduleModuleAssessmentHierarchy.Count > 0)
             {
@@ -218,10 +226,10 @@ namespace TelviVo.ViewModel.Stores
                 foreach (var mmah in moduleModuleAssessmentHierarchy)
                 {
                     // The parent name passed down is the DisplayName of the item just added for
-                    // this node, matched on both ModuleContentId and ModuleId. _isRoot is a field
-                    // that the recursive calls reassign, so its value here depends on what the
-                    // previous sibling's recursion set.
-                    BuildAssessmentModuleContentList(null, mmah.ModuleContentChildren, _isRoot ? null : _assessmentModuleContent.FirstOrDefault(x => x.ModuleContentId == mmah.ModuleContentId && x.ModuleId == mmah.ModuleId).DisplayName);
+                    // this node, matched on both ModuleContentId and ModuleId. The root flag is
+                    // held in a local, so the recursive calls that reassign _isRoot do not
+                    // change it for later siblings.
+                    BuildAssessmentModuleContentList(null, mmah.ModuleContentChildren, isRoot ? null : _assessmentModuleContent.FirstOrDefault(x => x.ModuleContentId == mmah.ModuleContentId && x.ModuleId == mmah.ModuleId).DisplayName);
                 }
             }
             else if (moduleModuleAssessmentHierarchyAlt != null && moduleModuleAssessmentHierarchyAlt.Count > 0)
