@@ -300,7 +300,7 @@ namespace TelviVo.ViewModel.Stores
                 var question = (SurveyInstanceQuestionVM)MasterQuestionGroupList.SelectMany(qg => qg.AllQuestions)
                     .Where(q => q.AnswerContentDto.MasterQuestionId == answer.MasterQuestionId && (q.AnswerContentDto
                         .SubSurveyMasterQuestionId == null || q.AnswerContentDto.SubSurveyMasterQuestionId ==
-                        answer.SubSurveyMasterQuestionId.Value))
+                        answer.SubSurveyMasterQuestionId))
                     .FirstOrDefault();
                 if (question != null)
                 {
@@ -332,10 +332,12 @@ namespace TelviVo.ViewModel.Stores
 
             if (RemoveAnswer)
             {
-                // Removal matches on question id alone. The first answer for the question is
-                // removed whatever its sub-survey master id.
+                // Removal matches on question id and sub-survey master id. A stored answer with no
+                // sub-survey master id matches any.
                 var result2 = SurveyInstanceHydrateDto.AnswerContents.FirstOrDefault(ac =>
-                    ac.MasterQuestionId == question.QuestionDto.QuestionId);
+                    ac.MasterQuestionId == question.QuestionDto.QuestionId &&
+                    (ac.SubSurveyMasterQuestionId == null ||
+                     ac.SubSurveyMasterQuestionId == question.AnswerContentDto.SubSurveyMasterQuestionId));
 
                 if (result2 == null)
                 {
@@ -541,7 +543,11 @@ namespace TelviVo.ViewModel.Stores
                         ((SurveyInstanceQuestionVM)question).DisplaySeparatorLine = true;
                     }
 
-                    masterQuestionGroup.AllQuestions.LastOrDefault().DisplaySeparatorLine = false;
+                    var lastQuestion = masterQuestionGroup.AllQuestions.LastOrDefault();
+                    if (lastQuestion != null)
+                    {
+                        lastQuestion.DisplaySeparatorLine = false;
+                    }
                 }
             }
         }
