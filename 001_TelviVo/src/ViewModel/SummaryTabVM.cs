@@ -132,7 +132,7 @@ namespace TelviVo.ViewModel
                                                       .OrderBy(p => p.VerticalDisplayOrder)
                                                       .ThenBy(p => p.HorizontalDisplayOrder))
                              .Select(p => CreatePanelItem(p))
-                             .Where(x => x.ModuleAttributeContents.Any(y => y.ModuleContentHasValue()));
+                             .Where(x => x != null && x.ModuleAttributeContents.Any(y => y.ModuleContentHasValue()));
             Panels = new ObservableCollection<PanelItem>(panels);
             BusinessRuleUtility.RestoreAttributeValues(_module);
 
