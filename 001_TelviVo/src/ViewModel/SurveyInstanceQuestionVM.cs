@@ -279,8 +279,8 @@ namespace TelviVo.ViewModel
         {
             get
             {
-                var score = QuestionDto.Scores.FirstOrDefault(x => !x.IsNotApplicable && x.ValueListValueId == AnswerContentDto.AnswerContentValues[0].Value);
-                return HasScore && score != null && score.Value != null ? (int)score.Value : 0;
+                var score = QuestionDto.Scores != null && HasScore ? QuestionDto.Scores.FirstOrDefault(x => !x.IsNotApplicable && x.ValueListValueId == AnswerContentDto.AnswerContentValues[0].Value) : null;
+                return score != null && score.Value != null ? (int)score.Value : 0;
             }
         }
 
