@@ -284,9 +284,9 @@ namespace TelviVo.ViewModel
                             throw new Exception();
                         }
 
-                        // This runs inside the background task, so its change notifications are
-                        // raised off the UI thread.
-                        UpdateSurveyInstanceInfo();
+                        // This runs inside the background task, so the refresh is posted to the
+                        // UI thread to raise its change notifications there.
+                        Device.BeginInvokeOnMainThread(() => UpdateSurveyInstanceInfo());
                     });
                 }
             }
