@@ -150,7 +150,7 @@ namespace TelviVo.ViewModel
                 // block.
                 ShowSurveyManagerListItems = false;
                 SurveyManagerListItems = await GetSurveyManagerListItems(module);
-                Message = ShowSurveyManagerListItems ? "" : "No Surveys Found for Selected Module.";
+                Message = SurveyManagerListItems?.Count > 0 ? "" : "No Surveys Found for Selected Module.";
             }
             catch (Exception ex)
             {
