@@ -288,10 +288,10 @@ namespace TelviVo.ViewModel
             }
             finally
             {
+                LoadingAssessments = false;
                 ShowAssessments = Assessments?.Count > 0;
                 if (!ShowAssessments)
                 {
-                    LoadingAssessments = false;
                     AssessmentsMessage = "No Assessments Found.";
                 }
             }
@@ -365,6 +365,7 @@ namespace TelviVo.ViewModel
                     SortByActiveOrCompletedAssessmentInstances(true, false);
                     break;
             }
+            LoadingAssessments = false;
         }
 
         /// <summary>
@@ -395,6 +396,7 @@ namespace TelviVo.ViewModel
             // Replacing the whole collection raises a single Surveys change instead of one
             // notification per moved item.
             Surveys = new System.Collections.ObjectModel.ObservableCollection<SurveyListItemVM>(sortedList);
+            LoadingSurveys = false;
         }
 
         private void SortAssessmentsByName(bool orderDesc)
@@ -428,7 +430,7 @@ namespace TelviVo.ViewModel
         {
             try
             {
-                LoadingAssessments = true;
+                LoadingSurveys = true;
                 List<int> ids;
                 if (sortActive)
                 {
@@ -471,6 +473,10 @@ namespace TelviVo.ViewModel
                 });
                 // Sort failures are the only ones here that show the user an alert.
                 NotificationService.DialogService.PresentOKAlert("Error", "An error was encountered while sorting the survey instances, please try again.", "Ok");
+            }
+            finally
+            {
+                LoadingSurveys = false;
             }
         }
 
