@@ -8,8 +8,8 @@ namespace TelviVo.ViewModel.ValueConverters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Both operands are typed object, so == compares references, not values.
-            return value == parameter;
+            // Both operands are typed object, so Equals is used to compare values, not references.
+            return Equals(value, parameter);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
