@@ -22,6 +22,8 @@ namespace TelviVo.ViewModelFramework
             // getters must be read directly.
             if (!task.IsCompleted)
                 WatchTaskAsync(task);
+            else if (task.Status == TaskStatus.RanToCompletion)
+                _result = task.Result;
         }
 
         async Task WatchTaskAsync(Task<TResult> task)
