@@ -288,6 +288,11 @@ namespace TelviVo.DataAccess.Repository
 							await UoW.SurveyInstances.SaveSurveyInstanceToServer(surveyInstance.Id, surveyInstance);
 						}
 					}
+					else
+					{
+						// Not created on the server yet; the row stays flagged for a later pass.
+						continue;
+					}
 				}
 
 				// Complete the Assessment Instance if required
@@ -297,8 +302,9 @@ namespace TelviVo.DataAccess.Repository
 				}
 
 				// Turn off Sync
-				assessmentInstance.DoSync = false;
-				SqlUoW.AssessmentInstances.Update(assessmentInstance);
+				var syncedInstance = SqlUoW.AssessmentInstances.GetById<AssessmentInstance>(assessmentInstance.Id) ?? assessmentInstance;
+				syncedInstance.DoSync = false;
+				SqlUoW.AssessmentInstances.Update(syncedInstance);
 			}
 		}
 
@@ -422,7 +428,6 @@ namespace TelviVo.DataAccess.Repository
 			catch (Exception ex)
 			{
 				UoW.Logs.LogMessage(new LogDTO { Message = "Exception in AssessmentInstanceRepository:UpdateAssessmentInstanceModifiedDate Method.", Ex = ex });
-				throw;
 			}
 		}
     }
