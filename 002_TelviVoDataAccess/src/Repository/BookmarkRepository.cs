@@ -86,7 +86,15 @@ namespace TelviVo.DataAccess.Repository
         public List<Bookmark> GetUserBookmarks()
         {
             // Always get from network and overwrite local
-            var bookmarks = GetAllUserBookmarks();
+            List<Bookmark> bookmarks;
+            try
+            {
+                bookmarks = GetAllUserBookmarks();
+            }
+            catch
+            {
+                bookmarks = new List<Bookmark>();
+            }
             // An empty server list also falls back to local rows, so a user whose bookmarks were
             // all removed on the server may still see local ones.
             if (bookmarks.Count == 0)
@@ -168,7 +176,7 @@ namespace TelviVo.DataAccess.Repository
                     // Reusing an existing row undoes an offline delete instead of inserting a
                     // duplicate for the same content.
                     localBookmark.IsDeleted = false;
-                    localBookmark.DoSync = false;
+                    localBookmark.DoSync = localBookmark.BookmarkId == 0;
                     SqlUoW.Bookmarks.Update(localBookmark);
                 }
                 else
