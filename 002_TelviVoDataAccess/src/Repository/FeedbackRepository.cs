@@ -76,7 +76,19 @@ namespace TelviVo.DataAccess.Repository
                 // body table.
                 feedback.Subject = (Repository<UserGroup>.SqlUoW.Companies.GetById(Repository<UserGroup>.SqlUoW.Sessions.CompanyId)?.Name ?? "Unknown") + " SiteTools Feedback";
                 feedback.From = Repository<UserGroup>.SqlUoW.Sessions.Email;
-                success = Send(feedback);
+                try
+                {
+                    success = Send(feedback);
+                }
+                catch (Exception ex)
+                {
+                    success = false;
+                    this.UoW.Logs.LogMessage(new LogDTO
+                    {
+                        Message = "Exception in FeedbackRepository:SendFeedback method.",
+                        Ex = ex
+                    });
+                }
 
                 if (!success)
                 {
