@@ -60,15 +60,13 @@ namespace TelviVo.DataAccess.Repository
                 {
                     galralinSite = new GalralinSite();
                 }
-                else
-                {
-                    // The old site row is removed first so the rebuild does not leave two sites
-                    // for one customer number.
-                    SqlUoW.GalralinSites.Delete(customerNumber);
-                }
 
                 // we don't have any data for this site OR the data is older than 2 weeks
-                galralinSite.Id = BuildGalralin(customerNumber);
+                var builtSiteId = BuildGalralin(customerNumber);
+                if (builtSiteId != 0)
+                {
+                    galralinSite.Id = builtSiteId;
+                }
             }
 
             // The message is sent whether or not a rebuild happened.
@@ -130,8 +128,21 @@ namespace TelviVo.DataAccess.Repository
             try
             {
                 SqlUoW.GalralinSites.BeginTransaction();
-                var siteId = SqlUoW.GalralinSites.AddSite(customerNumber);
                 var data = GetGalralinInfo(customerNumber);
+                var existingSite = SqlUoW.GalralinSites.GetByCustumerNumber(customerNumber);
+                if (existingSite != null)
+                {
+                    if (data.Count == 0)
+                    {
+                        return existingSite.Id;
+                    }
+
+                    // The old site row is removed first so the rebuild does not leave two sites
+                    // for one customer number.
+                    SqlUoW.GalralinSites.Delete(customerNumber);
+                }
+
+                var siteId = SqlUoW.GalralinSites.AddSite(customerNumber);
                 // A customer number containing "store", in any case, is parsed as retail data;
                 // every other number is parsed as comtech data.
                 if (customerNumber.ToLower().Contains("store"))
@@ -145,8 +156,8 @@ namespace TelviVo.DataAccess.Repository
                     BuildComTechData(data, siteId);
                 }
 
-                // When offline or when the lookup fails, the data is empty and a site with no
-                // floors is still saved and returned.
+                // When offline or when the lookup fails, the data is empty and, if no site was
+                // cached yet, a site with no floors is still saved and returned.
                 return siteId;
             }
             catch (Exception e)
