@@ -163,6 +163,8 @@ namespace TelviVo.DataAccess.Repository
                         {
                             return response.Content.ReadAsStringAsync().Result;
                         }
+
+                        return response.Content.ReadAsStringAsync().Result;
                     }
                     catch (Exception ex)
                     {
