@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using TelviVo.DataModel.Enum;
 using TelviVo.DataModel.TransferObjects;
 
@@ -8,8 +9,8 @@ namespace TelviVo.DataAccess.Utilities
     public class BusinessRuleUtility
     {
         /// <summary>
-        /// Static snapshots shared by every module and call; they keep growing across calls and are
-        /// only read by RestoreAttributeValues.
+        /// Static snapshots shared by every module and call; they are only read by RestoreAttributeValues,
+        /// which drops each entry once it has been put back.
         /// </summary>
         static List<ModuleAttributeDTO> _originalValues = new List<ModuleAttributeDTO>();
         static List<PanelDTO> _originalPanelValues = new List<PanelDTO>();
@@ -18,6 +19,7 @@ namespace TelviVo.DataAccess.Utilities
         /// Every value of every condition is tested on its own, so one rule can fire its actions
         /// several times; later rules overwrite earlier ones on the same attribute.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void ApplyBusinessRules(ModuleHydratedDTO module, ModuleContentHydratedDTO moduleContent)
         {
             foreach (var businessRule in module.BusinessRules)
@@ -39,6 +41,7 @@ namespace TelviVo.DataAccess.Utilities
         /// Puts back the settings captured before the first rule touched each attribute; attributes
         /// never touched are left as they are.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void RestoreAttributeValues(ModuleHydratedDTO module)
         {
             foreach (var moduleAttribute in module.Module.ModuleAttributes)
@@ -48,8 +51,9 @@ namespace TelviVo.DataAccess.Utilities
                     var attribute = _originalValues.First(x => x.ModuleAttributeId == moduleAttribute.ModuleAttributeId);
                     moduleAttribute.IsActive = attribute.IsActive;
                     moduleAttribute.IsEditable = attribute.IsEditable;
-                    // IsVisible is not captured in the snapshot, so it is not restored here.
+                    moduleAttribute.IsVisible = attribute.IsVisible;
                     moduleAttribute.IsRequired = attribute.IsRequired;
+                    _originalValues.Remove(attribute);
                 }
             }
 
@@ -57,13 +61,13 @@ namespace TelviVo.DataAccess.Utilities
             {
                 foreach (var panel in moduleLayout.Tabs.SelectMany(x => x.Panels))
                 {
-                    // A panel may appear in the snapshot more than once; the first match wins.
+                    // A panel appears in the snapshot at most once.
                     var originalPanel = _originalPanelValues.FirstOrDefault(x => x.PanelId == panel.PanelId);
                     if (originalPanel != null)
                     {
-                        // The snapshot entry is the panel object itself, so this may copy the
-                        // panel's own current value back onto it.
+                        // The snapshot entry is a copy taken before the panel was hidden.
                         panel.IsVisible = originalPanel.IsVisible;
+                        _originalPanelValues.Remove(originalPanel);
                     }
                 }
             }
@@ -155,6 +159,7 @@ namespace TelviVo.DataAccess.Utilities
                                 ModuleAttributeId = attribute.ModuleAttributeId,
                                 IsActive = attribute.IsActive,
                                 IsEditable = attribute.IsEditable,
+                                IsVisible = attribute.IsVisible,
                                 IsRequired = attribute.IsRequired
                             });
                         }
@@ -203,7 +208,10 @@ namespace TelviVo.DataAccess.Utilities
                     // no attributes is always hidden.
                     if (!module.ModuleAttributes.Any(x => panelAttributeIds.Contains(x.ModuleAttributeId) && x.IsVisible))
                     {
-                        _originalPanelValues.Add(panel);
+                        if (!_originalPanelValues.Any(x => x.PanelId == panel.PanelId))
+                        {
+                            _originalPanelValues.Add(new PanelDTO() { PanelId = panel.PanelId, IsVisible = panel.IsVisible });
+                        }
                         panel.IsVisible = false;
                     }
                 }
