@@ -47,15 +47,14 @@ namespace TelviVo.DataModel.Entities
             return Compare.IsEqual(this, obj);
         }
         /// <summary>
-        /// Unlike most entities here, the stored ExternalLinkGuid is hashed. An empty identifier
-        /// hashes differently from the one the getter later assigns, so read Guid before putting a
-        /// link in a set.
+        /// Unlike most entities here, the identifier is hashed. It is read through Guid, which
+        /// assigns one first if it is empty, so the hash does not change when Guid is read later.
         /// </summary>
         public override int GetHashCode()
         {
             return
                 (((((unchecked(0 * 9967)
-                                ^ ExternalLinkGuid.GetHashCode()) * 9967
+                                ^ Guid.GetHashCode()) * 9967
                                 ^ ExternalLinkGroupId.GetHashCode()) * 9967
                                 ^ (Url == null ? 0 : Url.GetHashCode())) * 9967
                                 ^ (Name == null ? 0 : Name.GetHashCode())) * 9967
