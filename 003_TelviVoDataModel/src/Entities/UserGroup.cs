@@ -80,9 +80,9 @@ namespace TelviVo.DataModel.Entities
             
                 // GetHashCode on an array comes from object, so it follows the array instance and
                 // not its bytes. Assigning new arrays with the same content changes the hash.
-                hash = (hash * 9967) ^ this.Password.GetHashCode();
+                hash = (hash * 9967) ^ (this.Password == null ? 0 : this.Password.GetHashCode());
             
-                hash = (hash * 9967) ^ this.Salt.GetHashCode();
+                hash = (hash * 9967) ^ (this.Salt == null ? 0 : this.Salt.GetHashCode());
             
 
                 hash = (hash * 9967) ^ this.OriginUserId.GetHashCode();
