@@ -22,6 +22,15 @@ namespace TelviVo.DataModel.MobileEntities {
             return key.ModuleContentId == ModuleContentId && key.SurveyId == SurveyId;
         }
 
+        /// <summary>
+        /// Hash built from both ids, consistent with Equals.
+        /// </summary>
+        public override int GetHashCode() {
+            unchecked {
+                return (ModuleContentId * 397) ^ SurveyId;
+            }
+        }
+
         #endregion
     }
 }
