@@ -29,8 +29,8 @@ namespace TelviVo.DataModel.TransferObjects
         public object value
         {
             get { return Value; }
-            // Unlike the varchar form, a null value throws here instead of being stored as null.
-            set { Value = value.ToString(); }
+            // Like the varchar form, a null value is stored as null.
+            set { Value = value == null ? null : value.ToString(); }
         }
         /// <summary>
         /// String == compares contents and ordinal, so case differs count; a non-string argument
