@@ -49,8 +49,9 @@ namespace TelviVo.DataModel.TransferObjects
 	public class ModuleContentFullDTO : ModuleContentHydratedDTO
 	{
 		/// <summary>
-		/// ModuleAttributeContents is shared by reference with the source DTO, so changes through
-		/// either object show in both; the two added collections always start empty.
+		/// ModuleAttributeContents, ModuleContentDocuments and PreComputedModuleContentPermissions are
+		/// shared by reference with the source DTO, so changes through either object show in both;
+		/// the two added collections always start empty.
 		/// </summary>
 		public ModuleContentFullDTO(ModuleContentHydratedDTO dto)
 		{
@@ -64,6 +65,8 @@ namespace TelviVo.DataModel.TransferObjects
 			Created = dto.Created;
 			Modified = dto.Modified;
 			ModuleAttributeContents = dto.ModuleAttributeContents;
+			ModuleContentDocuments = dto.ModuleContentDocuments;
+			PreComputedModuleContentPermissions = dto.PreComputedModuleContentPermissions;
 			GenericAttributeContents = new List<GenericAttributeContentDTO>();
 			// A HashSet, so adding the same related instance twice keeps one entry.
 			PrimaryRelatedModuleContents = new HashSet<RelatedModuleContentFullDTO>();
