@@ -198,9 +198,9 @@ namespace TelviVo.SQLiteAccess.Repository
         }
 
         /// <summary>
-        /// Same filter but for completed instances, ordered by Completed. Only MasterAssessmentId
-        /// is selected, so AssessmentId on the mapped rows stays at its default and the fallback
-        /// yields that default whenever the master id is null.
+        /// Same filter but for completed instances, ordered by Completed. MasterAssessmentId and
+        /// AssessmentId are selected, so the fallback yields the assessment id whenever the master
+        /// id is null.
         /// </summary>
         public List<int> SortAssessmentInstancesByCompletedDate(int moduleContentId, bool orderDesc = false)
         {
@@ -208,7 +208,7 @@ namespace TelviVo.SQLiteAccess.Repository
             {
                 try
                 {
-                    SqlStatement = string.Format("select distinct a.MasterAssessmentId from AssessmentInstance ai " +
+                    SqlStatement = string.Format("select distinct a.MasterAssessmentId, a.AssessmentId from AssessmentInstance ai " +
                                                  "join Assessment a on ai.AssessmentId = a.AssessmentId " +
                                                  "where ai.IsDeleted = 0 and ai.UserGroupId = {0} and ai.CompanyId = {1} " +
                                                  "and ai.ModuleContentId = {2} and ai.Completed > 0 Order By ai.Completed {3}", SqlUoW.Sessions.UserGroupId, SqlUoW.Sessions.CompanyId, moduleContentId,
@@ -219,6 +219,7 @@ namespace TelviVo.SQLiteAccess.Repository
                             x =>
                                 x.MasterAssessmentId ??
                                 x.AssessmentId))
+                            .Distinct()
                             .ToList();
                 }
                 catch (Exception ex)
