@@ -55,6 +55,10 @@ namespace TelviVo.SQLiteAccess.Repository
                         (b, c) =>
                         {
                             c.AssessmentId = b.Assessment.AssessmentId;
+                            c.Name = b.Assessment.Name;
+                            c.Description = b.Assessment.Description;
+                            c.MasterAssessmentId = b.Assessment.MasterAssessmentId;
+                            c.Data = JsonConvert.SerializeObject(b);
                             return c;
                         }).ToList();
 
@@ -372,6 +376,8 @@ namespace TelviVo.SQLiteAccess.Repository
                             relatedModuleContentId != parentModuleContentId)
                         {
                             var moduleContent = SqlUoW.ModuleContents.GetByModuleContentId(relatedModuleContentId);
+                            if (moduleContent == null)
+                                continue;
                             var module = SqlUoW.Modules.GetHydratedModule(moduleContent.ModuleId);
 
                             var child = new ModuleModuleAssessmentHierarchyDTO
@@ -426,6 +432,8 @@ namespace TelviVo.SQLiteAccess.Repository
                             relatedModuleContentId != parentModuleContentId)
                         {
                             var moduleContent = SqlUoW.ModuleContents.GetByModuleContentId(relatedModuleContentId);
+                            if (moduleContent == null)
+                                continue;
                             var module = SqlUoW.Modules.GetHydratedModule(moduleContent.ModuleId);
 
                             var child = new ModuleModuleAssessmentHierarchyAltDTO
