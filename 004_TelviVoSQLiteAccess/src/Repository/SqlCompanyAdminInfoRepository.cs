@@ -17,9 +17,11 @@ namespace TelviVo.SQLiteAccess.Repository
 
         public SqlCompanyAdminInfoRepository()
         {
-            // Each new instance replaces the shared cache with the first row in the table. That
-            // row may belong to any company, and the cache is null when the table is empty.
-            _companyAdminInfo = GetCompanyAdminInfo();
+            // Each new instance replaces the shared cache with the row of the stored session's
+            // company. The session row is read here, as this runs while the repositories are
+            // being built. The cache is null when there is no session or that company has no row.
+            var session = Database.Query<Session>("select * from Session").FirstOrDefault();
+            _companyAdminInfo = session == null ? null : GetCompanyAdminInfoById(session.CompanyId);
 
         }
 
@@ -88,8 +90,8 @@ namespace TelviVo.SQLiteAccess.Repository
         #endregion
 
         /// <summary>
-        /// Upserts the row for the session's company and caches it. Only the insert path refreshes
-        /// the cache with the new values; the update path leaves the cache holding the old row.
+        /// Upserts the row for the session's company and caches it. Both the insert and the update
+        /// path refresh the cache with the new values.
         /// </summary>
         public void InsertCompanyAdminInfo(CompanyAdminInfoDTO result)
         {
@@ -128,6 +130,12 @@ namespace TelviVo.SQLiteAccess.Repository
                                      , result.SecondaryContactName
                                      , result.SecondaryContactPhone
                                      , SqlUoW.Sessions.CompanyId);
+                    _companyAdminInfo.PrimaryContactEmail = result.PrimaryContactEmail;
+                    _companyAdminInfo.PrimaryContactName = result.PrimaryContactName;
+                    _companyAdminInfo.PrimaryContactPhone = result.PrimaryContactPhone;
+                    _companyAdminInfo.SecondaryContactEmail = result.SecondaryContactEmail;
+                    _companyAdminInfo.SecondaryContactName = result.SecondaryContactName;
+                    _companyAdminInfo.SecondaryContactPhone = result.SecondaryContactPhone;
                 }
             }
         }
