@@ -22,7 +22,10 @@ namespace TelviVo.SQLiteAccess.Repository
       {
         lock (locker)
         {
-          var item = Database.Query<Configuration>(string.Format("select * from Configuration where UserGroupId = {0} and CompanyId = {1}", SqlUoW.Sessions.UserGroupId, SqlUoW.Sessions.CompanyId)).FirstOrDefault();
+          var configuration = (object)entity as Configuration;
+          var item = Database.Query<Configuration>("select * from Configuration where UserGroupId = ? and CompanyId = ?",
+                                                   configuration != null ? configuration.UserGroupId : SqlUoW.Sessions.UserGroupId,
+                                                   configuration != null ? configuration.CompanyId : SqlUoW.Sessions.CompanyId).FirstOrDefault();
           if (item == null)
             return base.Add(entity);
         }
