@@ -49,14 +49,15 @@ namespace TelviVo.SQLiteAccess.Repository
         }
 
         /// <summary>
-        /// Since lookup requires the full floor-to-task chain, a bare site inserted here is not
-        /// found on the next call, and a second call with the same number inserts another row.
+        /// Lookup here matches the site row directly, so a bare site inserted here is found
+        /// on the next call and its id is returned again.
         /// </summary>
         public int AddSite(string customerNumber)
         {
             lock (locker)
             {
-                var site = GetByCustumerNumber(customerNumber);
+                var site = Database.Query<GalralinSite>("select * from GalralinSite where CustomerNumber = ? and CompanyId = ? and UserGroupId = ?",
+                    customerNumber, SqlUoW.Sessions.CompanyId, SqlUoW.Sessions.UserGroupId.Value).FirstOrDefault();
                 if (site == null)
                 {
                     // DoSync starts false and LastSyncDate is set to local time at creation;
