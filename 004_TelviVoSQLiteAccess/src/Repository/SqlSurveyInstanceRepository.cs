@@ -474,6 +474,7 @@ namespace TelviVo.SQLiteAccess.Repository
                     // something to work with.
                     surveyInstance.Data = JsonConvert.SerializeObject(hydratedSurveyInstance ?? new SurveyInstanceHydrateDTO()
                     {
+                        Created = surveyInstance.CreatedDate,
                         ModuleContentId = moduleContentId,
                         SurveyId = surveyId
                     });
