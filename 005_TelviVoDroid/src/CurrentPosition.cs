@@ -10,7 +10,7 @@ namespace TelviVo.Droid
         public Position GetPosition()
         {
             // Blocks until the fix arrives or the 15 second timeout elapses.
-            return GetCurrentPositionAsync().Result;
+            return Task.Run(() => GetCurrentPositionAsync()).Result;
         }
 
         public async Task<Position> GetCurrentPositionAsync()
