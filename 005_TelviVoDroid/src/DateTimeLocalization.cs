@@ -25,9 +25,9 @@ namespace TelviVo.Droid
             try
             {
                 var globalSetting = SqlUoW.GlobalSettings.GetGlobalSettingByName("Time Zone");
-                // An empty or missing setting falls back to the device zone name, which TZConvert
+                // An empty or missing setting falls back to the device zone id, which TZConvert
                 // accepts in either IANA or Windows form.
-                var timezone = string.IsNullOrEmpty(globalSetting?.Value) ? TimeZoneInfo.Local.ToString() : globalSetting?.Value;
+                var timezone = string.IsNullOrEmpty(globalSetting?.Value) ? TimeZoneInfo.Local.Id : globalSetting?.Value;
 
                 var zone = TZConvert.GetTimeZoneInfo(timezone);
                 // Treats the input as UTC. On any failure it tracks the error and returns the
@@ -50,14 +50,14 @@ namespace TelviVo.Droid
         public TimeZoneInfo HoursAndMin()
         {
             var globalSetting = SqlUoW.GlobalSettings.GetGlobalSettingByName("Time Zone");
-            var timezone = string.IsNullOrEmpty(globalSetting?.Value) ? TimeZoneInfo.Local.ToString() : globalSetting?.Value;
+            var timezone = string.IsNullOrEmpty(globalSetting?.Value) ? TimeZoneInfo.Local.Id : globalSetting?.Value;
             return TZConvert.GetTimeZoneInfo(timezone);
         }
 
         public DateTimeOffset ConvertUTC(DateTimeOffset dateTime)
         {
             var globalSetting = SqlUoW.GlobalSettings.GetGlobalSettingByName("Time Zone");
-            var timezone = string.IsNullOrEmpty(globalSetting?.Value) ? TZConvert.GetTimeZoneInfo( TimeZoneInfo.Local.ToString()): TZConvert.GetTimeZoneInfo(globalSetting?.Value);
+            var timezone = string.IsNullOrEmpty(globalSetting?.Value) ? TZConvert.GetTimeZoneInfo( TimeZoneInfo.Local.Id): TZConvert.GetTimeZoneInfo(globalSetting?.Value);
             var dateTimeOffset = dateTime.ToUniversalTime();
 
             // When the date falls in daylight time for the configured zone, one hour is
