@@ -39,8 +39,8 @@ namespace TelviVo.Droid
         {
             HideLoading();
 
-            // The task only completes when a button is pressed. If the dialog is dismissed another
-            // way, awaiting callers never resume.
+            // Back or a touch outside cancels the dialog, which completes the task with false, as
+            // Cancel does.
             var task = new TaskCompletionSource<bool>();
             Device.BeginInvokeOnMainThread(() =>
             {
@@ -55,7 +55,8 @@ namespace TelviVo.Droid
                 {
                     task.SetResult(true);
                 });
-                builder.Show();
+                var dialog = builder.Show();
+                dialog.CancelEvent += (sender, args) => task.TrySetResult(false);
             });
             return task.Task;
         }
@@ -84,7 +85,8 @@ namespace TelviVo.Droid
                 {
                     task.SetResult(2);
                 });
-                builder.Show();
+                var dialog = builder.Show();
+                dialog.CancelEvent += (sender, args) => task.TrySetResult(0);
             });
             return task.Task;
         }
@@ -103,6 +105,10 @@ namespace TelviVo.Droid
             {
                 lock (ShowHideDialogLocker)
                 {
+                    if (_loadingView != null)
+                    {
+                        _loadingView.Dismiss();
+                    }
                     _loadingView = new ProgressDialog(Forms.Context);
                     _loadingView.SetTitle(title);
                     _loadingView.SetMessage(message);
@@ -146,6 +152,10 @@ namespace TelviVo.Droid
             { 
                 Device.BeginInvokeOnMainThread(() =>
                 {
+                    if (_loadingView == null)
+                    {
+                        return;
+                    }
                     // Blank arguments keep the current text, so either part can be updated on its
                     // own.
                     if (!string.IsNullOrWhiteSpace(title))
