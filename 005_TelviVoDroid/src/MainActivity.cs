@@ -260,7 +260,8 @@ namespace TelviVo.Droid
 
         public void OnActivityDestroyed(Activity activity)
 		{
-            activity.Finish();
+            if (!activity.IsChangingConfigurations)
+                activity.Finish();
         }
 
         public void OnActivityPaused(Activity activity)
