@@ -115,9 +115,9 @@ public class AnimatedPlaceholderEntryRenderer : Xamarin.Forms.Platform.Android.A
 
   private void SetIsPassword()
   {
-    // When not a password the current InputType is kept, so turning IsPassword off leaves password
-    // input in place.
-    NativeView.EditText.InputType = Element.IsPassword ? Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword : NativeView.EditText.InputType;
+    // When not a password the InputType is taken from the Keyboard, so turning IsPassword off
+    // restores normal input.
+    NativeView.EditText.InputType = Element.IsPassword ? Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword : Element.Keyboard.ToNative();
   }
 
   public void SetBackgroundColor()
@@ -154,8 +154,8 @@ public class AnimatedPlaceholderEntryRenderer : Xamarin.Forms.Platform.Android.A
 
   private void SetKeyboard()
   {
-    // Replaces InputType entirely, so this undoes a password setting made by SetIsPassword.
-    NativeView.EditText.InputType = Element.Keyboard.ToNative();
+    // Uses the same rule as SetIsPassword, so a password setting is kept.
+    SetIsPassword();
   }
 
   private TextInputLayout InitializeNativeView()
