@@ -94,7 +94,7 @@ namespace TelviVo.Droid.Renderers
             // The cursor position is captured before Element.Text is updated, then clamped to the
             // new length; for example 7 with a 5-character text becomes 5.
             int position = NativeView.EditText.SelectionStart;
-            if (!_preventTextLoop)
+            if (!_preventTextLoop && Element != null)
                 Element.Text = textChangedEventArgs.Text.ToString();
 
             // Element can be null once the renderer is detached, while the EditText still raises
@@ -117,9 +117,10 @@ namespace TelviVo.Droid.Renderers
 
         private void SetIsPassword()
         {
-            // Only switches into password mode; turning IsPassword off keeps the current input
-            // type.
-            NativeView.EditText.InputType = Element.IsPassword ? InputTypes.TextVariationPassword : NativeView.EditText.InputType;
+            // Switches into password mode, and back to visible text when IsPassword is turned off;
+            // a field that never was a password keeps its input type.
+            NativeView.EditText.InputType = Element.IsPassword ? InputTypes.ClassText | InputTypes.TextVariationPassword
+                : NativeView.EditText.InputType == (InputTypes.ClassText | InputTypes.TextVariationPassword) ? InputTypes.ClassText | InputTypes.TextVariationVisiblePassword : NativeView.EditText.InputType;
         }
 
         public void SetBackgroundColor()
