@@ -76,7 +76,7 @@ namespace TelviVo.AndroidHost
             Device.BeginInvokeOnMainThread(() => Host.Current.Show(new Dialog { Kind = "alert", Title = title, Message = content, Buttons = new[] { cancel } }));
         }
 
-        /// <summary>As on the phone, a dialog dismissed with Back never completes the task.</summary>
+        /// <summary>As on the phone, a dialog dismissed with Back answers as its first button.</summary>
         Task<T> Ask<T>(string title, string content, string[] buttons, Func<int, T> result)
         {
             HideLoading();
@@ -87,7 +87,7 @@ namespace TelviVo.AndroidHost
                 Title = title,
                 Message = content,
                 Buttons = buttons,
-                Answer = i => { if (i >= 0) task.SetResult(result(i)); }
+                Answer = i => task.TrySetResult(result(i < 0 ? 0 : i))
             }));
             return task.Task;
         }
@@ -104,6 +104,8 @@ namespace TelviVo.AndroidHost
                 HideLoading();
             Device.BeginInvokeOnMainThread(() =>
             {
+                if (_loadingView != null)
+                    Host.Current.Hide(_loadingView);
                 _loadingView = new Dialog { Kind = "loading", Title = title, Message = message, Cancelable = false };
                 Host.Current.Show(_loadingView);
             });
