@@ -51,6 +51,11 @@ namespace TelviVo.Tests
             Assert.Contains("MultiLineLabel \"New\"", screen);
             Assert.Matches("Label \"AHU-01\"\n\\[\\d+\\] Grid \"Survey: \\| Equipment Check", screen);
             Assert.Matches("Label \"Harbor Office\"\n\\[\\d+\\] Grid \"Survey: \\| Site Inspection", screen);
+            // Opened and left first, the survey answered next is the one the assessment holds.
+            Tap(host, "Site Inspection");
+            host.Run("wait");
+            host.Run("back");
+            host.Run("wait");
             Assert.Contains("Site Inspection | Modified: | ", AnswerInAssessment(host, "Site Inspection", "General", "Sunny"));
 
             Assert.Contains("You are able to complete this Assessment", host.Run("back"));

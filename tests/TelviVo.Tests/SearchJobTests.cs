@@ -128,6 +128,22 @@ namespace TelviVo.Tests
             Assert.Contains("No Filters Found", Tap(host, "AlertButton \"Yes\""));
         }
 
+        [Fact]
+        public void AdvancedSearchDoesNotContainLeavesOutTheMatches()
+        {
+            var host = SignedIn();
+
+            Tap(host, "Advanced Search");
+            host.Run("wait");
+            Tap(host, "plus_fab.png");
+            host.Run($"pick {Number(host, "| 2 City |")} 2");
+            host.Run($"pick {Number(host, "| 3 Does Not Contain)")} 3");
+            Type(host, "Enter a City", "Seattle");
+            Tap(host, "StackLayout \"Search\"");
+            // Harbor Office and North Depot are in Seattle.
+            Assert.StartsWith("== ModuleContentPage \"East Warehouse\"", host.Run("wait"));
+        }
+
         static ConditionDTO Condition(int valueType, Operator op, int attributeId, ConditionValueDTO value) => new ConditionDTO
         {
             ConditionTypeId = (int)ConditionTypesEnum.OR,
