@@ -1,17 +1,12 @@
-using TelviVo.DataModel.Entities;
-using System.Collections.Generic;
-
 namespace TelviVo.DataModel.TransferObjects
 {
-    /// <summary>
-    /// Wrappers whose lowercase value property holds the returned list.
-    /// </summary>
-    public class BookmarkByModuleContentIdResult
-    {
-        public List<BookmarkDTO> value { get; set; }
-    }
-    public class BookmarkResults
-    {
-        public List<Bookmark> value { get; set; }
-    }
+	/// <summary>
+	/// Holds only the two ids. It carries no timestamps or audit fields, unlike most other transfer
+	/// objects.
+	/// </summary>
+	public class BookmarkDTO
+	{
+		public int BookmarkId { get; set; }
+		public int ModuleContentId { get; set; }
+	}
 }
