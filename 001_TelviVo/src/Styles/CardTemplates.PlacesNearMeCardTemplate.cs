@@ -7,7 +7,7 @@ namespace TelviVo.Styles
 {
     public partial class CardTemplates : ResourceDictionary
     {
-        private sealed partial class rr
+        private sealed partial class PlacesNearMeCardTemplate
         {
             internal object[] parentValues;
             internal CardTemplates root;

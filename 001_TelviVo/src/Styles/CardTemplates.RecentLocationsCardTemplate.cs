@@ -7,7 +7,7 @@ namespace TelviVo.Styles
 {
   public partial class CardTemplates : ResourceDictionary
   {
-    private sealed partial class rp
+    private sealed partial class RecentLocationsCardTemplate
     {
       internal object[] parentValues;
       internal CardTemplates root;

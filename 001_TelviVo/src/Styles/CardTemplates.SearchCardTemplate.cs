@@ -8,7 +8,7 @@ namespace TelviVo.Styles
 {
     public partial class CardTemplates : ResourceDictionary
     {
-        private sealed partial class rk
+        private sealed partial class SearchCardTemplate
         {
             internal object LoadDataTemplate()
             {

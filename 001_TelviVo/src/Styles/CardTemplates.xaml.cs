@@ -26,7 +26,7 @@ namespace TelviVo.Styles
 			var searchCardTemplate = new DataTemplate();
 			// The loader runs only when the template creates content, not here; parentValues gives
 			// it the template and this dictionary for resource lookup.
-			var searchCardLoader = new rk { parentValues = new object[] { searchCardTemplate, this }, root = this };
+			var searchCardLoader = new SearchCardTemplate { parentValues = new object[] { searchCardTemplate, this }, root = this };
 			((IDataTemplate)searchCardTemplate).LoadTemplate = searchCardLoader.LoadDataTemplate;
 			// Each key must stay unique, because Add throws on a duplicate.
 			Add("SearchCardTemplate", searchCardTemplate);
@@ -37,22 +37,22 @@ namespace TelviVo.Styles
 			Add("FavoritesCardTemplate", favoritesCardTemplate);
 
 			var recentLocationsCardTemplate = new DataTemplate();
-			var recentLocationsCardLoader = new rp { parentValues = new object[] { recentLocationsCardTemplate, this }, root = this };
+			var recentLocationsCardLoader = new RecentLocationsCardTemplate { parentValues = new object[] { recentLocationsCardTemplate, this }, root = this };
 			((IDataTemplate)recentLocationsCardTemplate).LoadTemplate = recentLocationsCardLoader.LoadDataTemplate;
 			Add("RecentLocationsCardTemplate", recentLocationsCardTemplate);
 
 			var placesNearMeCardTemplate = new DataTemplate();
-			var placesNearMeCardLoader = new rr { parentValues = new object[] { placesNearMeCardTemplate, this }, root = this };
+			var placesNearMeCardLoader = new PlacesNearMeCardTemplate { parentValues = new object[] { placesNearMeCardTemplate, this }, root = this };
 			((IDataTemplate)placesNearMeCardTemplate).LoadTemplate = placesNearMeCardLoader.LoadDataTemplate;
 			Add("PlacesNearMeCardTemplate", placesNearMeCardTemplate);
 		}
 
-		private sealed partial class rk
+		private sealed partial class SearchCardTemplate
 		{
 			internal object[] parentValues;
 			internal CardTemplates root;
 
-			public rk ()
+			public SearchCardTemplate ()
 			{
 			}
 		}

@@ -3,9 +3,9 @@ namespace TelviVo.View
 {
 	public partial class QuestionAnswerListViewPage : global::Xamarin.Forms.ContentPage
 	{
-		private sealed partial class bs
+		private sealed partial class MultiSelectCheckboxesTemplate
 		{
-			internal sealed partial class bt
+			internal sealed partial class CheckboxItemTemplate
 			{
 				/// <summary>
 				/// Builds the view for one answer row; its bindings resolve against the answer
@@ -67,7 +67,7 @@ namespace TelviVo.View
 				}
 			}
 		}
-		private sealed partial class bu
+		private sealed partial class TemplateScope
 		{
 			internal object[] parentValues;
 			internal global::TelviVo.View.QuestionAnswerListViewPage root;

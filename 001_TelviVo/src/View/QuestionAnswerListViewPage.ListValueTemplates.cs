@@ -103,7 +103,7 @@ namespace TelviVo.View
             var itemsStack = new ItemsStack();
             itemsStack.SetBinding(ItemsStack.ItemsSourceProperty, new Binding("DisplayListValues"));
             itemsStack.SetBinding(ItemsStack.SelectedItemProperty, new Binding("SelectedListValue", BindingMode.TwoWay));
-            itemsStack.SetValue(ItemsStack.ItemTemplateProperty, new DataTemplate(new bs.bt().LoadDataTemplate));
+            itemsStack.SetValue(ItemsStack.ItemTemplateProperty, new DataTemplate(new MultiSelectCheckboxesTemplate.CheckboxItemTemplate().LoadDataTemplate));
             return itemsStack;
         }
     }
