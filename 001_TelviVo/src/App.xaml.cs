@@ -164,13 +164,13 @@ namespace TelviVo
                 var mp = (MainPage as MasterDetailPage);
                 if (mp != null)
                 {
-                    var navicnt = true;
+                    var doBack = true;
                     if (!((mp.Detail.Navigation.NavigationStack.Count > 1) || mp.IsPresented))
                     {
                         mp.IsPresented = true;
-                        navicnt = false;
+                        doBack = false;
                     }
-                    return navicnt;
+                    return doBack;
                 }
                 return true;
             }

@@ -48,12 +48,12 @@ namespace TelviVo.ViewModel.Factories
             // Same setting and fallback as the places-near-me card.
             GlobalSetting locationModuleIdSetting = SqlUoW.GlobalSettings.GetGlobalSettingByName("Location ModuleId");
 
-            List<RecentLocationsVM> placesNearMeCards = new List<RecentLocationsVM>
+            List<RecentLocationsVM> recentLocationsCards = new List<RecentLocationsVM>
             {
                 new RecentLocationsVM(int.Parse(locationModuleIdSetting.Value ?? "1"))
             };
 
-            return placesNearMeCards;
+            return recentLocationsCards;
         }
     }
 }
