@@ -130,7 +130,7 @@ namespace TelviVo.Tests
 
         static ConditionDTO Condition(int valueType, Operator op, int attributeId, ConditionValueDTO value) => new ConditionDTO
         {
-            ConditionTypeId = (int)ConditionTypesEnum.OR,
+            ConditionTypeId = (int)ConditionTypesEnum.ModuleAttributeCondition,
             ConditionValueTypeId = valueType,
             OperatorId = (int)op,
             ModuleAttributeConditions = new List<ModuleAttributeConditionDTO> { new ModuleAttributeConditionDTO { ModuleAttributeId = attributeId } },
@@ -146,8 +146,8 @@ namespace TelviVo.Tests
             // As the report the card is built from holds them, and a related condition, which is no row.
             var conditions = new List<ConditionDTO>
             {
-                Condition((int)ConditionValueTypesEnum.Bool, Operator.IsNullOrEmpty, 1, new ConditionValueDTO()),
-                Condition((int)ConditionValueTypesEnum.Int, Operator.Equals, 2, new ConditionValueDTO { Value = 11 }),
+                Condition((int)ConditionValueTypesEnum.String, Operator.IsNullOrEmpty, 1, new ConditionValueDTO()),
+                Condition((int)ConditionValueTypesEnum.Value, Operator.Equals, 2, new ConditionValueDTO { Value = 11 }),
                 new ConditionDTO { ConditionTypeId = (int)ConditionType.RelatedModuleContentCondition },
             };
 

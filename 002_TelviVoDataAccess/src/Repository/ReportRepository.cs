@@ -97,13 +97,12 @@ namespace TelviVo.DataAccess.Repository
                     if (moduleAttribute != null)
                     {
                         // Each address-type condition is IsNullOrEmpty with an empty value and the
-                        // OR condition type, so the request targets records missing any of these
-                        // fields. The filter-level operator is AND.
+                        // module attribute condition type. The filter-level operator is AND.
                         filterpropcond = new ConditionDTO()
                         {
-                            ConditionValueTypeId = (int)ConditionValueTypesEnum.Bool,
+                            ConditionValueTypeId = (int)ConditionValueTypesEnum.String,
                             OperatorId = (int)OperatorsEnum.IsNullOrEmpty,
-                            ConditionTypeId = (int)ConditionTypesEnum.OR,
+                            ConditionTypeId = (int)ConditionTypesEnum.ModuleAttributeCondition,
                             ModuleAttributeConditions = new List<ModuleAttributeConditionDTO>()
                             {
                                 new ModuleAttributeConditionDTO()
@@ -130,9 +129,9 @@ namespace TelviVo.DataAccess.Repository
                     {
                         filterpropcond = new ConditionDTO()
                         {
-                            ConditionValueTypeId = (int)ConditionValueTypesEnum.Bool,
+                            ConditionValueTypeId = (int)ConditionValueTypesEnum.String,
                             OperatorId = (int)OperatorsEnum.IsNullOrEmpty,
-                            ConditionTypeId = (int)ConditionTypesEnum.OR,
+                            ConditionTypeId = (int)ConditionTypesEnum.ModuleAttributeCondition,
                             ModuleAttributeConditions = new List<ModuleAttributeConditionDTO>()
                             {
                                 new ModuleAttributeConditionDTO()
@@ -155,9 +154,9 @@ namespace TelviVo.DataAccess.Repository
                     {
                         filterpropcond = new ConditionDTO()
                         {
-                            ConditionValueTypeId = (int)ConditionValueTypesEnum.Bool,
+                            ConditionValueTypeId = (int)ConditionValueTypesEnum.String,
                             OperatorId = (int)OperatorsEnum.IsNullOrEmpty,
-                            ConditionTypeId = (int)ConditionTypesEnum.OR,
+                            ConditionTypeId = (int)ConditionTypesEnum.ModuleAttributeCondition,
                             ModuleAttributeConditions = new List<ModuleAttributeConditionDTO>()
                             {
                                 new ModuleAttributeConditionDTO()
@@ -181,9 +180,9 @@ namespace TelviVo.DataAccess.Repository
                     {
                         filterpropcond = new ConditionDTO()
                         {
-                            ConditionValueTypeId = (int)ConditionValueTypesEnum.Bool,
+                            ConditionValueTypeId = (int)ConditionValueTypesEnum.String,
                             OperatorId = (int)OperatorsEnum.IsNullOrEmpty,
-                            ConditionTypeId = (int)ConditionTypesEnum.OR,
+                            ConditionTypeId = (int)ConditionTypesEnum.ModuleAttributeCondition,
                             ModuleAttributeConditions = new List<ModuleAttributeConditionDTO>()
                             {
                                 new ModuleAttributeConditionDTO()
@@ -220,9 +219,9 @@ namespace TelviVo.DataAccess.Repository
 
                         moduleContentRequest.Filter.Conditions.Add(new ConditionDTO()
                         {
-                            ConditionValueTypeId = (int)ConditionValueTypesEnum.Int,
+                            ConditionValueTypeId = (int)ConditionValueTypesEnum.Value,
                             OperatorId = (int)OperatorsEnum.IsEqualTo,
-                            ConditionTypeId = (int)ConditionTypesEnum.OR,
+                            ConditionTypeId = (int)ConditionTypesEnum.ModuleAttributeCondition,
                             ModuleAttributeConditions = new List<ModuleAttributeConditionDTO>()
                             {
                                 new ModuleAttributeConditionDTO()
@@ -262,9 +261,9 @@ namespace TelviVo.DataAccess.Repository
                             // accepted values for that attribute.
                             moduleContentRequest.Filter.Conditions.Add(new ConditionDTO()
                             {
-                                ConditionValueTypeId = (int)ConditionValueTypesEnum.Int,
+                                ConditionValueTypeId = (int)ConditionValueTypesEnum.Value,
                                 OperatorId = (int)OperatorsEnum.IsEqualTo,
-                                ConditionTypeId = (int)ConditionTypesEnum.OR,
+                                ConditionTypeId = (int)ConditionTypesEnum.ModuleAttributeCondition,
                                 ModuleAttributeConditions = new List<ModuleAttributeConditionDTO>()
                                 {
                                     new ModuleAttributeConditionDTO()
@@ -372,9 +371,9 @@ namespace TelviVo.DataAccess.Repository
 
                         moduleContentRequest.Filter.Conditions.Add(new ConditionDTO()
                         {
-                            ConditionValueTypeId = (int)ConditionValueTypesEnum.Int,
+                            ConditionValueTypeId = (int)ConditionValueTypesEnum.Value,
                             OperatorId = (int)OperatorsEnum.IsEqualTo,
-                            ConditionTypeId = (int)ConditionTypesEnum.OR,
+                            ConditionTypeId = (int)ConditionTypesEnum.ModuleAttributeCondition,
                             ModuleAttributeConditions = new List<ModuleAttributeConditionDTO>()
                             {
                                 new ModuleAttributeConditionDTO()

@@ -13,13 +13,13 @@ namespace TelviVo.DataModel.Constants
         }
 
         /// <summary>
-        /// Bool marks the report's text conditions (Address, City ...): the search card shows them as text inputs,
-        /// which fill their String. Int marks its Status conditions, which carry a value list entry's id in Value.
+        /// String marks the report's text conditions (Address, City ...): the search card shows them as text inputs,
+        /// which fill their String. Value marks its Status conditions, which carry a value list entry's id in Value.
         /// </summary>
         public enum ConditionValueTypesEnum
         {
-            Int = ConditionValueType.Value,
-            Bool = ConditionValueType.String
+            Value = ConditionValueType.Value,
+            String = ConditionValueType.String
         }
 
         public enum OperatorsEnum
@@ -34,7 +34,7 @@ namespace TelviVo.DataModel.Constants
         /// </summary>
         public enum ConditionTypesEnum
         {
-            OR = ConditionType.ModuleAttributeCondtion
+            ModuleAttributeCondition = ConditionType.ModuleAttributeCondtion
         }
     }
 }
