@@ -87,52 +87,52 @@ namespace ApiServer
             Map("GET", "/api/permission/Update", c => true);
 
             // user groups and settings
-            Map("GET", "/api/odata/UserGroups", c => V(store.CompanyOf(c.User).UserGroupIds.Select(store.UserGroup).Where(g => g != null)));
+            Map("GET", "/api/odata/UserGroups", c => ODataValue(store.CompanyOf(c.User).UserGroupIds.Select(store.UserGroup).Where(g => g != null)));
             Map("GET", "/api/odata/UserGroups({id})", c => store.CompanyOf(c.User).UserGroupIds.Contains(c.Id()) ? store.UserGroup(c.Id()) : null);
-            Map("GET", "/api/GlobalSetting/List", c => V(data.GlobalSettings));
+            Map("GET", "/api/GlobalSetting/List", c => ODataValue(data.GlobalSettings));
             Map("GET", "/api/admin/GetCompanyAdminInfo", c => store.CompanyOf(c.User).AdminInfo);
 
             // modules
-            Map("GET", "/api/Module/GetPrimaryModuleForUser", c => V(store.Modules(c.User).Select(m => m["Module"]).Where(m => B(m, "IsPrimary"))));
-            Map("POST", "/api/permission/getmoduleperms", c => V(store.ModulePermissions(c.User).Where(p => c.Ints("moduleIds").Contains(I(p, "ModuleId")))));
+            Map("GET", "/api/Module/GetPrimaryModuleForUser", c => ODataValue(store.Modules(c.User).Select(m => m["Module"]).Where(m => BoolOf(m, "IsPrimary"))));
+            Map("POST", "/api/permission/getmoduleperms", c => ODataValue(store.ModulePermissions(c.User).Where(p => c.Ints("moduleIds").Contains(IntOf(p, "ModuleId")))));
             Map("POST", "/api/Module/GetHydratedModules", c => store.HydratedModules(c.User, c.Ints("moduleIds")));
             Map("GET", "/api/Module/GetHydratedModules", c => store.HydratedModules(c.User,
                 int.TryParse(c.Http.Request.Query["moduleId"], out var id) ? new[] { id } : new int[0]));
 
             // module contents, search, recent locations
             Map("POST", "/api/ModuleContent/Search", c => store.Search(c.User, c.Body.ToObject<ModuleContentSearchRequest>()));
-            Map("POST", "/api/ModuleContent/GetByIds", c => V(store.Contents(c.User).Where(m => c.Ints("moduleContentIds").Contains(I(m, "ModuleContentId")))));
-            Map("GET", "/api/ModuleContent/GetRecent", c => V(data.RecentModuleContents.Where(r => I(r, "UserGroupId") == c.User.UserGroupId)));
-            Map("GET", "/api/ModuleContent/{ids}", c => V(store.Contents(c.User).Where(m => c.Route("ids").Split(',').Contains(I(m, "ModuleContentId").ToString()))));
-            Map("GET", "/api/PartialHydration/GetHydratedModuleContentRecentAndBook", c => V(data.RecentModuleContents
-                .Where(r => I(r, "UserGroupId") == c.User.UserGroupId).OrderByDescending(r => When(r, "Modified"))
-                .Join(store.Contents(c.User).Where(m => I(m, "ModuleId") == store.LocationModuleId), r => I(r, "ModuleContentId"), m => I(m, "ModuleContentId"), (r, m) => m)));
+            Map("POST", "/api/ModuleContent/GetByIds", c => ODataValue(store.Contents(c.User).Where(m => c.Ints("moduleContentIds").Contains(IntOf(m, "ModuleContentId")))));
+            Map("GET", "/api/ModuleContent/GetRecent", c => ODataValue(data.RecentModuleContents.Where(r => IntOf(r, "UserGroupId") == c.User.UserGroupId)));
+            Map("GET", "/api/ModuleContent/{ids}", c => ODataValue(store.Contents(c.User).Where(m => c.Route("ids").Split(',').Contains(IntOf(m, "ModuleContentId").ToString()))));
+            Map("GET", "/api/PartialHydration/GetHydratedModuleContentRecentAndBook", c => ODataValue(data.RecentModuleContents
+                .Where(r => IntOf(r, "UserGroupId") == c.User.UserGroupId).OrderByDescending(r => When(r, "Modified"))
+                .Join(store.Contents(c.User).Where(m => IntOf(m, "ModuleId") == store.LocationModuleId), r => IntOf(r, "ModuleContentId"), m => IntOf(m, "ModuleContentId"), (r, m) => m)));
             Map("GET", "/api/RecentLocation/{id}", c => store.Visit(c.User, c.Id()));
 
             // bookmarks
-            Map("GET", "/api/Bookmark/GetByUserId/{moduleId?}", c => V(data.Bookmarks.Where(b => I(b, "UserGroupId") == c.User.UserGroupId
-                && (c.Route("moduleId") == null || data.ModuleContents.Any(m => I(m, "ModuleContentId") == I(b, "ModuleContentId") && I(m, "ModuleId") == c.Id("moduleId"))))));
-            Map("GET", "/api/Bookmark/GetByModuleContentId/{id}", c => V(data.Bookmarks
-                .Where(b => I(b, "UserGroupId") == c.User.UserGroupId && I(b, "ModuleContentId") == c.Id()).Select(b => new { BookmarkId = I(b, "BookmarkId"), ModuleContentId = c.Id() })));
+            Map("GET", "/api/Bookmark/GetByUserId/{moduleId?}", c => ODataValue(data.Bookmarks.Where(b => IntOf(b, "UserGroupId") == c.User.UserGroupId
+                && (c.Route("moduleId") == null || data.ModuleContents.Any(m => IntOf(m, "ModuleContentId") == IntOf(b, "ModuleContentId") && IntOf(m, "ModuleId") == c.Id("moduleId"))))));
+            Map("GET", "/api/Bookmark/GetByModuleContentId/{id}", c => ODataValue(data.Bookmarks
+                .Where(b => IntOf(b, "UserGroupId") == c.User.UserGroupId && IntOf(b, "ModuleContentId") == c.Id()).Select(b => new { BookmarkId = IntOf(b, "BookmarkId"), ModuleContentId = c.Id() })));
             Map("POST", "/api/odata/Bookmarks", c =>
             {
                 c.Body["UserGroupId"] = c.User.UserGroupId;
                 return Json(Stamp((JObject)c.Body, "BookmarkId", data.Bookmarks, c.User), 201);
             });
             Map("DELETE", "/api/odata/Bookmarks({id})", c =>
-                data.Bookmarks.RemoveAll(b => I(b, "BookmarkId") == c.Id() && I(b, "UserGroupId") == c.User.UserGroupId) > 0 ? Results.NoContent() : null);
+                data.Bookmarks.RemoveAll(b => IntOf(b, "BookmarkId") == c.Id() && IntOf(b, "UserGroupId") == c.User.UserGroupId) > 0 ? Results.NoContent() : null);
 
             // assessments, surveys, reports
-            Map("GET", "/api/Assessment/GetAssessmentsWithAssessmentInstanceCount", c => V(store.Assessments(c.User).Select(store.HydratedAssessment)));
-            Map("POST", "/api/AssessmentInstance/Tablet/GetLastCompletedAndActive", c => V(LastCompletedAndActive(data.AssessmentInstances,
-                i => store.MasterOfAssessment(I(i, "AssessmentId")), c.Ints("masterAssessmentIds"), c.Ints("moduleContentIds"))
+            Map("GET", "/api/Assessment/GetAssessmentsWithAssessmentInstanceCount", c => ODataValue(store.Assessments(c.User).Select(store.HydratedAssessment)));
+            Map("POST", "/api/AssessmentInstance/Tablet/GetLastCompletedAndActive", c => ODataValue(LastCompletedAndActive(data.AssessmentInstances,
+                i => store.MasterOfAssessment(IntOf(i, "AssessmentId")), c.Ints("masterAssessmentIds"), c.Ints("moduleContentIds"))
                 .Select(i => store.AssessmentContent(c.User, i)).Where(i => i != null)));
 
             // assessments on a record: counts, new, paged lists, summary, complete (job 11)
             Map("GET", "/api/Assessment/GetAssessmentsWithAssessmentInstanceCount/{id:int}", c => store.AssessmentCounts(c.User, c.Id()));
-            Map("GET", "/api/Assessment/GetPublishedId/{id:int}", c => V(store.PublishedAssessmentId(c.Id())));
+            Map("GET", "/api/Assessment/GetPublishedId/{id:int}", c => ODataValue(store.PublishedAssessmentId(c.Id())));
             Map("GET", "/api/AssessmentInstance/New/{assessmentId:int}/{moduleContentId:int}", c => store.NewAssessmentInstance(c.User, c.Id("assessmentId"), c.Id("moduleContentId")));
-            Map("GET", "/api/AssessmentInstance/GetByPage/{master:int}/{moduleContentId:int}/{page:int}/{size:int}/{completed}", c => V(store
+            Map("GET", "/api/AssessmentInstance/GetByPage/{master:int}/{moduleContentId:int}/{page:int}/{size:int}/{completed}", c => ODataValue(store
                 .AssessmentInstances(c.User, c.Id("master"), c.Id("moduleContentId"), c.Route("completed")).Skip((Math.Max(c.Id("page"), 1) - 1) * c.Id("size")).Take(c.Id("size"))));
             Map("POST", "/api/odata/AssessmentInstances", c => store.AddAssessmentInstance(c.User, (JObject)c.Body));
             Map("GET", "/api/AssessmentInstance/{id:int}/Summary", c => store.AssessmentInstance(c.User, c.Id()) is JObject i ? store.AssessmentContent(c.User, i) : null);
@@ -140,23 +140,23 @@ namespace ApiServer
             Map("POST", "/api/AssessmentInstance/{id:int}/UpdateModifiedDate", c => store.AssessmentInstance(c.User, c.Id()) is JObject i
                 ? i["Modified"] = c.Str("modifiedDate") ?? Now : null);
 
-            Map("POST", "/api/permission/GetLoggedIn", c => V(data.SurveyPermissions.Where(p => store.GroupsOf(c.User).Contains(I(p, "UserGroupId"))
-                && (c.Ints("surveyIds").Count == 0 || c.Ints("surveyIds").Contains(I(p, "SurveyId"))) && (!B(c.Body, "activeOnly") || store.SurveyIsActive(I(p, "SurveyId"))))));
-            Map("POST", "/api/Survey/tablet/GetActive", c => V(c.Ints("masterSurveyIds").Where(store.SurveyIsActive)));
-            Map("POST", "/api/Survey/Tablet/Ids", c => V(store.SurveyIdsToLoad(c.Ints("masterSurveyIds"), c.Ints("moduleContentIds"))));
+            Map("POST", "/api/permission/GetLoggedIn", c => ODataValue(data.SurveyPermissions.Where(p => store.GroupsOf(c.User).Contains(IntOf(p, "UserGroupId"))
+                && (c.Ints("surveyIds").Count == 0 || c.Ints("surveyIds").Contains(IntOf(p, "SurveyId"))) && (!BoolOf(c.Body, "activeOnly") || store.SurveyIsActive(IntOf(p, "SurveyId"))))));
+            Map("POST", "/api/Survey/tablet/GetActive", c => ODataValue(c.Ints("masterSurveyIds").Where(store.SurveyIsActive)));
+            Map("POST", "/api/Survey/Tablet/Ids", c => ODataValue(store.SurveyIdsToLoad(c.Ints("masterSurveyIds"), c.Ints("moduleContentIds"))));
             Map("POST", "/api/Survey/GetHydratedSurveys", c => store.HydratedSurveys(c.Ints("surveyIds")));
-            Map("POST", "/api/SurveyInstance/GetLastCompletedAndActive", c => V(LastCompletedAndActive(data.SurveyInstances,
-                i => store.MasterOfSurvey(I(i, "SurveyId")), c.Ints("masterSurveyIds"), c.Ints("moduleContentIds"))));
-            Map("GET", "/api/Report/GetHydratedReport/{id}", c => data.Reports.FirstOrDefault(r => I(r, "ReportId") == c.Id()));
+            Map("POST", "/api/SurveyInstance/GetLastCompletedAndActive", c => ODataValue(LastCompletedAndActive(data.SurveyInstances,
+                i => store.MasterOfSurvey(IntOf(i, "SurveyId")), c.Ints("masterSurveyIds"), c.Ints("moduleContentIds"))));
+            Map("GET", "/api/Report/GetHydratedReport/{id}", c => data.Reports.FirstOrDefault(r => IntOf(r, "ReportId") == c.Id()));
 
             // surveys on a record: survey lists, instances with their answers and files, complete, share, delete
             Map("GET", "/api/Survey/GetPublished/{id}", c => store.HydratedSurvey(c.User, store.PublishedSurvey(c.Id())));
-            Map("GET", "/api/Survey/GetHydratedSurvey/{id}", c => store.HydratedSurvey(c.User, data.Surveys.Concat(data.SubSurveys).FirstOrDefault(s => I(s, "SurveyId") == c.Id())));
-            Map("GET", "/api/Survey/GetSurveyInstanceCount/{id}", c => V(store.SurveyInstanceCounts(c.User, c.Id())));
-            Map("GET", "/api/SurveyInstance/GetByPage/{master}/{content}/{page}/{size}/{completed}", c => V(store.SurveyInstancePage(c.User,
+            Map("GET", "/api/Survey/GetHydratedSurvey/{id}", c => store.HydratedSurvey(c.User, data.Surveys.Concat(data.SubSurveys).FirstOrDefault(s => IntOf(s, "SurveyId") == c.Id())));
+            Map("GET", "/api/Survey/GetSurveyInstanceCount/{id}", c => ODataValue(store.SurveyInstanceCounts(c.User, c.Id())));
+            Map("GET", "/api/SurveyInstance/GetByPage/{master}/{content}/{page}/{size}/{completed}", c => ODataValue(store.SurveyInstancePage(c.User,
                 c.Id("master"), c.Id("content"), c.Id("page"), c.Id("size"), c.Route("completed"))));
             Map("GET", "/api/SurveyInstance/GetLastOfSurvey/{survey}/{content}", c => Json(store.LastCompleted(c.User, c.Id("survey"), c.Id("content"))));
-            Map("GET", "/api/SurveyInstance/GetHydratedSurveyInstance/{id}", c => V(new[] { store.SurveyInstance(c.User, c.Id()) }.Where(i => i != null)));
+            Map("GET", "/api/SurveyInstance/GetHydratedSurveyInstance/{id}", c => ODataValue(new[] { store.SurveyInstance(c.User, c.Id()) }.Where(i => i != null)));
             Map("POST", "/api/odata/SurveyInstances", c => Json(store.SaveSurveyInstance(c.User, (JObject)c.Body), 201));
             Map("PUT", "/api/odata/SurveyInstances({id})", c => store.SaveSurveyInstance(c.User, (JObject)c.Body, c.Id()));
             Map("POST", "/api/SurveyInstance/Complete/{id}", c => store.Complete(c.User, c.Id(), (JObject)c.Body));
@@ -169,13 +169,13 @@ namespace ApiServer
             Map("POST", "/api/Files/Upload", c => store.Upload(c.User, c.Http.Request.ReadFormAsync().Result.Files["image"], c.Http.Request.Headers));
 
             // preview surveys (job 10, admins): the module's surveys changed since they were last published
-            Map("GET", "/api/Survey/tablet/GetModified/{id}", c => c.User.IsAdmin ? V(store.ModifiedSurveys(c.User, c.Id())) : Json("Preview is for admins.", 403));
+            Map("GET", "/api/Survey/tablet/GetModified/{id}", c => c.User.IsAdmin ? ODataValue(store.ModifiedSurveys(c.User, c.Id())) : Json("Preview is for admins.", 403));
 
             // work orders: the Galralin customer lookup and work orders; SI7 (token or REST calls, as the company is configured)
             Map("POST", "/api/Sevice/Get", c => store.GalralinTasks(c.User, c.Str("CustomerNumber")));
             Map("POST", "/api/Sevice", c => store.GalralinWorkOrder(c.User, (JObject)c.Body));
-            Map("GET", "/api/SI7/Visibility", c => V(B(store.SI7Of(c.User), "Visible") ? "true" : "false"));
-            Map("POST", "/api/SI7/RestIsConfigured", c => V(B(store.SI7Of(c.User), "RestConfigured") ? "true" : "false"));
+            Map("GET", "/api/SI7/Visibility", c => ODataValue(BoolOf(store.SI7Of(c.User), "Visible") ? "true" : "false"));
+            Map("POST", "/api/SI7/RestIsConfigured", c => ODataValue(BoolOf(store.SI7Of(c.User), "RestConfigured") ? "true" : "false"));
             Map("POST", "/api/SI7/Login", c => store.SI7Login(c.User, c.Str("email")));
             Map("POST", "/api/SI7/{call}", c => store.SI7(c.User, c.Route("call"), (JObject)c.Body));
 

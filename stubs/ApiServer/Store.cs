@@ -119,11 +119,11 @@ namespace ApiServer
 
         #region helpers
 
-        public static int I(JToken t, string name) => (int?)t?[name] ?? 0;
+        public static int IntOf(JToken t, string name) => (int?)t?[name] ?? 0;
 
-        public static bool B(JToken t, string name) => (bool?)t?[name] ?? false;
+        public static bool BoolOf(JToken t, string name) => (bool?)t?[name] ?? false;
 
-        public static object V(object list) => new { value = list };
+        public static object ODataValue(object list) => new { value = list };
 
         public static string Now => DateTimeOffset.Now.ToString("o");
 
@@ -144,7 +144,7 @@ namespace ApiServer
         /// </summary>
         public static JObject Stamp(JObject row, string idName, List<JObject> list, Account user)
         {
-            row[idName] = list.Select(x => I(x, idName)).DefaultIfEmpty(0).Max() + 1;
+            row[idName] = list.Select(x => IntOf(x, idName)).DefaultIfEmpty(0).Max() + 1;
             row["Created"] = row["Modified"] = Now;
             row["CreatedByUserId"] = row["LastModifiedByUserId"] = user.UserGroupId;
             list.Add(row);
@@ -287,32 +287,32 @@ namespace ApiServer
 
         #region permissions and modules
 
-        public JObject UserGroup(int id) => Data.UserGroups.FirstOrDefault(g => I(g, "UserGroupId") == id);
+        public JObject UserGroup(int id) => Data.UserGroups.FirstOrDefault(g => IntOf(g, "UserGroupId") == id);
 
         /// <summary>
         /// The user and the groups the user is bound to: the holders of the user's permissions.
         /// </summary>
         public List<int> GroupsOf(Account user) =>
-            (UserGroup(user.UserGroupId)?["Groups"] ?? new JArray()).Select(g => I(g, "GroupUserGroupId")).Append(user.UserGroupId).ToList();
+            (UserGroup(user.UserGroupId)?["Groups"] ?? new JArray()).Select(g => IntOf(g, "GroupUserGroupId")).Append(user.UserGroupId).ToList();
 
-        public IEnumerable<JObject> ModulePermissions(Account user) => Data.ModulePermissions.Where(p => GroupsOf(user).Contains(I(p, "UserGroupId")));
+        public IEnumerable<JObject> ModulePermissions(Account user) => Data.ModulePermissions.Where(p => GroupsOf(user).Contains(IntOf(p, "UserGroupId")));
 
         public IEnumerable<JObject> Modules(Account user)
         {
-            var readable = ModulePermissions(user).Where(p => B(p, "Read")).Select(p => I(p, "ModuleId")).ToHashSet();
-            return Data.Modules.Where(m => readable.Contains(I(m["Module"], "ModuleId")));
+            var readable = ModulePermissions(user).Where(p => BoolOf(p, "Read")).Select(p => IntOf(p, "ModuleId")).ToHashSet();
+            return Data.Modules.Where(m => readable.Contains(IntOf(m["Module"], "ModuleId")));
         }
 
         public IEnumerable<JObject> Contents(Account user)
         {
-            var modules = Modules(user).Select(m => I(m["Module"], "ModuleId")).ToHashSet();
-            return Data.ModuleContents.Where(c => modules.Contains(I(c, "ModuleId")) && !B(c, "IsDeleted"));
+            var modules = Modules(user).Select(m => IntOf(m["Module"], "ModuleId")).ToHashSet();
+            return Data.ModuleContents.Where(c => modules.Contains(IntOf(c, "ModuleId")) && !BoolOf(c, "IsDeleted"));
         }
 
         public List<JObject> ValueListsFor(IEnumerable<JToken> roots)
         {
             var ids = Refs(roots, "ValueListId");
-            return Data.ValueLists.Where(v => ids.Contains(I(v, "ValueListId"))).ToList();
+            return Data.ValueLists.Where(v => ids.Contains(IntOf(v, "ValueListId"))).ToList();
         }
 
         /// <summary>
@@ -320,7 +320,7 @@ namespace ApiServer
         /// </summary>
         public object HydratedModules(Account user, ICollection<int> ids)
         {
-            var modules = Modules(user).Where(m => ids.Count == 0 || ids.Contains(I(m["Module"], "ModuleId"))).ToList();
+            var modules = Modules(user).Where(m => ids.Count == 0 || ids.Contains(IntOf(m["Module"], "ModuleId"))).ToList();
             return new { HydratedModules = modules, HydratedValueLists = ValueListsFor(modules) };
         }
 
@@ -329,7 +329,7 @@ namespace ApiServer
         /// </summary>
         public JObject Visit(Account user, int moduleContentId)
         {
-            var row = Data.RecentModuleContents.FirstOrDefault(r => I(r, "UserGroupId") == user.UserGroupId && I(r, "ModuleContentId") == moduleContentId)
+            var row = Data.RecentModuleContents.FirstOrDefault(r => IntOf(r, "UserGroupId") == user.UserGroupId && IntOf(r, "ModuleContentId") == moduleContentId)
                 ?? Stamp(new JObject { ["ModuleContentId"] = moduleContentId, ["UserGroupId"] = user.UserGroupId }, "MobileRecentModuleContentId", Data.RecentModuleContents, user);
             row["Modified"] = Now;
             return row;
@@ -341,18 +341,18 @@ namespace ApiServer
 
         #region surveys and assessments
 
-        public int MasterOfSurvey(int surveyId) => (int?)Data.Surveys.FirstOrDefault(s => I(s, "SurveyId") == surveyId)?["MasterSurveyId"] ?? surveyId;
+        public int MasterOfSurvey(int surveyId) => (int?)Data.Surveys.FirstOrDefault(s => IntOf(s, "SurveyId") == surveyId)?["MasterSurveyId"] ?? surveyId;
 
         public bool SurveyIsActive(int masterSurveyId) =>
-            Data.Surveys.Any(s => (int?)s["MasterSurveyId"] == masterSurveyId && I(s, "SurveyStatusTypeId") == (int)TelviVo.DataModel.Enum.SurveyStatusType.Active);
+            Data.Surveys.Any(s => (int?)s["MasterSurveyId"] == masterSurveyId && IntOf(s, "SurveyStatusTypeId") == (int)TelviVo.DataModel.Enum.SurveyStatusType.Active);
 
         /// <summary>
         /// The newest active version of each master survey, and the versions the instances on those contents were taken with.
         /// </summary>
         public List<int> SurveyIdsToLoad(List<int> masterSurveyIds, List<int> moduleContentIds) =>
-            masterSurveyIds.Select(m => Data.Surveys.Where(s => (int?)s["MasterSurveyId"] == m && I(s, "SurveyStatusTypeId") == 1).Select(s => I(s, "SurveyId")).DefaultIfEmpty(0).Max())
+            masterSurveyIds.Select(m => Data.Surveys.Where(s => (int?)s["MasterSurveyId"] == m && IntOf(s, "SurveyStatusTypeId") == 1).Select(s => IntOf(s, "SurveyId")).DefaultIfEmpty(0).Max())
                 .Where(id => id > 0)
-                .Concat(Data.SurveyInstances.Where(i => moduleContentIds.Contains(I(i, "ModuleContentId")) && masterSurveyIds.Contains(MasterOfSurvey(I(i, "SurveyId")))).Select(i => I(i, "SurveyId")))
+                .Concat(Data.SurveyInstances.Where(i => moduleContentIds.Contains(IntOf(i, "ModuleContentId")) && masterSurveyIds.Contains(MasterOfSurvey(IntOf(i, "SurveyId")))).Select(i => IntOf(i, "SurveyId")))
                 .Distinct().ToList();
 
         /// <summary>
@@ -360,9 +360,9 @@ namespace ApiServer
         /// </summary>
         public object HydratedSurveys(List<int> surveyIds)
         {
-            var surveys = Data.Surveys.Where(s => surveyIds.Contains(I(s, "SurveyId"))).ToList();
+            var surveys = Data.Surveys.Where(s => surveyIds.Contains(IntOf(s, "SurveyId"))).ToList();
             var subIds = Refs(surveys, "SubSurveyId");
-            var subSurveys = Data.SubSurveys.Where(s => subIds.Contains(I(s, "SurveyId"))).ToList();
+            var subSurveys = Data.SubSurveys.Where(s => subIds.Contains(IntOf(s, "SurveyId"))).ToList();
             return new { Surveys = surveys, SubSurveys = subSurveys, ValueLists = ValueListsFor(surveys.Concat(subSurveys)) };
         }
 
@@ -374,8 +374,8 @@ namespace ApiServer
             var copy = (JObject)assessment.DeepClone();
             var moduleIds = Refs(assessment["Modules"] ?? new JArray(), "ModuleId");
             var surveyIds = Refs(assessment["Surveys"] ?? new JArray(), "SurveyId");
-            copy["Modules"] = new JArray(Data.Modules.Select(m => m["Module"]).Where(m => moduleIds.Contains(I(m, "ModuleId"))));
-            copy["Surveys"] = new JArray(Data.Surveys.Where(s => surveyIds.Contains(I(s, "SurveyId"))));
+            copy["Modules"] = new JArray(Data.Modules.Select(m => m["Module"]).Where(m => moduleIds.Contains(IntOf(m, "ModuleId"))));
+            copy["Surveys"] = new JArray(Data.Surveys.Where(s => surveyIds.Contains(IntOf(s, "SurveyId"))));
             return copy;
         }
 
@@ -384,19 +384,19 @@ namespace ApiServer
         /// </summary>
         public IEnumerable<JObject> Assessments(Account user)
         {
-            var modules = Modules(user).Select(m => I(m["Module"], "ModuleId")).ToHashSet();
-            return Data.Assessments.Where(a => (a["Assessment"]["ModuleModuleAssessments"] ?? new JArray()).Any(m => modules.Contains(I(m, "ModuleId"))));
+            var modules = Modules(user).Select(m => IntOf(m["Module"], "ModuleId")).ToHashSet();
+            return Data.Assessments.Where(a => (a["Assessment"]["ModuleModuleAssessments"] ?? new JArray()).Any(m => modules.Contains(IntOf(m, "ModuleId"))));
         }
 
         public int MasterOfAssessment(int assessmentId) =>
-            Data.Assessments.Select(a => a["Assessment"]).Where(a => I(a, "AssessmentId") == assessmentId).Select(a => (int?)a["MasterAssessmentId"]).FirstOrDefault() ?? assessmentId;
+            Data.Assessments.Select(a => a["Assessment"]).Where(a => IntOf(a, "AssessmentId") == assessmentId).Select(a => (int?)a["MasterAssessmentId"]).FirstOrDefault() ?? assessmentId;
 
         /// <summary>
         /// Per master and module content: the instances still open and the last completed one.
         /// </summary>
         public static List<JObject> LastCompletedAndActive(IEnumerable<JObject> instances, Func<JObject, int> master, List<int> masterIds, List<int> moduleContentIds) =>
-            instances.Where(i => !B(i, "IsDeleted") && masterIds.Contains(master(i)) && moduleContentIds.Contains(I(i, "ModuleContentId")))
-                .GroupBy(i => (master(i), I(i, "ModuleContentId")))
+            instances.Where(i => !BoolOf(i, "IsDeleted") && masterIds.Contains(master(i)) && moduleContentIds.Contains(IntOf(i, "ModuleContentId")))
+                .GroupBy(i => (master(i), IntOf(i, "ModuleContentId")))
                 .SelectMany(g => g.Where(i => (string)i["Completed"] == null)
                     .Concat(g.Where(i => (string)i["Completed"] != null).OrderByDescending(i => When(i, "Completed")).Take(1)))
                 .ToList();
@@ -410,11 +410,11 @@ namespace ApiServer
         /// edit) changed since their newest version was published, or never published.
         /// </summary>
         public List<object> ModifiedSurveys(Account user, int moduleId) =>
-            Modules(user).Where(m => I(m["Module"], "ModuleId") == moduleId).SelectMany(m => m["Module"]["ModuleSurveys"] ?? new JArray())
-                .Select(link => Data.Surveys.FirstOrDefault(s => I(s, "SurveyId") == I(link, "SurveyId") && I(s, "MasterSurveyId") == 0))
-                .Where(master => master != null && When(master, "Modified") > Data.Surveys.Where(s => I(s, "MasterSurveyId") == I(master, "SurveyId"))
+            Modules(user).Where(m => IntOf(m["Module"], "ModuleId") == moduleId).SelectMany(m => m["Module"]["ModuleSurveys"] ?? new JArray())
+                .Select(link => Data.Surveys.FirstOrDefault(s => IntOf(s, "SurveyId") == IntOf(link, "SurveyId") && IntOf(s, "MasterSurveyId") == 0))
+                .Where(master => master != null && When(master, "Modified") > Data.Surveys.Where(s => IntOf(s, "MasterSurveyId") == IntOf(master, "SurveyId"))
                     .Select(s => When(s, "Created")).DefaultIfEmpty(DateTimeOffset.MinValue).Max())
-                .Select(master => (object)new { SurveyId = I(master, "SurveyId"), Name = (string)master["Name"] }).ToList();
+                .Select(master => (object)new { SurveyId = IntOf(master, "SurveyId"), Name = (string)master["Name"] }).ToList();
 
         #endregion
 
@@ -431,42 +431,42 @@ namespace ApiServer
                 return null;
             }
             var copy = (JObject)survey.DeepClone();
-            copy["SurveyPermissions"] = new JArray(SurveyPermissions(user, (int?)survey["MasterSurveyId"] ?? I(survey, "SurveyId")));
+            copy["SurveyPermissions"] = new JArray(SurveyPermissions(user, (int?)survey["MasterSurveyId"] ?? IntOf(survey, "SurveyId")));
             var subIds = Refs(new[] { survey }, "SubSurveyId");
-            var subSurveys = Data.SubSurveys.Where(s => subIds.Contains(I(s, "SurveyId"))).ToList();
+            var subSurveys = Data.SubSurveys.Where(s => subIds.Contains(IntOf(s, "SurveyId"))).ToList();
             return new { Survey = copy, SubSurveys = subSurveys, ValueLists = ValueListsFor(subSurveys.Prepend(survey)) };
         }
 
         public IEnumerable<JObject> SurveyPermissions(Account user, int masterSurveyId) =>
-            Data.SurveyPermissions.Where(p => I(p, "SurveyId") == masterSurveyId && GroupsOf(user).Contains(I(p, "UserGroupId")));
+            Data.SurveyPermissions.Where(p => IntOf(p, "SurveyId") == masterSurveyId && GroupsOf(user).Contains(IntOf(p, "UserGroupId")));
 
         public JObject PublishedSurvey(int masterSurveyId) =>
-            Data.Surveys.Where(s => (int?)s["MasterSurveyId"] == masterSurveyId && I(s, "SurveyStatusTypeId") == (int)TelviVo.DataModel.Enum.SurveyStatusType.Active)
-                .OrderByDescending(s => I(s, "SurveyId")).FirstOrDefault();
+            Data.Surveys.Where(s => (int?)s["MasterSurveyId"] == masterSurveyId && IntOf(s, "SurveyStatusTypeId") == (int)TelviVo.DataModel.Enum.SurveyStatusType.Active)
+                .OrderByDescending(s => IntOf(s, "SurveyId")).FirstOrDefault();
 
         /// <summary>
         /// The instances the user's company holds (made by one of its users), not deleted.
         /// </summary>
         public IEnumerable<JObject> SurveyInstances(Account user) =>
-            Data.SurveyInstances.Where(i => !B(i, "IsDeleted") && CompanyOf(user).UserGroupIds.Contains(I(i, "CreatedByUserId")));
+            Data.SurveyInstances.Where(i => !BoolOf(i, "IsDeleted") && CompanyOf(user).UserGroupIds.Contains(IntOf(i, "CreatedByUserId")));
 
-        public JObject SurveyInstance(Account user, int id) => SurveyInstances(user).FirstOrDefault(i => I(i, "SurveyInstanceId") == id);
+        public JObject SurveyInstance(Account user, int id) => SurveyInstances(user).FirstOrDefault(i => IntOf(i, "SurveyInstanceId") == id);
 
         /// <summary>
         /// The instances of a master survey taken on a record on their own (not inside an assessment).
         /// </summary>
         IEnumerable<JObject> SurveyInstances(Account user, int masterSurveyId, int moduleContentId) =>
-            SurveyInstances(user).Where(i => I(i, "ModuleContentId") == moduleContentId && MasterOfSurvey(I(i, "SurveyId")) == masterSurveyId && I(i, "AssessmentInstanceId") == 0);
+            SurveyInstances(user).Where(i => IntOf(i, "ModuleContentId") == moduleContentId && MasterOfSurvey(IntOf(i, "SurveyId")) == masterSurveyId && IntOf(i, "AssessmentInstanceId") == 0);
 
         /// <summary>
         /// The surveys of the record's module the user may read, with the instances of each on the record (those outside assessments).
         /// </summary>
         public object SurveyInstanceCounts(Account user, int moduleContentId)
         {
-            var content = Contents(user).FirstOrDefault(c => I(c, "ModuleContentId") == moduleContentId);
-            var module = Modules(user).FirstOrDefault(m => I(m["Module"], "ModuleId") == I(content, "ModuleId"));
-            var masters = (module?["Module"]?["ModuleSurveys"] ?? new JArray()).Select(s => I(s, "SurveyId"))
-                .Where(m => PublishedSurvey(m) != null && SurveyPermissions(user, m).Any(p => B(p, "Read")));
+            var content = Contents(user).FirstOrDefault(c => IntOf(c, "ModuleContentId") == moduleContentId);
+            var module = Modules(user).FirstOrDefault(m => IntOf(m["Module"], "ModuleId") == IntOf(content, "ModuleId"));
+            var masters = (module?["Module"]?["ModuleSurveys"] ?? new JArray()).Select(s => IntOf(s, "SurveyId"))
+                .Where(m => PublishedSurvey(m) != null && SurveyPermissions(user, m).Any(p => BoolOf(p, "Read")));
             return masters.Select(m => new
             {
                 MasterSurveyId = m, Name = (string)PublishedSurvey(m)["Name"],
@@ -483,16 +483,16 @@ namespace ApiServer
                 .OrderByDescending(i => When(i, "Modified")).Skip((Math.Max(page, 1) - 1) * pageSize).Take(pageSize)
                 .Select(i => new
                 {
-                    SurveyInstanceId = I(i, "SurveyInstanceId"), SurveyId = I(i, "SurveyId"), MasterSurveyId = masterSurveyId,
-                    Name = (string)Data.Surveys.FirstOrDefault(s => I(s, "SurveyId") == I(i, "SurveyId"))?["Name"],
-                    Created = i["Created"], CreatedByUserId = I(i, "CreatedByUserId"), Modified = i["Modified"], LastModifiedByUserId = I(i, "LastModifiedByUserId"), Completed = i["Completed"],
+                    SurveyInstanceId = IntOf(i, "SurveyInstanceId"), SurveyId = IntOf(i, "SurveyId"), MasterSurveyId = masterSurveyId,
+                    Name = (string)Data.Surveys.FirstOrDefault(s => IntOf(s, "SurveyId") == IntOf(i, "SurveyId"))?["Name"],
+                    Created = i["Created"], CreatedByUserId = IntOf(i, "CreatedByUserId"), Modified = i["Modified"], LastModifiedByUserId = IntOf(i, "LastModifiedByUserId"), Completed = i["Completed"],
                 }).ToList();
 
         /// <summary>
         /// The last completed instance of a survey's master on a record, or null.
         /// </summary>
         public JObject LastCompleted(Account user, int surveyId, int moduleContentId) =>
-            SurveyInstances(user).Where(i => I(i, "ModuleContentId") == moduleContentId && MasterOfSurvey(I(i, "SurveyId")) == MasterOfSurvey(surveyId) && (string)i["Completed"] != null)
+            SurveyInstances(user).Where(i => IntOf(i, "ModuleContentId") == moduleContentId && MasterOfSurvey(IntOf(i, "SurveyId")) == MasterOfSurvey(surveyId) && (string)i["Completed"] != null)
                 .OrderByDescending(i => When(i, "Completed")).FirstOrDefault();
 
         /// <summary>
@@ -538,7 +538,7 @@ namespace ApiServer
 
         void Assign(JToken row, string idName)
         {
-            if (I(row, idName) == 0)
+            if (IntOf(row, idName) == 0)
             {
                 row[idName] = Refs(Data.SurveyInstances, idName).DefaultIfEmpty(0).Max() + 1;
             }
@@ -602,7 +602,7 @@ namespace ApiServer
 
         readonly Dictionary<string, Account> si7Tokens = new Dictionary<string, Account>();
 
-        JObject GalralinSite(Account user, string customerNumber) => Data.GalralinSites.FirstOrDefault(s => I(s, "CompanyId") == user.CompanyId
+        JObject GalralinSite(Account user, string customerNumber) => Data.GalralinSites.FirstOrDefault(s => IntOf(s, "CompanyId") == user.CompanyId
             && string.Equals((string)s["CustomerNumber"], customerNumber, StringComparison.OrdinalIgnoreCase));
 
         /// <summary>
@@ -612,7 +612,7 @@ namespace ApiServer
         public object GalralinTasks(Account user, string customerNumber)
         {
             var site = GalralinSite(user, customerNumber);
-            return site == null ? null : V(site["Tasks"].Select(t =>
+            return site == null ? null : ODataValue(site["Tasks"].Select(t =>
                 t["Category"] == null ? $"{t["Floor"]}|{t["Area"]}|{t["Task"]}" : $"{t["Floor"]}>{t["Area"]}|{t["Category"]}|{t["Task"]}"));
         }
 
@@ -625,12 +625,12 @@ namespace ApiServer
             if (!tasks.Any(t => (string)t["Floor"] == (string)order["Floor"] && (string)t["Area"] == (string)order["Area"]
                 && (string)t["Task"] == (string)order["Task"] && ((string)t["Category"] ?? "") == ((string)order["POC"] ?? "")))
             {
-                return Program.Json(V("The site has no such task."), 400);
+                return Program.Json(ODataValue("The site has no such task."), 400);
             }
-            return V(I(Stamp(order, "WorkOrderNumber", Data.GalralinWorkOrders, user), "WorkOrderNumber").ToString());
+            return ODataValue(IntOf(Stamp(order, "WorkOrderNumber", Data.GalralinWorkOrders, user), "WorkOrderNumber").ToString());
         }
 
-        public JObject SI7Of(Account user) => Data.SI7.FirstOrDefault(s => I(s, "CompanyId") == user.CompanyId);
+        public JObject SI7Of(Account user) => Data.SI7.FirstOrDefault(s => IntOf(s, "CompanyId") == user.CompanyId);
 
         /// <summary>
         /// SI7 Login: a token for the signed-in user's own email where the company has SI7, else "".
@@ -639,11 +639,11 @@ namespace ApiServer
         {
             if (SI7Of(user) == null || !user.Email.Equals(email ?? "", StringComparison.OrdinalIgnoreCase))
             {
-                return V("");
+                return ODataValue("");
             }
             var token = NewToken();
             si7Tokens[token] = user;
-            return V(token);
+            return ODataValue(token);
         }
 
         /// <summary>
@@ -653,16 +653,16 @@ namespace ApiServer
         public object SI7(Account user, string call, JObject body)
         {
             var rest = call.Contains("Rest");
-            if (SI7Of(user) == null || rest != B(SI7Of(user), "RestConfigured"))
+            if (SI7Of(user) == null || rest != BoolOf(SI7Of(user), "RestConfigured"))
             {
-                return Program.Json(V($"SI7 is not configured for {(rest ? "REST" : "token")} calls."), 400);
+                return Program.Json(ODataValue($"SI7 is not configured for {(rest ? "REST" : "token")} calls."), 400);
             }
             if (!rest && !(si7Tokens.TryGetValue((string)body["token"] ?? "", out var holder) && holder == user))
             {
-                return Program.Json(V("The SI7 token is not valid."), 400);
+                return Program.Json(ODataValue("The SI7 token is not valid."), 400);
             }
-            var locations = Data.SI7Locations.Where(l => I(l, "CompanyId") == user.CompanyId);
-            var equipment = Data.SI7Equipment.Where(e => I(e, "CompanyId") == user.CompanyId);
+            var locations = Data.SI7Locations.Where(l => IntOf(l, "CompanyId") == user.CompanyId);
+            var equipment = Data.SI7Equipment.Where(e => IntOf(e, "CompanyId") == user.CompanyId);
             var problemCodes = equipment.SelectMany(g => g["Items"]).Where(s => body["E2"] == null || Is(s, body["E2"])).SelectMany(s => s["Items"]);
             switch (call.Replace("Rest", ""))
             {
@@ -679,11 +679,11 @@ namespace ApiServer
                     if (space == null || !problemCodes.Any(p => Is(p, body["ProblemCode"]))
                         || rest && ((string)body["customerNumber"] != (string)space["Number"] || !currencies.Contains((string)body["CurrencyCode"])))
                     {
-                        return Program.Json(V("No such space, problem code or currency."), 400);
+                        return Program.Json(ODataValue("No such space, problem code or currency."), 400);
                     }
                     body.Remove("token");
                     body["CompanyId"] = user.CompanyId;
-                    return V(I(Stamp(body, "WorkOrderNumber", Data.SI7WorkOrders, user), "WorkOrderNumber").ToString());
+                    return ODataValue(IntOf(Stamp(body, "WorkOrderNumber", Data.SI7WorkOrders, user), "WorkOrderNumber").ToString());
                 default:
                     return null;
             }
@@ -697,28 +697,28 @@ namespace ApiServer
         static IEnumerable<JToken> Items(IEnumerable<JToken> list, params JToken[] path) =>
             path.Aggregate(list, (items, key) => items.FirstOrDefault(i => Is(i, key))?["Items"] ?? new JArray());
 
-        static object Listed(IEnumerable<JToken> items) => V(items.Select(i => new JObject(((JObject)i).Properties().Where(p => p.Name != "Items" && p.Name != "CompanyId"))));
+        static object Listed(IEnumerable<JToken> items) => ODataValue(items.Select(i => new JObject(((JObject)i).Properties().Where(p => p.Name != "Items" && p.Name != "CompanyId"))));
 
         #endregion
 
         #region assessment instances
 
-        JObject AssessmentById(int assessmentId) => Data.Assessments.FirstOrDefault(a => I(a["Assessment"], "AssessmentId") == assessmentId);
+        JObject AssessmentById(int assessmentId) => Data.Assessments.FirstOrDefault(a => IntOf(a["Assessment"], "AssessmentId") == assessmentId);
 
         /// <summary>
         /// The newest active version of a master assessment, or 0.
         /// </summary>
         public int PublishedAssessmentId(int masterAssessmentId) =>
             Data.Assessments.Select(a => a["Assessment"])
-                .Where(a => MasterOfAssessment(I(a, "AssessmentId")) == masterAssessmentId && I(a, "AssessmentStatusTypeId") == (int)TelviVo.DataModel.Enum.AssessmentStatusType.Active)
-                .Select(a => I(a, "AssessmentId")).DefaultIfEmpty(0).Max();
+                .Where(a => MasterOfAssessment(IntOf(a, "AssessmentId")) == masterAssessmentId && IntOf(a, "AssessmentStatusTypeId") == (int)TelviVo.DataModel.Enum.AssessmentStatusType.Active)
+                .Select(a => IntOf(a, "AssessmentId")).DefaultIfEmpty(0).Max();
 
         /// <summary>
         /// The user's instances of a master assessment on a module content, newest first; completed "true" or "false" keeps those only.
         /// </summary>
         public IEnumerable<JObject> AssessmentInstances(Account user, int masterAssessmentId, int moduleContentId, string completed = "null") =>
-            Data.AssessmentInstances.Where(i => !B(i, "IsDeleted") && I(i, "ModuleContentId") == moduleContentId && MasterOfAssessment(I(i, "AssessmentId")) == masterAssessmentId
-                    && Contents(user).Any(c => I(c, "ModuleContentId") == moduleContentId)
+            Data.AssessmentInstances.Where(i => !BoolOf(i, "IsDeleted") && IntOf(i, "ModuleContentId") == moduleContentId && MasterOfAssessment(IntOf(i, "AssessmentId")) == masterAssessmentId
+                    && Contents(user).Any(c => IntOf(c, "ModuleContentId") == moduleContentId)
                     && (!bool.TryParse(completed, out var done) || ((string)i["Completed"] != null) == done))
                 .OrderByDescending(i => When(i, "Modified"));
 
@@ -727,13 +727,13 @@ namespace ApiServer
         /// </summary>
         public object AssessmentCounts(Account user, int moduleContentId)
         {
-            var content = Contents(user).FirstOrDefault(c => I(c, "ModuleContentId") == moduleContentId);
-            return content == null ? null : V(Data.Assessments.Select(a => a["Assessment"])
-                .Where(a => (a["ModuleModuleAssessments"] ?? new JArray()).Any(m => I(m, "ModuleId") == I(content, "ModuleId")))
-                .GroupBy(a => MasterOfAssessment(I(a, "AssessmentId")))
+            var content = Contents(user).FirstOrDefault(c => IntOf(c, "ModuleContentId") == moduleContentId);
+            return content == null ? null : ODataValue(Data.Assessments.Select(a => a["Assessment"])
+                .Where(a => (a["ModuleModuleAssessments"] ?? new JArray()).Any(m => IntOf(m, "ModuleId") == IntOf(content, "ModuleId")))
+                .GroupBy(a => MasterOfAssessment(IntOf(a, "AssessmentId")))
                 .Select(g => new
                 {
-                    MasterAssessmentId = g.Key, Name = (string)g.OrderByDescending(a => I(a, "AssessmentId")).First()["Name"],
+                    MasterAssessmentId = g.Key, Name = (string)g.OrderByDescending(a => IntOf(a, "AssessmentId")).First()["Name"],
                     AssessmentInstanceCount = AssessmentInstances(user, g.Key, moduleContentId).Count(),
                 }));
         }
@@ -744,9 +744,9 @@ namespace ApiServer
         /// </summary>
         public JObject AssessmentContent(Account user, JObject instance)
         {
-            var assessment = AssessmentById(I(instance, "AssessmentId"));
-            var content = Contents(user).FirstOrDefault(c => I(c, "ModuleContentId") == I(instance, "ModuleContentId"));
-            var top = (assessment?["Assessment"]["ModuleModuleAssessments"] ?? new JArray()).FirstOrDefault(m => I(m, "ModuleId") == I(content, "ModuleId"));
+            var assessment = AssessmentById(IntOf(instance, "AssessmentId"));
+            var content = Contents(user).FirstOrDefault(c => IntOf(c, "ModuleContentId") == IntOf(instance, "ModuleContentId"));
+            var top = (assessment?["Assessment"]["ModuleModuleAssessments"] ?? new JArray()).FirstOrDefault(m => IntOf(m, "ModuleId") == IntOf(content, "ModuleId"));
             if (top == null)
             {
                 return null;
@@ -755,7 +755,7 @@ namespace ApiServer
             copy["ModuleContent"] = content;
             copy["ModuleContentChildren"] = new JArray(AssessmentNode(user, content, top, 0, null));
             copy["Assessment"] = HydratedAssessment(assessment);
-            copy["SurveyInstances"] = new JArray(Data.SurveyInstances.Where(s => (int?)s["AssessmentInstanceId"] == I(instance, "AssessmentInstanceId") && !B(s, "IsDeleted"))
+            copy["SurveyInstances"] = new JArray(Data.SurveyInstances.Where(s => (int?)s["AssessmentInstanceId"] == IntOf(instance, "AssessmentInstanceId") && !BoolOf(s, "IsDeleted"))
                 .Select(s => JObject.FromObject(s.ToObject<SurveyInstanceDTO>())));
             return copy;
         }
@@ -765,18 +765,18 @@ namespace ApiServer
         /// </summary>
         JObject AssessmentNode(Account user, JObject content, JToken link, int parentId, int? moduleModuleId)
         {
-            var id = I(content, "ModuleContentId");
-            var primary = Data.Modules.Select(m => m["Module"]).Where(m => I(m, "ModuleId") == I(content, "ModuleId"))
-                .SelectMany(m => m["ModuleAttributes"]).Where(a => B(a, "IsPrimaryAttribute")).Select(a => I(a, "ModuleAttributeId")).ToList();
+            var id = IntOf(content, "ModuleContentId");
+            var primary = Data.Modules.Select(m => m["Module"]).Where(m => IntOf(m, "ModuleId") == IntOf(content, "ModuleId"))
+                .SelectMany(m => m["ModuleAttributes"]).Where(a => BoolOf(a, "IsPrimaryAttribute")).Select(a => IntOf(a, "ModuleAttributeId")).ToList();
             var children = (link["ModuleModuleAssessmentChildren"] ?? new JArray()).SelectMany(child => Data.Relations
-                .Where(r => r.ModuleModuleId == I(child, "ModuleModuleId") && (r.LeftModuleContentId == id || r.RightModuleContentId == id))
+                .Where(r => r.ModuleModuleId == IntOf(child, "ModuleModuleId") && (r.LeftModuleContentId == id || r.RightModuleContentId == id))
                 .Select(r => r.LeftModuleContentId == id ? r.RightModuleContentId : r.LeftModuleContentId).Where(r => r != parentId).Distinct()
-                .Select(r => Contents(user).FirstOrDefault(c => I(c, "ModuleContentId") == r)).Where(c => c != null)
-                .Select(c => AssessmentNode(user, c, child, id, I(child, "ModuleModuleId"))));
+                .Select(r => Contents(user).FirstOrDefault(c => IntOf(c, "ModuleContentId") == r)).Where(c => c != null)
+                .Select(c => AssessmentNode(user, c, child, id, IntOf(child, "ModuleModuleId"))));
             return new JObject
             {
-                ["ModuleContentId"] = id, ["ModuleId"] = I(content, "ModuleId"), ["DisplayName"] = Texts(content, primary).LastOrDefault(),
-                ["ModuleModuleId"] = moduleModuleId, ["ModuleModuleAssessmentId"] = I(link, "ModuleModuleAssessmentId"), ["ModuleContentChildren"] = new JArray(children),
+                ["ModuleContentId"] = id, ["ModuleId"] = IntOf(content, "ModuleId"), ["DisplayName"] = Texts(content, primary).LastOrDefault(),
+                ["ModuleModuleId"] = moduleModuleId, ["ModuleModuleAssessmentId"] = IntOf(link, "ModuleModuleAssessmentId"), ["ModuleContentChildren"] = new JArray(children),
             };
         }
 
@@ -796,7 +796,7 @@ namespace ApiServer
         public object AddAssessmentInstance(Account user, JObject posted)
         {
             var row = posted.ToObject<AssessmentInstanceDTO>();
-            if (AssessmentById(row.AssessmentId) == null || !Contents(user).Any(c => I(c, "ModuleContentId") == row.ModuleContentId))
+            if (AssessmentById(row.AssessmentId) == null || !Contents(user).Any(c => IntOf(c, "ModuleContentId") == row.ModuleContentId))
             {
                 return Program.Json("No such assessment or module content.", 400);
             }
@@ -823,7 +823,7 @@ namespace ApiServer
         }
 
         public JObject AssessmentInstance(Account user, int id) =>
-            Data.AssessmentInstances.FirstOrDefault(i => I(i, "AssessmentInstanceId") == id && !B(i, "IsDeleted") && Contents(user).Any(c => I(c, "ModuleContentId") == I(i, "ModuleContentId")));
+            Data.AssessmentInstances.FirstOrDefault(i => IntOf(i, "AssessmentInstanceId") == id && !BoolOf(i, "IsDeleted") && Contents(user).Any(c => IntOf(c, "ModuleContentId") == IntOf(i, "ModuleContentId")));
 
         #endregion
 
@@ -836,7 +836,7 @@ namespace ApiServer
         {
             var hits = Contents(user).Where(c => Matches(c, request.Filter, true)).ToList();
             var sortId = request.SortAttributes?.FirstOrDefault()?.ModuleAttributeId ?? 0;
-            var sorted = hits.OrderBy(c => sortId == 0 ? I(c, "ModuleContentId").ToString("D10") : Texts(c, new[] { sortId }).FirstOrDefault() ?? "", StringComparer.OrdinalIgnoreCase).ToList();
+            var sorted = hits.OrderBy(c => sortId == 0 ? IntOf(c, "ModuleContentId").ToString("D10") : Texts(c, new[] { sortId }).FirstOrDefault() ?? "", StringComparer.OrdinalIgnoreCase).ToList();
             if (request.SortFieldType == TelviVo.DataModel.Enum.FieldType.Geography)
             {
                 sorted = hits.OrderBy(c => Nearness(c, request.Filter, new[] { sortId })).ToList();
@@ -851,7 +851,7 @@ namespace ApiServer
             return new
             {
                 CurrentPage = page, MaxResults = hits.Count, SearchResultsCollection = rows,
-                ValueListHash = Data.ValueLists.SelectMany(v => v["ValueListValues"]).Where(v => valueIds.Contains(I(v, "ValueListValueId"))).ToList(),
+                ValueListHash = Data.ValueLists.SelectMany(v => v["ValueListValues"]).Where(v => valueIds.Contains(IntOf(v, "ValueListValueId"))).ToList(),
             };
         }
 
@@ -861,7 +861,7 @@ namespace ApiServer
             {
                 return true;
             }
-            if (top && filter.ModuleId.HasValue && I(content, "ModuleId") != filter.ModuleId)
+            if (top && filter.ModuleId.HasValue && IntOf(content, "ModuleId") != filter.ModuleId)
             {
                 return false;
             }
@@ -884,7 +884,7 @@ namespace ApiServer
             if (condition.ConditionTypeId == (int)TelviVo.DataModel.Enum.ConditionType.RelatedModuleContentCondition)
             {
                 var links = (condition.RelatedModuleContentConditions ?? new List<RelatedModuleContentConditionDTO>()).Select(r => r.ModuleModuleId).ToList();
-                var id = I(content, "ModuleContentId");
+                var id = IntOf(content, "ModuleContentId");
                 return values.Any(v => Data.Relations.Any(r => (links.Count == 0 || links.Contains(r.ModuleModuleId))
                     && ((r.LeftModuleContentId == id && r.RightModuleContentId == (v.Int ?? v.Value)) || (r.RightModuleContentId == id && r.LeftModuleContentId == (v.Int ?? v.Value)))));
             }
@@ -933,7 +933,7 @@ namespace ApiServer
         }
 
         static IEnumerable<JToken> AttributeContents(JObject content, ICollection<int> attributes) =>
-            (content["ModuleAttributeContents"] ?? new JArray()).Where(a => attributes.Count == 0 || attributes.Contains(I(a, "ModuleAttributeId")));
+            (content["ModuleAttributeContents"] ?? new JArray()).Where(a => attributes.Count == 0 || attributes.Contains(IntOf(a, "ModuleAttributeId")));
 
         /// <summary>
         /// The values of the content's attributes as text; a value list value gives its id and its text.
@@ -941,7 +941,7 @@ namespace ApiServer
         IEnumerable<string> Texts(JObject content, ICollection<int> attributes) =>
             AttributeContents(content, attributes).SelectMany(a => a.Children<JProperty>()).Where(p => p.Value is JArray)
                 .SelectMany(p => p.Value.Select(v => v["Value"]).OfType<JValue>().SelectMany(v => p.Name == "ModuleAttributeContentValues"
-                    ? new[] { v.ToString(CultureInfo.InvariantCulture), (string)Data.ValueLists.SelectMany(l => l["ValueListValues"]).FirstOrDefault(x => I(x, "ValueListValueId") == (int)v)?["Value"] ?? "" }
+                    ? new[] { v.ToString(CultureInfo.InvariantCulture), (string)Data.ValueLists.SelectMany(l => l["ValueListValues"]).FirstOrDefault(x => IntOf(x, "ValueListValueId") == (int)v)?["Value"] ?? "" }
                     : new[] { v.ToString(CultureInfo.InvariantCulture) }));
 
         static double Metres(JToken place, ConditionValueGeoDTO from)

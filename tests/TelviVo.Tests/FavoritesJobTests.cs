@@ -25,7 +25,7 @@ namespace TelviVo.Tests
         void AssertFavourite(Host host, bool favourite)
         {
             host.Run("wait");
-            Assert.Equal(favourite, _fixture.Store.Data.Bookmarks.Any(b => I(b, "ModuleContentId") == 1001 && I(b, "UserGroupId") == 12));
+            Assert.Equal(favourite, _fixture.Store.Data.Bookmarks.Any(b => IntOf(b, "ModuleContentId") == 1001 && IntOf(b, "UserGroupId") == 12));
             Assert.Equal(favourite, new SQLiteAccess.UoW.UoW().Bookmarks.GetBookmarkByModuleContentId(1001) != null);
         }
 
@@ -69,7 +69,7 @@ namespace TelviVo.Tests
 
             var rows = Regex.Matches(Card(host.Screen(), "\"Recent Locations\"", "Near Me\""), "StackLayout \"(\\w[^\"]*)\"").Select(m => m.Groups[1].Value);
             Assert.Equal(new[] { "North Depot", "East Warehouse", "Harbor Office", "SEE MORE" }, rows.Where(r => !r.StartsWith("ic_")));
-            Assert.Contains(_fixture.Store.Data.RecentModuleContents, r => I(r, "UserGroupId") == 12 && I(r, "ModuleContentId") == 1003);
+            Assert.Contains(_fixture.Store.Data.RecentModuleContents, r => IntOf(r, "UserGroupId") == 12 && IntOf(r, "ModuleContentId") == 1003);
             Tap(host, "SEE MORE");
             Assert.StartsWith("== FavoritesListPage \"Recent Locations\"", host.Run("wait"));
         }
