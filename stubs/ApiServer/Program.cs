@@ -128,7 +128,7 @@ namespace ApiServer
                 i => store.MasterOfAssessment(IntOf(i, "AssessmentId")), c.Ints("masterAssessmentIds"), c.Ints("moduleContentIds"))
                 .Select(i => store.AssessmentContent(c.User, i)).Where(i => i != null)));
 
-            // assessments on a record: counts, new, paged lists, summary, complete (job 11)
+            // assessments on a record: counts, new, paged lists, summary, complete
             Map("GET", "/api/Assessment/GetAssessmentsWithAssessmentInstanceCount/{id:int}", c => store.AssessmentCounts(c.User, c.Id()));
             Map("GET", "/api/Assessment/GetPublishedId/{id:int}", c => ODataValue(store.PublishedAssessmentId(c.Id())));
             Map("GET", "/api/AssessmentInstance/New/{assessmentId:int}/{moduleContentId:int}", c => store.NewAssessmentInstance(c.User, c.Id("assessmentId"), c.Id("moduleContentId")));
@@ -168,7 +168,7 @@ namespace ApiServer
             });
             Map("POST", "/api/Files/Upload", c => store.Upload(c.User, c.Http.Request.ReadFormAsync().Result.Files["image"], c.Http.Request.Headers));
 
-            // preview surveys (job 10, admins): the module's surveys changed since they were last published
+            // preview surveys (admins): the module's surveys changed since they were last published
             Map("GET", "/api/Survey/tablet/GetModified/{id}", c => c.User.IsAdmin ? ODataValue(store.ModifiedSurveys(c.User, c.Id())) : Json("Preview is for admins.", 403));
 
             // work orders: the Galralin customer lookup and work orders; SI7 (token or REST calls, as the company is configured)
