@@ -288,7 +288,7 @@ namespace TelviVo.AndroidHost
         {
             if (list.HeaderElement != null)
                 Walk(list.HeaderElement, quiet);
-            var rows = (ITemplatedItemsList<Cell>)((ITemplatedItemsView<Cell>)list).TemplatedItems;
+            var rows = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
             for (int g = 0; g < rows.Count; g++)
             {
                 if (!list.IsGroupingEnabled)

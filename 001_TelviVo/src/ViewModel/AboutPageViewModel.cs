@@ -21,9 +21,8 @@ namespace TelviVo.ViewModel
             AboutProperties.Add(new AboutListItem() { Key = "Username", Value = SqlUoW.Sessions.Username ?? string.Empty });
             AboutProperties.Add(new AboutListItem() { Key = "Email", Value = SqlUoW.Sessions.Email ?? string.Empty });
             Company company = SqlUoW.Companies.GetById(SqlUoW.Sessions.CompanyId);
-            // Casting to object compares references, bypassing any overloaded operator on Company.
             // With no matching company the row is omitted rather than shown blank.
-            if ((object)company != null)
+            if (company != null)
             {
                 AboutProperties.Add(new AboutListItem() { Key = "Company", Value = company.Name });
             }

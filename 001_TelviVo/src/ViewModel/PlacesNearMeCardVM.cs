@@ -287,8 +287,8 @@ namespace TelviVo.ViewModel
             {
                 var places = await UoW.ModuleContents.SearchModuleContent(_geoSearchRequest);
 
-                // A failed search or cast is caught below and gives an empty list.
-                results = places.Select(content => new ModuleContentVM((ModuleContentHydratedDTO)content, HydratedModule, true)).ToList();
+                // A failed search is caught below and gives an empty list.
+                results = places.Select(content => new ModuleContentVM(content, HydratedModule, true)).ToList();
             }
             catch (Exception ex)
             {
