@@ -208,12 +208,11 @@ namespace TelviVo.Droid
                 imageStream.Read(arrImage, 0, (int)imageStream.Length);
 
                 var bitmap = BitmapFactory.DecodeByteArray(arrImage, 0, arrImage.Length);
-                var isize = new ImageSize()
+                return new ImageSize()
                 {
                     Height = bitmap.Height,
                     Width = bitmap.Width
                 };
-                return isize;
 
             }
             catch (Exception)

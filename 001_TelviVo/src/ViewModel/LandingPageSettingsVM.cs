@@ -161,8 +161,7 @@ namespace TelviVo.ViewModel
             get
             {
                 // Picker choices "1" to "10". A new collection is built on every read.
-                ObservableCollection<string> x = new ObservableCollection<string> { "1", "2", "3", "4", "5", "6", "7", "8", "9", "10", };
-                return x;
+                return new ObservableCollection<string> { "1", "2", "3", "4", "5", "6", "7", "8", "9", "10", };
             }
         }
         #endregion

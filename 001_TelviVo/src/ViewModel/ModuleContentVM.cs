@@ -106,10 +106,8 @@ namespace TelviVo.ViewModel
                 _bookmark = SqlUoW.Bookmarks.GetBookmarkByModuleContentId(ModuleContentId);
                 IsFavorite = _bookmark != null && !_bookmark.IsDeleted;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string test = ex.Message;
-                string test2 = ex.StackTrace;
             }
         }
         public override void CleanupPage()

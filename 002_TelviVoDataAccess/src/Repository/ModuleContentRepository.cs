@@ -38,7 +38,6 @@ namespace TelviVo.DataAccess.Repository
             if (UoW.Admins.ConnectedToNetwork())
             {
                 var requestURL = SqlUoW.Sessions.CompanyURL + Resources.SearchModuleContentURL;
-                var results = new ModuleContentSearchResult();
                 var body = JsonConvert.SerializeObject(request);
                 var response = GetClient().PostAsync(requestURL, new StringContent(body, Encoding.UTF8, Resources.MediaTypeJson)).Result;
                 if (response.IsSuccessStatusCode && response.Content != null)

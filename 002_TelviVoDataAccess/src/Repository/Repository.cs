@@ -381,7 +381,7 @@ namespace TelviVo.DataAccess.Repository
 
                     // Ids are ordered newest first before their module content is loaded.
                     var lastx = newrows.OrderByDescending(x => x.Created).Select(x => x.ModuleContentId).ToList();
-                    UoW.ModuleContents.LoadModuleContent(new List<int>(lastx), true);
+                    UoW.ModuleContents.LoadModuleContent(lastx, true);
                 }
             }
         }
@@ -400,8 +400,7 @@ namespace TelviVo.DataAccess.Repository
                 {
                     var contentString = await result.Content.ReadAsStringAsync();
                     var rows = Newtonsoft.Json.JsonConvert.DeserializeObject<RecentHydratedModuleContentResults>(contentString).value;
-                    var hmc = rows.ToList();
-                    return hmc;
+                    return rows.ToList();
                 }
 
 
@@ -410,8 +409,7 @@ namespace TelviVo.DataAccess.Repository
             else
             {
                 // When offline, up to the 10 most recent items are served from the local database.
-                var hmc = SqlUoW.RecentModuleContents.GetRecentModuleContent(10);
-                return hmc;
+                return SqlUoW.RecentModuleContents.GetRecentModuleContent(10);
             }
         }
 

@@ -16,7 +16,6 @@ namespace TelviVo.DataAccess.Repository
     {
         public ModuleContentSearchResult GeoSearch(ModuleContentSearchRequest request)
         {
-            var result = new ModuleContentSearchResult();
             var url = SqlUoW.Sessions.CompanyURL + Resources.SearchModuleContentURL;
             var requestString = JsonConvert.SerializeObject(request);
             // Blocks on the async call with .Result, so the calling thread waits for the whole
