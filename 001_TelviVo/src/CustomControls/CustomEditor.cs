@@ -111,8 +111,8 @@ namespace TelviVo.CustomControls
                  {
                       switch (QuestionDto.QuestionTypeId)
                     {
-                            case 1:
-                            case 2:
+                            case (int)DataModel.Enum.QuestionType.Text:
+                            case (int)DataModel.Enum.QuestionType.TextArea:
                                 ValidateText(value, validationErrors);
                                 break;
                     }

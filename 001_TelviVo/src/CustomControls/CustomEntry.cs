@@ -86,7 +86,7 @@ namespace TelviVo.CustomControls
             {
                 if (!string.IsNullOrEmpty(value))
                 {
-                    if ((QuestionDto.QuestionTypeId == 1 || QuestionDto.QuestionTypeId == 2)
+                    if ((QuestionDto.QuestionTypeId == (int)QuestionType.Text || QuestionDto.QuestionTypeId == (int)QuestionType.TextArea)
                         && QuestionDto.MaximumLength != null && value.Length > QuestionDto.MaximumLength)
                     {
                         validationErrors.Add("Length cannot be longer than " + QuestionDto.MaximumLength + " characters. Current: " + value.Length);

@@ -38,7 +38,7 @@ namespace TelviVo.Services
         /// </summary>
         public static string GetGalralinNumber(ModuleHydratedDTO module, ModuleContentHydratedDTO moduleContent, int userGroupId)
         {
-            var actionTab = module.Module.ModuleLayouts.SelectMany(x => x.Tabs).Where(x=>x.TabTypeId == 7).FirstOrDefault();
+            var actionTab = module.Module.ModuleLayouts.SelectMany(x => x.Tabs).Where(x=>x.TabTypeId == (int)DataModel.Enum.TabType.WorkOrders).FirstOrDefault();
             if (actionTab != null)
             {
                 ModuleAttributeContentDTO GalralinNumberContent = moduleContent.ModuleAttributeContents.FirstOrDefault(x => x.ModuleAttributeId == actionTab.GalralinModuleAttributeId);

@@ -22,7 +22,7 @@ namespace TelviVo.Services
         public static ObservableCollection<ModuleHydratedDTO> GetAllHydratedModules()
         {
             return new ObservableCollection<ModuleHydratedDTO>(UoW.Modules.GetModulesForUser()
-                    .FindAll(m => m.Module.ModuleTypeId == 1)
+                    .FindAll(m => m.Module.ModuleTypeId == (int)DataModel.Enum.ModuleType.Standard)
                     .OrderBy(m => m.Module.Name).ToList()
             );
         }
@@ -34,7 +34,7 @@ namespace TelviVo.Services
         public static ObservableCollection<ModuleHydratedDTO> GetHydratedModulesById(List<int> moduleIds)
         {
             return new ObservableCollection<ModuleHydratedDTO>(UoW.Modules.GetModulesForUser()
-                    .Where(m => m.Module.ModuleTypeId == 1 && moduleIds.Contains(m.Module.ModuleId))
+                    .Where(m => m.Module.ModuleTypeId == (int)DataModel.Enum.ModuleType.Standard && moduleIds.Contains(m.Module.ModuleId))
                     .OrderBy(m => m.Module.Name).ToList()
             );
         }

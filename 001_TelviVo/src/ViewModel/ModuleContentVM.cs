@@ -117,7 +117,7 @@ namespace TelviVo.ViewModel
         }
         private Position GetModuleContentPosition()
         {
-            var latLongMac = ModuleAttributeContent.FirstOrDefault(x => x.ModuleAttributeDto.FieldTypeId == 18);
+            var latLongMac = ModuleAttributeContent.FirstOrDefault(x => x.ModuleAttributeDto.FieldTypeId == (int)FieldType.Geography);
             if (latLongMac == null) return null;
             return new Position()
             {

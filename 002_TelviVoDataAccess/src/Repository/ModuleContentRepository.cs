@@ -321,12 +321,12 @@ namespace TelviVo.DataAccess.Repository
             // Falls back to attribute id 0 when the module has no primary attribute.
             result.SortAttributes.Add(new SortAttributeDTO() { ModuleAttributeId = module.Module.ModuleAttributes.Where(x => x.IsPrimaryAttribute)?.FirstOrDefault()?.ModuleAttributeId ?? 0 });
 
-            result.Filter.LogicalOperatorId = 2;
+            result.Filter.LogicalOperatorId = (int)DataModel.Enum.LogicalOperator.Or;
             result.Filter.ModuleId = moduleModule.LeftModuleId == module.Module.ModuleId ? moduleModule.RightModuleId : moduleModule.LeftModuleId;
             var cond = new ConditionDTO();
-            cond.ConditionTypeId = 4;
-            cond.ConditionValueTypeId = 1;
-            cond.OperatorId = 3;
+            cond.ConditionTypeId = (int)DataModel.Enum.ConditionType.RelatedModuleContentCondition;
+            cond.ConditionValueTypeId = (int)DataModel.Enum.ConditionValueType.Value;
+            cond.OperatorId = (int)DataModel.Enum.Operator.Any;
             var condValue = new ConditionValueDTO();
             // The condition matches content linked to this id through the ModuleModule given
             // below.

@@ -81,7 +81,7 @@ namespace TelviVo.DataAccess.Repository
                         // Only active modules with status type 1 that have at least one survey are
                         // kept and cached. Anything filtered out here is not saved, so an empty
                         // result makes GetHydratedModules read the local cache instead.
-                        modules = moduleDTOs.HydratedModules.Where(x=>x.Module.IsActive && x.Module.ModuleStatusTypeId ==1 && x.Module.ModuleSurveys.Any()).ToList<ModuleHydratedDTO>();
+                        modules = moduleDTOs.HydratedModules.Where(x=>x.Module.IsActive && x.Module.ModuleStatusTypeId == (int)DataModel.Enum.ModuleStatusTypes.Active && x.Module.ModuleSurveys.Any()).ToList<ModuleHydratedDTO>();
                         SaveModules(modules);
                         UoW.ValueLists.SaveValueList(moduleDTOs.HydratedValueLists);
                     }
@@ -135,7 +135,7 @@ namespace TelviVo.DataAccess.Repository
                             hydratedModule = moduleDTOs.HydratedModules.FirstOrDefault(x => x.Module.ModuleId == moduleId);
                             // Unlike LoadHydratedModules, this filter does not require surveys, so
                             // modules without surveys can still be cached here.
-                            SaveModules(moduleDTOs.HydratedModules.Where(x => x.Module.IsActive && x.Module.ModuleStatusTypeId == 1).ToList<ModuleHydratedDTO>());
+                            SaveModules(moduleDTOs.HydratedModules.Where(x => x.Module.IsActive && x.Module.ModuleStatusTypeId == (int)DataModel.Enum.ModuleStatusTypes.Active).ToList<ModuleHydratedDTO>());
                             UoW.ValueLists.SaveValueList(moduleDTOs.HydratedValueLists);
                         }
 

@@ -147,28 +147,28 @@ namespace TelviVo.DataModel.TransferObjects
 		{
 			switch (newContent.DataTypeId)
 			{
-				case 1:
+				case (int)DataModel.Enum.DataType.Int:
 					newContent.ModuleAttributeContentInts = GetMacInts(ModuleAttributeContentInts);
 					break;
-				case 2:
+				case (int)DataModel.Enum.DataType.Bit:
 					newContent.ModuleAttributeContentBits = GetMACBits(ModuleAttributeContentBits);
 					break;
-				case 3:
+				case (int)DataModel.Enum.DataType.DateTimeOffset:
 					newContent.ModuleAttributeContentDateTimeOffsets = GetMACDates(ModuleAttributeContentDateTimeOffsets);
 					break;
-				case 4:
+				case (int)DataModel.Enum.DataType.Decimal:
 					newContent.ModuleAttributeContentDecimals = GetMacDecimals(ModuleAttributeContentDecimals);
 					break;
-				case 5:
+				case (int)DataModel.Enum.DataType.Varchar:
 					newContent.ModuleAttributeContentVarchars = GetMacVarChars(ModuleAttributeContentVarchars);
 					break;
-				case 6:
+				case (int)DataModel.Enum.DataType.Text:
 					newContent.ModuleAttributeContentTexts = GetMacTexts(ModuleAttributeContentTexts);
 					break;
-				case 7:
+				case (int)DataModel.Enum.DataType.Value:
 					newContent.ModuleAttributeContentValues = GetMacVals(ModuleAttributeContentValues);
 					break;
-				case 8:
+				case (int)DataModel.Enum.DataType.UserGroup:
 					newContent.ModuleAttributeContentUserGroups = GetMacUGs(ModuleAttributeContentUserGroups);
 					break;
 			}
