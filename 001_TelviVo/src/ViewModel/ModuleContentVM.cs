@@ -106,10 +106,8 @@ namespace TelviVo.ViewModel
                 _bookmark = SqlUoW.Bookmarks.GetBookmarkByModuleContentId(ModuleContentId);
                 IsFavorite = _bookmark != null && !_bookmark.IsDeleted;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string test = ex.Message;
-                string test2 = ex.StackTrace;
             }
         }
         public override void CleanupPage()
@@ -119,7 +117,7 @@ namespace TelviVo.ViewModel
         }
         private Position GetModuleContentPosition()
         {
-            var latLongMac = ModuleAttributeContent.FirstOrDefault(x => x.ModuleAttributeDto.FieldTypeId == 18);
+            var latLongMac = ModuleAttributeContent.FirstOrDefault(x => x.ModuleAttributeDto.FieldTypeId == (int)FieldType.Geography);
             if (latLongMac == null) return null;
             return new Position()
             {
