@@ -279,27 +279,27 @@ namespace TelviVo.ViewModel
                                     }
                                     else if (moduleAtt.FieldTypeId == 3)
                                     {
-                                        int outv;
-                                        string scanveal = result.Text; 
+                                        int parsedValue;
+                                        string scannedValue = result.Text; 
                                         // The test checks the raw scan, but Replace removes every
                                         // occurrence. With prefix "LOC", "LOC123" gives "123" and
                                         // "LOC12LOC" gives "12". The suffix works the same way.
                                         if (String.IsNullOrEmpty(moduleAtt.Prefix) == false && result.Text.StartsWith(moduleAtt.Prefix))
                                         {
-                                            scanveal = scanveal.Replace(moduleAtt.Prefix, "");
+                                            scannedValue = scannedValue.Replace(moduleAtt.Prefix, "");
                                         }
                                         if (String.IsNullOrEmpty(moduleAtt.Suffix) == false && result.Text.EndsWith(moduleAtt.Suffix))
                                         {
-                                            scanveal = scanveal.Replace(moduleAtt.Suffix, "");
+                                            scannedValue = scannedValue.Replace(moduleAtt.Suffix, "");
                                         }
                                         // Currency style with the invariant culture accepts
                                         // thousands separators, a sign or parentheses, and a zero
                                         // fraction. "(1,234)" gives -1234 and "12.00" gives 12,
                                         // but "12.50" fails and falls to the string value below.
-                                        if (Int32.TryParse(scanveal, System.Globalization.NumberStyles.Currency, System.Globalization.CultureInfo.InvariantCulture, out outv))
+                                        if (Int32.TryParse(scannedValue, System.Globalization.NumberStyles.Currency, System.Globalization.CultureInfo.InvariantCulture, out parsedValue))
                                         {
                                             modelConditionDTO.ConditionValueTypeId = 2;
-                                            modelConditionDTO.ConditionValues.Add(new ConditionValueDTO { Int = outv });
+                                            modelConditionDTO.ConditionValues.Add(new ConditionValueDTO { Int = parsedValue });
                                             modelConditionDTO.OperatorId = 1;
                                         }
                                         else
@@ -313,22 +313,22 @@ namespace TelviVo.ViewModel
                                     }
                                     else if (moduleAtt.FieldTypeId == 4)
                                     {
-                                        decimal outv;
-                                        string scanveal = result.Text;
+                                        decimal parsedValue;
+                                        string scannedValue = result.Text;
                                         if (string.IsNullOrEmpty(moduleAtt.Prefix) == false && result.Text.StartsWith(moduleAtt.Prefix))
                                         {
-                                            scanveal = scanveal.Replace(moduleAtt.Prefix, "");
+                                            scannedValue = scannedValue.Replace(moduleAtt.Prefix, "");
                                         }
                                         if (string.IsNullOrEmpty(moduleAtt.Suffix) == false && result.Text.EndsWith(moduleAtt.Suffix))
                                         {
-                                            scanveal = scanveal.Replace(moduleAtt.Suffix, "");
+                                            scannedValue = scannedValue.Replace(moduleAtt.Suffix, "");
                                         }
-                                        if (decimal.TryParse(scanveal, System.Globalization.NumberStyles.Currency, System.Globalization.CultureInfo.InvariantCulture, out outv))
+                                        if (decimal.TryParse(scannedValue, System.Globalization.NumberStyles.Currency, System.Globalization.CultureInfo.InvariantCulture, out parsedValue))
                                         {
                                             modelConditionDTO.OperatorId = 1;
                                             // The stripped text is sent, not the parsed decimal.
                                             // "1,234.5" is sent as "1,234.5".
-                                            modelConditionDTO.ConditionValues.Add(new ConditionValueDTO { Decimal = scanveal });
+                                            modelConditionDTO.ConditionValues.Add(new ConditionValueDTO { Decimal = scannedValue });
                                             modelConditionDTO.ConditionValueTypeId = 5;
                                         }
                                         else
@@ -336,7 +336,7 @@ namespace TelviVo.ViewModel
                                             modelConditionDTO.OperatorId = 1;
                                             // Unlike the integer branch, the fallback carries the
                                             // stripped text.
-                                            modelConditionDTO.ConditionValues.Add(new ConditionValueDTO { Decimal = null, String = scanveal });
+                                            modelConditionDTO.ConditionValues.Add(new ConditionValueDTO { Decimal = null, String = scannedValue });
                                             modelConditionDTO.ConditionValueTypeId = 5;
                                         }
                                     }
