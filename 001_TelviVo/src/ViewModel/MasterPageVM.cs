@@ -86,7 +86,7 @@ namespace TelviVo.ViewModel
                 // Flattens the tabs of every layout of the module. The work order item is
                 // available when any tab has TabTypeId 7.
                 var modLayouts = value.Module.Module.ModuleLayouts.SelectMany(x => x.Tabs).ToList();
-                IsWorkOrderAvailable = modLayouts.Any(x => x.TabTypeId == 7);
+                IsWorkOrderAvailable = modLayouts.Any(x => x.TabTypeId == (int)DataModel.Enum.TabType.WorkOrders);
             });
 
             MessagingCenter.Subscribe<GalralinWorkOrderRepository, bool>(this, "GalralinWorkOrderRepository:GetFloors(Build)", (sender, value) =>

@@ -230,7 +230,7 @@ namespace TelviVo.ViewModel
                 case DataType.DateTimeOffset:
                     // FieldTypeId 6 is shown as a local time of day. Every other date-time value
                     // is shown as a date in its stored offset.
-                    if (ModuleAttributeDto?.FieldTypeId == 6)
+                    if (ModuleAttributeDto?.FieldTypeId == (int)FieldType.Time)
                     {
                         var dateTimeService = DependencyService.Get<DataAccess.Interfaces.IDateTimeLocalization>();
                         var dateTimeValue = ModuleAttributeContentDto.ModuleAttributeContentDateTimeOffsets[0].Value;

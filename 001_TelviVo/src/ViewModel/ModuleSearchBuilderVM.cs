@@ -104,7 +104,7 @@ namespace TelviVo.ViewModel
                 Filter = new FilterDTO
                 {
                     ModuleId = module.Module.ModuleId,
-                    LogicalOperatorId = 1,
+                    LogicalOperatorId = (int)LogicalOperator.And,
                     Conditions = new List<ConditionDTO>()
                 },
                 DisplayFields = new List<DisplayFieldDTO>(module.Module.ModuleAttributes

@@ -267,17 +267,17 @@ namespace TelviVo.ViewModel
                                     var modeConditionListDTOs = new List<ConditionDTO>();
                                     ConditionDTO modelConditionDTO = null;
                                     modelConditionDTO = new ConditionDTO();
-                                    modelConditionDTO.ConditionTypeId = 1;
+                                    modelConditionDTO.ConditionTypeId = (int)ConditionType.ModuleAttributeCondtion;
 
                                     modelConditionDTO.ModuleAttributeConditions.Add(new ModuleAttributeConditionDTO { ModuleAttributeId = moduleAtt.ModuleAttributeId });
 
-                                    if (moduleAtt.FieldTypeId == 1 || moduleAtt.FieldTypeId == 2)
+                                    if (moduleAtt.FieldTypeId == (int)FieldType.Text || moduleAtt.FieldTypeId == (int)FieldType.LongText)
                                     {
-                                        modelConditionDTO.ConditionValueTypeId = 3;
-                                        modelConditionDTO.OperatorId = 11;
+                                        modelConditionDTO.ConditionValueTypeId = (int)ConditionValueType.String;
+                                        modelConditionDTO.OperatorId = (int)Operator.Like;
                                         modelConditionDTO.ConditionValues.Add(new ConditionValueDTO { String = result.Text });
                                     }
-                                    else if (moduleAtt.FieldTypeId == 3)
+                                    else if (moduleAtt.FieldTypeId == (int)FieldType.WholeNumber)
                                     {
                                         int parsedValue;
                                         string scannedValue = result.Text; 
@@ -298,20 +298,20 @@ namespace TelviVo.ViewModel
                                         // but "12.50" fails and falls to the string value below.
                                         if (Int32.TryParse(scannedValue, System.Globalization.NumberStyles.Currency, System.Globalization.CultureInfo.InvariantCulture, out parsedValue))
                                         {
-                                            modelConditionDTO.ConditionValueTypeId = 2;
+                                            modelConditionDTO.ConditionValueTypeId = (int)ConditionValueType.Int;
                                             modelConditionDTO.ConditionValues.Add(new ConditionValueDTO { Int = parsedValue });
-                                            modelConditionDTO.OperatorId = 1;
+                                            modelConditionDTO.OperatorId = (int)Operator.Equals;
                                         }
                                         else
                                         {
-                                            modelConditionDTO.ConditionValueTypeId = 2;
+                                            modelConditionDTO.ConditionValueTypeId = (int)ConditionValueType.Int;
                                             // An unparsed scan keeps the full raw text, prefix and
                                             // suffix included.
                                             modelConditionDTO.ConditionValues.Add(new ConditionValueDTO { Int = null, String = result.Text });
-                                            modelConditionDTO.OperatorId = 1;
+                                            modelConditionDTO.OperatorId = (int)Operator.Equals;
                                         }
                                     }
-                                    else if (moduleAtt.FieldTypeId == 4)
+                                    else if (moduleAtt.FieldTypeId == (int)FieldType.Decimal)
                                     {
                                         decimal parsedValue;
                                         string scannedValue = result.Text;
@@ -325,25 +325,25 @@ namespace TelviVo.ViewModel
                                         }
                                         if (decimal.TryParse(scannedValue, System.Globalization.NumberStyles.Currency, System.Globalization.CultureInfo.InvariantCulture, out parsedValue))
                                         {
-                                            modelConditionDTO.OperatorId = 1;
+                                            modelConditionDTO.OperatorId = (int)Operator.Equals;
                                             // The stripped text is sent, not the parsed decimal.
                                             // "1,234.5" is sent as "1,234.5".
                                             modelConditionDTO.ConditionValues.Add(new ConditionValueDTO { Decimal = scannedValue });
-                                            modelConditionDTO.ConditionValueTypeId = 5;
+                                            modelConditionDTO.ConditionValueTypeId = (int)ConditionValueType.Decimal;
                                         }
                                         else
                                         {
-                                            modelConditionDTO.OperatorId = 1;
+                                            modelConditionDTO.OperatorId = (int)Operator.Equals;
                                             // Unlike the integer branch, the fallback carries the
                                             // stripped text.
                                             modelConditionDTO.ConditionValues.Add(new ConditionValueDTO { Decimal = null, String = scannedValue });
-                                            modelConditionDTO.ConditionValueTypeId = 5;
+                                            modelConditionDTO.ConditionValueTypeId = (int)ConditionValueType.Decimal;
                                         }
                                     }
                                     else
                                     {
-                                        modelConditionDTO.ConditionValueTypeId = 3;
-                                        modelConditionDTO.OperatorId = 11;
+                                        modelConditionDTO.ConditionValueTypeId = (int)ConditionValueType.String;
+                                        modelConditionDTO.OperatorId = (int)Operator.Like;
                                         modelConditionDTO.ConditionValues.Add(new ConditionValueDTO { String = result.Text });
                                     }
                                     modeConditionListDTOs.Add(modelConditionDTO);

@@ -394,7 +394,7 @@ namespace TelviVo.ViewModel
             // A null list is always replaced with one blank entry. An empty list is kept only when
             // the value type id is 9.
             if (Condition.ModuleAttributeConditions == null || (Condition.ModuleAttributeConditions.Count == 0 && 
-                condition.ConditionValueTypeId != 9))
+                condition.ConditionValueTypeId != (int)ConditionValueType.Geo))
             {
                 Condition.ModuleAttributeConditions = new List<ModuleAttributeConditionDTO>
                 {

@@ -349,7 +349,7 @@ namespace TelviVo.ViewModel.Stores
             else
             {
                 // Text answers are trimmed only in display mode 1.
-                if (SurveyDto?.MobileDisplayModeTypeId == 1)
+                if (SurveyDto?.MobileDisplayModeTypeId == (int)MobileDisplayModeType.SingleQuestion)
                 {
                     RemoveLeadingOrTrailingSpace(question.AnswerContentDto);
                 }
@@ -534,7 +534,7 @@ namespace TelviVo.ViewModel.Stores
         {
             // Only in display mode 2: every question shows a separator line except the last in
             // each section.
-            if (SurveyDto.MobileDisplayModeTypeId == 2)
+            if (SurveyDto.MobileDisplayModeTypeId == (int)MobileDisplayModeType.ListVerticalAnswers)
             {
                 foreach (var masterQuestionGroup in MasterQuestionGroupList)
                 {
@@ -816,7 +816,7 @@ namespace TelviVo.ViewModel.Stores
                 {
                     // Follow-up questions whose QuestionTypeId is 7 always stay hidden, whatever
                     // the answer.
-                    q.IsVisible = q.QuestionDto.QuestionTypeId == 7 ? false : showAdditionalQuestions;
+                    q.IsVisible = q.QuestionDto.QuestionTypeId == (int)QuestionType.GeoLocation ? false : showAdditionalQuestions;
                     q.IsRequired = isRequired;
                 }
             }
@@ -843,7 +843,7 @@ namespace TelviVo.ViewModel.Stores
                 }
                 else
                 {
-                    q.IsVisible = q.QuestionDto.QuestionTypeId == 7 ? false : showAdditionalQuestions;
+                    q.IsVisible = q.QuestionDto.QuestionTypeId == (int)QuestionType.GeoLocation ? false : showAdditionalQuestions;
                     q.IsRequired = isRequired;
                 }
             }
@@ -989,7 +989,7 @@ namespace TelviVo.ViewModel.Stores
             var showQuestion = !action;
 
             // Hide action ---------------------------------------------------------
-            foreach (var HideAction in actions.FindAll(a => a.ActionTypeId == 2))
+            foreach (var HideAction in actions.FindAll(a => a.ActionTypeId == (int)ActionType.Hide))
             {
                 // An action targets a question either by its own id or by the id of the sub-survey
                 // master it belongs to. Naming a repeater or switch question therefore reaches
@@ -1025,7 +1025,7 @@ namespace TelviVo.ViewModel.Stores
             }
 
             // Do Not Require action ---------------------------------------------------------
-            foreach (var DoNotRequireAction in actions.FindAll(a => a.ActionTypeId == 4))
+            foreach (var DoNotRequireAction in actions.FindAll(a => a.ActionTypeId == (int)ActionType.DoNotRequire))
             {
                 foreach (SurveyInstanceQuestionVM question in
                     currentGroup.AllQuestions.ToList().FindAll(q =>
@@ -1067,7 +1067,7 @@ namespace TelviVo.ViewModel.Stores
             }
 
             // Show action ---------------------------------------------------------
-            foreach (var ShowAction in actions.FindAll(a => a.ActionTypeId == 1))
+            foreach (var ShowAction in actions.FindAll(a => a.ActionTypeId == (int)ActionType.Show))
             {
                 foreach (SurveyInstanceQuestionVM question in
                     currentGroup.AllQuestions.ToList().FindAll(q =>
@@ -1096,7 +1096,7 @@ namespace TelviVo.ViewModel.Stores
             }
 
             // Require action ---------------------------------------------------------
-            foreach (var RequireAction in actions.FindAll(a => a.ActionTypeId == 3))
+            foreach (var RequireAction in actions.FindAll(a => a.ActionTypeId == (int)ActionType.Require))
             {
                 foreach (SurveyInstanceQuestionVM question in
                     currentGroup.AllQuestions.ToList().FindAll(q =>
