@@ -142,7 +142,7 @@ namespace TelviVo.Services
         public static double MetersToKilometers(double meters)
         {
             // 1500 m gives 1.5 and is returned as 2.
-            return Math.Round((double)meters / (double)1000, MidpointRounding.AwayFromZero);
+            return Math.Round(meters / (double)1000, MidpointRounding.AwayFromZero);
         }
 
         public static double KilometersToFeet(double kilometers)

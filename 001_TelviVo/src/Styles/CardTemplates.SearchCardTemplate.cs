@@ -73,7 +73,7 @@ namespace TelviVo.Styles
                 // If root is not a ResourceDictionary, the `as` cast yields null and the lookup
                 // goes straight to the application resources. If neither has the key, building the
                 // card throws.
-                var invertBoolConverter = (IValueConverter)FindResource(root as ResourceDictionary, "InvertBoolConverter");
+                var invertBoolConverter = (IValueConverter)FindResource(root, "InvertBoolConverter");
                 advancedSearchStack.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsSimpleSearch", converter: invertBoolConverter));
 
                 var advancedSearchForLabel = new Label

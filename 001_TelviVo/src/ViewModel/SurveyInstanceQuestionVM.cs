@@ -32,7 +32,7 @@ namespace TelviVo.ViewModel
         /// <summary>
         /// Attached, defaults to true, and flows only from the view into the source.
         /// </summary>
-        public static readonly BindableProperty IsValidProperty = BindableProperty.CreateAttached("IsValid", typeof(bool), typeof(SurveyInstanceQuestionVM), true, BindingMode.OneWayToSource, (BindableProperty.ValidateValueDelegate)null, (BindableProperty.BindingPropertyChangedDelegate)null, (BindableProperty.BindingPropertyChangingDelegate)null, (BindableProperty.CoerceValueDelegate)null, (BindableProperty.CreateDefaultValueDelegate)null);
+        public static readonly BindableProperty IsValidProperty = BindableProperty.CreateAttached("IsValid", typeof(bool), typeof(SurveyInstanceQuestionVM), true, BindingMode.OneWayToSource, null, null, null, null, null);
 
         public string RequiredFieldText { get { return " "; } }
 

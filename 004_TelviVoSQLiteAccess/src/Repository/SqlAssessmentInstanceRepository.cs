@@ -88,7 +88,7 @@ namespace TelviVo.SQLiteAccess.Repository
 
                     foreach (var localDelete in localDeletes)
                     {
-                        ((ISQLiteDatabaseBase)SqlUoW.Assessments).Delete<AssessmentInstance>(localDelete.Id);
+                        SqlUoW.Assessments.Delete<AssessmentInstance>(localDelete.Id);
                     }
 
                     // The second argument runs each batch in its own transaction, so inserts and
