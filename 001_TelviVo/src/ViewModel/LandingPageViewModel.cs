@@ -254,9 +254,8 @@ namespace TelviVo.ViewModel
             {
                 return Xamarin.Forms.Application.Current.Properties["LastLoginTime"] != null ? (DateTime)Xamarin.Forms.Application.Current.Properties["LastLoginTime"] : DateTime.Now.AddHours(-7);
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string test = e.Message;
                 return DateTime.Now.AddHours(-7);
             }
         }
@@ -267,9 +266,8 @@ namespace TelviVo.ViewModel
             {
                 return Xamarin.Forms.Application.Current.Properties["LastRefreshTime"] != null ? (DateTime)Xamarin.Forms.Application.Current.Properties["LastRefreshTime"] : DateTime.Now;
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string test = e.Message;
                 return DateTime.Now;
             }
         }

@@ -337,9 +337,8 @@ namespace TelviVo.ViewModel
                         survey.Data = JsonConvert.SerializeObject(hydrateSurvey);
                         SqlUoW.SurveyInstances.Update(survey);
                     }
-                    catch (Exception e)
+                    catch (Exception)
                     {
-                        string err = e.Message;
                     }
                     
                 }

@@ -90,9 +90,9 @@ namespace TelviVo.DataAccess.Repository
                                 }
                             }
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
-                            var l = ex.Message; // bad internet connection
+                            // bad internet connection
                         }
                         throw new Exception("Unable to get response from the TAS Server");
                     }
@@ -382,9 +382,8 @@ namespace TelviVo.DataAccess.Repository
                 return Application.Current.Properties["LastLoginTime"] == null ? DateTime.Now :
                              (DateTime)Application.Current.Properties["LastLoginTime"];
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var l = ex.Message;
                 return DateTime.Now;
             }
         }
@@ -400,9 +399,8 @@ namespace TelviVo.DataAccess.Repository
                 return Application.Current.Properties["LastRefreshTime"] == null ? DateTime.Now :
                              (DateTime)Application.Current.Properties["LastRefreshTime"];
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var l = ex.Message;
                 return DateTime.Now;
             }
         }
