@@ -41,8 +41,8 @@ namespace TelviVo.SQLiteAccess.Repository
             {
                 try
                 {
-                    // If surveyIds is empty the text ends in "not in ()". The statement then
-                    // fails, the exception is logged, and nothing is removed.
+                    // If surveyIds is empty the text ends in "not in ()", which SQLite reads as
+                    // true for every row, so all of the group's permissions are removed.
                     SqlStatement = $"delete from SurveyPermission where {nameof(SurveyPermission.UserGroupId)} = {SqlUoW.Sessions.UserGroupId}" +
                                    $" and {nameof(SurveyPermission.CompanyId)} = {SqlUoW.Sessions.CompanyId}" +
                                    $" and {nameof(SurveyPermission.MasterSurveyId)} not in ({string.Join(",", surveyIds)})";

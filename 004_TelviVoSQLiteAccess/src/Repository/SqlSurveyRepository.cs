@@ -165,7 +165,8 @@ namespace TelviVo.SQLiteAccess.Repository
             try
             {
                 // The permission list is read before taking this lock. An empty list gives "not in
-                // ()", and the delete fails and is only logged.
+                // ()", which SQLite reads as true for every row, so all of the group's main surveys
+                // are deleted.
                 var surveyIds = SqlUoW.SurveyPermissions.GetUserPermissionedSurveyIds();
                 lock (locker)
                 {
