@@ -377,7 +377,6 @@ namespace TelviVo.ViewModel
 
             try
             {                
-
                 _commandIsRunning = true;
 
                 // Called directly, because this part runs on the thread that invoked the command,

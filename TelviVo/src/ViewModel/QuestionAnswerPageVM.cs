@@ -385,23 +385,21 @@ namespace TelviVo.ViewModel
 
         private async void SkipToSelectedQuestion(int questionId)
         {
+            DialogService.ShowLoading("Preparing Question", "Please Wait");
+            if (EditingEnabled && SurveyInstanceQuestion.HasValue && SurveyInstanceQuestion.IsValid)
             {
-                DialogService.ShowLoading("Preparing Question", "Please Wait");
-                if (EditingEnabled && SurveyInstanceQuestion.HasValue && SurveyInstanceQuestion.IsValid)
-                {
-                    SaveAnswerContentForQuestion((SurveyInstanceQuestionVM)SurveyInstanceQuestion);
-                }
-
-                // An unknown id leaves the current question in place. A hidden question can be
-                // selected here, because visibility is not checked.
-                if (SurveyInstanceQuestions.FirstOrDefault(x => x.QuestionDto.QuestionId == questionId) is SurveyInstanceQuestionVM question)
-                {
-                    SurveyInstanceQuestion = question;
-                }
-                // Holds the loading dialog up for 500 ms before hiding it.
-                await Task.Delay(500);
-                DialogService.HideLoading();
+                SaveAnswerContentForQuestion((SurveyInstanceQuestionVM)SurveyInstanceQuestion);
             }
+
+            // An unknown id leaves the current question in place. A hidden question can be
+            // selected here, because visibility is not checked.
+            if (SurveyInstanceQuestions.FirstOrDefault(x => x.QuestionDto.QuestionId == questionId) is SurveyInstanceQuestionVM question)
+            {
+                SurveyInstanceQuestion = question;
+            }
+            // Holds the loading dialog up for 500 ms before hiding it.
+            await Task.Delay(500);
+            DialogService.HideLoading();
         }
 
         private void ChangeActiveQuestion(bool movingForward, int? assignedPosition = null)
