@@ -87,6 +87,22 @@ namespace TelviVo.Tests
             Choose(host, "First Floor", "Staff Room", "Plumbing", "Fix leaking tap");
             Tap(host, "Create Work Order\"");
             Assert.Contains("alert \"Work Order Created\" \"Work Order # 2\"", host.Run("wait"));
+
+            // The server goes down while an order is sent: the menu's order is reported not created.
+            Tap(host, "Ok");
+            Tap(host, "ic_content_paste | Work Order");
+            host.Run("wait");
+            Choose(host, "First Floor", "Staff Room", "Plumbing", "Fix leaking tap");
+            _fixture.Stop();
+            try
+            {
+                Tap(host, "Create Work Order\"");
+                Assert.Contains("alert \"Work Order Not Created\"", host.Run("wait"));
+            }
+            finally
+            {
+                _fixture.Start();
+            }
         }
 
         [Fact]
@@ -102,6 +118,8 @@ namespace TelviVo.Tests
             Assert.Contains("alert \"No Space Selected\"", Tap(host, "Create SI7 Work Order"));
             Tap(host, "Ok");
             Choose(host, "Plant Room", "HVAC", "Rooftop Unit", "Noisy fan");
+            // Another equipment group and back again keeps the space.
+            Choose(host, "Plumbing", "HVAC", "Rooftop Unit", "Noisy fan");
             Tap(host, "Create SI7 Work Order");
             Assert.Contains("alert \"Work Order Created \" \"1\"", host.Run("wait"));
             var sent = _fixture.Store.Data.SI7WorkOrders.Last();

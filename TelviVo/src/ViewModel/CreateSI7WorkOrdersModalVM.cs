@@ -395,8 +395,10 @@ namespace TelviVo.ViewModel
                         Message = "Exception in CreateSI7WorkOrdersVM method CreateWorkOrder.",
                         Ex = e
                     });
-                    // The exception is logged and swallowed, and no result is set.
+                    // The exception is logged and swallowed, and no result is set. The loading
+                    // dialog is closed, so the modal can be used again.
                     galralinResponse = null;
+                    DialogService.HideLoading();
                 }
             }
             else if (!_invalidValues)
@@ -669,7 +671,7 @@ namespace TelviVo.ViewModel
         {
             if(equipmentStyle == null)
             {
-                SelectedL4Basic = null;
+                SelectedProblemCode = null;
                 AnimateCreateWorkOrderButton();
             }
             else

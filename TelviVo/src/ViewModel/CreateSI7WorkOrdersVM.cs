@@ -585,7 +585,7 @@ namespace TelviVo.ViewModel
 		{
 			if (equipmentStyle == null)
 			{
-				SelectedL4Basic = null;
+				SelectedProblemCode = null;
 				AnimateCreateWorkOrderButton();
 
 				return;

@@ -492,6 +492,11 @@ namespace TelviVo.ViewModel
 
                     // Drops any earlier response so a failed send leaves no earlier result behind.
                     galralinResponse = null;
+                    // A failed send closes the loading dialog and completes the modal with an
+                    // empty result, which its caller reports as a work order not created.
+                    DialogService.HideLoading();
+                    _taskCompletionSource?.SetResult("");
+                    _taskCompletionSource = null;
                 }
             }
             else if (!_invalidValues)
@@ -501,8 +506,8 @@ namespace TelviVo.ViewModel
                     #region Cancel Work Order Creation
 
                     // Completes the modal with an empty string when the user submitted with
-                    // nothing chosen.
-                    _taskCompletionSource.SetResult("");
+                    // nothing chosen. On the page there is no modal to complete.
+                    _taskCompletionSource?.SetResult("");
 
                     _taskCompletionSource = null;
 
