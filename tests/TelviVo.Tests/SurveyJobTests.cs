@@ -141,6 +141,29 @@ namespace TelviVo.Tests
             Assert.Equal(ids.Count, ids.Distinct().Count());
         }
 
+        [Fact]
+        public void UnselectingAnIssueKeepsTheConditionThatSharesItsValue()
+        {
+            var host = NewInstance("Site Inspection");
+            Tap(host, "General");
+            host.Run("wait");
+            After(host, "weather on site", 2, "type", "Sunny");
+            After(host, "overall condition", 1, "pick", "1");
+            After(host, "Which issues", 2, "tap");
+            Tap(host, "Done");
+            host.Run("wait");
+
+            Tap(host, "General");
+            host.Run("wait");
+            After(host, "Which issues", 2, "tap");
+            Tap(host, "Done");
+            host.Run("wait");
+            Tap(host, "General");
+            var screen = host.Run("wait");
+            Assert.Contains("BindablePicker \"\" = \"Fair\"", screen);
+            Assert.Contains("ic_check_box_outline_blank | Fair", screen);
+        }
+
         /// <summary>Site Visit's questions answered one by one, the damage question last (Previous back to it).</summary>
         static void AnswerSiteVisit(Host host, int damaged)
         {

@@ -391,16 +391,16 @@ namespace TelviVo.ViewModel
 		}
 
 		/// <summary>
-		/// CompleteSurveyInstance is async void and not awaited, so ShareSurveyInstance starts as
-		/// soon as completion reaches its first await, not after it finishes.
+		/// Completion is awaited, so the share starts once its confirmation has been answered and
+		/// the survey completed.
 		/// </summary>
 		private async void CompleteShareSurveyInstance()
 		{
-			CompleteSurveyInstance();
+			await CompleteSurveyInstance();
 			ShareSurveyInstance();
 		}
 
-		private async void CompleteSurveyInstance(bool isUeingUploaded = true)
+		private async Task CompleteSurveyInstance(bool isUeingUploaded = true)
 		{
 			if (!CompleteEnabled) return;
 			// An instance that is uploading cannot be completed. The "being uploaded" dialog

@@ -1131,7 +1131,7 @@ namespace TelviVo.ViewModel
                 }
 
                 var storedValue = surveyInstance.AnswerContents
-                    .FirstOrDefault(ac => ac.AnswerContentValues.Any(v => v.Value == selectedId))?
+                    .FirstOrDefault(ac => ac.MasterQuestionId == AnswerContentDto.MasterQuestionId && ac.AnswerContentValues.Any(v => v.Value == selectedId))?
                     .AnswerContentValues
                     .FirstOrDefault(v => v.Value == selectedId);
 
@@ -1143,7 +1143,7 @@ namespace TelviVo.ViewModel
                 }
 
                 surveyInstance.AnswerContents
-                    .FirstOrDefault(ac => ac.AnswerContentValues.Any(v => v.Value == selectedId))
+                    .FirstOrDefault(ac => ac.MasterQuestionId == AnswerContentDto.MasterQuestionId && ac.AnswerContentValues.Any(v => v.Value == selectedId))
                     .AnswerContentValues
                     .Remove(storedValue);
 
