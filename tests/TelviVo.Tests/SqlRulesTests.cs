@@ -129,6 +129,45 @@ namespace TelviVo.Tests
         }
 
         [Fact]
+        public void LocalSurveyInstancesPageOnAndACompletionStillToSyncIsKept()
+        {
+            StartSession(11, 4);
+            Sql.Surveys.AddSurveys(new List<SurveyDTO> { new SurveyDTO { SurveyId = 21, MasterSurveyId = 20, Name = "Fence" } }, false);
+            var first = Sql.SurveyInstances.CreateSurveyInstance(21, 6);
+            Sql.SurveyInstances.CreateSurveyInstance(21, 6);
+            Sql.SurveyInstances.CreateSurveyInstance(21, 6);
+
+            Assert.Single(Sql.SurveyInstances.GetSurveyInstancesByPage(20, 6, 2, 2));
+
+            // Completed offline: the server's last completion replaces only completions already sent.
+            Sql.SurveyInstances.CompleteSurveyInstance(first.Id, true);
+            Sql.SurveyInstances.DeleteCompletedSurveyInstances(21, 6);
+            Assert.NotNull(Sql.SurveyInstances.GetById<TelviVo.SQLiteAccess.Tables.SurveyInstance>(first.Id));
+        }
+
+        [Fact]
+        public void FavouriteCardsGoOffWithTheLastBookmark()
+        {
+            StartSession(12, 5);
+            SQLiteDatabaseBase.Database.Insert(new TelviVo.SQLiteAccess.Tables.Module(new ModuleHydratedDTO { Module = { ModuleId = 31 } }, 12, 5, false));
+
+            Sql.Modules.SetModuleCardOnOffFlag();
+
+            Assert.False(Sql.Modules.GetFavoritesCardIsDisplayed(31));
+        }
+
+        [Fact]
+        public void PrimaryAttributeWithNoValueReadsEmpty()
+        {
+            var module = new ModuleHydratedDTO();
+            module.Module.ModuleAttributes.Add(new ModuleAttributeDTO { ModuleAttributeId = 4, FieldTypeId = (int)TelviVo.DataModel.Enum.FieldType.Text, IsPrimaryAttribute = true });
+            var content = new ModuleContentHydratedDTO();
+            content.ModuleAttributeContents.Add(new ModuleAttributeContentDTO { ModuleAttributeId = 4 });
+
+            Assert.Equal("", Sql.Admins.GetPrimaryModuleAttributeContentValue(module, content));
+        }
+
+        [Fact]
         public void SI7LevelOneListIsReadFromItsTable()
         {
             SQLiteDatabaseBase.Database.Insert(new SI7_L1Basic { Number = 1, Name = "North" });

@@ -49,7 +49,7 @@ namespace TelviVo.DataAccess.Interfaces
         /// </summary>
         SurveyInstanceHydrateDTO CompleteSurveyInstance(int surveyInstanceId, int? localSurveyInstanceId = null);
 
-        void ShareSurveyInstance(EmailInstanceDTO emailInstanceDto, int surveyInstanceId, int? localSurveyInstanceId = null);
+        bool ShareSurveyInstance(EmailInstanceDTO emailInstanceDto, int surveyInstanceId, int? localSurveyInstanceId = null);
 
         void DeleteSurveyInstance(int surveyInstanceId, int? localSurveyInstanceId = null);
 

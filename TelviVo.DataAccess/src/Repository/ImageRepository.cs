@@ -139,77 +139,82 @@ namespace TelviVo.DataAccess.Repository
             SqlUoW.SurveyInstances.Update(surveyInstance);
 
             var surveyInstanceDTO = JsonConvert.DeserializeObject<SurveyInstanceHydrateDTO>(surveyInstance.Data);
-            var surveyDTO = JsonConvert.DeserializeObject<SurveyDTO>(SqlUoW.Surveys.GetBySurveyId(surveyInstanceDTO.SurveyId).Data);
-            GetAllQuestions(surveyDTO.QuestionGroups);
-
-            position = UoW.Admins.GetCurrentPositionAsync();
-
-            // Each upload is waited on synchronously, newest row first. A document id of 0 means
-            // offline, missing file or failed request: the row stays DoSync and is retried on a
-            // later call.
-            foreach (var image in images.OrderByDescending(x => x.Id))
+            try
             {
-                var documentId = UploadImageToServerAndroid(image).Result;
-                if (documentId > 0)
+                var surveyDTO = JsonConvert.DeserializeObject<SurveyDTO>(SqlUoW.Surveys.GetBySurveyId(surveyInstanceDTO.SurveyId).Data);
+                GetAllQuestions(surveyDTO.QuestionGroups);
+
+                position = UoW.Admins.GetCurrentPositionAsync();
+
+                // Each upload is waited on synchronously, newest row first. A document id of 0 means
+                // offline, missing file or failed request: the row stays DoSync and is retried on a
+                // later call.
+                foreach (var image in images.OrderByDescending(x => x.Id))
                 {
-                    // A sub-survey id of 0 means none, so any answer for the master question
-                    // matches. Above 0, the sub-survey question must match too.
-                    var answerMastertQuestion = surveyInstanceDTO.AnswerContents.FirstOrDefault(x => x.MasterQuestionId == image.QuestionId
-                    && (image.SubSurveyMasterQuestionId > 0 ? x.SubSurveyMasterQuestionId == image.SubSurveyMasterQuestionId : true));
-
-                    if (answerMastertQuestion == null)
+                    var documentId = UploadImageToServerAndroid(image).Result;
+                    if (documentId > 0)
                     {
-                        answerMastertQuestion = new AnswerContentDTO
+                        // A sub-survey id of 0 means none, so any answer for the master question
+                        // matches. Above 0, the sub-survey question must match too.
+                        var answerMastertQuestion = surveyInstanceDTO.AnswerContents.FirstOrDefault(x => x.MasterQuestionId == image.QuestionId
+                        && (image.SubSurveyMasterQuestionId > 0 ? x.SubSurveyMasterQuestionId == image.SubSurveyMasterQuestionId : true));
+
+                        if (answerMastertQuestion == null)
                         {
-                            SurveyInstanceId = surveyInstanceDTO.SurveyInstanceId,
-                            MasterQuestionId = image.QuestionId,
-                            SubSurveyMasterQuestionId = image.SubSurveyMasterQuestionId == 0 ?
-                            (int?)null :
-                            image.SubSurveyMasterQuestionId
-                        };
-                        answerMastertQuestion.AnswerContentDocuments = new List<AnswerContentDocumentDTO>();
-                        surveyInstanceDTO.AnswerContents.Add(answerMastertQuestion);
-                    }
+                            answerMastertQuestion = new AnswerContentDTO
+                            {
+                                SurveyInstanceId = surveyInstanceDTO.SurveyInstanceId,
+                                MasterQuestionId = image.QuestionId,
+                                SubSurveyMasterQuestionId = image.SubSurveyMasterQuestionId == 0 ?
+                                (int?)null :
+                                image.SubSurveyMasterQuestionId
+                            };
+                            answerMastertQuestion.AnswerContentDocuments = new List<AnswerContentDocumentDTO>();
+                            surveyInstanceDTO.AnswerContents.Add(answerMastertQuestion);
+                        }
 
-                    // A link still holding the local image id with no AnswerContentId is a
-                    // placeholder. It is rewritten in place to the server document id instead of
-                    // adding a second link.
-                    var contentDocument = answerMastertQuestion.AnswerContentDocuments.FirstOrDefault(x => x.Value == image.Id && x.AnswerContentId == 0);
-                    if (contentDocument != null)
-                    {
-                        contentDocument.AnswerContentId = answerMastertQuestion.AnswerContentId;
-                        contentDocument.Value = documentId;
-                    }
-                    else
-                    {
-                        contentDocument = new AnswerContentDocumentDTO
+                        // A link still holding the local image id with no AnswerContentId is a
+                        // placeholder. It is rewritten in place to the server document id instead of
+                        // adding a second link.
+                        var contentDocument = answerMastertQuestion.AnswerContentDocuments.FirstOrDefault(x => x.Value == image.Id && x.AnswerContentId == 0);
+                        if (contentDocument != null)
                         {
-                            AnswerContentId = answerMastertQuestion.AnswerContentId,
-                            Value = documentId
-                        };
-                        answerMastertQuestion.AnswerContentDocuments.Add(contentDocument);
-                    }
-                    // Marked synced straight away, so a later failure in the loop does not upload
-                    // this file twice.
-                    image.DoSync = false;
-                    SqlUoW.Images.Update(image);
+                            contentDocument.AnswerContentId = answerMastertQuestion.AnswerContentId;
+                            contentDocument.Value = documentId;
+                        }
+                        else
+                        {
+                            contentDocument = new AnswerContentDocumentDTO
+                            {
+                                AnswerContentId = answerMastertQuestion.AnswerContentId,
+                                Value = documentId
+                            };
+                            answerMastertQuestion.AnswerContentDocuments.Add(contentDocument);
+                        }
+                        // Marked synced straight away, so a later failure in the loop does not upload
+                        // this file twice.
+                        image.DoSync = false;
+                        SqlUoW.Images.Update(image);
 
-                    // Delete sensitive information
-                    if (image.IsDocument)
-                    {
-                        // Documents are removed from the device once uploaded. Photos and
-                        // signatures keep their local file.
-                        DependencyService.Get<IImageUtilities>().DeleteImage(image.Path);
+                        // Delete sensitive information
+                        if (image.IsDocument)
+                        {
+                            // Documents are removed from the device once uploaded. Photos and
+                            // signatures keep their local file.
+                            DependencyService.Get<IImageUtilities>().DeleteImage(image.Path);
+                        }
                     }
                 }
             }
+            finally
+            {
+                // The JSON is written back once, after the loop, so document ids from this run are
+                // only persisted here, also when an upload in the loop throws.
+                surveyInstance.Data = JsonConvert.SerializeObject(surveyInstanceDTO);
 
-            // The JSON is written back once, after the loop, so document ids from this run are
-            // only persisted here.
-            surveyInstance.Data = JsonConvert.SerializeObject(surveyInstanceDTO);
-
-            surveyInstance.IsUploading = false;
-            SqlUoW.SurveyInstances.Update(surveyInstance);
+                surveyInstance.IsUploading = false;
+                SqlUoW.SurveyInstances.Update(surveyInstance);
+            }
         }
 
         /// <summary>

@@ -104,8 +104,7 @@ namespace TelviVo.DataAccess.Repository
 						}
 						// The flag is persisted before the network call so other readers of the
 						// table also see the record as in flight. On an exception, the catch clears
-						// it again. If the server rejects the save without throwing, the flag stays
-						// true in the store.
+						// it again, and so does a save that the server rejects.
 						localSurveyInstance.IsUploading = true;
 						SqlUoW.SurveyInstances.Update(localSurveyInstance);
 						var localSurveyInstanceDto = JsonConvert.DeserializeObject<SurveyInstanceHydrateDTO>(localSurveyInstance.Data);
@@ -158,19 +157,22 @@ namespace TelviVo.DataAccess.Repository
 								SqlUoW.SurveyInstances.UpdateDatesForLocalInstance(localSurveyInstance, surveyInstanceHydratedDTO);
 							}
 							// A share queued while offline is sent now that a server id exists. It
-							// is then cleared so it is not sent again on the next upload.
+							// is then cleared so it is not sent again on the next upload; one that
+							// fails stays queued, and the record stays to sync.
 							if (!string.IsNullOrWhiteSpace(localSurveyInstance.EmailInstanceDto))
 							{
 								var emailInstanceDTO = JsonConvert.DeserializeObject<EmailInstanceDTO>(localSurveyInstance.EmailInstanceDto);
-								this.ShareSurveyInstance(emailInstanceDTO, localSurveyInstance.SurveyInstanceId, localSurveyInstance.Id);
-								localSurveyInstance.EmailInstanceDto = null;
+								if (this.ShareSurveyInstance(emailInstanceDTO, localSurveyInstance.SurveyInstanceId, localSurveyInstance.Id))
+									localSurveyInstance.EmailInstanceDto = null;
 							}
-							localSurveyInstance.DoSync = false;
+							localSurveyInstance.DoSync = localSurveyInstance.EmailInstanceDto != null;
 							localSurveyInstance.IsUploading = false;
 							localSurveyInstance.SyncDate = DateTime.Now.ToLocalTime();
 							SqlUoW.SurveyInstances.Update(localSurveyInstance);
 							return surveyInstanceHydratedDTO;
 						}
+						localSurveyInstance.IsUploading = false;
+						SqlUoW.SurveyInstances.Update(localSurveyInstance);
 					}
 
 				}
@@ -330,7 +332,7 @@ namespace TelviVo.DataAccess.Repository
 			return null;
 		}
 
-		public void ShareSurveyInstance(EmailInstanceDTO emailInstanceDto, int surveyInstanceId, int? localSurveyInstanceId = null)
+		public bool ShareSurveyInstance(EmailInstanceDTO emailInstanceDto, int surveyInstanceId, int? localSurveyInstanceId = null)
 		{
 			try
 			{
@@ -346,7 +348,14 @@ namespace TelviVo.DataAccess.Repository
 			catch (Exception ex)
 			{
 				UoW.Logs.LogMessage(new LogDTO { Message = "Exception in SurveyInstance Repository : CompleteSurveyInstance", Ex = ex });
+				// A share that could not be sent is queued as one made offline is.
+				if (localSurveyInstanceId.HasValue)
+				{
+					SqlUoW.SurveyInstances.ShareSurveyInstance(emailInstanceDto, localSurveyInstanceId.Value, true);
+				}
+				return false;
 			}
+			return true;
 		}
 
 		public void DeleteSurveyInstance(int surveyInstanceId, int? localSurveyInstanceId = null)
@@ -433,8 +442,8 @@ namespace TelviVo.DataAccess.Repository
 
 						var serverSurveyInstance = JsonConvert.DeserializeObject<SurveyInstanceHydrateDTO>(result);
 						// When the server has a last completed instance, local completed copies
-						// are uploaded first, then replaced by the server copy. This order keeps
-						// unsent completions from being deleted.
+						// are uploaded first, then replaced by the server copy. The delete keeps
+						// completions still to sync, such as one whose upload failed.
 						if (serverSurveyInstance != null && serverSurveyInstance.SurveyInstanceId > 0)
 						{
 							UploadCompletedSurveyInstance(surveyId, moduleContentId);

@@ -80,16 +80,14 @@ namespace TelviVo.SQLiteAccess.Repository
                         case FieldType.LongText:
                         case FieldType.Hyperlink:
                         case FieldType.Color:
-                            // Only the first stored value is shown; an empty list throws here,
-                            // because the null-conditional guards only null items, not a missing
-                            // index.
-                            return primaryContent?.ModuleAttributeContentVarchars[0]?.Value ?? "";
+                            // Only the first stored value is shown; an empty list gives "".
+                            return primaryContent?.ModuleAttributeContentVarchars.FirstOrDefault()?.Value ?? "";
                         case FieldType.Date:
-                            return primaryContent?.ModuleAttributeContentDateTimeOffsets[0]?.Value.Date.ToString() ?? "";
+                            return primaryContent?.ModuleAttributeContentDateTimeOffsets.FirstOrDefault()?.Value.Date.ToString() ?? "";
                         case FieldType.Time:
                             // Date shows the stored date part only, while Time converts to
                             // device local time before formatting with the current culture.
-                            return primaryContent?.ModuleAttributeContentDateTimeOffsets[0]?.Value.ToLocalTime().ToString() ?? "";
+                            return primaryContent?.ModuleAttributeContentDateTimeOffsets.FirstOrDefault()?.Value.ToLocalTime().ToString() ?? "";
                         case FieldType.UserGroup:
                             var userGroupsString = "";
                             if (primaryContent.ModuleAttributeContentUserGroups.Count > 0)
@@ -100,14 +98,13 @@ namespace TelviVo.SQLiteAccess.Repository
                             }
                             return userGroupsString;
                         case FieldType.WholeNumber:
-                            return primaryContent?.ModuleAttributeContentInts[0]?.Value.ToString() ?? "";
+                            return primaryContent?.ModuleAttributeContentInts.FirstOrDefault()?.Value.ToString() ?? "";
                         case FieldType.Decimal:
                             // "G8" keeps at most eight significant digits, e.g. 12.3456789 shows
                             // as "12.345679".
-                            return primaryContent?.ModuleAttributeContentDecimals[0]?.Value.ToString("G8") ?? "";
+                            return primaryContent?.ModuleAttributeContentDecimals.FirstOrDefault()?.Value.ToString("G8") ?? "";
                         case FieldType.YesNo:
-                            // Unlike the other single-value cases this checks the count first, so
-                            // no stored bit gives an empty string.
+                            // No stored bit gives an empty string.
                             if (primaryContent.ModuleAttributeContentBits.Count == 0)
                                 return "";
                             return primaryContent.ModuleAttributeContentBits[0].Value ? "Yes" : "No";

@@ -19,17 +19,17 @@ namespace TelviVo.SQLiteAccess.Repository
         {
             // Each new instance replaces the shared cache with the row of the stored session's
             // company. The session row is read here, as this runs while the repositories are
-            // being built. The cache is null when there is no session or that company has no row.
+            // being built. The cache is an empty row when there is no session or that company has
+            // no row.
             var session = Database.Query<Session>("select * from Session").FirstOrDefault();
-            _companyAdminInfo = session == null ? null : GetCompanyAdminInfoById(session.CompanyId);
+            _companyAdminInfo = (session == null ? null : GetCompanyAdminInfoById(session.CompanyId)) ?? new CompanyAdminInfo();
 
         }
 
         #region Public Methods
 
         /// <summary>
-        /// These accessors read and write only the cached object. They never save, and they throw
-        /// while the cache is null.
+        /// These accessors read and write only the cached object. They never save.
         /// </summary>
         public int CompanyId
         {

@@ -290,8 +290,8 @@ namespace TelviVo.SQLiteAccess.Repository
                     }
                     else
                     {
-                        SqlStatement = $@"Select * From SurveyInstance Where IsDeleted = 0 And UserGroupId = {SqlUoW.Sessions.UserGroupId} And CompanyId = {SqlUoW.Sessions.CompanyId} And ModuleContentId = {moduleContentId} And SurveyId in ({surveyIdSQL}) {(returnLocalSurveyInstancesOnly ? "And SurveyInstanceId = 0" : "")} Order By ModifiedDate DESC Limit {pageSize}";
-                        var surveyInstances = Database.Query<SurveyInstance>(SqlStatement);
+                        SqlStatement = $@"Select * From SurveyInstance Where IsDeleted = 0 And UserGroupId = {SqlUoW.Sessions.UserGroupId} And CompanyId = {SqlUoW.Sessions.CompanyId} And ModuleContentId = {moduleContentId} And SurveyId in ({surveyIdSQL}) {(returnLocalSurveyInstancesOnly ? "And SurveyInstanceId = 0" : "")} Order By ModifiedDate DESC Limit {pageSize} Offset ?";
+                        var surveyInstances = Database.Query<SurveyInstance>(SqlStatement, (pageNumber - 1) * pageSize);
                         if ((surveyInstances?.Count ?? 0) > 0)
                         {
                             surveyInstanceMobileDTOList.AddRange(surveyInstances.Select(x => CreateSurveyInstancesByPageMobileDTO(x)));
@@ -742,7 +742,7 @@ namespace TelviVo.SQLiteAccess.Repository
                 try
                 {
                 #endregion
-                    SqlStatement = $"delete from SurveyInstance where SurveyId = {surveyId} and ModuleContentId = {moduleContentId} and UserGroupId = {SqlUoW.Sessions.UserGroupId} and CompanyId = {SqlUoW.Sessions.CompanyId} and CompletedDate > 0";
+                    SqlStatement = $"delete from SurveyInstance where SurveyId = {surveyId} and ModuleContentId = {moduleContentId} and UserGroupId = {SqlUoW.Sessions.UserGroupId} and CompanyId = {SqlUoW.Sessions.CompanyId} and CompletedDate > 0 and DoSync = 0";
                     Database.Query<SurveyInstance>(SqlStatement);
                 #region exceptionHandling
                 }
