@@ -77,8 +77,8 @@ namespace TelviVo.DataModel.Entities
         public override bool Equals(object obj) { return Compare.IsEqual(this, obj); }
 
         /// <summary>
-        /// Unlike the other entities, this hash includes AnswerContentId, so it changes once the id
-        /// is assigned.
+        /// Like the other entities, the hash leaves out the database id, so it does not change once
+        /// the id is assigned.
         /// </summary>
         public override int GetHashCode()
         {
@@ -86,7 +86,6 @@ namespace TelviVo.DataModel.Entities
           unchecked
           {
             var hash = 0;
-            hash = (hash * (int)Enum.HashPrime.HashMultiplier.Multiplier) ^ AnswerContentId.GetHashCode();
             hash = (hash * (int)Enum.HashPrime.HashMultiplier.Multiplier) ^ SurveyInstanceId.GetHashCode();
             hash = (hash * (int)Enum.HashPrime.HashMultiplier.Multiplier) ^ MasterQuestionId.GetHashCode();
             // A null SubSurveyMasterQuestionId contributes 0.
