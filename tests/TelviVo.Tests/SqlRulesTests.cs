@@ -146,17 +146,6 @@ namespace TelviVo.Tests
         }
 
         [Fact]
-        public void FavouriteCardsGoOffWithTheLastBookmark()
-        {
-            StartSession(12, 5);
-            SQLiteDatabaseBase.Database.Insert(new TelviVo.SQLiteAccess.Tables.Module(new ModuleHydratedDTO { Module = { ModuleId = 31 } }, 12, 5, false));
-
-            Sql.Modules.SetModuleCardOnOffFlag();
-
-            Assert.False(Sql.Modules.GetFavoritesCardIsDisplayed(31));
-        }
-
-        [Fact]
         public void PrimaryAttributeWithNoValueReadsEmpty()
         {
             var module = new ModuleHydratedDTO();

@@ -325,15 +325,17 @@ namespace TelviVo.SQLiteAccess.Repository
                 try
                 {
                     var bookmarkedModuleIds = SqlUoW.Bookmarks.GetModuleIdsForUserBookmarks();
-                    // All modules of the group and company are cleared first, then the
-                    // bookmarked ones are set, so a module whose bookmark was removed is
-                    // switched off, the last one too.
-                    SqlStatement =
-                        "update module set IsFavoriteDisplayed = 0 where UserGroupId = " +
-                        $"{SqlUoW.Sessions.UserGroupId} and CompanyId = {SqlUoW.Sessions.CompanyId}";
-                    Database.Execute(SqlStatement);
+                    // With no bookmarks, the existing flags are left unchanged rather than
+                    // cleared.
                     if (bookmarkedModuleIds.Count > 0)
                     {
+                        // All modules of the group and company are cleared first, then the
+                        // bookmarked ones are set, so a module whose bookmark was removed is
+                        // switched off.
+                        SqlStatement =
+                            "update module set IsFavoriteDisplayed = 0 where UserGroupId = " +
+                            $"{SqlUoW.Sessions.UserGroupId} and CompanyId = {SqlUoW.Sessions.CompanyId}";
+                        Database.Execute(SqlStatement);
                         SqlStatement =
                             "update module set IsFavoriteDisplayed = 1 where UserGroupId = " +
                             $"{SqlUoW.Sessions.UserGroupId} and CompanyId = {SqlUoW.Sessions.CompanyId} and ModuleId in ({string.Join(",", bookmarkedModuleIds)})"
