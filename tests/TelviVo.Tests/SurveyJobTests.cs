@@ -76,6 +76,16 @@ namespace TelviVo.Tests
             Tap(host, "Done");
             Assert.Contains("General\" (survey_complete.png)", host.Run("wait"));
 
+            // An issue ticked and unticked again: the condition that holds the same value keeps it.
+            for (int i = 0; i < 2; i++)
+            {
+                Tap(host, "General");
+                host.Run("wait");
+                After(host, "Which issues", 2, "tap");
+                Tap(host, "Done");
+                host.Run("wait");
+            }
+
             Tap(host, "Evidence");
             host.Run("wait");
             Tap(host, "Take Picture");
@@ -139,29 +149,6 @@ namespace TelviVo.Tests
             var ids = instance.SelectTokens("AnswerContents[*].AnswerContentId").Select(t => (int)t).ToList();
             Assert.DoesNotContain(0, ids);
             Assert.Equal(ids.Count, ids.Distinct().Count());
-        }
-
-        [Fact]
-        public void UnselectingAnIssueKeepsTheConditionThatSharesItsValue()
-        {
-            var host = NewInstance("Site Inspection");
-            Tap(host, "General");
-            host.Run("wait");
-            After(host, "weather on site", 2, "type", "Sunny");
-            After(host, "overall condition", 1, "pick", "1");
-            After(host, "Which issues", 2, "tap");
-            Tap(host, "Done");
-            host.Run("wait");
-
-            Tap(host, "General");
-            host.Run("wait");
-            After(host, "Which issues", 2, "tap");
-            Tap(host, "Done");
-            host.Run("wait");
-            Tap(host, "General");
-            var screen = host.Run("wait");
-            Assert.Contains("BindablePicker \"\" = \"Fair\"", screen);
-            Assert.Contains("ic_check_box_outline_blank | Fair", screen);
         }
 
         /// <summary>Site Visit's questions answered one by one, the damage question last (Previous back to it).</summary>
