@@ -348,11 +348,6 @@ namespace TelviVo.DataAccess.Repository
 			catch (Exception ex)
 			{
 				UoW.Logs.LogMessage(new LogDTO { Message = "Exception in SurveyInstance Repository : CompleteSurveyInstance", Ex = ex });
-				// A share that could not be sent is queued as one made offline is.
-				if (localSurveyInstanceId.HasValue)
-				{
-					SqlUoW.SurveyInstances.ShareSurveyInstance(emailInstanceDto, localSurveyInstanceId.Value, true);
-				}
 				return false;
 			}
 			return true;
