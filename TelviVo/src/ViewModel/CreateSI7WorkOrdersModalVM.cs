@@ -439,6 +439,10 @@ namespace TelviVo.ViewModel
                     Message = "Exception in CreateSI7WorkOrdersVM method GetGalralinCustomerNumber.",
                     Ex = e
                 });
+                // A failed login loads nothing: the loading ends and the location shows as not found.
+                CanCreateWorkOrder = false;
+                Message = "Location Not Found.";
+                LoadingSI7Data = false;
             }
         }
 
@@ -593,8 +597,15 @@ namespace TelviVo.ViewModel
                 _selectedL3Basic = null;
                 Si7L4Basics = null;
                 SelectedL4Basic = null;
-                var l2Results = await UoW.SI7WorkOrders.SI7_GetL2Basics(Token, Email, l1Basic.Number);
-                Si7L2Basics = new ObservableCollection<SI7_L2Basic>(l2Results);
+                try
+                {
+                    var l2Results = await UoW.SI7WorkOrders.SI7_GetL2Basics(Token, Email, l1Basic.Number);
+                    Si7L2Basics = new ObservableCollection<SI7_L2Basic>(l2Results);
+                }
+                catch (Exception e)
+                {
+                    UoW.Logs.LogMessage(new LogDTO { Message = "Exception in CreateSI7WorkOrdersModalVM method L1Selected.", Ex = e });
+                }
                 LoadingSI7Data = false;
             }
 
@@ -616,8 +627,15 @@ namespace TelviVo.ViewModel
                 SelectedL4Basic = null;
                 // SelectedL1Basic is non-null here, because the L2 list is only filled after an L1
                 // pick.
-                var l3Results = await UoW.SI7WorkOrders.SI7_GetL3Basics(Token, Email, SelectedL1Basic.Number, l2Basic.Number);
-                Si7L3Basics = new ObservableCollection<SI7_L3Basic>(l3Results);
+                try
+                {
+                    var l3Results = await UoW.SI7WorkOrders.SI7_GetL3Basics(Token, Email, SelectedL1Basic.Number, l2Basic.Number);
+                    Si7L3Basics = new ObservableCollection<SI7_L3Basic>(l3Results);
+                }
+                catch (Exception e)
+                {
+                    UoW.Logs.LogMessage(new LogDTO { Message = "Exception in CreateSI7WorkOrdersModalVM method L2Selected.", Ex = e });
+                }
                 LoadingSI7Data = false;
             }
         }
@@ -635,9 +653,16 @@ namespace TelviVo.ViewModel
                 SelectedL4Basic = null;
                 Si7L4Basics = null;
 
-                var l4Results = await UoW.SI7WorkOrders.SI7_GetL4Basics(Token, Email,
-                    SelectedL1Basic.Number, SelectedL2Basic.Number, l3Basic.Number);
-                Si7L4Basics = new ObservableCollection<SI7_L4Basic>(l4Results);
+                try
+                {
+                    var l4Results = await UoW.SI7WorkOrders.SI7_GetL4Basics(Token, Email,
+                        SelectedL1Basic.Number, SelectedL2Basic.Number, l3Basic.Number);
+                    Si7L4Basics = new ObservableCollection<SI7_L4Basic>(l4Results);
+                }
+                catch (Exception e)
+                {
+                    UoW.Logs.LogMessage(new LogDTO { Message = "Exception in CreateSI7WorkOrdersModalVM method L3Selected.", Ex = e });
+                }
                 LoadingSI7Data = false;
             }
         }
@@ -661,8 +686,15 @@ namespace TelviVo.ViewModel
                 // Cleared through the setter so the create button hides straight away.
                 SelectedProblemCode = null;
 
-                var styleResults = await UoW.SI7WorkOrders.GetEquipmentStyles(Token, equipmentGroup.Number);
-                Si7EquipmentStyles = new ObservableCollection<SI7_EquipmentStyle>(styleResults);
+                try
+                {
+                    var styleResults = await UoW.SI7WorkOrders.GetEquipmentStyles(Token, equipmentGroup.Number);
+                    Si7EquipmentStyles = new ObservableCollection<SI7_EquipmentStyle>(styleResults);
+                }
+                catch (Exception e)
+                {
+                    UoW.Logs.LogMessage(new LogDTO { Message = "Exception in CreateSI7WorkOrdersModalVM method EquipmentGroupSelected.", Ex = e });
+                }
                 LoadingSI7Data = false;
             }
         }
@@ -680,8 +712,15 @@ namespace TelviVo.ViewModel
                 Si7ProblemCodes = null;
                 SelectedProblemCode = null;
 
-                var problemResults = await UoW.SI7WorkOrders.GetProblemCodes(Token, equipmentStyle.Number);
-                Si7ProblemCodes = new ObservableCollection<SI7_ProblemCode>(problemResults);
+                try
+                {
+                    var problemResults = await UoW.SI7WorkOrders.GetProblemCodes(Token, equipmentStyle.Number);
+                    Si7ProblemCodes = new ObservableCollection<SI7_ProblemCode>(problemResults);
+                }
+                catch (Exception e)
+                {
+                    UoW.Logs.LogMessage(new LogDTO { Message = "Exception in CreateSI7WorkOrdersModalVM method EquipmentStyleSelected.", Ex = e });
+                }
                 LoadingSI7Data = false;
             }
 

@@ -366,6 +366,10 @@ namespace TelviVo.ViewModel
 			catch (Exception ex)
 			{
 				UoW.Logs.LogMessage(new LogDTO { Message = "Exception in CreateSI7WorkOrdersVM method Si7Login.", Ex = ex });
+				// A failed login loads nothing: the loading ends and the location shows as not found.
+				CanCreateWorkOrder = false;
+				this.Message = "Location Not Found.";
+				this.LoadingSI7Data = false;
 			}
 		}
 
@@ -505,8 +509,15 @@ namespace TelviVo.ViewModel
 			// This goes through the property so pcSelected runs and the button hides while the
 			// lower levels reload.
 			SelectedL4Basic = null;
-			List<SI7_L2Basic> s2 = await UoW.SI7WorkOrders.SI7_GetL2Basics(Token, Email, l1Basic.Number);
-			Si7L2Basics = new ObservableCollection<SI7_L2Basic>(s2);
+			try
+			{
+				List<SI7_L2Basic> s2 = await UoW.SI7WorkOrders.SI7_GetL2Basics(Token, Email, l1Basic.Number);
+				Si7L2Basics = new ObservableCollection<SI7_L2Basic>(s2);
+			}
+			catch (Exception ex)
+			{
+				UoW.Logs.LogMessage(new LogDTO { Message = "Exception in CreateSI7WorkOrdersVM method L1Selected.", Ex = ex });
+			}
 			LoadingSI7Data = false;
 		}
 
@@ -524,8 +535,15 @@ namespace TelviVo.ViewModel
 			_selectedL3Basic = null;
 			Si7L4Basics = null;
 			SelectedL4Basic = null;
-			List<SI7_L3Basic> s3 = await UoW.SI7WorkOrders.SI7_GetL3Basics(Token, Email, SelectedL1Basic.Number, l2Basic.Number);
-			Si7L3Basics = new ObservableCollection<SI7_L3Basic>(s3);
+			try
+			{
+				List<SI7_L3Basic> s3 = await UoW.SI7WorkOrders.SI7_GetL3Basics(Token, Email, SelectedL1Basic.Number, l2Basic.Number);
+				Si7L3Basics = new ObservableCollection<SI7_L3Basic>(s3);
+			}
+			catch (Exception ex)
+			{
+				UoW.Logs.LogMessage(new LogDTO { Message = "Exception in CreateSI7WorkOrdersVM method L2Selected.", Ex = ex });
+			}
 			LoadingSI7Data = false;
 		}
 
@@ -541,8 +559,15 @@ namespace TelviVo.ViewModel
 			LoadingSI7Data = true;
 			SelectedL4Basic = null;
 			Si7L4Basics = null;
-			List<SI7_L4Basic> s4 = await UoW.SI7WorkOrders.SI7_GetL4Basics(Token, Email, SelectedL1Basic.Number, SelectedL2Basic.Number, l3Basic.Number);
-			Si7L4Basics = new ObservableCollection<SI7_L4Basic>(s4);
+			try
+			{
+				List<SI7_L4Basic> s4 = await UoW.SI7WorkOrders.SI7_GetL4Basics(Token, Email, SelectedL1Basic.Number, SelectedL2Basic.Number, l3Basic.Number);
+				Si7L4Basics = new ObservableCollection<SI7_L4Basic>(s4);
+			}
+			catch (Exception ex)
+			{
+				UoW.Logs.LogMessage(new LogDTO { Message = "Exception in CreateSI7WorkOrdersVM method L3Selected.", Ex = ex });
+			}
 			LoadingSI7Data = false;
 		}
 
@@ -575,8 +600,15 @@ namespace TelviVo.ViewModel
 			Si7EquipmentStyles = null;
 			Si7ProblemCodes = null;
 			SelectedProblemCode = null;
-			List<SI7_EquipmentStyle> es = await UoW.SI7WorkOrders.GetEquipmentStyles(Token, equipmentGroup.Number);
-			Si7EquipmentStyles = new ObservableCollection<SI7_EquipmentStyle>(es);
+			try
+			{
+				List<SI7_EquipmentStyle> es = await UoW.SI7WorkOrders.GetEquipmentStyles(Token, equipmentGroup.Number);
+				Si7EquipmentStyles = new ObservableCollection<SI7_EquipmentStyle>(es);
+			}
+			catch (Exception ex)
+			{
+				UoW.Logs.LogMessage(new LogDTO { Message = "Exception in CreateSI7WorkOrdersVM method EquipmentGroupSelected.", Ex = ex });
+			}
 			LoadingSI7Data = false;
 
 		}
@@ -595,8 +627,15 @@ namespace TelviVo.ViewModel
 
 			Si7ProblemCodes = null;
 			SelectedProblemCode = null;
-			List<SI7_ProblemCode> pc = await UoW.SI7WorkOrders.GetProblemCodes(Token, equipmentStyle.Number);
-			Si7ProblemCodes = new ObservableCollection<SI7_ProblemCode>(pc);
+			try
+			{
+				List<SI7_ProblemCode> pc = await UoW.SI7WorkOrders.GetProblemCodes(Token, equipmentStyle.Number);
+				Si7ProblemCodes = new ObservableCollection<SI7_ProblemCode>(pc);
+			}
+			catch (Exception ex)
+			{
+				UoW.Logs.LogMessage(new LogDTO { Message = "Exception in CreateSI7WorkOrdersVM method EquipmentStyleSelected.", Ex = ex });
+			}
 			LoadingSI7Data = false;
 		}
 		public void pcSelected()
