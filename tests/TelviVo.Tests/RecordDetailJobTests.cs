@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
 using TelviVo.AndroidHost;
 using Xunit;
 using static TelviVo.Tests.Jobs;
@@ -42,11 +43,26 @@ namespace TelviVo.Tests
         [Fact]
         public void RecordShowsItsLayoutsTabsOpensItsLinkAndARelatedRecord()
         {
-            var host = OnRecord("North Depot");
+            // Two rules hide an attribute when the City is a value: only the one matching North Depot's City fires.
+            var rules = (JArray)_fixture.Store.Data.Modules.First(m => (int)m["Module"]["ModuleId"] == 1)["BusinessRules"];
+            foreach (var (city, hidden) in new[] { ("North Depot", 102), ("Seattle", 106) })
+                rules.Add(JObject.Parse($"{{'Filter':{{'Conditions':[{{'ConditionValueTypeId':3,'ModuleAttributeConditions':[{{'ModuleAttributeId':103}}]," +
+                    $"'ConditionValues':[{{'String':'{city}'}}]}}]}},'Actions':[{{'ActionTypeId':2,'ActionModuleAttributes':[{{'ModuleAttributeId':{hidden}}}]}}]}}"));
+            Host host;
+            try
+            {
+                host = OnRecord("North Depot");
+            }
+            finally
+            {
+                rules.Clear();
+            }
 
             var screen = host.Screen();
             Assert.Contains("Tab \"Summary\" *\n[2] Tab \"Related\"\n[3] Tab \"Surveys\"\n[4] Tab \"Work Orders\"", screen.Replace("\r", ""));
             Assert.Contains("Status | Active", screen);
+            Assert.Contains("Address | 400 Elm Street", screen);
+            Assert.DoesNotContain("LOC-1002", screen);
             Assert.Contains("-- opened https://plans.example.org/northwind/locations", Tap(host, "Open site plan"));
 
             Tap(host, "Tab \"Related\"");
@@ -64,6 +80,8 @@ namespace TelviVo.Tests
         [Fact]
         public void GalralinWorkOrderFromTheTabAndTheMenuGetsTheServersNumbers()
         {
+            // A tab before the work-order tab has attribute id 0 (the server starts again from its seed below).
+            _fixture.Store.Data.Modules.First(m => (int)m["Module"]["ModuleId"] == 1)["Module"]["ModuleLayouts"][0]["Tabs"][0]["GalralinModuleAttributeId"] = 0;
             var host = OnRecord("North Depot");
             Tap(host, "Tab \"Work Orders\"");
             host.Run("wait");
@@ -148,6 +166,21 @@ namespace TelviVo.Tests
             finally
             {
                 config["RestConfigured"] = false;
+            }
+
+            // The server goes down before the next level loads: the loading ends and the page stays as it was.
+            Tap(host, "Ok");
+            _fixture.Stop();
+            try
+            {
+                Choose(host, "Redmond");
+                var screen = host.Run("wait");
+                Assert.DoesNotContain("ActivityIndicator \"running\"", screen);
+                Assert.Contains("Select an Address", screen);
+            }
+            finally
+            {
+                _fixture.Start();
             }
         }
     }

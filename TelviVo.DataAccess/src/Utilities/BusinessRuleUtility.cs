@@ -74,23 +74,24 @@ namespace TelviVo.DataAccess.Utilities
         }
 
         /// <summary>
-        /// A condition fires when any content value of its type, in any attribute of the content,
-        /// equals the condition value; it is not limited to one attribute.
+        /// A condition fires when any content value of its type, in one of the attributes the
+        /// condition names, equals the condition value.
         /// </summary>
         static void ApplyCondition(ConditionDTO condition, ConditionValueDTO conditionValue, ModuleContentHydratedDTO moduleContent, List<ActionDTO> actions, List<ModuleAttributeDTO> attributes)
         {
+            var contents = moduleContent.ModuleAttributeContents.Where(x => condition.ModuleAttributeConditions.Any(c => c.ModuleAttributeId == x.ModuleAttributeId));
             // Unknown type ids fall through the switch and apply nothing.
             switch ((ConditionValueType)condition.ConditionValueTypeId)
             {
                 case ConditionValueType.Bit:
-                    if (moduleContent.ModuleAttributeContents.SelectMany(x => x.ModuleAttributeContentBits)
+                    if (contents.SelectMany(x => x.ModuleAttributeContentBits)
                         .FirstOrDefault(x => x.Value == conditionValue.Bit) != null)
                     {
                         ApplyAction(actions, condition.ModuleAttributeConditions.ToList(), attributes);
                     }
                     break;
                 case ConditionValueType.DateTime:
-                    if (moduleContent.ModuleAttributeContents.SelectMany(x => x.ModuleAttributeContentDateTimeOffsets)
+                    if (contents.SelectMany(x => x.ModuleAttributeContentDateTimeOffsets)
                         .FirstOrDefault(x => x.Value == conditionValue.DateTimeOffset) != null)
                     {
                         ApplyAction(actions, condition.ModuleAttributeConditions.ToList(), attributes);
@@ -99,35 +100,35 @@ namespace TelviVo.DataAccess.Utilities
                 case ConditionValueType.Decimal:
                     // Compares the decimal's default ToString text, so formatting such as trailing
                     // zeros or culture decides a match.
-                    if (moduleContent.ModuleAttributeContents.SelectMany(x => x.ModuleAttributeContentDecimals)
+                    if (contents.SelectMany(x => x.ModuleAttributeContentDecimals)
                         .FirstOrDefault(x => x.Value.ToString() == conditionValue.Decimal) != null)
                     {
                         ApplyAction(actions, condition.ModuleAttributeConditions.ToList(), attributes);
                     }
                     break;
                 case ConditionValueType.Int:
-                    if (moduleContent.ModuleAttributeContents.SelectMany(x => x.ModuleAttributeContentInts)
+                    if (contents.SelectMany(x => x.ModuleAttributeContentInts)
                         .FirstOrDefault(x => x.Value == conditionValue.Int) != null)
                     {
                         ApplyAction(actions, condition.ModuleAttributeConditions.ToList(), attributes);
                     }
                     break;
                 case ConditionValueType.String:
-                    if (moduleContent.ModuleAttributeContents.SelectMany(x => x.ModuleAttributeContentVarchars)
+                    if (contents.SelectMany(x => x.ModuleAttributeContentVarchars)
                         .FirstOrDefault(x => x.Value == conditionValue.String) != null)
                     {
                         ApplyAction(actions, condition.ModuleAttributeConditions.ToList(), attributes);
                     }
                     break;
                 case ConditionValueType.UserGroup:
-                    if (moduleContent.ModuleAttributeContents.SelectMany(x => x.ModuleAttributeContentUserGroups)
+                    if (contents.SelectMany(x => x.ModuleAttributeContentUserGroups)
                         .FirstOrDefault(x => x.Value == conditionValue.UserGroup) != null)
                     {
                         ApplyAction(actions, condition.ModuleAttributeConditions.ToList(), attributes);
                     }
                     break;
                 case ConditionValueType.Value:
-                    if (moduleContent.ModuleAttributeContents.SelectMany(x => x.ModuleAttributeContentValues)
+                    if (contents.SelectMany(x => x.ModuleAttributeContentValues)
                         .FirstOrDefault(x => x.Value == conditionValue.Value) != null)
                     {
                         ApplyAction(actions, condition.ModuleAttributeConditions.ToList(), attributes);

@@ -369,10 +369,10 @@ namespace TelviVo.ViewModel
                         if (_hydratedModule != null && _hydratedModuleContent != null)
                         {
                             // Takes the first layout that has a tab with a positive attribute id,
-                            // then the first tab in that layout with any non-null id. Yields 0
+                            // then the first tab in that layout with a positive id. Yields 0
                             // when no layout qualifies, which skips the customer-number lookup
                             // below.
-                            _galralinModuleAttributeId = _hydratedModule.Module.ModuleLayouts.Where(x => x.Tabs.Any(y => y.GalralinModuleAttributeId != null && y.GalralinModuleAttributeId > 0))?.FirstOrDefault()?.Tabs?.FirstOrDefault(t => t.GalralinModuleAttributeId != null)?.GalralinModuleAttributeId ?? 0;
+                            _galralinModuleAttributeId = _hydratedModule.Module.ModuleLayouts.Where(x => x.Tabs.Any(y => y.GalralinModuleAttributeId != null && y.GalralinModuleAttributeId > 0))?.FirstOrDefault()?.Tabs?.FirstOrDefault(t => t.GalralinModuleAttributeId > 0)?.GalralinModuleAttributeId ?? 0;
 
                             if (_galralinModuleAttributeId > 0)
                             {
@@ -464,7 +464,8 @@ namespace TelviVo.ViewModel
                         DialogService.HideLoading();
 
                         // Reset the create work order page in the event the user wants to create another Galralin work order.
-                        ResetWorkOrderPage();
+                        // The pickers and the button's panel are bound to the page, so this runs on the main thread.
+                        Device.BeginInvokeOnMainThread(ResetWorkOrderPage);
 
                         // If the create work order method is being called from a modal then we need to return data back to the module modal.
                         if (_taskCompletionSource != null)

@@ -396,7 +396,7 @@ namespace TelviVo.ViewModel
                         if (_hydratedModule != null && _hydratedModuleContent != null)
                         {
                             //Set Galralin Customer Number
-                            _galralinModuleAttributeId = _hydratedModule.Module.ModuleLayouts.Where(x => x.Tabs.Any(y => y.GalralinModuleAttributeId > 0 && y.GalralinModuleAttributeId != null)).FirstOrDefault()?.Tabs?.FirstOrDefault(t => t.GalralinModuleAttributeId != null)?.GalralinModuleAttributeId ?? 0;
+                            _galralinModuleAttributeId = _hydratedModule.Module.ModuleLayouts.Where(x => x.Tabs.Any(y => y.GalralinModuleAttributeId > 0 && y.GalralinModuleAttributeId != null)).FirstOrDefault()?.Tabs?.FirstOrDefault(t => t.GalralinModuleAttributeId > 0)?.GalralinModuleAttributeId ?? 0;
 
                             if (_galralinModuleAttributeId > 0)
                             {
